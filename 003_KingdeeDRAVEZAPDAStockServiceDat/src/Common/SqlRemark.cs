@@ -1,0 +1,9 @@
+namespace Kingdee.DRAVEZA.PDA.StockService.DataDal.Common
+{
+    public partial class SqlRemark
+    {
+        public SqlRemark()
+        {
+        }
+    }
+}

@@ -1,0 +1,615 @@
+using Kingdee.DRAVEZA.Mobile.Helper;
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Data.SqlClient;
+using System.Linq;
+using System.Text;
+using Kingdee.K3;
+using Kingdee.DRAVEZA.PDA.StockService.DataDal.Common;
+using Kingdee.DRAVEZA.PDA.StockService.DataDal.ConditionJSonEntity;
+namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
+{
+    public class SCLLDOperatorDal : BaseOperatorDal
+    {
+        /// <summary>
+        /// 销售类型查询 
+        /// </summary>
+        public static DataTable Search_LLStype()
+        {
+
+            return BaseOperatorDal.QueryToDataTable(SqlRemark.Sale_LLStype_Sql);
+        }
+
+
+        public static DataTable Search_SCLLOut_FSourTranType()
+        {
+
+            return BaseOperatorDal.QueryToDataTable(SqlRemark.SCLLOut_FSourTranType_Sql);
+        }
+
+        /// <summary>
+        /// 查询其他生产生产作业单
+        /// </summary>
+        public static DataTable Search_SCLL_SCRWD()
+        {
+
+            return BaseOperatorDal.QueryToDataTable(SqlRemark.SCLL_SCRWD_Sql);
+        }
+
+        /// <summary>
+        /// 查询其他生产生产作业单
+        /// </summary>
+        public static DataTable Search_SCLL_SCRWD_JustID()
+        {
+
+            return BaseOperatorDal.QueryToDataTable(SqlRemark.SCLL_SCRWD_Sql_JustID);
+        }
+
+        /// <summary>
+        /// 查询其他生产生产作业单  带CON参数
+        /// </summary>
+        public static DataTable Search_SCLL_SCRWD_WithID(Condition conditions)
+        {
+            return BaseOperatorDal.QueryToDataTable(string.Format(SqlRemark.SCLL_SCRWD_Sql_WithID, conditions.FSourBillNo));
+        }
+
+        /// <summary>
+        /// 查询其他入库单
+        /// </summary>
+        public static DataTable Search_SCLL_OthersInStock()
+        {
+
+            return BaseOperatorDal.QueryToDataTable(SqlRemark.SCLL_OthersInStock_Sql);
+        }
+
+        /// <summary>
+        /// 查询其他入库单
+        /// </summary>
+        public static DataTable Search_SCLL_OthersInStock_JustID()
+        {
+
+            return BaseOperatorDal.QueryToDataTable(SqlRemark.SCLL_OthersInStock_Sql_JustID);
+        }
+
+        /// <summary>
+        /// 查询其他入库单  带CON参数
+        /// </summary>
+        public static DataTable Search_SCLL_OthersInStock_WithID(Condition conditions)
+        {
+            return BaseOperatorDal.QueryToDataTable(string.Format(SqlRemark.SCLL_OthersInStock_Sql_WithID, conditions.FSourBillNo));
+        }
+
+        /// <summary>
+        /// 查询外购入库单
+        /// </summary>
+        public static DataTable Search_SCLL_WGInStock()
+        {
+
+            return BaseOperatorDal.QueryToDataTable(SqlRemark.SCLL_WGInStock_Sql);
+        }
+
+        /// <summary>
+        /// 查询外购入库单
+        /// </summary>
+        public static DataTable Search_SCLL_WGInStock_JustID()
+        {
+
+            return BaseOperatorDal.QueryToDataTable(SqlRemark.SCLL_WGInStock_Sql_JustID);
+        }
+
+        /// <summary>
+        /// 查询外购入库单 带CON参数
+        /// </summary>
+        public static DataTable Search_SCLL_WGInStock_WithID(Condition conditions)
+        {
+            return BaseOperatorDal.QueryToDataTable(string.Format(SqlRemark.SCLL_WGInStock_Sql_WithID, conditions.FSourBillNo));
+        }
+
+        /// <summary>
+        /// 获取对应辅助资料
+        /// </summary>
+        private static decimal GetSecQty(string itemid, string unitid, string qty)
+        {
+            decimal returnData = 0;
+            var findWhere = "";
+            findWhere = string.Format(SqlRemark.GetSecQty, itemid, qty, unitid);
+            var dt = BaseOperatorDal.QueryToDataTable(findWhere);
+            if (dt != null && dt.Rows.Count > 0)
+            {
+                returnData = Convert.ToDecimal(dt.Rows[0][0]);
+            }
+            return returnData;
+        }
+
+        public static NotifyMsg SCLL_Delivery(List<Condition> con, out string errMsg)
+        {
+            NotifyMsg msg = new NotifyMsg();
+            string objUpstock = BaseOperatorDal.QueryToDataTable(SqlRemark.Search_UPSTOCKWHENSAVE_Sql).Rows[0][0].ToString();
+            if (objUpstock == "1")
+            {
+                if (!CheckedICInventoryAction(con, out errMsg))
+                {
+                    msg.IsSucess = false;
+                    msg.Msg = errMsg;
+                    return msg;
+                }
+            }
+
+
+            Dictionary dic = new Dictionary();
+            dic.Add("FBillType", "24");
+            dic.Add("FDate", DateTime.Now);
+            var BillID = BaseOperatorDal.GetNewBillID(dic, true);
+            string FInterID = string.Empty;
+            string FTranTypeID = "0", FExplanation = con[0].FExplanation == null ? "" : con[0].FExplanation, FROB = con[0].FROB == null ? "1" : con[0].FROB;
+            DataTable dt = BaseOperatorDal.QueryToDataTable(SqlRemark.FNewInterID);
+            FInterID = dt.Rows[0][0].ToString();
+            string fDeliveryID = string.Empty;
+            //源单类型
+            string fTranTypeID = string.Empty;
+            double qtySum = 0;
+            double qtySumMust = 0;
+
+            StringBuilder sb = new StringBuilder();
+            sb.Append(SqlRemark.Update_SerialNO_Temp_Sql + "\r\n");
+            for (int i = 0; i < con.Count; i++)
+            {
+                string FSCSPID = con[i].FSCSPID == null ? "0" : con[i].FSCSPID;
+                string FAuxPropID = con[i].FAuxPropID == null ? "0" : con[i].FAuxPropID;
+                string FKFPeriod = con[i].FKFPeriod == null ? "0" : con[i].FKFPeriod;
+                string FPurposeID = con[i].FPurposeID == null ? "0" : con[i].FPurposeID;
+                //费用归属
+                string fBarcode = con[i].FBarcode == null ? "" : con[i].FBarcode;
+                string FEntrySelfD0385 = "";
+                string FCostOBJID = con[i].FCostOBJID == null ? "0" : con[i].FCostOBJID;
+                string FNote = con[i].FNote == null ? "" : con[i].FNote;
+                string FAuxPrice = con[i].FAuxPrice == null ? "0" : con[i].FAuxPrice;
+                string FPrice = con[i].FPrice == null ? "0" : con[i].FPrice;
+                string FQty = con[i].FQty == null ? "0" : con[i].FQty;
+                string FAuxQtyMust = con[i].FAuxQtyMust == null ? "0" : con[i].FAuxQtyMust;
+                #region 负数出库单
+                if (FROB == "-1")
+                {
+                    if (FQty != "0")
+                    {
+                        FQty = "-" + FQty;
+                    }
+                    if (FAuxQtyMust != "0")
+                    {
+                        FAuxQtyMust = "-" + FAuxQtyMust;
+                    }
+                }
+                #endregion
+                #region 相关校验
+                Condition conTemp = con[i];
+                msg.IsSucess = StockOperatorDal.CheckStockPlaceIsOK(conTemp, out errMsg, false, true);
+                msg.Msg = errMsg;
+                if (!msg.IsSucess)
+                {
+                    return msg;
+                }
+                #endregion
+                #region 序列号校验
+                if (con[i].FPDASN != null && !string.IsNullOrEmpty(con[i].FPDASN) && con[i].FPDASN.Length > 0)
+                {
+                    string[] snlist = con[i].FPDASN.Split('|');
+                    DataTable dt1 = null;
+                    for (int n = 0; n < snlist.Length; n++)
+                    {
+                        if (!string.IsNullOrEmpty(snlist[n].ToString()))
+                        {
+                            string strFStockID = con[i].FStock == null ? "0" : con[i].FStock;
+                            string strFSCSPID = con[i].FSCSPID == null ? "0" : con[i].FSCSPID;
+                            dt1 = StockOperatorDal.Search_ItemStockSerial(con[i].FItemID, strFStockID, strFSCSPID, snlist[n].ToString(), FAuxPropID, con[i].FBatchNo, con[i].FKFDate);
+                            if (dt1 != null && dt1.Rows.Count == 0)
+                            {
+                                msg.Msg = string.Format("该序列号{0}未入库或不可用。", snlist[n].ToString());
+                                msg.IsSucess = false;
+                                return msg;
+                            }
+
+                            dt1 = StockOperatorDal.Search_ItemStockSnStatus(con[i].FItemID, strFStockID, strFSCSPID, snlist[n].ToString(), FAuxPropID, con[i].FBatchNo, con[i].FKFDate);
+                            if (dt1 != null && dt1.Rows.Count == 0)
+                            {
+                                msg.Msg = string.Format("该序列号{0}未审核！", snlist[n].ToString());
+                                msg.IsSucess = false;
+                                return msg;
+                            }
+                        }
+                    }
+                }
+                #endregion
+                #region 下推
+                if (con[i].FSourBillNo != null && con[i].FSourBillNo != string.Empty && !string.IsNullOrEmpty(con[i].FSourTranTypeID))
+                {
+                    string sourTranType = con[i].FSourTranTypeID;
+                    DataTable orderInfo = null;
+                    if (sourTranType == "85")
+                    {
+                        orderInfo = Search_SCLL_SCRWD();
+                    }
+                    else if (sourTranType == "10")
+                    {
+                        orderInfo = Search_SCLL_OthersInStock();
+                    }
+                    else if (sourTranType == "1")
+                    {
+                        orderInfo = Search_SCLL_WGInStock();
+                    }
+                    else
+                    {
+                        msg.Msg = errMsg = "源单信息有误或者暂不支持该类型!";
+                        msg.IsSucess = false;
+                        return msg;
+                    }
+                    DataRow[] orderRows = orderInfo.Select("FSourBillNo='" + con[i].FSourBillNo + "' And FItemID=" + con[i].FItemID + " And FSourEntryID=" + con[i].FSourEntryID);
+                    if (orderInfo.Rows.Count == 0 || orderRows.Count() == 0)
+                    {
+                        msg.Msg = errMsg = "订单信息未找到!";
+                        msg.IsSucess = false;
+                        return msg;
+                    }
+                    string FICMOInterID = con[i].FICMOInterID == null ? "0" : con[i].FICMOInterID;
+                    string FICMOBillNo = con[i].FICMOBillNo == null ? "" : con[i].FICMOBillNo;
+                    try
+                    {
+                        foreach (DataRow row in orderRows)
+                        {
+                            FTranTypeID = row["FInterID"].ToString();
+                            FICMOInterID = row["FICMOInterID"].ToString();
+                            FICMOBillNo = row["FICMOBillNo"].ToString();
+                        }
+                        if (sourTranType == "85")
+                        {
+                            sb.Append(string.Format(SqlRemark.Sale_SCLLOut_SCRWUpdate_Sql4 + "\r\n", FTranTypeID));
+                        }
+                    }
+                    catch
+                    {
+                    }
+
+                    Func<double> SumQty = () =>
+                    {
+                        try
+                        {
+                            string sum = orderInfo.Select("FSourBillNo='" + con[i].FSourBillNo + "'").CopyToDataTable().Compute("sum(FAuxQty)", "").ToString();
+                            double GetSum = 0;
+                            double.TryParse(sum, out GetSum);
+                            return GetSum;
+                        }
+                        catch
+                        {
+                            return 0;
+                        }
+                    };
+
+                    if (qtySumMust == 0)
+                    {
+                        qtySumMust = SumQty();
+                    }
+                    var FSourTranTypeID = fTranTypeID = orderInfo.Rows[0]["FSourTranTypeID"].ToString();
+
+                    var FEntryID = con[i].FInterID == null ? "0" : con[i].FInterID;
+                    var FOrderInterID = con[i].FOrderInterID == null ? "0" : con[i].FOrderInterID;
+                    var FOrderEntryID = con[i].FOrderEntryID == null ? "0" : con[i].FOrderEntryID;
+                    var FOrderBillNo = con[i].FOrderBillNo == null ? "0" : con[i].FOrderBillNo;
+
+                    double FxxQty = 0;
+                    double.TryParse(FQty, out FxxQty);
+                    qtySum += FxxQty;
+                    fDeliveryID = FEntryID;
+                    double FxaaAuxQtyOri = 0;
+                    double.TryParse(FAuxQtyMust, out FxaaAuxQtyOri);
+                    double FxaaQtyMust = 0;
+                    double.TryParse(con[i].FQtyMust, out FxaaQtyMust);
+                    decimal SecQty = GetSecQty(con[i].FItemID, con[i].FUnitID, FQty);
+                    sb.Append(string.Format(
+                                                    SqlRemark.Sale_SCLLOut_ICStockBillEntry_Sql + "\r\n"
+                                                    , FInterID
+                                                    , i + 1
+                                                    , FQty
+                                                    , con[i].FItemID
+                                                    , con[i].FStock
+                                                    , con[i].FSourBillNo
+                                                    , FSourTranTypeID
+                                                    , FEntryID
+                                                    , con[i].FSourEntryID
+                                                    , FSCSPID
+                                                    , FAuxPropID
+                                                    , con[i].FKFDate
+                                                    , con[i].FPeriodDate
+                                                    , FKFPeriod
+                                                    , con[i].FUnitID
+                                                    , con[i].FBatchNo
+                                                    , FOrderInterID
+                                                    , FOrderEntryID
+                                                    , FOrderBillNo
+                                                    , FICMOInterID
+                                                    , FICMOBillNo
+                                                    , fBarcode
+                                                    , FxaaAuxQtyOri
+                                                    , SecQty
+                                                    , FxaaQtyMust
+                                                    , FEntrySelfD0385
+                                                    , FCostOBJID
+                                                    , FNote
+                                                    , FAuxPrice
+                                                    , FPrice)
+                    );
+                }
+                #endregion
+                #region 不存在源单情况处理
+                else
+                {
+                    decimal SecQty = GetSecQty(con[i].FItemID, con[i].FUnitID, FQty);
+                    sb.Append(string.Format(
+                                                    SqlRemark.Sale_SCLLOut_ICStockBillEntry_Sql + "\r\n"
+                                                    , FInterID
+                                                    , i + 1
+                                                    , FQty
+                                                    , con[i].FItemID
+                                                    , con[i].FStock
+                                                    , ""
+                                                    , 0
+                                                    , 0
+                                                    , 0
+                                                    , FSCSPID
+                                                    , FAuxPropID
+                                                    , con[i].FKFDate
+                                                    , con[i].FPeriodDate
+                                                    , FKFPeriod
+                                                    , con[i].FUnitID
+                                                    , con[i].FBatchNo
+                                                    , 0
+                                                    , 0
+                                                    , ""
+                                                    , 0
+                                                    , ""
+                                                    , fBarcode
+                                                    , FAuxQtyMust
+                                                    , SecQty
+                                                    , con[i].FQtyMust == null ? "0" : con[i].FQtyMust
+                                                    , FEntrySelfD0385
+                                                    , FCostOBJID
+                                                    , FNote
+                                                    , FAuxPrice
+                                                    , FPrice)
+                                );
+                }
+                #endregion
+
+                #region 序列号处理
+                if (con[i].FPDASN != null && !string.IsNullOrEmpty(con[i].FPDASN) && con[i].FPDASN.Length > 0)
+                {
+                    sb.Append(string.Format(SqlRemark.Create_SerialTable_Temp_sql + "\r\n", "#SerialTable" + i));
+                    string[] snlist = con[i].FPDASN.Split('|');
+                    for (int n = 0; n < snlist.Length; n++)
+                    {
+                        if (!string.IsNullOrEmpty(snlist[n].ToString()))
+                        {
+                            sb.Append(string.Format(SqlRemark.Update_SerialNO_Sql + "\r\n"
+                       , 24
+                       , fDeliveryID
+                       , FInterID
+                       , con[i].FItemID
+                       , con[i].FStock
+                       , FSCSPID
+                       , snlist[n].ToString()
+                       , i + 1
+                       , FAuxPropID
+                       , con[i].FBatchNo
+                       , con[i].FKFDate
+                       , "#SerialTable" + i
+                       , 0
+                       , 0
+                       ));
+                        }
+                    }
+                    sb.Append(string.Format(SqlRemark.Update_OutStockSerialNO_SNListID_Sql + "\r\n"
+                      , con[i].FItemID
+                      , FInterID
+                      , i + 1
+                      , 24));
+
+                    sb.Append(string.Format(SqlRemark.Drop_SerialTable_Temp_Sql + "\r\n", "#SerialTable" + i));
+                }
+                #endregion
+            }
+
+            #region 添加其他表数据
+            Condition con001 = con[0];
+            sb.Append(string.Format(SqlRemark.Sale_UpdateBillRelateData_Sql + "\r\n", FInterID));
+            #region 更新 ICStockBill 表
+
+            if (string.IsNullOrEmpty(fTranTypeID))
+            {
+                fTranTypeID = "0";
+            }
+
+            sb.Append(string.Format(
+                                            SqlRemark.Sale_SCLLOut_Sql + "\r\n"
+                                            , FInterID
+                                            , BillID
+                                            , con001.Fdate
+                                            , con001.FSupplyID
+                                            , con001.FSaleStyle
+                                            , con001.FFManagerID
+                                            , con001.FSManagerID
+                                            , con001.FUserID
+                                            , con001.FMarketingStyle
+                                            , con001.FSettleDate
+                                            , con001.FPurposeID
+                                            , con001.FStock
+                                            , con001.FDeptID
+                                            , fTranTypeID
+                                            , con001.FUse
+                                            , FExplanation
+                                            , FROB
+                                            )
+                       );
+            //更新单据上的审核日期在数据库中取
+            sb.Append(string.Format(SqlRemark.Sale_UpdateICStockBill_FSettleDate_Sql + "\r\n", FInterID));
+            sb.Append(string.Format(SqlRemark.Sale_Update_ICStockBillFUUID_Sql + "\r\n", FInterID));
+
+            #endregion
+            #region 出库日志更新
+            if (fDeliveryID != string.Empty && !string.IsNullOrEmpty(fTranTypeID))
+            {
+                if (fTranTypeID == "83")
+                {
+                    sb.Append(string.Format(SqlRemark.Sale_Update_SEOutStock_Sql1 + "\r\n", FInterID));
+                    sb.Append(string.Format(SqlRemark.Sale_Update_SEOutStock_Sql2 + "\r\n", FInterID));
+                    sb.Append(string.Format(SqlRemark.Sale_Update_SEOutStock_Sql3 + "\r\n", FInterID));
+                    sb.Append(string.Format(SqlRemark.Sale_Update_SEOutStock_Sql4 + "\r\n", FInterID));
+                } //销售订单
+                else if (fTranTypeID == "81")
+                {
+                    sb.Append(string.Format(SqlRemark.Sale_Update_SEOrder_Sql1 + "\r\n", FInterID));
+                    sb.Append(string.Format(SqlRemark.Sale_Update_SEOrder_Sql2 + "\r\n", fDeliveryID));
+                    sb.Append(string.Format(SqlRemark.Sale_Update_SEOrder_Sql3 + "\r\n", FInterID));
+                    sb.Append(string.Format(SqlRemark.Sale_Update_SEOrder_Sql4 + "\r\n", FInterID));
+                }//生产入库单
+                else if (fTranTypeID == "2")
+                {
+                    sb.Append(string.Format(SqlRemark.Sale_Update_Product_ICStockBill_Sql1 + "\r\n", FInterID));
+                    sb.Append(string.Format(SqlRemark.Sale_Update_Product_ICStockBill_Sql2 + "\r\n", FInterID));
+                    sb.Append(string.Format(SqlRemark.Sale_Update_Product_ICStockBill_Sql3 + "\r\n", FInterID));
+                    sb.Append(string.Format(SqlRemark.Sale_Update_Product_ICStockBill_Sql4 + "\r\n", FInterID));
+                    sb.Append(string.Format(SqlRemark.Sale_Update_Product_ICStockBill_Sql5 + "\r\n", FInterID));
+                }
+                else if (fTranTypeID == "85")//其他生产生产作业单
+                {
+                    sb.Append(string.Format(SqlRemark.Sale_SCLLOut_SCRWUpdate_Sql + "\r\n", FInterID));
+                    sb.Append(string.Format(SqlRemark.Sale_SCLLOut_SCRWUpdate_Sql1 + "\r\n", FInterID));
+                }
+                else if (fTranTypeID == "1")//外购入库
+                {
+                    sb.Append(string.Format(SqlRemark.Sale_SCLLOut_WGRKUpdate_Sql1 + "\r\n", FInterID));
+                    sb.Append(string.Format(SqlRemark.Sale_SCLLOut_WGRKUpdate_Sql2 + "\r\n", FInterID));
+                    sb.Append(string.Format(SqlRemark.Sale_SCLLOut_WGRKUpdate_Sql3 + "\r\n", FInterID));
+                }
+                else if (fTranTypeID == "10")//其他入库单
+                {
+                    sb.Append(string.Format(SqlRemark.Sale_SCLLOut_QTRKUpdate_Sql1 + "\r\n", FInterID));
+                    sb.Append(string.Format(SqlRemark.Sale_SCLLOut_QTRKUpdate_Sql2 + "\r\n", FInterID));
+                    sb.Append(string.Format(SqlRemark.Sale_SCLLOut_QTRKUpdate_Sql3 + "\r\n", FInterID));
+                    sb.Append(string.Format(SqlRemark.Sale_SCLLOut_QTRKUpdate_Sql4 + "\r\n", FInterID));
+                }
+            }
+            #endregion
+            if (objUpstock == "1")
+            {
+                sb.Append(string.Format(SqlRemark.SCLL_Update_ICInventory_Sql + "\r\n", FInterID));
+            }
+            #endregion
+
+            var sql = sb.ToString();
+            try
+            {
+                BaseOperatorDal.ExecuteSqlWithGoUseTran(sql);
+                if (fTranTypeID == "81")
+                {
+                    BaseOperatorDal.ExecuteSQL(string.Format(SqlRemark.Sale_Update_SEOrder_Sql6 + "\r\n", fDeliveryID));
+                }
+            }
+            catch (Exception ex)
+            {
+                msg.Msg = errMsg = ex.Message;
+                msg.IsSucess = false;
+                return msg;
+            }
+            errMsg = "OK!";
+            string message = "PDA出库操作：FBillID:" + BillID + "FInterID:" + FInterID;
+            LogHelper.WriteLog(App.PDAMobile, (con.Count > 0 ? con[0].FUserID : "-1"), message, BaseOperatorDal.Con);
+            msg.IsSucess = true;
+            msg.BillID = BillID;
+            msg.Msg = message;
+            return msg;
+        }
+        #region 检查是否允许负库存
+        /// <summary>
+        /// 检查是否允许负库存
+        /// </summary>
+        private static bool CheckedICInventoryAction(List<Condition> conditions, out string errMsg)
+        {
+
+            StringBuilder sb = new StringBuilder();
+            sb.Append(" CREATE TABLE #TempBill " +
+                " (FID INT IDENTITY (1,1)," +
+                "FBrNo VARCHAR(10) NOT NULL DEFAULT('')," +
+                "FInterID INT NOT NULL DEFAULT(0)," +
+                "FEntryID INT NOT NULL DEFAULT(0)," +
+                "FTranType INT NOT NULL DEFAULT(0)," +
+                "FItemID INT NOT NULL DEFAULT(0)," +
+                "FBatchNo NVARCHAR(255) NOT NULL DEFAULT('')," +
+                "FMTONo NVARCHAR(255) NOT NULL DEFAULT('')," +
+                "FAuxPropID INT NOT NULL DEFAULT(0)," +
+                "FStockID INT NOT NULL DEFAULT(0)," +
+                "FStockPlaceID INT NOT NULL DEFAULT(0)," +
+                "FKFPeriod INT NOT NULL DEFAULT(0)," +
+                "FKFDate VARCHAR(20) NOT NULL DEFAULT('')," +
+                "FQty DECIMAL(28,10) NOT NULL DEFAULT(0)," +
+                "FSecQty DECIMAL(28,10) NOT NULL DEFAULT(0) " +
+                " ) ");
+            //创建临时表
+            for (int i = 0; i < conditions.Count; i++)
+            {
+                string fSCSPID = conditions[i].FSCSPID == null ? "0" : conditions[i].FSCSPID;
+                string fKFPeriod = conditions[i].FKFPeriod == null ? "0" : conditions[i].FKFPeriod;
+                string FAuxPropID = conditions[i].FAuxPropID == null ? "0" : conditions[i].FAuxPropID;
+                string fBatchNo = (conditions[i].FBatchNo ?? "").Replace("'", "''");
+                string fKFDate = (conditions[i].FKFDate ?? "").Replace("'", "''");
+
+                sb.Append("INSERT INTO #TempBill\r\n");
+                sb.Append("(FBrNo,FInterID,FEntryID,FTranType,FItemID\r\n");
+                sb.Append(",FBatchNo,FMTONo,FAuxPropID,FStockID,FStockPlaceID\r\n");
+                sb.Append(",FKFPeriod,FKFDate,FQty,FSecQty)\r\n");
+                sb.Append("VALUES\r\n");
+                sb.Append("(\r\n");
+                sb.Append("'',"
+                    + 1 + "," + i + 1 + "/*FEntryID*/,21," + conditions[i].FItemID + "/*FItemID*/\r\n"
+                    + ",'" + fBatchNo + "',''," + FAuxPropID
+                    + "/*FAuxPropID*/," + conditions[i].FStock + "/*FDCStockID*/," + fSCSPID
+                    + "/*ISNULL(u1.FDCSPID,0)*/\r\n"
+                    + "," + fKFPeriod + ",'" + fKFDate
+                    + "',-1*" + conditions[i].FQty + "/*FQty*/,-1*" + conditions[i].FQty + "/*FSecQty*/)\r\n");
+            }
+            //查询实际库存
+            sb.Append(@"
+        SELECT t2.FName,t3.FName as FItemName,t3.FNumber 
+        FROM 
+           (SELECT FItemID,FBatchNo,FMTONo,FAuxPropID,FStockID,FStockPlaceID,FKFPeriod,FKFDate
+          ,SUM(FQty) AS FQty,SUM(FSecQty) AS FSecQty   FROM #TempBill   GROUP BY FItemID,FBatchNo,FMTONo,FAuxPropID,FStockID,FStockPlaceID,FKFPeriod,FKFDate  ) u1 
+        INNER JOIN t_ICItem t3 on u1.FItemID =t3.FItemID   
+        LEFT JOIN
+           ICInventory t1 
+            ON t1.FItemID=u1.FItemID AND t1.FBatchNo=u1.FBatchNo AND t1.FMTONo=u1.FMTONo AND t1.FAuxPropID=u1.FAuxPropID
+              AND t1.FStockID=u1.FStockID AND t1.FStockPlaceID=u1.FStockPlaceID 
+            AND t1.FKFPeriod=u1.FKFPeriod AND t1.FKFDate=u1.FKFDate   
+        LEFT JOIN dbo.t_Stock t2 ON u1.FStockID=t2.FItemID 
+        WHERE 
+        (ISNULL(t1.FQty,0)+ISNULL(u1.FQty,0))<0 
+        AND 
+        t2.FUnderStock=0
+
+        DROP TABLE #TempBill
+        ");
+
+            var data = BaseOperatorDal.QueryToDataTable(sb.ToString());
+            if (data.Rows.Count > 0)
+            {
+                errMsg = "审核失败，以下物料(代码 名称)所属仓库不能为负库存！";
+                foreach (DataRow item in data.Rows)
+                {
+                    errMsg += "\r\n" + item["FNumber"].ToString() + " " + item["FItemName"].ToString();
+                }
+                return false;
+            }
+
+            errMsg = string.Empty;
+            return true;
+        }
+        #endregion
+    }
+}
