@@ -1,0 +1,390 @@
+// ERP database stand-in: TDS 7.4 token encoding (replies) and value decoding (RPC parameters).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Numerics;
+using System.Text;
+
+namespace SqlServerStandIn
+{
+    /// <summary>Little-endian writer of TDS token streams.</summary>
+    public sealed class TdsWriter
+    {
+        public const ushort DoneMore = 0x01, DoneError = 0x02, DoneCount = 0x10, DoneAttn = 0x20;
+        public const ushort CmdSelect = 0xC1, CmdInsert = 0xC3, CmdExecute = 0xE0;
+        // Chinese_PRC_CI_AS: LCID 0x0804, ignore case/kana/width; varchar data travels as code page 936.
+        public static readonly byte[] Collation = { 0x04, 0x08, 0xD0, 0x00, 0x00 };
+        public static readonly Encoding Ansi;
+
+        static TdsWriter()
+        {
+            Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
+            Ansi = Encoding.GetEncoding(936);
+        }
+
+        public readonly MemoryStream Buffer = new MemoryStream();
+
+        public void Byte(int v) { Buffer.WriteByte((byte)v); }
+        public void UShort(int v) { Byte(v); Byte(v >> 8); }
+        public void Int(int v) { UShort(v); UShort(v >> 16); }
+        public void Long(long v) { Int((int)v); Int((int)(v >> 32)); }
+        public void Bytes(byte[] b) { Buffer.Write(b, 0, b.Length); }
+        public void BVarChar(string s) { Byte(s.Length); Bytes(Encoding.Unicode.GetBytes(s)); }
+        public void UsVarChar(string s) { UShort(s.Length); Bytes(Encoding.Unicode.GetBytes(s)); }
+        public byte[] ToArray() { return Buffer.ToArray(); }
+
+        /// <summary>A token whose body is preceded by its 2-byte length.</summary>
+        void Token(int token, Action<TdsWriter> body)
+        {
+            var inner = new TdsWriter();
+            body(inner);
+            byte[] b = inner.ToArray();
+            Byte(token);
+            UShort(b.Length);
+            Bytes(b);
+        }
+
+        public void Done(int token, int status, int curCmd, long count)
+        {
+            Byte(token);
+            UShort(status);
+            UShort(curCmd);
+            Long(count);
+        }
+
+        public void Message(bool error, int number, int cls, string text, string server)
+        {
+            Token(error ? 0xAA : 0xAB, w =>
+            {
+                w.Int(number);
+                w.Byte(1);          // state
+                w.Byte(cls);
+                w.UsVarChar(text);
+                w.BVarChar(server);
+                w.BVarChar("");     // procedure
+                w.Int(1);           // line
+            });
+        }
+
+        public void EnvString(int type, string newValue, string oldValue)
+        {
+            Token(0xE3, w => { w.Byte(type); w.BVarChar(newValue); w.BVarChar(oldValue); });
+        }
+
+        public void EnvBytes(int type, byte[] newValue, byte[] oldValue)
+        {
+            Token(0xE3, w => { w.Byte(type); w.Byte(newValue.Length); w.Bytes(newValue); w.Byte(oldValue.Length); w.Bytes(oldValue); });
+        }
+
+        public void LoginAck(string progName)
+        {
+            Token(0xAD, w =>
+            {
+                w.Byte(1);                                   // SQL interface
+                w.Bytes(new byte[] { 0x74, 0x00, 0x00, 0x04 }); // TDS 7.4, network byte order
+                w.BVarChar(progName);
+                w.Bytes(new byte[] { 15, 0, 0x07, 0xD0 });   // 15.0.2000
+            });
+        }
+
+        public void ReturnStatus(int value) { Byte(0x79); Int(value); }
+
+        // ---- result sets ----
+
+        /// <summary>COLMETADATA; returns per column whether values go as PLP (max types).</summary>
+        public bool[] ColMetadata(List<Column> columns, List<object[]> rows)
+        {
+            Byte(0x81);
+            UShort(columns.Count);
+            var plp = new bool[columns.Count];
+            for (int i = 0; i < columns.Count; i++)
+            {
+                Column c = columns[i];
+                Int(0);          // user type
+                UShort(0x0009);  // nullable, updatability unknown
+                switch (c.Type)
+                {
+                    case SqlType.Int: Byte(0x26); Byte(4); break;
+                    case SqlType.BigInt: Byte(0x26); Byte(8); break;
+                    case SqlType.SmallInt: Byte(0x26); Byte(2); break;
+                    case SqlType.TinyInt: Byte(0x26); Byte(1); break;
+                    case SqlType.Bit: Byte(0x68); Byte(1); break;
+                    case SqlType.Decimal:
+                        byte p = (byte)Math.Clamp((int)c.Precision, 1, 38), s = (byte)Math.Min(c.Scale, p);
+                        Byte(0x6A); Byte(DecimalLength(p) + 1); Byte(p); Byte(s);
+                        break;
+                    case SqlType.Money: Byte(0x6E); Byte(8); break;
+                    case SqlType.Float: Byte(0x6D); Byte(8); break;
+                    case SqlType.Real: Byte(0x6D); Byte(4); break;
+                    case SqlType.DateTime: Byte(0x6F); Byte(8); break;
+                    case SqlType.UniqueIdentifier: Byte(0x24); Byte(16); break;
+                    default:
+                        bool unicode = c.Type == SqlType.NVarChar || c.Type == SqlType.NText;
+                        int max = unicode ? c.Length * 2 : c.Length;
+                        bool isMax = c.Type == SqlType.NText || c.Type == SqlType.Text || c.Length <= 0 || max > 8000;
+                        if (!isMax)
+                            foreach (object[] row in rows)
+                                if (row[i] != null && !(row[i] is DBNull) && Encode(unicode, row[i]).Length > max)
+                                    isMax = true;
+                        plp[i] = isMax;
+                        Byte(unicode ? 0xE7 : 0xA7);
+                        UShort(isMax ? 0xFFFF : max);
+                        Bytes(Collation);
+                        break;
+                }
+                BVarChar(c.Name ?? "");
+            }
+            return plp;
+        }
+
+        public void Row(List<Column> columns, bool[] plp, object[] row)
+        {
+            Byte(0xD1);
+            for (int i = 0; i < columns.Count; i++)
+                Value(columns[i], plp[i], i < row.Length ? row[i] : null);
+        }
+
+        void Value(Column c, bool plp, object v)
+        {
+            bool isNull = v == null || v is DBNull;
+            var inv = System.Globalization.CultureInfo.InvariantCulture;
+            switch (c.Type)
+            {
+                case SqlType.Int: if (isNull) Byte(0); else { Byte(4); Int(Convert.ToInt32(v, inv)); } return;
+                case SqlType.BigInt: if (isNull) Byte(0); else { Byte(8); Long(Convert.ToInt64(v, inv)); } return;
+                case SqlType.SmallInt: if (isNull) Byte(0); else { Byte(2); UShort(Convert.ToInt16(v, inv)); } return;
+                case SqlType.TinyInt: if (isNull) Byte(0); else { Byte(1); Byte(Convert.ToByte(v, inv)); } return;
+                case SqlType.Bit: if (isNull) Byte(0); else { Byte(1); Byte(Convert.ToBoolean(v, inv) ? 1 : 0); } return;
+                case SqlType.Float: if (isNull) Byte(0); else { Byte(8); Long(BitConverter.DoubleToInt64Bits(Convert.ToDouble(v, inv))); } return;
+                case SqlType.Real: if (isNull) Byte(0); else { Byte(4); Int(BitConverter.SingleToInt32Bits(Convert.ToSingle(v, inv))); } return;
+                case SqlType.Money:
+                    if (isNull) { Byte(0); return; }
+                    long m = (long)Math.Round(Convert.ToDecimal(v, inv) * 10000m);
+                    Byte(8); Int((int)(m >> 32)); Int((int)m);
+                    return;
+                case SqlType.DateTime:
+                    if (isNull) { Byte(0); return; }
+                    DateTime d = Convert.ToDateTime(v, inv);
+                    int days = (int)Math.Floor((d.Date - new DateTime(1900, 1, 1)).TotalDays);
+                    long ticks = (long)Math.Round(d.TimeOfDay.Ticks / (TimeSpan.TicksPerSecond / 300.0));
+                    if (ticks >= 300L * 86400) { days++; ticks = 0; }
+                    Byte(8); Int(days); Int((int)ticks);
+                    return;
+                case SqlType.UniqueIdentifier:
+                    if (isNull) { Byte(0); return; }
+                    Byte(16); Bytes(v is Guid g ? g.ToByteArray() : Guid.Parse(Convert.ToString(v, inv)).ToByteArray());
+                    return;
+                case SqlType.Decimal:
+                    if (isNull) { Byte(0); return; }
+                    byte p = (byte)Math.Clamp((int)c.Precision, 1, 38), s = (byte)Math.Min(c.Scale, p);
+                    decimal dv = Math.Round(Convert.ToDecimal(v, inv), s, MidpointRounding.AwayFromZero);
+                    int[] bits = decimal.GetBits(dv);
+                    var mant = new BigInteger(new byte[] {
+                        (byte)bits[0], (byte)(bits[0] >> 8), (byte)(bits[0] >> 16), (byte)(bits[0] >> 24),
+                        (byte)bits[1], (byte)(bits[1] >> 8), (byte)(bits[1] >> 16), (byte)(bits[1] >> 24),
+                        (byte)bits[2], (byte)(bits[2] >> 8), (byte)(bits[2] >> 16), (byte)(bits[2] >> 24), 0 });
+                    mant *= BigInteger.Pow(10, s - ((bits[3] >> 16) & 0xFF));
+                    int len = DecimalLength(p);
+                    byte[] mb = mant.ToByteArray();
+                    if (mb.Length > len && !(mb.Length == len + 1 && mb[len] == 0))
+                        throw new OverflowException("Arithmetic overflow error converting numeric to data type numeric.");
+                    Byte(len + 1); Byte(dv < 0 ? 0 : 1);
+                    for (int i = 0; i < len; i++) Byte(i < mb.Length ? mb[i] : 0);
+                    return;
+                default:
+                    bool unicode = c.Type == SqlType.NVarChar || c.Type == SqlType.NText;
+                    if (plp)
+                    {
+                        if (isNull) { Long(-1); return; }
+                        byte[] b = Encode(unicode, v);
+                        Long(b.Length);
+                        if (b.Length > 0) { Int(b.Length); Bytes(b); }
+                        Int(0);
+                    }
+                    else if (isNull) UShort(0xFFFF);
+                    else { byte[] b = Encode(unicode, v); UShort(b.Length); Bytes(b); }
+                    return;
+            }
+        }
+
+        static int DecimalLength(int precision) { return precision <= 9 ? 4 : precision <= 19 ? 8 : precision <= 28 ? 12 : 16; }
+
+        static byte[] Encode(bool unicode, object v)
+        {
+            string s = v is DateTime dt ? dt.ToString("yyyy-MM-dd HH:mm:ss.fff") : Convert.ToString(v, System.Globalization.CultureInfo.InvariantCulture);
+            return unicode ? Encoding.Unicode.GetBytes(s) : Ansi.GetBytes(s);
+        }
+    }
+
+    /// <summary>Reader of request payloads (little-endian), with TYPE_INFO/value decoding for RPC parameters.</summary>
+    public sealed class TdsReader
+    {
+        readonly byte[] _d;
+        public int Pos;
+
+        public TdsReader(byte[] data, int pos) { _d = data; Pos = pos; }
+
+        public bool AtEnd { get { return Pos >= _d.Length; } }
+        public byte Peek() { return _d[Pos]; }
+        public byte Byte() { return _d[Pos++]; }
+        public ushort UShort() { ushort v = BitConverter.ToUInt16(_d, Pos); Pos += 2; return v; }
+        public int Int() { int v = BitConverter.ToInt32(_d, Pos); Pos += 4; return v; }
+        public long Long() { long v = BitConverter.ToInt64(_d, Pos); Pos += 8; return v; }
+        public byte[] Bytes(int n) { var b = new byte[n]; Array.Copy(_d, Pos, b, 0, n); Pos += n; return b; }
+        public string Unicode(int chars) { string s = Encoding.Unicode.GetString(_d, Pos, chars * 2); Pos += chars * 2; return s; }
+        public string BVarChar() { return Unicode(Byte()); }
+
+        /// <summary>ALL_HEADERS: skips them, returning the transaction descriptor (0 when absent).</summary>
+        public long AllHeaders()
+        {
+            int start = Pos, total = Int();
+            long descriptor = 0;
+            while (Pos < start + total)
+            {
+                int at = Pos, len = Int(), type = UShort();
+                if (type == 2) descriptor = Long();
+                Pos = at + len;
+            }
+            Pos = start + total;
+            return descriptor;
+        }
+
+        /// <summary>One RPC parameter: name, status, TYPE_INFO and value.</summary>
+        public Parameter Parameter()
+        {
+            var p = new Parameter { Name = BVarChar() };
+            Byte(); // status flags
+            byte type = Byte();
+            object v = DBNull.Value;
+            int len;
+            switch (type)
+            {
+                case 0x26: // INTN
+                    int max = Byte(); len = Byte();
+                    p.Type = max == 8 ? SqlType.BigInt : max == 2 ? SqlType.SmallInt : max == 1 ? SqlType.TinyInt : SqlType.Int;
+                    if (len == 1) v = (int)Byte(); else if (len == 2) v = (int)(short)UShort(); else if (len == 4) v = Int(); else if (len == 8) v = Long();
+                    break;
+                case 0x30: p.Type = SqlType.TinyInt; v = (int)Byte(); break;
+                case 0x34: p.Type = SqlType.SmallInt; v = (int)(short)UShort(); break;
+                case 0x38: p.Type = SqlType.Int; v = Int(); break;
+                case 0x7F: p.Type = SqlType.BigInt; v = Long(); break;
+                case 0x32: p.Type = SqlType.Bit; v = Byte() != 0; break;
+                case 0x68: // BITN
+                    Byte(); p.Type = SqlType.Bit;
+                    if (Byte() == 1) v = Byte() != 0;
+                    break;
+                case 0x6A: case 0x6C: // DECIMALN / NUMERICN
+                {
+                    Byte(); Byte(); p.Type = SqlType.Decimal;
+                    int scale = Byte(); len = Byte();
+                    if (len == 0) break;
+                    bool positive = Byte() == 1;
+                    var mag = new BigInteger(Bytes(len - 1), isUnsigned: true);
+                    for (; scale > 0 && (scale > 28 || mag.GetByteCount(true) > 12); scale--) mag /= 10;
+                    if (mag.GetByteCount(true) > 12) throw new OverflowException("Numeric parameter out of range.");
+                    byte[] mb = new byte[12];
+                    mag.ToByteArray(isUnsigned: true).CopyTo(mb, 0);
+                    v = new decimal(BitConverter.ToInt32(mb, 0), BitConverter.ToInt32(mb, 4), BitConverter.ToInt32(mb, 8), !positive, (byte)scale);
+                    break;
+                }
+                case 0x6E: Byte(); p.Type = SqlType.Money; v = Money(Byte()); break;
+                case 0x3C: p.Type = SqlType.Money; v = Money(8); break;
+                case 0x7A: p.Type = SqlType.Money; v = Money(4); break;
+                case 0x6D: Byte(); len = Byte(); p.Type = len == 4 ? SqlType.Real : SqlType.Float; v = Float(len); break;
+                case 0x3B: p.Type = SqlType.Real; v = Float(4); break;
+                case 0x3E: p.Type = SqlType.Float; v = Float(8); break;
+                case 0x6F: Byte(); p.Type = SqlType.DateTime; v = DateTimeValue(Byte()); break;
+                case 0x3D: p.Type = SqlType.DateTime; v = DateTimeValue(8); break;
+                case 0x3A: p.Type = SqlType.DateTime; v = DateTimeValue(4); break;
+                case 0x28: // DATE
+                    p.Type = SqlType.DateTime;
+                    if (Byte() == 3) v = Date();
+                    break;
+                case 0x2A: // DATETIME2
+                {
+                    int scale = Byte(); len = Byte(); p.Type = SqlType.DateTime;
+                    if (len == 0) break;
+                    long t = 0;
+                    for (int i = 0; i < len - 3; i++) t |= (long)Byte() << (8 * i);
+                    for (int i = scale; i < 7; i++) t *= 10;
+                    v = Date().AddTicks(t);
+                    break;
+                }
+                case 0x24: // GUID
+                    Byte(); p.Type = SqlType.UniqueIdentifier;
+                    if (Byte() == 16) v = new Guid(Bytes(16));
+                    break;
+                case 0xE7: case 0xEF: case 0xA7: case 0xAF: // NVARCHAR, NCHAR, BIGVARCHR, BIGCHAR
+                {
+                    bool unicode = type == 0xE7 || type == 0xEF;
+                    int maxLen = UShort();
+                    Encoding enc = CollationEncoding(Bytes(5));
+                    p.Type = unicode ? SqlType.NVarChar : SqlType.VarChar;
+                    byte[] b;
+                    if (maxLen == 0xFFFF) b = Plp();
+                    else { len = UShort(); b = len == 0xFFFF ? null : Bytes(len); }
+                    if (b != null) v = unicode ? Encoding.Unicode.GetString(b) : enc.GetString(b);
+                    break;
+                }
+                case 0x63: case 0x23: // NTEXT, TEXT
+                {
+                    Int();
+                    Encoding enc = CollationEncoding(Bytes(5));
+                    p.Type = type == 0x63 ? SqlType.NText : SqlType.Text;
+                    len = Int();
+                    if (len != -1) { byte[] b = Bytes(len); v = type == 0x63 ? Encoding.Unicode.GetString(b) : enc.GetString(b); }
+                    break;
+                }
+                default:
+                    throw new NotSupportedException("Parameter type 0x" + type.ToString("X2") + " is not supported.");
+            }
+            p.Value = v;
+            return p;
+        }
+
+        object Money(int len)
+        {
+            if (len == 4) return Int() / 10000m;
+            if (len != 8) return DBNull.Value;
+            long hi = Int(); uint lo = (uint)Int();
+            return ((hi << 32) | lo) / 10000m;
+        }
+
+        object Float(int len)
+        {
+            if (len == 4) return (double)BitConverter.Int32BitsToSingle(Int());
+            if (len == 8) return BitConverter.Int64BitsToDouble(Long());
+            return DBNull.Value;
+        }
+
+        object DateTimeValue(int len)
+        {
+            var baseDate = new DateTime(1900, 1, 1);
+            if (len == 4) { int days = UShort(); return baseDate.AddDays(days).AddMinutes(UShort()); }
+            if (len != 8) return DBNull.Value;
+            int d = Int(); uint t = (uint)Int();
+            return baseDate.AddDays(d).AddTicks((long)Math.Round(t * (TimeSpan.TicksPerSecond / 300.0)));
+        }
+
+        DateTime Date()
+        {
+            int days = Byte() | Byte() << 8 | Byte() << 16;
+            return new DateTime(1, 1, 1).AddDays(days);
+        }
+
+        byte[] Plp()
+        {
+            long total = Long();
+            if (total == -1) return null;
+            var ms = new MemoryStream();
+            for (int n = Int(); n != 0; n = Int()) ms.Write(Bytes(n), 0, n);
+            return ms.ToArray();
+        }
+
+        static Encoding CollationEncoding(byte[] collation)
+        {
+            int lcid = collation[0] | collation[1] << 8 | (collation[2] & 0x0F) << 16;
+            return lcid == 0x0409 ? Encoding.GetEncoding(1252) : TdsWriter.Ansi;
+        }
+    }
+}
