@@ -297,8 +297,8 @@ namespace Kingdee.K3.DataAccess
                     vDictMoreBill.Clear();
                     for (int i = vIntSeqNo; i <= (vIntSeqNo + vResult - 1); i++)
                     {
-                        vDictMoreBill[i - vIntSeqNo + 1] = vSbCode.Replace
-                            ("$$$", vRc.Replace(StringLib.Space(i.ToString().Length, "0"), i.ToString()));
+                        vDictMoreBill[i - vIntSeqNo + 1] = vSbCode.ToString().Replace
+                            ("$$$", StringLib.Space(vRc.Length + vIntSeqNo.ToString().Length - i.ToString().Length, "0") + i.ToString());
                     }
 
                     if (Convert.ToBoolean(vDict.GetValue("AutoUpdateCurNo", false)))

@@ -190,8 +190,8 @@ namespace Kingdee.K3.DataAccess
 				}
 				else
 				{
-					dateStartDate=(System.DateTime)dt.Rows[0]["FStartDate"];
-					dateEndDate=(System.DateTime)dt.Rows[0]["FEndDate"];
+					dateStartDate=((System.DateTime)dt.Rows[0]["FStartDate"]).AddYears(iYear-iBaseYear);
+					dateEndDate=((System.DateTime)dt.Rows[0]["FEndDate"]).AddYears(iYear-iBaseYear);
 					return ;
 				}
 			}
