@@ -215,7 +215,10 @@ IF  NOT EXISTS (SELECT   O.NAME AS HR_ATS_OriginalityCard,C.NAME AS FHostName
         /// </summary>
         MO100001,
         MO100002,//移动配货
-        MO100003//PDA出入库
+        MO100003,//PDA出入库
+        PDA,
+        PDAMobile,
+        Stock
     }
 
 }

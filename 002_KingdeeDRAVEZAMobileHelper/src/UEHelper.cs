@@ -185,11 +185,11 @@ namespace Kingdee.DRAVEZA.Mobile.Helper
                 if (Environment.Is64BitOperatingSystem)
                 {
                     //kee 64位路径
-                    key = string.Format(@"{0}Kingdee\KDPRODUCT\KEE", @"WOW6432Node\");
+                    key = string.Format(C_UEVERKEY, @"WOW6432Node\");
                 }
                 else//32位操作系统
                 {
-                    key = string.Format(@"{0}Kingdee\KDPRODUCT\KEE", @"");
+                    key = string.Format(C_UEVERKEY, @"");
                 }
                 // The key is opened with write access, although only the Version value is read
                 // from it.
@@ -375,9 +375,9 @@ namespace Kingdee.DRAVEZA.Mobile.Helper
             foreach (KeyValuePair<string, string> nameValue in text)
             {
                 // The catalog is replaced with the control database: AcctCtl_KEE from version
-                // 3.0.0, AcctCtlUE before that. The key must equal "Initial Catalog" exactly, case
-                // included. Other pairs keep their values and their order.
-                if (nameValue.Key == "Initial Catalog")
+                // 3.0.0, AcctCtlUE before that. The key is matched ignoring case, as connection
+                // strings take it. Other pairs keep their values and their order.
+                if (nameValue.Key.Equals("Initial Catalog", StringComparison.OrdinalIgnoreCase))
                 {
                     string cataLog = string.Empty;
                     if (IsNewV3UE)
