@@ -2,16 +2,17 @@
 # Builds everything, lays out the folders the code expects (.run/root/bin/PDAServer.exe, .run/root/ini,
 # the site in .run/root/site), starts the stand-ins in stubs/ and serves PDAService.asmx on
 # http://127.0.0.1:${PDA_HTTP_PORT:-8088} through mono-fastcgi-server4 and nginx. Stop with scripts/stop.sh.
+# PDA_RUN (the run folder) and the PDA_*_PORT variables let several instances run side by side.
 set -euo pipefail
 cd "$(dirname "$0")/.."
-REPO=$PWD RUN=$PWD/.run
+RUN=${PDA_RUN:-$PWD/.run}
 ROOT=$RUN/root SITE=$RUN/root/site
-HTTP_PORT=${PDA_HTTP_PORT:-8088} SQL_PORT=${PDA_SQL_PORT:-14330} GUANYI_PORT=${PDA_GUANYI_PORT:-8089}
+HTTP_PORT=${PDA_HTTP_PORT:-8088} SQL_PORT=${PDA_SQL_PORT:-14330} GUANYI_PORT=${PDA_GUANYI_PORT:-8089} FCGI_PORT=${PDA_FCGI_PORT:-9000}
 export MONO_IOMAP=all PDA_SQL_PORT=$SQL_PORT
 
 bash scripts/stop.sh
 bash scripts/registry.sh
-dotnet build PDA.slnx -nologo -v q -clp:ErrorsOnly
+[ -n "${PDA_NO_BUILD:-}" ] || dotnet build PDA.slnx -nologo -v q -clp:ErrorsOnly
 mkdir -p "$ROOT/bin" "$ROOT/ini" "$SITE/bin" "$RUN/log" "$RUN/nginx-tmp"
 cp 004_PDAServer/bin/Debug/net48/PDAServer.exe "$ROOT/bin/"
 cp 005_PDAWebService/bin/Debug/net48/*.dll 005_PDAWebService/bin/Debug/net48/*.exe "$SITE/bin/"
@@ -24,7 +25,7 @@ start() { # name, command...: runs in the background, logs to .run/log/name.log,
 }
 
 if [ -f stubs/SqlServer/bin/Debug/net10.0/SqlServerStandIn.dll ]; then
-  start sqlserver dotnet stubs/SqlServer/bin/Debug/net10.0/SqlServerStandIn.dll --reset --port "$SQL_PORT"
+  start sqlserver dotnet stubs/SqlServer/bin/Debug/net10.0/SqlServerStandIn.dll --reset --port "$SQL_PORT" --data-dir "$RUN/sqlserver"
   wait_port "$SQL_PORT"
 fi
 if [ -f stubs/Guanyi/bin/Debug/net10.0/GuanyiStandIn.dll ]; then
@@ -35,8 +36,8 @@ fi
 
 if [ -f "$SITE/bin/PDAWebService.dll" ] && [ -f "$SITE/PDAService.asmx" ]; then
   start fastcgi env http_proxy="http://127.0.0.1:$GUANYI_PORT" PDA_OUTBOX="$RUN/outbox" \
-    fastcgi-mono-server4 /applications=/:"$SITE/" /socket=tcp:127.0.0.1:9000
-  sed -e "s#@RUN@#$RUN#g" -e "s#@SITE@#$SITE#g" -e "s#@PORT@#$HTTP_PORT#g" scripts/nginx.conf >"$RUN/nginx.conf"
+    fastcgi-mono-server4 /applications=/:"$SITE/" /socket=tcp:127.0.0.1:$FCGI_PORT
+  sed -e "s#@RUN@#$RUN#g" -e "s#@SITE@#$SITE#g" -e "s#@PORT@#$HTTP_PORT#g" -e "s#@FCGI@#$FCGI_PORT#g" scripts/nginx.conf >"$RUN/nginx.conf"
   nginx -c "$RUN/nginx.conf"
   wait_port "$HTTP_PORT"
   # the first request compiles the site; wait for it

@@ -1,7 +1,7 @@
 #!/usr/bin/env bash
 # Stops what scripts/start.sh started.
 cd "$(dirname "$0")/.."
-RUN=$PWD/.run
+RUN=${PDA_RUN:-$PWD/.run}
 [ -f "$RUN/nginx.pid" ] && nginx -c "$RUN/nginx.conf" -s stop 2>/dev/null
 for f in "$RUN"/*.pid; do
   [ -f "$f" ] || continue

@@ -1,18 +1,21 @@
 #!/usr/bin/env bash
-# Builds all, starts the stand-ins and the service (scripts/start.sh), runs every test under Mono,
-# stops them again, and ends with a line "N passed, N failed".
+# Builds all, starts the stand-ins and the service (scripts/start.sh), runs the tests under Mono
+# (extra arguments go to the xunit runner, e.g. -class Tests.ServiceTests), stops them again, and
+# ends with a line "N passed, N failed". PDA_RUN and the PDA_*_PORT variables as in start.sh.
 set -uo pipefail
 cd "$(dirname "$0")/.."
+RUN=${PDA_RUN:-$PWD/.run}
 bash scripts/start.sh || exit 1
-BIN=tests/bin/Debug/net48
-# the tests' own settings, as PDAServer writes them (DBConfig beside the test assembly's folder)
-(cd $BIN && MONO_IOMAP=all mono PDAServer.exe "127.0.0.1,${PDA_SQL_PORT:-14330}" sa 'PdaSa#2026' >/dev/null)
-MONO_IOMAP=all mono ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net472/xunit.console.exe $BIN/Tests.dll -xml .run/tests.xml
+# the test assembly runs from the run folder, with the settings PDAServer writes beside it
+rm -rf "$RUN/tests" && mkdir -p "$RUN/tests" && cp -r tests/bin/Debug/net48 "$RUN/tests/"
+(cd "$RUN/tests/net48" && MONO_IOMAP=all mono PDAServer.exe "127.0.0.1,${PDA_SQL_PORT:-14330}" sa 'PdaSa#2026' >/dev/null)
+PDA_URL=http://127.0.0.1:${PDA_HTTP_PORT:-8088}/PDAService.asmx PDA_OUTBOX=$RUN/outbox MONO_IOMAP=all \
+  mono ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net472/xunit.console.exe "$RUN/tests/net48/Tests.dll" -xml "$RUN/tests.xml" "$@"
 rc=$?
 bash scripts/stop.sh
-python3 - <<'PY'
-import xml.etree.ElementTree as E
-a = E.parse('.run/tests.xml').getroot().find('assembly')
+python3 - "$RUN/tests.xml" <<'PY'
+import sys, xml.etree.ElementTree as E
+a = E.parse(sys.argv[1]).getroot().find('assembly')
 print(f"{int(a.get('passed'))} passed, {int(a.get('failed')) + int(a.get('errors', 0))} failed, {a.get('skipped')} skipped")
 PY
 exit $rc

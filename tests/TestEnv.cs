@@ -12,7 +12,7 @@ namespace Tests
     /// <summary>Where the tests find what scripts/start.sh started.</summary>
     public static class TestEnv
     {
-        public const string Server = "127.0.0.1,14330";
+        public static readonly string Server = "127.0.0.1," + (Environment.GetEnvironmentVariable("PDA_SQL_PORT") ?? "14330");
         public const string User = "sa";
         public const string Password = "PdaSa#2026";
         public static readonly string Url = Environment.GetEnvironmentVariable("PDA_URL") ?? "http://127.0.0.1:8088/PDAService.asmx";
