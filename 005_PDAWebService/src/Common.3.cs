@@ -1,4 +1,4 @@
-using LitJSON;
+using LitJson;
 using PDAWebService.model;
 using System;
 using System.Collections.Generic;
@@ -462,5 +462,22 @@ namespace PDAWebService
             return list;
         }
         #endregion
+
+        /// <summary>
+        /// Key of Encrypt for the data sent to the PDA
+        /// </summary>
+        public const string key = "PDA@Data";
+
+        /// <summary>
+        /// DES (CBC, the key as IV) of the UTF-8 text, as Base64
+        /// </summary>
+        public static string Encrypt(string value, string key)
+        {
+            using (DES des = DES.Create())
+            {
+                byte[] k = System.Text.Encoding.ASCII.GetBytes(key), data = System.Text.Encoding.UTF8.GetBytes(value ?? "");
+                return Convert.ToBase64String(des.CreateEncryptor(k, k).TransformFinalBlock(data, 0, data.Length));
+            }
+        }
     }
 }

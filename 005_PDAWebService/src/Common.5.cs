@@ -4,6 +4,8 @@ using PDAWebService.model;
 using System.Data;
 using PDAWebService.util;
 
+namespace PDAWebService.util { }
+
 namespace PDAWebService
 {
     public partial class Common

@@ -798,6 +798,15 @@ namespace PDAWebService
             return JsonMapper.ToJson(has1);
         }
 
+        /// <summary>
+        /// Any other data (lists of the other models, a bool) in the same reply shape
+        /// </summary>
+        public static string Merge(object data, string errmsg, string method)
+        {
+            Hashtable has2 = new Hashtable { { "Result", "200" }, { "ErrMsg", errmsg }, { "AccountDB", "" }, { "TotalPage", "5" }, { "CurrentPage", "1" }, { "ItemsOfPage", "10" }, { "Data", data } };
+            return JsonMapper.ToJson(new Hashtable { { "Method", method }, { "Result", 200 }, { "ErrMsg", errmsg }, { "DataJson", has2 } });
+        }
+
         #endregion
 
     }

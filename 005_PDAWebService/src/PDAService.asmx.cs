@@ -100,7 +100,7 @@ namespace PDAWebService
             try
             {
                 List<AcctEntity> accEntityList = new List<AcctEntity>();
-                accEntityList = Common.GetAccStr(UEHelper.GetAcctsDataTable(ref errMsg));
+                accEntityList = Common.GetAccStr(UEHelper.GetAcctsDataTable(out errMsg));
                 msg = Common.Merge(accEntityList, errMsg, method);
                 return msg;
             }
@@ -1031,7 +1031,7 @@ namespace PDAWebService
                 c.FUserID = json["UserID"].ToString();
             }
 
-            notifyMsg = SCLLDOperatorDal.SCLL_Delivery(listCondition, ref errMsg);
+            notifyMsg = SCLLDOperatorDal.SCLL_Delivery(listCondition, out errMsg);
             notifyMsg.Msg = Common.Encrypt(notifyMsg.Msg, Common.key);
             msg = Common.Merge(notifyMsg, errMsg, method);
             return msg;
@@ -1251,7 +1251,7 @@ namespace PDAWebService
                 c.FUserID = json["UserID"].ToString();
             }
 
-            notifyMsg = WWJGOutStockOperatorDal.WWJG_Delivery(listCondition, ref errMsg);
+            notifyMsg = WWJGOutStockOperatorDal.WWJG_Delivery(listCondition, out errMsg);
             notifyMsg.Msg = Common.Encrypt(notifyMsg.Msg, Common.key);
             msg = Common.Merge(notifyMsg, errMsg, method);
             return msg;
@@ -1447,7 +1447,7 @@ namespace PDAWebService
                 c.FUserID = json["UserID"].ToString();
             }
 
-            notifyMsg = OthersOutStockOperatorDal.Others_Delivery(listCondition, ref errMsg);
+            notifyMsg = OthersOutStockOperatorDal.Others_Delivery(listCondition, out errMsg);
             notifyMsg.Msg = Common.Encrypt(notifyMsg.Msg, Common.key);
             msg = Common.Merge(notifyMsg, errMsg, method);
             return msg;
@@ -1616,7 +1616,7 @@ namespace PDAWebService
                 c.FUserID = json["UserID"].ToString();
             }
 
-            notifyMsg = DiaoBoDanOperatorDal.DiaoBoDan(listCondition, ref errMsg);
+            notifyMsg = DiaoBoDanOperatorDal.DiaoBoDan(listCondition, out errMsg);
             notifyMsg.Msg = Common.Encrypt(notifyMsg.Msg, Common.key);
             msg = Common.Merge(notifyMsg, errMsg, method);
             return msg;
@@ -1743,7 +1743,7 @@ namespace PDAWebService
                     c.FUserID = json["UserID"].ToString();
                 }
 
-                bool flag = CheckGoods.SubmitCheckGoods(listCondition, ref errMsg);
+                bool flag = CheckGoods.SubmitCheckGoods(listCondition, out errMsg);
 
                 //加密错误信息
                 msg = Common.Merge(flag, Common.Encrypt(errMsg, Common.key), method);

@@ -23,7 +23,7 @@ INSERT INTO ICBillNo (FBillID, FCurNo) VALUES (1, 0), (2, 0), (5, 0), (10, 0), (
 
 CREATE TABLE ICTemplate (FID int, FCtlType int, FFieldName varchar(50))
 INSERT INTO ICTemplate (FID, FCtlType, FFieldName) VALUES (1, 4, 'FBillNo')
-CREATE TABLE ICTransactionType (FID int PRIMARY KEY, FHeadTable varchar(50), FTemplateID int)
+CREATE TABLE ICTransactionType (FID int PRIMARY KEY, FHeadTable varchar(50), FTemplateID int, FName nvarchar(80))
 INSERT INTO ICTransactionType (FID, FHeadTable, FTemplateID) VALUES
 (1, 'ICStockBill', 1), (2, 'ICStockBill', 1), (5, 'ICStockBill', 1), (10, 'ICStockBill', 1), (21, 'ICStockBill', 1),
 (24, 'ICStockBill', 1), (28, 'ICStockBill', 1), (29, 'ICStockBill', 1), (41, 'ICStockBill', 1)

@@ -1,0 +1,287 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Data.SqlClient;
+using System.Globalization;
+using System.Linq;
+using System.Text;
+using Kingdee.K3;
+using Kingdee.DRAVEZA.Mobile.Helper;
+using Kingdee.DRAVEZA.PDA.StockService.DataDal.Common;
+using Kingdee.DRAVEZA.PDA.StockService.DataDal.ConditionJSonEntity;
+
+namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
+{
+    /// <summary>
+    /// 采购入库(外购入库单)
+    /// </summary>
+    public partial class StockOperatorDal
+    {
+        #region 源单
+        /// <summary>
+        /// 源单类型：采购订单、收料通知单
+        /// </summary>
+        public static DataTable Search_FSourTranType()
+        {
+            return Query(SqlRemark.Stock_PurchaseSourTranType_Sql);
+        }
+
+        /// <summary>
+        /// 未入库完的采购订单号
+        /// </summary>
+        public static DataTable SearchPOOrder()
+        {
+            return Query(SqlRemark.Stock_POOrderNo_Sql);
+        }
+
+        /// <summary>
+        /// 采购订单明细(未入库部分)
+        /// </summary>
+        public static DataTable InitPOOrderInfoByID(Condition condition)
+        {
+            return Query(SqlRemark.Stock_POOrder_Sql, P("@FBillNo", condition.FBillNo ?? ""));
+        }
+
+        /// <summary>
+        /// 未入库完的收料通知单号
+        /// </summary>
+        public static DataTable Search_POInstock_No()
+        {
+            return Query(SqlRemark.Stock_POInstockNo_Sql);
+        }
+
+        /// <summary>
+        /// 收料通知单明细(未入库部分)
+        /// </summary>
+        public static DataTable Search_POInstock(Condition condition)
+        {
+            return Query(SqlRemark.Stock_POInstock_Sql, P("@FBillNo", condition.FBillNo ?? ""));
+        }
+        #endregion
+
+        private static decimal GetSecQty(string itemid, string unitid, string qty)
+        {
+            decimal result = 0;
+            DataTable data = QueryToDataTable(string.Format(SqlRemark.GetSecQty, SqlNumber(itemid), SqlNumber(qty), SqlNumber(unitid)));
+            if (data != null && data.Rows.Count > 0)
+            {
+                result = Convert.ToDecimal(data.Rows[0][0]);
+            }
+            return result;
+        }
+
+        #region 采购入库提交
+        /// <summary>
+        /// 采购入库：保存外购入库单(表头、分录、序列号)，回写源单入库数量，保存时更新库存的系统更新即时库存，一个事务完成
+        /// </summary>
+        public static NotifyMsg Purchase_Receipt(List<Condition> con)
+        {
+            NotifyMsg result = new NotifyMsg();
+            if (con == null || con.Count == 0)
+            {
+                result.Msg = "没有需要入库的分录!";
+                result.IsSucess = false;
+                return result;
+            }
+            string UserID = con[0].FUserID;
+            if (string.IsNullOrEmpty(UserID))
+            {
+                result.Msg = "用户ID未找到";
+                result.IsSucess = false;
+                return result;
+            }
+
+            string FInterID = QueryToDataTable(SqlRemark.FNewInterID).Rows[0][0].ToString();
+            string SourInterID = string.Empty;
+            string SourTranType = string.Empty;
+            double SumQty = 0.0;
+            double SumQty2 = 0.0;
+
+            StringBuilder sbSQL = new StringBuilder();
+            string checkMsg;
+            try
+            {
+                sbSQL.Append(SqlRemark.Insert_SerialNO_Temp_Sql + "\r\n");
+                for (int i = 0; i < con.Count; i++)
+                {
+                    string FDCSPID = con[i].FDCSPID == null ? "0" : SqlNumber(con[i].FDCSPID);
+                    string FKFPeriod = con[i].FKFPeriod == null ? "0" : SqlNumber(con[i].FKFPeriod);
+                    string FAuxPropID = con[i].FAuxPropID == null ? "0" : SqlNumber(con[i].FAuxPropID);
+                    string FBarcode = con[i].FBarcode == null ? "" : SqlText(con[i].FBarcode);
+                    string FItemID = SqlNumber(con[i].FItemID);
+                    string FQty = SqlNumber(con[i].FQty);
+                    string FDCStockID = SqlNumber(con[i].FDCStockID);
+                    string FUnitID = SqlNumber(con[i].FUnitID);
+                    string FBatchNo = SqlText(con[i].FBatchNo);
+                    string FKFDate = SqlText(con[i].FKFDate);
+                    string FPeriodDate = SqlText(con[i].FPeriodDate);
+                    if (!CheckStockPlaceIsOK(con[i], out checkMsg, true, false))
+                    {
+                        result.IsSucess = false;
+                        result.Msg = checkMsg;
+                        return result;
+                    }
+
+                    string FAuxPrice = con[i].FAuxPrice == null ? "0" : SqlNumber(con[i].FAuxPrice);
+                    string FPrice = con[i].FPrice == null ? "0" : SqlNumber(con[i].FPrice);
+                    string FAuxTaxPrice = con[i].FAuxTaxPrice == null ? "0" : SqlNumber(con[i].FAuxTaxPrice);
+                    string FTaxRate = "";
+                    string FNote = con[i].FNote == null ? "" : SqlText(con[i].FNote);
+                    string[] serialNumbers = string.IsNullOrEmpty(con[i].FPDASN) ? new string[0] : con[i].FPDASN.Split('|').Where(sn => sn.Length > 0).ToArray();
+                    foreach (string sn in serialNumbers)
+                    {
+                        DataTable queryData = Search_ItemSerial(con[i].FItemID, sn);
+                        if (queryData.Rows.Count > 0)
+                        {
+                            result.Msg = string.Format("{0}物料的序列号{1}已经在库。", queryData.Rows[0]["FNumber"], queryData.Rows[0]["FSerialNum"]);
+                            result.IsSucess = false;
+                            return result;
+                        }
+                    }
+
+                    if (!string.IsNullOrEmpty(con[i].FSourBillNo) && !string.IsNullOrEmpty(con[i].FSourTranTypeID))
+                    {
+                        DataTable orderInfo;
+                        if (con[i].FSourTranTypeID == "71")
+                        {
+                            orderInfo = Query(SqlRemark.Stock_POOrder_Sql, P("@FBillNo", ""));
+                        }
+                        else if (con[i].FSourTranTypeID == "72")
+                        {
+                            orderInfo = Query(SqlRemark.Stock_POInstock_Sql, P("@FBillNo", ""));
+                        }
+                        else
+                        {
+                            result.Msg = "原单信息有误!";
+                            result.IsSucess = false;
+                            return result;
+                        }
+                        string sourBillNo = SqlText(con[i].FSourBillNo);
+                        if (orderInfo.Select("FSourBillNo='" + sourBillNo + "' And FItemID=" + FItemID + " And FSourEntryID=" + SqlNumber(con[i].FSourEntryID)).Length == 0)
+                        {
+                            result.Msg = "订单信息未找到!";
+                            result.IsSucess = false;
+                            return result;
+                        }
+                        if (SumQty == 0)
+                        {
+                            double.TryParse(orderInfo.Compute("sum(FAuxQty)", "FSourBillNo='" + sourBillNo + "'").ToString(), out SumQty);
+                        }
+                        SourTranType = orderInfo.Rows[0]["FSourTranTypeID"].ToString();
+                        string FSourBillInterID = con[i].FInterID == null ? "0" : SqlNumber(con[i].FInterID);
+                        string FOrderInterID = con[i].FOrderInterID == null ? "0" : SqlNumber(con[i].FOrderInterID);
+                        string FOrderEntryID = con[i].FOrderEntryID == null ? "0" : SqlNumber(con[i].FOrderEntryID);
+                        string FOrderBillNo = con[i].FOrderBillNo == null ? "" : SqlText(con[i].FOrderBillNo);
+                        double tmpQty = 0;
+                        double.TryParse(con[i].FQty, NumberStyles.Float, CultureInfo.InvariantCulture, out tmpQty);
+                        SumQty2 += tmpQty;
+                        SourInterID = FSourBillInterID;
+                        double FAuxQtyMust = 0;
+                        double.TryParse(con[i].FAuxQtyMust, NumberStyles.Float, CultureInfo.InvariantCulture, out FAuxQtyMust);
+                        decimal FSecQty = GetSecQty(FItemID, FUnitID, FQty);
+                        sbSQL.Append(string.Format(SqlRemark.Insert_ICStockBillEntry_Sql + "\r\n", FInterID, FQty, FItemID, i + 1, FDCStockID, sourBillNo, SourTranType, FSourBillInterID, SqlNumber(con[i].FSourEntryID), FDCSPID, FBatchNo, FAuxPropID, FKFDate, FPeriodDate, FKFPeriod, FUnitID, FOrderInterID, FOrderEntryID, FOrderBillNo, FBarcode, FAuxQtyMust, FSecQty, FAuxPrice, FAuxTaxPrice, FTaxRate, FNote, FPrice));
+                    }
+                    else
+                    {
+                        decimal FSecQty = GetSecQty(FItemID, FUnitID, FQty);
+                        sbSQL.Append(string.Format(SqlRemark.Insert_ICStockBillEntry_Sql + "\r\n", FInterID, FQty, FItemID, i + 1, FDCStockID, "", 0, 0, 0, FDCSPID, FBatchNo, FAuxPropID, FKFDate, FPeriodDate, FKFPeriod, FUnitID, 0, 0, "", FBarcode, FQty, FSecQty, FAuxPrice, FAuxTaxPrice, FTaxRate, FNote, FPrice));
+                    }
+
+                    if (serialNumbers.Length > 0)
+                    {
+                        string serialTable = "#SerialTable" + i;
+                        sbSQL.Append(string.Format(SqlRemark.Create_SerialTable_Temp_sql + "\r\n", serialTable));
+                        foreach (string sn in serialNumbers)
+                        {
+                            sbSQL.Append(string.Format(SqlRemark.Insert_SerialNO_Sql + "\r\n", FItemID, FDCStockID, FDCSPID, 0, 0, FAuxPropID, FBatchNo, FKFDate, FKFPeriod, FInterID, SqlText(sn), i + 1, 1, serialTable));
+                        }
+                        sbSQL.Append(string.Format(SqlRemark.Update_InStockSerialNO_SNListID_Sql + "\r\n", FItemID, FInterID, i + 1));
+                        sbSQL.Append(string.Format(SqlRemark.Drop_SerialTable_Temp_Sql + "\r\n", serialTable));
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                result.IsSucess = false;
+                result.Msg = ex.Message;
+                return result;
+            }
+            sbSQL.Append(string.Format(SqlRemark.UpdateBillRelateData_Sql + "\r\n", FInterID));
+
+            Dictionary parameters = new Dictionary();
+            parameters.Add("FBillType", "1");
+            parameters.Add("FDate", DateTime.Now);
+            string FBillID = GetNewBillID(parameters, true);
+
+            DateTime billDate = Date(con[0].Fdate, DateTime.Today);
+            List<KeyValuePair<string, SqlParameter[]>> steps = new List<KeyValuePair<string, SqlParameter[]>>();
+            steps.Add(new KeyValuePair<string, SqlParameter[]>(sbSQL.ToString(), new SqlParameter[0]));
+            steps.Add(new KeyValuePair<string, SqlParameter[]>(SqlRemark.Stock_Insert_PurchaseInStock_Sql, new SqlParameter[] {
+                P("@FInterID", Id(FInterID)), P("@FBillNo", FBillID), P("@FDate", billDate), P("@FSettleDate", Date(con[0].FSettleDate, billDate)),
+                P("@FSupplyID", Id(con[0].FSupplyID)), P("@FDeptID", Id(con[0].FDeptID)), P("@FPOStyle", Id(con[0].FPOStyle)),
+                P("@FSManagerID", Id(con[0].FSManagerID)), P("@FFManagerID", Id(con[0].FFManagerID)), P("@FBillerID", Id(UserID)),
+                P("@FSelTranType", Id(SourTranType)), P("@FExplanation", con[0].FExplanation ?? "") }));
+
+            string checkUpICinventory = QueryToDataTable(SqlRemark.Search_UPSTOCKWHENSAVE_Sql).Rows[0][0].ToString();
+            if ("1" == checkUpICinventory)
+            {
+                steps.Add(new KeyValuePair<string, SqlParameter[]>(string.Format(SqlRemark.up_ICInventory_sql, FInterID), new SqlParameter[0]));
+            }
+            if (SourInterID != string.Empty)
+            {
+                //回写源单的入库数量：采购订单；收料通知单(及其采购订单)同委外加工入库的回写
+                if (SourTranType == "71")
+                {
+                    steps.Add(new KeyValuePair<string, SqlParameter[]>(SqlRemark.Stock_Update_POOrder_Sql, new SqlParameter[] { P("@FInterID", Id(FInterID)) }));
+                }
+                else
+                {
+                    steps.Add(new KeyValuePair<string, SqlParameter[]>(string.Format(SqlRemark.Sale_Update_POOrder_Sql1 + "\r\n" + SqlRemark.WWJGInStock_SLTZUpdate_Sql3
+                        + "\r\n" + SqlRemark.WWJGInStock_SLTZUpdate_Sql4, FInterID), new SqlParameter[0]));
+                }
+                if (SumQty != 0)
+                {
+                    result.Percent = (SumQty2 / SumQty * 100).ToString() + "%";
+                }
+            }
+            try
+            {
+                ExecuteInTran(steps);
+            }
+            catch (Exception e)
+            {
+                result.IsSucess = false;
+                result.Msg = e.Message;
+                return result;
+            }
+            string msg = "PDA采购入库操作：FBillID:" + FBillID + "FInterID:" + FInterID;
+            LogHelper.WriteLog(App.PDA, UserID, msg, Con);
+            result.IsSucess = true;
+            result.BillID = FBillID;
+            result.Msg = msg;
+            return result;
+        }
+
+        private static DateTime Date(string value, DateTime defaultDate)
+        {
+            DateTime date;
+            return DateTime.TryParse(value, out date) ? date.Date : defaultDate;
+        }
+
+        private static string SqlText(string value)
+        {
+            return value == null ? null : value.Replace("'", "''");
+        }
+
+        private static string SqlNumber(string value)
+        {
+            decimal number;
+            if (string.IsNullOrEmpty(value) || decimal.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out number))
+            {
+                return value;
+            }
+            throw new FormatException("Invalid numeric value: " + value);
+        }
+        #endregion
+    }
+}

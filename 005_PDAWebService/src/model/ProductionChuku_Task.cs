@@ -1,0 +1,97 @@
+namespace PDAWebService.model
+{
+    public class ProductionChuku_Task
+    {
+        public string FItemName { get; set; }
+
+        public string FNumber { get; set; }
+
+        public string Fdate { get; set; }
+
+        public string FModel { get; set; }
+
+        public string FUnitName { get; set; }
+
+        public int FCustID { get; set; }
+
+        public string FCustID_DSPName { get; set; }
+
+        public int FItemID { get; set; }
+
+        public int FAuxClassID { get; set; }
+
+        public decimal FAuxQty { get; set; }
+
+        public decimal FInventory { get; set; }
+
+        public bool FBatchManager { get; set; }
+
+        public decimal FAuxQtyMust { get; set; }
+
+        public decimal FQtyMust { get; set; }
+
+        public int FSCSPID { get; set; }
+
+        public string FBatchNo { get; set; }
+
+        public string FBarCode { get; set; }
+
+        public string FAuxBarCode { get; set; }
+
+        public int FDeptID { get; set; }
+
+        public string FDeptID_DSPName { get; set; }
+
+        public string FCostObjName { get; set; }
+
+        public string FNote { get; set; }
+
+        public int FCostOBJID { get; set; }
+
+        public string FWorkShopName { get; set; }
+
+        public string FWorkShopNumber { get; set; }
+
+        public int FDefaultLoc { get; set; }
+
+        public string FSTockName { get; set; }
+
+        public int FSPID { get; set; }
+
+        public string FStockPlaceName { get; set; }
+
+        public int FAuxPropID { get; set; }
+
+        public string FAuxName { get; set; }
+
+        public bool FISKFPeriod { get; set; }
+
+        public decimal FKFPeriod { get; set; }
+
+        public int FUnitID { get; set; }
+
+        public decimal FAuxPrice { get; set; }
+
+        public int FICMOInterID { get; set; }
+
+        public string FICMOBillNo { get; set; }
+
+        public int FInterID { get; set; }
+
+        public int FSourTranTypeID { get; set; }
+
+        public int FSourEntryID { get; set; }
+
+        public string FSourBillNo { get; set; }
+
+        public string FOrderBillNo { get; set; }
+
+        public int FOrderEntryID { get; set; }
+
+        public int FOrderInterID { get; set; }
+
+        public bool FIsSnManage { get; set; }
+
+        public int FSerialClassID { get; set; }
+    }
+}

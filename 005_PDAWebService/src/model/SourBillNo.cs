@@ -1,0 +1,7 @@
+namespace PDAWebService.model
+{
+    public class SourBillNo
+    {
+        public string FSourBillNo { get; set; }
+    }
+}

@@ -1,0 +1,74 @@
+using System;
+using System.Diagnostics;
+using System.Security.Cryptography;
+using System.Text;
+using System.Text.RegularExpressions;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>The first jobs of PDAService (005), called through the started service.</summary>
+    public class ServiceTests
+    {
+        const string Acct = "{\"AccountDB\":\"AIS_PDA01\"}";
+
+        [Fact]
+        public void ConnectTestAnswersOneForOneAndMinusOneOtherwise()
+        {
+            Assert.Equal("1", TestEnv.Post("ConnectTest", "result", "1"));
+            Assert.Equal("-1", TestEnv.Post("ConnectTest", "result", "0"));
+        }
+
+        [Fact]
+        public void FileVersionIsThatOfPDAServerExe()
+        {
+            var info = FileVersionInfo.GetVersionInfo(typeof(PDAServer.Program).Assembly.Location);
+            Assert.Equal(info.FileMajorPart + "." + info.FileMinorPart + "." + info.FileBuildPart, TestEnv.Post("GetFileVersion"));
+        }
+
+        [Fact]
+        public void AccountsComeWithTheirNamesEncoded()
+        {
+            string reply = TestEnv.Post("GetAccts");
+            Assert.Contains("\"FAcctNumber\":\"01\"", reply);
+            Assert.Contains("\"FDBName\":\"AIS_PDA02\"", reply);
+            string name = Regex.Match(reply, "\"FDBName\":\"AIS_PDA01\",\"FAcctName\":\"([^\"]+)\"").Groups[1].Value;
+            Assert.Equal("PDA演示账套", Decrypt(name));
+        }
+
+        [Fact]
+        public void UsersListLeavesOutTheGroups()
+        {
+            string reply = TestEnv.Post("GetUsers", "result", Acct);
+            Assert.Contains("\"FName\":\"PDA\"", reply);
+            Assert.Contains("\"FName\":\"Administrator\"", reply);
+            Assert.DoesNotContain("\"Guest\"", reply);
+        }
+
+        [Fact]
+        public void ValidateUserTakesTheRightPasswordOnly()
+        {
+            string ok = TestEnv.Post("ValidateUser", "result", "{\"AccountDB\":\"AIS_PDA01\",\"UserID\":\"PDA\",\"PassWord\":\"pda2026\"}");
+            Assert.Contains("\"FSucess\":true", ok);
+            Assert.Contains("\"FUserID\":\"16395\"", ok);
+            string wrong = TestEnv.Post("ValidateUser", "result", "{\"AccountDB\":\"AIS_PDA01\",\"UserID\":\"PDA\",\"PassWord\":\"admin\"}");
+            Assert.Contains("\"FSucess\":false", wrong);
+            Assert.Contains("\"FUserID\":\"\"", wrong);
+        }
+
+        [Fact]
+        public void AcctCnnStrIsSetForAnAccountAndFailsOnABadRequest()
+        {
+            Assert.Equal("true", TestEnv.Post("Get_AcctCnnStr", "result", Acct));
+            Assert.Equal("false", TestEnv.Post("Get_AcctCnnStr", "result", "AIS_PDA01"));
+        }
+
+        /// <summary>What the PDA does with a value Common.Encrypt sent: DES, the key as IV, Base64.</summary>
+        static string Decrypt(string value)
+        {
+            byte[] key = Encoding.ASCII.GetBytes("PDA@Data"), data = Convert.FromBase64String(value);
+            using (DES des = DES.Create())
+                return Encoding.UTF8.GetString(des.CreateDecryptor(key, key).TransformFinalBlock(data, 0, data.Length));
+        }
+    }
+}
