@@ -35,7 +35,7 @@ namespace Tests
         [Fact]
         public void SqlInstanceAndPortComeFromTheRegistry()
         {
-            Assert.Equal(@"\KEE,14330", SqlInstanceDAL.GetUESQLInstanceAndPort());
+            Assert.Equal(@"\KEE," + TestEnv.Server.Split(',')[1], SqlInstanceDAL.GetUESQLInstanceAndPort());
         }
 
         [Fact]

@@ -19,12 +19,13 @@ namespace SqlServerStandIn
         public byte Scale = 10;        // for Decimal
     }
 
-    /// <summary>A value of a request parameter (RPC sp_executesql), already decoded to a CLR value or DBNull.</summary>
+    /// <summary>A value of a request parameter (RPC sp_executesql or a procedure), already decoded to a CLR value or DBNull.</summary>
     public sealed class Parameter
     {
         public string Name = "";       // with its leading @
         public SqlType Type;
         public object Value = DBNull.Value;
+        public bool Output;            // by-reference (OUTPUT): its final value goes back in a RETURNVALUE token
     }
 
     /// <summary>One item of a batch's reply, in order.</summary>

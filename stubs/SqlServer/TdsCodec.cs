@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Numerics;
 using System.Text;
 
@@ -102,39 +103,53 @@ namespace SqlServerStandIn
                 Column c = columns[i];
                 Int(0);          // user type
                 UShort(0x0009);  // nullable, updatability unknown
-                switch (c.Type)
-                {
-                    case SqlType.Int: Byte(0x26); Byte(4); break;
-                    case SqlType.BigInt: Byte(0x26); Byte(8); break;
-                    case SqlType.SmallInt: Byte(0x26); Byte(2); break;
-                    case SqlType.TinyInt: Byte(0x26); Byte(1); break;
-                    case SqlType.Bit: Byte(0x68); Byte(1); break;
-                    case SqlType.Decimal:
-                        byte p = (byte)Math.Clamp((int)c.Precision, 1, 38), s = (byte)Math.Min(c.Scale, p);
-                        Byte(0x6A); Byte(DecimalLength(p) + 1); Byte(p); Byte(s);
-                        break;
-                    case SqlType.Money: Byte(0x6E); Byte(8); break;
-                    case SqlType.Float: Byte(0x6D); Byte(8); break;
-                    case SqlType.Real: Byte(0x6D); Byte(4); break;
-                    case SqlType.DateTime: Byte(0x6F); Byte(8); break;
-                    case SqlType.UniqueIdentifier: Byte(0x24); Byte(16); break;
-                    default:
-                        bool unicode = c.Type == SqlType.NVarChar || c.Type == SqlType.NText;
-                        int max = unicode ? c.Length * 2 : c.Length;
-                        bool isMax = c.Type == SqlType.NText || c.Type == SqlType.Text || c.Length <= 0 || max > 8000;
-                        if (!isMax)
-                            foreach (object[] row in rows)
-                                if (row[i] != null && !(row[i] is DBNull) && Encode(unicode, row[i]).Length > max)
-                                    isMax = true;
-                        plp[i] = isMax;
-                        Byte(unicode ? 0xE7 : 0xA7);
-                        UShort(isMax ? 0xFFFF : max);
-                        Bytes(Collation);
-                        break;
-                }
+                plp[i] = TypeInfo(c, rows.Select(r => r[i]));
                 BVarChar(c.Name ?? "");
             }
             return plp;
+        }
+
+        /// <summary>TYPE_INFO of a column or return value; returns whether its values go as PLP (max types).</summary>
+        bool TypeInfo(Column c, IEnumerable<object> values)
+        {
+            switch (c.Type)
+            {
+                case SqlType.Int: Byte(0x26); Byte(4); break;
+                case SqlType.BigInt: Byte(0x26); Byte(8); break;
+                case SqlType.SmallInt: Byte(0x26); Byte(2); break;
+                case SqlType.TinyInt: Byte(0x26); Byte(1); break;
+                case SqlType.Bit: Byte(0x68); Byte(1); break;
+                case SqlType.Decimal:
+                    byte p = (byte)Math.Clamp((int)c.Precision, 1, 38), s = (byte)Math.Min(c.Scale, p);
+                    Byte(0x6A); Byte(DecimalLength(p) + 1); Byte(p); Byte(s);
+                    break;
+                case SqlType.Money: Byte(0x6E); Byte(8); break;
+                case SqlType.Float: Byte(0x6D); Byte(8); break;
+                case SqlType.Real: Byte(0x6D); Byte(4); break;
+                case SqlType.DateTime: Byte(0x6F); Byte(8); break;
+                case SqlType.UniqueIdentifier: Byte(0x24); Byte(16); break;
+                default:
+                    bool unicode = c.Type == SqlType.NVarChar || c.Type == SqlType.NText, binary = c.Type == SqlType.VarBinary;
+                    int max = unicode ? c.Length * 2 : c.Length;
+                    bool isMax = c.Type == SqlType.NText || c.Type == SqlType.Text || c.Length <= 0 || max > 8000;
+                    if (!isMax)
+                        foreach (object v in values)
+                            if (v != null && !(v is DBNull) && Encode(unicode, v).Length > max)
+                                isMax = true;
+                    Byte(binary ? 0xA5 : unicode ? 0xE7 : 0xA7);   // BIGVARBIN, NVARCHAR, BIGVARCHR
+                    UShort(isMax ? 0xFFFF : max);
+                    if (!binary) Bytes(Collation);
+                    return isMax;
+            }
+            return false;
+        }
+
+        /// <summary>RETURNVALUE: the final value of an OUTPUT parameter of an RPC.</summary>
+        public void ReturnValue(int ordinal, Parameter p)
+        {
+            var c = new Column { Type = p.Type };
+            Byte(0xAC); UShort(ordinal); BVarChar(p.Name); Byte(1); Int(0); UShort(0x0009);
+            Value(c, TypeInfo(c, new[] { p.Value }), p.Value);
         }
 
         public void Row(List<Column> columns, bool[] plp, object[] row)
@@ -211,6 +226,7 @@ namespace SqlServerStandIn
 
         static byte[] Encode(bool unicode, object v)
         {
+            if (v is byte[] bytes) return bytes;
             string s = v is DateTime dt ? dt.ToString("yyyy-MM-dd HH:mm:ss.fff") : Convert.ToString(v, System.Globalization.CultureInfo.InvariantCulture);
             return unicode ? Encoding.Unicode.GetBytes(s) : Ansi.GetBytes(s);
         }
@@ -253,7 +269,7 @@ namespace SqlServerStandIn
         public Parameter Parameter()
         {
             var p = new Parameter { Name = BVarChar() };
-            Byte(); // status flags
+            p.Output = (Byte() & 1) != 0; // status flags: by reference
             byte type = Byte();
             object v = DBNull.Value;
             int len;
@@ -326,6 +342,15 @@ namespace SqlServerStandIn
                     if (b != null) v = unicode ? Encoding.Unicode.GetString(b) : enc.GetString(b);
                     break;
                 }
+                case 0xA5: case 0xAD: // BIGVARBIN, BIGBINARY
+                    p.Type = SqlType.VarBinary;
+                    if (UShort() == 0xFFFF) v = (object)Plp() ?? DBNull.Value;
+                    else if ((len = UShort()) != 0xFFFF) v = Bytes(len);
+                    break;
+                case 0x22: // IMAGE
+                    Int(); p.Type = SqlType.VarBinary;
+                    if ((len = Int()) != -1) v = Bytes(len);
+                    break;
                 case 0x63: case 0x23: // NTEXT, TEXT
                 {
                     Int();

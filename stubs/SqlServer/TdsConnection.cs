@@ -1,5 +1,5 @@
 // ERP database stand-in: one client connection: PRELOGIN, LOGIN7, then SQL batches, RPC (sp_executesql),
-// transaction manager requests and attentions, answered with TDS tokens from the engine's results.
+// stored procedures, transaction manager requests and attentions, answered with TDS tokens from the engine's results.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -235,7 +235,7 @@ namespace SqlServerStandIn
             return !failed;
         }
 
-        /// <summary>RPC requests: sp_executesql (by id 10 or by name), with or without parameters.</summary>
+        /// <summary>RPC requests: sp_executesql (by id 10 or by name) or a stored procedure, with or without parameters; OUTPUT ones come back as RETURNVALUE.</summary>
         void Rpc(TdsWriter w, TdsReader r, long descriptor)
         {
             while (!r.AtEnd)
@@ -251,14 +251,19 @@ namespace SqlServerStandIn
                     parameters.Add(p);
                 }
                 if (!r.AtEnd) r.Byte(); // batch separator
-                bool ok;
-                if (!name.Equals("sp_executesql", StringComparison.OrdinalIgnoreCase) || parameters.Count == 0 || !(parameters[0].Value is string sql))
+                bool ok, proc = !name.Equals("sp_executesql", StringComparison.OrdinalIgnoreCase);
+                if (name == "#" || !proc && (parameters.Count == 0 || !(parameters[0].Value is string)))
                 {
                     w.Message(true, 2812, 16, "Could not find stored procedure '" + name + "'.", ServerName);
                     ok = false;
                 }
-                else ok = Execute(w, descriptor, sql, parameters.Skip(2).ToList(), true);
+                else if (proc) // a stored procedure: EXEC it with each parameter by name, by-reference ones as OUTPUT
+                    ok = Execute(w, descriptor, "EXEC " + name + " " + string.Join(", ", parameters.Select(p => p.Name + "=" + p.Name + (p.Output ? " OUTPUT" : ""))), parameters, true);
+                else ok = Execute(w, descriptor, (string)parameters[0].Value, parameters.Skip(2).ToList(), true);
                 w.ReturnStatus(ok ? 0 : 1);
+                if (ok)
+                    for (int i = 0; i < parameters.Count; i++)
+                        if (parameters[i].Output) w.ReturnValue(i, parameters[i]);
                 w.Done(DoneProc, (ok ? 0 : TdsWriter.DoneError) | (r.AtEnd ? 0 : TdsWriter.DoneMore), TdsWriter.CmdExecute, 0);
             }
         }

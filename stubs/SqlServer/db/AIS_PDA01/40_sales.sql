@@ -1,14 +1,15 @@
 -- Sales delivery, product serial numbers and repair (Sales_DeliveryOperator): sales styles (t_SubMessage type 101),
--- sales business types (102) and sales organizations (103); order audit dates; order SEORD000003 already shipped with
--- the serial numbers SN-0009 and SN-0010 (logistics number SF1000000003); repairs of sold products (t_PDARepair:
--- FProductStatus 1 in repair, 2 repaired and fetched), SN-0010 in repair.
+-- sales business types (102) and sales organizations (103); audit dates and sales styles of the orders and notices;
+-- order SEORD000003 already shipped with the serial numbers SN-0009 and SN-0010 (logistics number SF1000000003);
+-- repairs of sold products (t_PDARepair: FProductStatus 1 in repair, 2 repaired and fetched), SN-0010 in repair.
 
 INSERT INTO t_SubMessage (FInterID, FTypeID, FID, FName, FSpec, FDeleted) VALUES
  (10101, 101, '01', '赊销', '', 0), (10102, 101, '02', '现销', '', 0),
  (10201, 102, '01', '普通销售', '', 0), (10202, 102, '02', '分期收款', '', 0),
  (10301, 103, '01', '电商事业部', '', 0), (10302, 103, '02', '门店事业部', '', 0)
 
-UPDATE SEOrder SET FCheckDate = FDate WHERE FCheckerID > 0
+UPDATE SEOrder SET FCheckDate = FDate, FSaleStyle = 10101 WHERE FCheckerID > 0
+UPDATE SEOutStock SET FSalType = 10101
 
 INSERT INTO SEOrder (FInterID, FBillNo, FTranType, FDate, FCustID, FDeptID, FEmpID, FSaleStyle, FExplanation, FCheckerID, FCheckDate, FStatus, FCancellation, FClosed,
  FLogisticsOrder, FSiteOrderID, FOrderStatus, FPickingGoodsStatus, FPickingGoodManID, FReceiverName, FDeliveryAddress, FMobile,
