@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
 using System.Globalization;
-using System.Linq;
 using System.Text;
 using Kingdee.K3;
 using Kingdee.DRAVEZA.Mobile.Helper;
