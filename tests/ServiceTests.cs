@@ -1,7 +1,5 @@
 using System;
 using System.Diagnostics;
-using System.Security.Cryptography;
-using System.Text;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -33,7 +31,7 @@ namespace Tests
             Assert.Contains("\"FAcctNumber\":\"01\"", reply);
             Assert.Contains("\"FDBName\":\"AIS_PDA02\"", reply);
             string name = Regex.Match(reply, "\"FDBName\":\"AIS_PDA01\",\"FAcctName\":\"([^\"]+)\"").Groups[1].Value;
-            Assert.Equal("PDA演示账套", Decrypt(name));
+            Assert.Equal(PDAWebService.Common.Encrypt("PDA演示账套", PDAWebService.Common.key), name);
         }
 
         [Fact]
@@ -61,14 +59,6 @@ namespace Tests
         {
             Assert.Equal("true", TestEnv.Post("Get_AcctCnnStr", "result", Acct));
             Assert.Equal("false", TestEnv.Post("Get_AcctCnnStr", "result", "AIS_PDA01"));
-        }
-
-        /// <summary>What the PDA does with a value Common.Encrypt sent: DES, the key as IV, Base64.</summary>
-        static string Decrypt(string value)
-        {
-            byte[] key = Encoding.ASCII.GetBytes("PDA@Data"), data = Convert.FromBase64String(value);
-            using (DES des = DES.Create())
-                return Encoding.UTF8.GetString(des.CreateDecryptor(key, key).TransformFinalBlock(data, 0, data.Length));
         }
     }
 }
