@@ -174,7 +174,7 @@ namespace PDAWebService
 
                 entity.FModel = Encrypt(dr["FModel"].ToString(), key);
                 entity.FStockPlaceName = Encrypt(dr["FStockPlaceName"].ToString(), key);
-                entity.FIsSnManage = Convert.ToBoolean(dr["FSPID"]);
+                entity.FIsSnManage = Convert.ToBoolean(dr["FIsSnManage"]);
                 entity.FSerialClassID = Convert.ToInt32(dr["FSerialClassID"].ToString());
                 entity.FISKFPeriod = Convert.ToBoolean(dr["FISKFPeriod"]);
                 entity.FKFPeriod = Convert.ToDecimal(dr["FKFPeriod"].ToString());

@@ -26,7 +26,7 @@ WHERE s.FItemID = @FStockID AND p.FSPID = @FSPID";
  i.FName, u.FName AS FName1, i.FPriceDecimal, i.FQtyDecimal, ISNULL(i.FBarCode, '') AS FBarcode, '' AS FSerialNums,
  (SELECT SUM(v.FQty) FROM ICInventory v WHERE v.FItemID = i.FItemID) AS FQty,
  i.FDefaultLoc, ISNULL(s.FName, '') AS FSTockName, ISNULL(i.FModel, '') AS FModel, ISNULL(p.FName, '') AS FStockPlaceName,
- i.FSerialClassID, i.FISKFPeriod, i.FKFPeriod, i.FBatchManager, i.FAuxClassID, i.FIsSnManage AS FIsSnManage1, 0 AS FAuxPropID,
+ i.FSerialClassID, i.FISKFPeriod, i.FKFPeriod, i.FBatchManager, i.FAuxClassID, i.FIsSnManage, i.FIsSnManage AS FIsSnManage1, 0 AS FAuxPropID,
  u.FMeasureUnitID AS FUnitID, i.FIsSnManage AS FIsPDASnManage, i.FSalePrice, i.FOrderPrice, u.FCoefficient
 FROM t_ICItem i
 INNER JOIN t_MeasureUnit u ON u.FUnitGroupID = i.FUnitGroupID AND ((@FUnitName = '' AND u.FMeasureUnitID = i.FUnitID) OR u.FName = @FUnitName)
