@@ -454,7 +454,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                 strSql.Append(i + "" + 1 + "/*FEntryID*/,21," + conditions[i].FItemID
                     + "/*FItemID*/\r\n");
                 strSql.Append(",'" + FBatchNo + "'" + ",''"
-                    + "," + FAuxPropId + "/*FAuxPropID*/," + conditions[i].FDCStockID + "/*FDCStockID*/," + FSCSPID + "/*ISNULL(u1.FDCSPID,0)*/\r\n");
+                    + "," + FAuxPropId + "/*FAuxPropID*/," + conditions[i].FStock + "/*FDCStockID*/," + FSCSPID + "/*ISNULL(u1.FDCSPID,0)*/\r\n");
                 strSql.Append("," + FKFPeriod + ",'" + FKFDate + "',-1*" + conditions[i].FQty + "/*FQty*/,-1*" + conditions[i].FQty + "/*FSecQty*/)\r\n");
 
             }

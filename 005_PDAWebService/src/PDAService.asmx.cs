@@ -1168,7 +1168,7 @@ namespace PDAWebService
 
             notifyMsg = WWJGInStrockOperatorDal.WWJGInStock(listCondition);
             notifyMsg.Msg = Common.Encrypt(notifyMsg.Msg, Common.key);
-            msg = Common.Merge(notifyMsg, errMsg, method);
+            msg = Common.Merge(notifyMsg, "", method);
             return msg;
         }
         #endregion
