@@ -1320,7 +1320,7 @@ namespace PDAWebService
 
             notifyMsg = OthersInStockOperatorDal.OthersInStock(listCondition);
             notifyMsg.Msg = Common.Encrypt(notifyMsg.Msg, Common.key);
-            msg = Common.Merge(notifyMsg, errMsg, method);
+            msg = Common.Merge(notifyMsg, "", method);
             return msg;
         }
         #endregion

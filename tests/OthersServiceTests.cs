@@ -1,0 +1,183 @@
+using System;
+using System.Data;
+using System.Data.SqlClient;
+using System.Globalization;
+using System.Linq;
+using LitJson;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>Other in, other out and transfer through the started service, on the rows of 64_others.sql.</summary>
+    public class OthersServiceTests
+    {
+        public OthersServiceTests()
+        {
+            TestEnv.Post("Get_AcctCnnStr", "result", "{\"AccountDB\":\"AIS_PDA01\"}");
+        }
+
+        static string E(string value) { return PDAWebService.Common.Encrypt(value, PDAWebService.Common.key); }
+
+        static JsonData Reply(string method, string result)
+        {
+            return JsonMapper.ToObject(result == null ? TestEnv.Post(method) : TestEnv.Post(method, "result", result.Replace('\'', '"')));
+        }
+
+        static JsonData Data(string method, string result = null) { return Reply(method, result)["DataJson"]["Data"]; }
+
+        static string Join(JsonData rows, Func<JsonData, string> text)
+        {
+            return string.Join("|", Enumerable.Range(0, rows.Count).Select(i => text(rows[i])));
+        }
+
+        /// <summary>The lines of source bill billNo in a list: type:interID/entry item quantity.</summary>
+        static string Lines(JsonData rows, string billNo, string field = null)
+        {
+            return string.Join("|", Enumerable.Range(0, rows.Count).Select(i => rows[i]).Where(r => (string)r["FSourBillNo"] == E(billNo))
+                .Select(r => r["FSourTranTypeID"] + ":" + r["FInterID"] + "/" + r["FSourEntryID"] + " " + r["FItemID"] + " " + r["FAuxQty"] + (field == null ? "" : " " + r[field])));
+        }
+
+        static void Types(string method, string id, params string[] idNames)
+        {
+            Assert.Equal(string.Join("|", idNames.Select(s => s.Split(':')[0] + ":" + E(s.Split(':')[1]))), Join(Data(method), r => r[id] + ":" + r["FName"]));
+        }
+
+        static string Rows(string sql)
+        {
+            var dt = new DataTable();
+            new SqlDataAdapter(sql, TestEnv.AcctCnnStr).Fill(dt);
+            return string.Join("|", dt.Rows.Cast<DataRow>().Select(r => string.Join(" ",
+                r.ItemArray.Select(v => v is decimal ? ((decimal)v).ToString("0.####", CultureInfo.InvariantCulture) : v.ToString()))));
+        }
+
+        /// <summary>The new bill's lines: bill columns b.*, entry columns e.*</summary>
+        static string Bill(string id, string columns)
+        {
+            return Rows("SELECT " + columns + " FROM ICStockBill b INNER JOIN ICStockBillEntry e ON e.FInterID = b.FInterID WHERE b.FInterID = " + id + " ORDER BY e.FEntryID");
+        }
+
+        static string Serial(string sn)
+        {
+            return Rows("SELECT FStatus, FStockID, FStockPlace, FInterID, FTranType FROM ICSerial WHERE FSerialNum = '" + sn + "'");
+        }
+
+        static decimal Qty(int item, int stock, int place)
+        {
+            return decimal.Parse(Rows("SELECT ISNULL(SUM(FQty), 0) FROM ICInventory WHERE FItemID = " + item + " AND FStockID = " + stock + " AND FStockPlaceID = " + place), CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>Saves through method; returns the new bill's FInterID after checking the reply.</summary>
+        static string Save(string method, string result, string log, string errMsg)
+        {
+            JsonData reply = Reply(method, result), data = reply["DataJson"]["Data"];
+            Assert.Equal(errMsg, (string)reply["ErrMsg"]);
+            Assert.True((bool)data["IsSucess"], (string)data["Msg"]);
+            string bill = (string)data["BillID"], id = Rows("SELECT FInterID FROM ICStockBill WHERE FBillNo = '" + bill + "'");
+            Assert.Equal(E(log + "：FBillID:" + bill + "FInterID:" + id), (string)data["Msg"]);
+            return id;
+        }
+
+        [Fact]
+        public void SourceTypesAndTransferReferenceTypes()
+        {
+            Types("Get_OthersIn_FSourTranType", "FSourTranTypeID", "29:其他出库", "72:收料通知单");
+            Types("Get_OthersOut_FSourTranType", "FSourTranTypeID", "10:其他入库", "83:发货通知单");
+            Types("Get_DiaoBoDan_FSourTranType", "FSourTranTypeID", "1:外购入库", "82:退货通知单", "83:发货通知单", "85:生产任务单", "1007105:委外订单");
+            Types("Get_DiaoBoDan_FRefType", "FItemID", "16601:普通调拨", "16602:门店调拨");
+        }
+
+        [Fact]
+        public void OtherInListsOpenReceiptNoticesAndOtherOutBills()
+        {
+            JsonData notices = Data("Get_Others_POInstock"), outs = Data("Get_OthersIn_OthersOut");
+            Assert.Equal("72:14201/1 1003 3|72:14201/2 6401 2", Lines(notices, "DD140001"));
+            Assert.Equal("29:14101/1 1003 2 " + E("天猫专卖店") + "|29:14101/2 6401 2 " + E("天猫专卖店"), Lines(outs, "QOUT140001", "FCustID_DSPName"));
+        }
+
+        [Fact]
+        public void OtherOutListsDeliveryNoticesAndOtherInBillsAllOrByNumber()
+        {
+            Assert.Equal("83:14301/1 1003 6|83:14301/2 6401 2", Lines(Data("Get_OthersOut_FFTZ"), "SEOUT140001"));
+            Assert.Equal("10:14103/1 1003 4|10:14103/2 6401 2", Lines(Data("Get_OthersOut_OthersInStock"), "QIN140001"));
+            Assert.Contains("QIN140001", Join(Data("Get_OthersOut_OthersInStock_JustID"), r => (string)r["FSourBillNo"]).Split('|'));
+            JsonData one = Data("Get_OthersOut_OthersInStock_WithID", "{'Data':{'FSourBillNo':'QIN140001'}}");
+            Assert.Equal("10:14103/1 1003 4|10:14103/2 6401 2", Lines(one, "QIN140001"));
+            Assert.Equal(2, one.Count);
+            Assert.Equal(0, Data("Get_OthersOut_OthersInStock_WithID", "{'Data':{'FSourBillNo':'QIN149999'}}").Count);
+        }
+
+        [Fact]
+        public void TransferListsProductionMaterialAndPurchaseInBillsAllOrByNumber()
+        {
+            Assert.Equal("85:14401/1 1003 40|85:14401/2 6401 2", Lines(Data("Get_DiaoBoDan_SCRWD"), "WORK140001"));
+            Assert.Contains("WORK140001", Join(Data("Get_DiaoBoDan_SCRWD_JustID"), r => (string)r["FSourBillNo"]).Split('|'));
+            Assert.Equal("85:14401/1 1003 40|85:14401/2 6401 2", Lines(Data("Get_DiaoBoDan_SCRWD_WithID", "{'Data':{'FSourBillNo':'WORK140001'}}"), "WORK140001"));
+            Assert.Equal("1:14105/1 1003 4|1:14105/2 6401 1", Lines(Data("Get_DiaoBoDan_WGInStock"), "WIN140001"));
+            Assert.Contains("WIN140001", Join(Data("Get_DiaoBoDan_WGInStock_JustID"), r => (string)r["FSourBillNo"]).Split('|'));
+            JsonData one = Data("Get_DiaoBoDan_WGInStock_WithID", "{'Data':{'FSourBillNo':'WIN140001'}}");
+            Assert.Equal("1:14105/1 1003 4|1:14105/2 6401 1", Lines(one, "WIN140001"));
+            Assert.Equal(2, one.Count);
+        }
+
+        [Fact]
+        public void TransferListsNoticesAndOutsourcingOrdersByWhatIsLeftToTransfer()
+        {
+            Assert.Equal("83:14301/1 1003 9|83:14301/2 6401 2", Lines(Data("Get_DiaoBoDan_FFTZ"), "SEOUT140001"));
+            Assert.Equal("82:14302/1 1003 2|82:14302/2 6401 1", Lines(Data("Get_DiaoBoDan_THTZ"), "SEOUT140002"));
+            Assert.Equal("1007105:14501/1 1003 3|1007105:14501/2 6401 3", Lines(Data("Get_DiaoBoDan_WWDD"), "WW140001"));
+        }
+
+        [Fact]
+        public void OtherInFromOtherOutBillReturnsStockAndSerialAndCountsBack()
+        {
+            decimal flour = Qty(1003, 12, 22), scanners = Qty(6401, 12, 21);
+            string id = Save("OthersInStock", "{'UserID':'16394','Data':[{'FSourTranTypeID':'29','FSourBillNo':'QOUT140002','FInterID':'14102','FSourEntryID':'1','FItemID':'1003',"
+                + "'FQty':'1','FUnitID':'302','FDCStockID':'12','FDCSPID':'22','FBatchNo':'B14-01','FKFDate':'2026-02-01','FKFPeriod':'365','FAuxQtyMust':'2','FCustID':'62','Fdate':'2026-03-01'},"
+                + "{'FSourTranTypeID':'29','FSourBillNo':'QOUT140002','FInterID':'14102','FSourEntryID':'2','FItemID':'6401','FQty':'1','FUnitID':'201','FDCStockID':'12','FDCSPID':'21',"
+                + "'FBatchNo':'','FKFDate':'','FAuxQtyMust':'1','FPDASN':'SN-6401'}]}", "PDA其它入库操作", "");
+            Assert.Equal("10 62 1003 25 12 22 29 14102 1|10 62 6401 1 12 21 29 14102 2", Bill(id, "b.FTranType, b.FSupplyID, e.FItemID, e.FQty, e.FDCStockID, e.FDCSPID, e.FSourTranType, e.FSourInterId, e.FSourEntryID"));
+            Assert.Equal("25 1|1 1", Rows("SELECT FCommitQty, FAuxCommitQty FROM ICStockBillEntry WHERE FInterID = 14102 ORDER BY FEntryID"));
+            Assert.Equal(new[] { flour + 25, scanners + 1 }, new[] { Qty(1003, 12, 22), Qty(6401, 12, 21) });
+            Assert.Equal("1 12 21 " + id + " 10", Serial("SN-6401"));
+        }
+
+        [Fact]
+        public void OtherOutFromOtherInBillTakesStockAndSerialAndCountsOut()
+        {
+            decimal flour = Qty(1003, 12, 22), scanners = Qty(6401, 12, 21);
+            string id = Save("Others_Delivery", "{'UserID':'16394','Data':[{'FSourTranTypeID':'10','FSourBillNo':'QIN140002','FInterID':'14104','FSourEntryID':'1','FItemID':'1003',"
+                + "'FQty':'1','FUnitID':'302','FStock':'12','FSCSPID':'22','FBatchNo':'B14-01','FKFDate':'2026-02-01','FKFPeriod':'365','FAuxQtyMust':'4','FSupplyID':'61','Fdate':'2026-03-02'},"
+                + "{'FSourTranTypeID':'10','FSourBillNo':'QIN140002','FInterID':'14104','FSourEntryID':'2','FItemID':'6401','FQty':'1','FUnitID':'201','FStock':'12','FSCSPID':'21',"
+                + "'FBatchNo':'','FKFDate':'','FAuxQtyMust':'2','FPDASN':'SN-6402'}]}", "PDA出库操作", "OK!");
+            Assert.Equal("29 61 1003 25 12 22 10 14104 1|29 61 6401 1 12 21 10 14104 2", Bill(id, "b.FTranType, b.FSupplyID, e.FItemID, e.FQty, e.FSCStockID, e.FSCSPID, e.FSourTranType, e.FSourInterId, e.FSourEntryID"));
+            Assert.Equal("25 1|1 1", Rows("SELECT FCommitQty, FAuxCommitQty FROM ICStockBillEntry WHERE FInterID = 14104 ORDER BY FEntryID"));
+            Assert.Equal(new[] { flour - 25, scanners - 1 }, new[] { Qty(1003, 12, 22), Qty(6401, 12, 21) });
+            Assert.Equal("0 12 21 " + id + " 29", Serial("SN-6402"));
+        }
+
+        [Fact]
+        public void TransferMovesStockAndSerialToTheOtherPlaceOrStockAndCountsOnTheReturnNotice()
+        {
+            decimal[] before = { Qty(1003, 12, 22), Qty(1003, 12, 21), Qty(6401, 12, 21), Qty(6401, 14, 0) };
+            string id = Save("DiaoBoDan", "{'UserID':'16394','Data':[{'FSourTranTypeID':'82','FSourBillNo':'SEOUT140003','FInterID':'14303','FSourEntryID':'1','FItemID':'1003',"
+                + "'FQty':'1','FUnitID':'302','FStock':'12','FSCSPID':'22','FDCStockID':'12','FDCSPID':'21','FBatchNo':'B14-01','FKFDate':'2026-02-01','FKFPeriod':'365','FRefType':'16601','Fdate':'2026-03-03'},"
+                + "{'FSourTranTypeID':'82','FSourBillNo':'SEOUT140003','FInterID':'14303','FSourEntryID':'2','FItemID':'6401','FQty':'1','FUnitID':'201','FStock':'12','FSCSPID':'21',"
+                + "'FDCStockID':'14','FDCSPID':'0','FBatchNo':'','FKFDate':'','FPDASN':'SN-6403'}]}", "PDA出库操作", "OK!");
+            Assert.Equal("41 16601 1003 25 12 22 12 21 82 14303|41 16601 6401 1 12 21 14 0 82 14303", Bill(id, "b.FTranType, b.FRefType, e.FItemID, e.FQty, e.FSCStockID, e.FSCSPID, e.FDCStockID, e.FDCSPID, e.FSourTranType, e.FSourInterId"));
+            Assert.Equal("25 1 0 2|1 1 1 2", Rows("SELECT e.FCommitQty, e.FAuxCommitQty, e.FEntryClosed, o.FStatus FROM SEOutStockEntry e INNER JOIN SEOutStock o ON o.FInterID = e.FInterID "
+                + "WHERE o.FInterID = 14303 ORDER BY e.FEntryID"));
+            Assert.Equal(new[] { before[0] - 25, before[1] + 25, before[2] - 1, before[3] + 1 }, new[] { Qty(1003, 12, 22), Qty(1003, 12, 21), Qty(6401, 12, 21), Qty(6401, 14, 0) });
+            Assert.Equal("1 14 0 " + id + " 41", Serial("SN-6403"));
+        }
+
+        [Fact]
+        public void OtherOutRefusesMoreThanAStockWithoutNegativeStockHolds()
+        {
+            string refused = "审核失败，以下物料(代码 名称)所属仓库不能为负库存！\r\nA.001 螺丝";
+            JsonData data = Data("Others_Delivery", "{'UserID':'16394','Data':[{'FItemID':'1001','FQty':'99999','FUnitID':'101','FStock':'11','FSCSPID':'0','FBatchNo':'','FKFDate':''}]}");
+            Assert.False((bool)data["IsSucess"]);
+            Assert.Equal(E(refused), (string)data["Msg"]);
+            Assert.Null(data["BillID"]);
+        }
+    }
+}
