@@ -119,7 +119,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
 
         #region 序列号跟踪
         /// <summary>
-        /// 序列号最近经过的出入库单
+        /// 序列号经过的出入库单
         /// </summary>
         public static DataTable GetPDASnFromStockBill(Condition condition)
         {

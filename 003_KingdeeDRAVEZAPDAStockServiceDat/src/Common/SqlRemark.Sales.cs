@@ -108,13 +108,13 @@ INNER JOIN t_ICItem i ON i.FItemID = e.FItemID WHERE o.FLogisticsOrder = @FLogis
 INNER JOIN SEOrder o ON o.FInterID = e.FInterID WHERE o.FLogisticsOrder = @FLogisticsOrder AND e.FItemID = @FItemID ORDER BY e.FEntryID, s.FIndex";
 
         /// <summary>
-        /// 序列号 @FPDASN 记到物流单号 @FLogisticsOrder 中物料 @FItemID 的第一行分录(订单上已有时不记)，并加到分录的序列号串
+        /// 序列号 @FPDASN 记到物流单号 @FLogisticsOrder 中物料 @FItemID 的第一行序列号未记满数量的分录(都记满时第一行，订单上已有时不记)，并加到分录的序列号串
         /// </summary>
         public const string PDASN_UpdateByOrder_Sql = @"DECLARE @FDetailID INT
 SELECT TOP 1 @FDetailID = e.FDetailID FROM SEOrder o INNER JOIN SEOrderEntry e ON e.FInterID = o.FInterID
 WHERE o.FLogisticsOrder = @FLogisticsOrder AND o.FCancellation = 0 AND e.FItemID = @FItemID
  AND NOT EXISTS (SELECT 1 FROM t_PDAOrderSerial s WHERE s.FInterID = o.FInterID AND s.FSerialNum = @FPDASN)
-ORDER BY e.FEntryID
+ORDER BY CASE WHEN (SELECT COUNT(*) FROM t_PDAOrderSerial x WHERE x.FDetailID = e.FDetailID) < e.FAuxQty THEN 0 ELSE 1 END, e.FEntryID
 INSERT INTO t_PDAOrderSerial (FInterID, FDetailID, FIndex, FSerialNum, FBatchNo, FStockID, FStockPlace, FSerialID, FKFDate, FKFPeriod)
 SELECT e.FInterID, e.FDetailID, (SELECT COUNT(*) FROM t_PDAOrderSerial WHERE FDetailID = e.FDetailID), @FPDASN, ISNULL(r.FBatchNo, ''),
  ISNULL(r.FStockID, 0), ISNULL(r.FStockPlace, 0), ISNULL(r.FSerialID, 0), ISNULL(r.FKFDate, ''), ISNULL(r.FKFPeriod, 0)

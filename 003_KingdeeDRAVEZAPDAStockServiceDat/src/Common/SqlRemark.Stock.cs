@@ -227,8 +227,19 @@ LEFT JOIN t_StockPlace pl ON pl.FSPID = s.FStockPlace
 LEFT JOIN t_AuxItem ax ON ax.FItemID = s.FAuxPropID
 WHERE s.FSerialNum = @FSerialNum";
 
-        public const string Stock_PDASnFromStockBill_Sql = @"SELECT b.FCheckDate, s.FSerialNum AS FPDASn, ISNULL(sp.FName, cu.FName) AS FWanglaiName, i.FName AS FItemName, i.FModel,
- b.FBillNo, b.FTranType" + Stock_SerialBill_From + @" AND b.FInterID IS NOT NULL";
+        /// <summary>
+        /// 序列号经过的每张出入库单(单据分录的序列号清单 ICSNList)
+        /// </summary>
+        public const string Stock_PDASnFromStockBill_Sql = @"SELECT b.FCheckDate, l.FSerialNum AS FPDASn, ISNULL(sp.FName, cu.FName) AS FWanglaiName, i.FName AS FItemName, i.FModel,
+ b.FBillNo, b.FTranType
+FROM ICSNList l
+INNER JOIN ICStockBillEntry be ON be.FSNListID = l.FSNListID AND be.FItemID = l.FItemID
+INNER JOIN ICStockBill b ON b.FInterID = be.FInterID
+INNER JOIN t_ICItem i ON i.FItemID = l.FItemID
+LEFT JOIN t_Supplier sp ON sp.FItemID = b.FSupplyID AND b.FTranType IN (1, 5)
+LEFT JOIN t_Organization cu ON cu.FItemID = b.FSupplyID AND b.FTranType = 21
+WHERE l.FSerialNum = @FSerialNum
+ORDER BY b.FDate, b.FInterID";
 
         public const string Stock_SelectPDASN_Sql = @"SELECT s.FSerialNum, s.FSerialClassID, s.FSerialID, i.FNumber AS FItemNumber, i.FName AS FItemName, i.FModel, ax.FName AS FAuxPropName,
  s.FTranType, s.FBatchNo, s.FKFPeriod, '' AS FSumSort, s.FKFDate, be.FPeriodDate AS FLimitDate, ISNULL(t.FName, '') AS FBillType,
