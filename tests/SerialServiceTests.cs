@@ -85,7 +85,7 @@ namespace Tests
         {
             JsonData reply = Reply("PDARepair_In", "{\"Data\":[{\"FPDASN\":\"SN16-12\"}]}");
             Assert.False((bool)reply["Data"]);
-            Assert.Equal("序列号SN16-12未发货或已在返修中！", (string)reply["ErrMsg"]);
+            Assert.Equal("序列号SN16-12不在订单上或已在返修中！", (string)reply["ErrMsg"]);
         }
 
         [Fact]

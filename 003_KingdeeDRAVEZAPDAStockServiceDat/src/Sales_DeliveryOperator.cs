@@ -505,7 +505,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
             {
                 if (QueryWithParams(SqlRemark.PDARepair_InInfo_Sql, new SqlParameter("@FPDASN", c.FPDASN ?? "")).Rows.Count == 0)
                 {
-                    errMsg = string.Format("序列号{0}未发货或已在返修中！", c.FPDASN);
+                    errMsg = string.Format("序列号{0}不在订单上或已在返修中！", c.FPDASN);
                     return false;
                 }
                 SqlCommand cmd = new SqlCommand(SqlRemark.PDARepair_In_Sql);

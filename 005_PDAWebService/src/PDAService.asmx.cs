@@ -1659,7 +1659,7 @@ namespace PDAWebService
 
             notifyMsg = CheckProcess.Add_ICInvBackup(listCondition);
             notifyMsg.Msg = Common.Encrypt(notifyMsg.Msg, Common.key);
-            msg = Common.Merge(notifyMsg, errMsg, method);
+            msg = Common.Merge(notifyMsg, "", method);
             return msg;
         }
         #endregion
@@ -1809,7 +1809,7 @@ namespace PDAWebService
             listCondition = new List<Condition>();
             listCondition = JsonMapper.ToObject<List<Condition>>(json["Data"].ToJson());
             bool flag = Sales_DeliveryOperator.DeletePDASNBySN(listCondition);
-            msg = Common.Merge(flag, errMsg, method);
+            msg = Common.Merge(flag, "", method);
             return msg;
         }
 
@@ -2370,7 +2370,7 @@ namespace PDAWebService
 
             notifyMsg = CheckGoods.GetDistributionSubmit(listCondition);
             notifyMsg.Msg = Common.Encrypt(notifyMsg.Msg, Common.key);
-            msg = Common.Merge(notifyMsg, errMsg, method);
+            msg = Common.Merge(notifyMsg, "", method);
 
             return msg;
         }
