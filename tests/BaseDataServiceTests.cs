@@ -1,4 +1,3 @@
-using PDAWebService;
 using Xunit;
 
 namespace Tests
@@ -8,7 +7,7 @@ namespace Tests
     {
         public BaseDataServiceTests()
         {
-            Assert.Equal("true", TestEnv.Post("Get_AcctCnnStr", "result", "{\"AccountDB\":\"AIS_PDA01\"}"));
+            TestEnv.UseAccount();
         }
 
         static string Call(string method, string data = null)
@@ -16,9 +15,10 @@ namespace Tests
             return data == null ? TestEnv.Post(method) : TestEnv.Post(method, "result", "{\"Data\":{" + data + "}}");
         }
 
+        /// <summary>A value as the service sends it, as a JSON string.</summary>
         static string Enc(string value)
         {
-            return "\"" + Common.Encrypt(value, Common.key) + "\"";
+            return "\"" + TestEnv.Enc(value) + "\"";
         }
 
         static void Has(string reply, params string[] parts)

@@ -1,6 +1,3 @@
-using System;
-using System.Data.SqlClient;
-using PDAWebService;
 using Xunit;
 
 namespace Tests
@@ -10,7 +7,7 @@ namespace Tests
     {
         public CheckServiceTests()
         {
-            Assert.Equal("true", TestEnv.Post("Get_AcctCnnStr", "result", "{\"AccountDB\":\"AIS_PDA01\"}"));
+            TestEnv.UseAccount();
         }
 
         static string Call(string method, string json = null)
@@ -18,31 +15,16 @@ namespace Tests
             return json == null ? TestEnv.Post(method) : TestEnv.Post(method, "result", json);
         }
 
+        /// <summary>A value as the service sends it, as a JSON string.</summary>
         static string Enc(string value)
         {
-            return "\"" + Common.Encrypt(value, Common.key) + "\"";
+            return "\"" + TestEnv.Enc(value) + "\"";
         }
 
         static void Has(string reply, params string[] parts)
         {
             foreach (string part in parts)
                 Assert.Contains(part, reply);
-        }
-
-        static string Row(string sql)
-        {
-            using (var cnn = new SqlConnection(TestEnv.AcctCnnStr))
-            {
-                cnn.Open();
-                using (SqlDataReader r = new SqlCommand(sql, cnn).ExecuteReader())
-                {
-                    if (!r.Read()) return null;
-                    var values = new string[r.FieldCount];
-                    for (int i = 0; i < r.FieldCount; i++)
-                        values[i] = r.GetValue(i) is decimal d ? d.ToString("0.##") : Convert.ToString(r.GetValue(i));
-                    return string.Join("|", values);
-                }
-            }
         }
 
         [Fact]
@@ -58,9 +40,9 @@ namespace Tests
                 + "{\"FItemID\":\"1002\",\"FDCStockID\":\"14\",\"FCheckQty\":2.0,\"FProcessID\":\"PD2026065\",\"FUnitID\":\"201\"}]}"),
                 "\"IsSucess\":true", "\"Msg\":" + Enc("添加成功！"));
             const string backup = "SELECT FQty, FCheckQty, FAuxCheckQty, FAdjQty, FPDACheckQty, FPDAUnitID FROM ICInvBackup WHERE FInterID = 6501 AND FItemID = ";
-            Assert.Equal("380|360|360|-20|36|102", Row(backup + "1001 AND FStockID = 11"));
-            Assert.Equal("0|2|2|2|2|201", Row(backup + "1002 AND FStockID = 14"));
-            Assert.Equal("250|0", Row("SELECT FQty, FCheckQty FROM ICInvBackup WHERE FID = 6502"));
+            Assert.Equal("380|360|360|-20|36|102", TestEnv.Rows(backup + "1001 AND FStockID = 11", "|")[0]);
+            Assert.Equal("0|2|2|2|2|201", TestEnv.Rows(backup + "1002 AND FStockID = 14", "|")[0]);
+            Assert.Equal("250|0", TestEnv.Rows("SELECT FQty, FCheckQty FROM ICInvBackup WHERE FID = 6502", "|")[0]);
 
             // a stock that does not exist
             Has(Call("Add_ICInvBackup", "{\"UserID\":\"16395\",\"Data\":[{\"FItemID\":\"1001\",\"FDCStockID\":\"99\",\"FCheckQty\":1.0,\"FProcessID\":\"PD2026065\",\"FUnitID\":\"101\"}]}"),
@@ -78,15 +60,15 @@ namespace Tests
             Has(Call("SubmitCheckGoods", "{\"UserID\":\"16395\",\"Data\":[{\"FLogisticsOrder\":\"SF6500000001\",\"FItemID\":\"1002\",\"SerialNumlist\":\"SN-6501|SN-6502\"},"
                 + "{\"FLogisticsOrder\":\"SF6500000001\",\"FItemID\":\"1001\"}]}"), "\"Data\":true");
             Has(Call("IsOrderPicked", order), "\"FPIckingGoodsStatus\":true");
-            Assert.Equal("SN-6501,SN-6502", Row("SELECT FPDASn FROM SEOrderEntry WHERE FDetailID = 65011"));
-            Assert.Equal("0|SN-6501|14|1", Row("SELECT s.FIndex, s.FSerialNum, s.FStockID, CASE WHEN s.FSerialID = c.FSerialID THEN 1 ELSE 0 END"
-                + " FROM t_PDAOrderSerial s INNER JOIN ICSerial c ON c.FSerialNum = s.FSerialNum WHERE s.FDetailID = 65011 ORDER BY s.FIndex"));
+            Assert.Equal("SN-6501,SN-6502", TestEnv.Rows("SELECT FPDASn FROM SEOrderEntry WHERE FDetailID = 65011", "|")[0]);
+            Assert.Equal("0|SN-6501|14|1", TestEnv.Rows("SELECT s.FIndex, s.FSerialNum, s.FStockID, CASE WHEN s.FSerialID = c.FSerialID THEN 1 ELSE 0 END"
+                + " FROM t_PDAOrderSerial s INNER JOIN ICSerial c ON c.FSerialNum = s.FSerialNum WHERE s.FDetailID = 65011 ORDER BY s.FIndex", "|")[0]);
             Has(Call("Search_PickGoodsItemSN", "{\"Data\":{\"FPDASn\":\"SN-6502\"}}"), "\"FSerialNum\":\"SN-6502\"", "\"FItemNumber\":" + Enc("A.002"),
                 "\"FStockName\":" + Enc("门店仓"), "\"FStatus\":" + Enc("1"), "\"FStockNumber\":\"MD01\"");
 
             Has(Call("ClearPickGoodsStatus", order), "\"Data\":true");
             Has(Call("IsOrderPicked", order), "\"FPIckingGoodsStatus\":false");
-            Assert.Equal("|0", Row("SELECT e.FPDASn, (SELECT COUNT(*) FROM t_PDAOrderSerial s WHERE s.FInterID = 6501) FROM SEOrderEntry e WHERE e.FDetailID = 65011"));
+            Assert.Equal("|0", TestEnv.Rows("SELECT e.FPDASn, (SELECT COUNT(*) FROM t_PDAOrderSerial s WHERE s.FInterID = 6501) FROM SEOrderEntry e WHERE e.FDetailID = 65011", "|")[0]);
         }
 
         [Fact]
@@ -117,9 +99,9 @@ namespace Tests
             Has(Call("GetDistributionSubmit", "{\"UserID\":\"16395\",\"Data\":[" + string.Format(line, "6900000000011", "5", "11", "0", "") + ","
                 + string.Format(line, "B.001", "3", "12", "22", "B2026-01") + "]}"), "\"IsSucess\":true", "\"Msg\":" + Enc("添加成功！"));
             const string entry = "SELECT FAllocateQty, FCheckQty, FAllocateAmount, FAllocateStockID, FAllocatePlaceID, FExplanation FROM t_PDADistributionEntry WHERE FEntryID = ";
-            Assert.Equal("5|5|15|11|0|配货", Row(entry + "6501"));
-            Assert.Equal("3|3|225|12|22|配货", Row(entry + "6502"));
-            Assert.Equal("32|41|1", Row("SELECT FAllocateBrID, FAllocateCargoUser, CASE WHEN FAllocateCargoDate IS NULL THEN 0 ELSE 1 END FROM t_PDADistribution WHERE FID = 6501"));
+            Assert.Equal("5|5|15|11|0|配货", TestEnv.Rows(entry + "6501", "|")[0]);
+            Assert.Equal("3|3|225|12|22|配货", TestEnv.Rows(entry + "6502", "|")[0]);
+            Assert.Equal("32|41|1", TestEnv.Rows("SELECT FAllocateBrID, FAllocateCargoUser, CASE WHEN FAllocateCargoDate IS NULL THEN 0 ELSE 1 END FROM t_PDADistribution WHERE FID = 6501", "|")[0]);
         }
     }
 }

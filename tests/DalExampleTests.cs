@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using System.Data.SqlClient;
 using System.Linq;
 using Kingdee.DRAVEZA.PDA.StockService.DataDal;
 using Kingdee.DRAVEZA.PDA.StockService.DataDal.ConditionJSonEntity;
@@ -17,14 +16,6 @@ namespace Tests
             BaseOperatorDal.Con = TestEnv.AcctCnnStr;
         }
 
-        private static DataTable Query(string sql)
-        {
-            var table = new DataTable();
-            using (var cnn = new SqlConnection(TestEnv.AcctCnnStr))
-                new SqlDataAdapter(sql, cnn).Fill(table);
-            return table;
-        }
-
         private static DradefenSales Line(string order, string stock, string item, string qty, string price)
         {
             return new DradefenSales { FSourceBillNo = order, FDateTime = "2026-03-02", FBOR = "1", FStockNumber = stock, FItemID = item, FQty = qty, FPrice = price };
@@ -35,7 +26,7 @@ namespace Tests
         {
             string good = "T17-" + Guid.NewGuid().ToString("N"), bad = good + "-X";
             const string inventory = "SELECT FQty FROM ICInventory WHERE FItemID = 1004 AND FStockID = 1701";
-            decimal before = Convert.ToDecimal(Query(inventory).Rows[0][0]);
+            decimal before = TestEnv.Num(inventory);
 
             string errMsg;
             DataTable log = DradefenSalesOperatorDal.GenerateDradefenSalesDelivery(new List<DradefenSales>
@@ -43,13 +34,13 @@ namespace Tests
 
             Assert.Equal(new[] { good + " Successful ", bad + " Failed 店铺仓库或者物料不存在！", bad + " Failed 此源单已有失败分录！" },
                 log.Rows.Cast<DataRow>().Select(r => r["FSourceBillNo"] + " " + r["FStatus"] + " " + r["ErrMsg"]));
-            DataTable bills = Query("SELECT b.FBillNo, b.FTranType, e.FQty, e.FAmount, e.FSCStockID, e.FSourceBillNo FROM ICStockBill b INNER JOIN ICStockBillEntry e ON e.FInterID = b.FInterID"
+            DataTable bills = TestEnv.Query("SELECT b.FBillNo, b.FTranType, e.FQty, e.FAmount, e.FSCStockID, e.FSourceBillNo FROM ICStockBill b INNER JOIN ICStockBillEntry e ON e.FInterID = b.FInterID"
                 + " WHERE e.FSourceBillNo IN ('" + good + "', '" + bad + "')");
             Assert.Single(bills.Rows);
             Assert.StartsWith("XOUT", bills.Rows[0]["FBillNo"].ToString());
             Assert.Equal(new object[] { 21, 2m, 198m, 1701, good }, new object[] { Convert.ToInt32(bills.Rows[0]["FTranType"]), Convert.ToDecimal(bills.Rows[0]["FQty"]),
                 Convert.ToDecimal(bills.Rows[0]["FAmount"]), Convert.ToInt32(bills.Rows[0]["FSCStockID"]), bills.Rows[0]["FSourceBillNo"] });
-            Assert.Equal(before - 2, Convert.ToDecimal(Query(inventory).Rows[0][0]));
+            Assert.Equal(before - 2, TestEnv.Num(inventory));
         }
 
         [Fact]
@@ -65,7 +56,7 @@ namespace Tests
 
             Assert.Equal(new[] { request + " Successful  A.001 Successful ; Z.999 Failed 物料Z.999不存在！", unknown + " Failed 仓库MD99不存在！ " },
                 logs.Select(h => h.FSourceBillNo + " " + h.FStatus + " " + h.ErrMsg + " " + string.Join("; ", h.body.Select(e => e.FItemID + " " + e.FStatus + " " + e.ErrMsg))));
-            DataTable bill = Query("SELECT h.FBillNo, h.FStockID, s.FNumber, e.FEntryID, e.FItemID, e.FQty FROM t_PDAYaoHuoDan h INNER JOIN t_Stock s ON s.FItemID = h.FHQStockID"
+            DataTable bill = TestEnv.Query("SELECT h.FBillNo, h.FStockID, s.FNumber, e.FEntryID, e.FItemID, e.FQty FROM t_PDAYaoHuoDan h INNER JOIN t_Stock s ON s.FItemID = h.FHQStockID"
                 + " INNER JOIN t_PDAYaoHuoDanEntry e ON e.FInterID = h.FInterID WHERE h.FSourceBillNo IN ('" + request + "', '" + unknown + "')");
             Assert.Single(bill.Rows);
             Assert.StartsWith("YHD", bill.Rows[0]["FBillNo"].ToString());

@@ -1,7 +1,4 @@
 using System;
-using System.Data;
-using System.Data.SqlClient;
-using System.Globalization;
 using System.Linq;
 using LitJson;
 using Xunit;
@@ -13,17 +10,8 @@ namespace Tests
     {
         public OthersServiceTests()
         {
-            TestEnv.Post("Get_AcctCnnStr", "result", "{\"AccountDB\":\"AIS_PDA01\"}");
+            TestEnv.UseAccount();
         }
-
-        static string E(string value) { return PDAWebService.Common.Encrypt(value, PDAWebService.Common.key); }
-
-        static JsonData Reply(string method, string result)
-        {
-            return JsonMapper.ToObject(result == null ? TestEnv.Post(method) : TestEnv.Post(method, "result", result.Replace('\'', '"')));
-        }
-
-        static JsonData Data(string method, string result = null) { return Reply(method, result)["DataJson"]["Data"]; }
 
         static string Join(JsonData rows, Func<JsonData, string> text)
         {
@@ -33,21 +21,19 @@ namespace Tests
         /// <summary>The lines of source bill billNo in a list: type:interID/entry item quantity.</summary>
         static string Lines(JsonData rows, string billNo, string field = null)
         {
-            return string.Join("|", Enumerable.Range(0, rows.Count).Select(i => rows[i]).Where(r => (string)r["FSourBillNo"] == E(billNo))
+            return string.Join("|", Enumerable.Range(0, rows.Count).Select(i => rows[i]).Where(r => (string)r["FSourBillNo"] == TestEnv.Enc(billNo))
                 .Select(r => r["FSourTranTypeID"] + ":" + r["FInterID"] + "/" + r["FSourEntryID"] + " " + r["FItemID"] + " " + r["FAuxQty"] + (field == null ? "" : " " + r[field])));
         }
 
         static void Types(string method, string id, params string[] idNames)
         {
-            Assert.Equal(string.Join("|", idNames.Select(s => s.Split(':')[0] + ":" + E(s.Split(':')[1]))), Join(Data(method), r => r[id] + ":" + r["FName"]));
+            Assert.Equal(string.Join("|", idNames.Select(s => s.Split(':')[0] + ":" + TestEnv.Enc(s.Split(':')[1]))), Join(TestEnv.Data(method), r => r[id] + ":" + r["FName"]));
         }
 
+        /// <summary>The rows of a query joined by |, the values of each by a space.</summary>
         static string Rows(string sql)
         {
-            var dt = new DataTable();
-            new SqlDataAdapter(sql, TestEnv.AcctCnnStr).Fill(dt);
-            return string.Join("|", dt.Rows.Cast<DataRow>().Select(r => string.Join(" ",
-                r.ItemArray.Select(v => v is decimal ? ((decimal)v).ToString("0.####", CultureInfo.InvariantCulture) : v.ToString()))));
+            return string.Join("|", TestEnv.Rows(sql, " "));
         }
 
         /// <summary>The new bill's lines: bill columns b.*, entry columns e.*</summary>
@@ -63,17 +49,17 @@ namespace Tests
 
         static decimal Qty(int item, int stock, int place)
         {
-            return decimal.Parse(Rows("SELECT ISNULL(SUM(FQty), 0) FROM ICInventory WHERE FItemID = " + item + " AND FStockID = " + stock + " AND FStockPlaceID = " + place), CultureInfo.InvariantCulture);
+            return TestEnv.Num("SELECT ISNULL(SUM(FQty), 0) FROM ICInventory WHERE FItemID = " + item + " AND FStockID = " + stock + " AND FStockPlaceID = " + place);
         }
 
         /// <summary>Saves through method; returns the new bill's FInterID after checking the reply.</summary>
         static string Save(string method, string result, string log, string errMsg)
         {
-            JsonData reply = Reply(method, result), data = reply["DataJson"]["Data"];
+            JsonData reply = TestEnv.Reply(method, result.Replace('\'', '"')), data = reply["DataJson"]["Data"];
             Assert.Equal(errMsg, (string)reply["ErrMsg"]);
             Assert.True((bool)data["IsSucess"], (string)data["Msg"]);
             string bill = (string)data["BillID"], id = Rows("SELECT FInterID FROM ICStockBill WHERE FBillNo = '" + bill + "'");
-            Assert.Equal(E(log + "：FBillID:" + bill + "FInterID:" + id), (string)data["Msg"]);
+            Assert.Equal(TestEnv.Enc(log + "：FBillID:" + bill + "FInterID:" + id), (string)data["Msg"]);
             return id;
         }
 
@@ -89,32 +75,32 @@ namespace Tests
         [Fact]
         public void OtherInListsOpenReceiptNoticesAndOtherOutBills()
         {
-            JsonData notices = Data("Get_Others_POInstock"), outs = Data("Get_OthersIn_OthersOut");
+            JsonData notices = TestEnv.Data("Get_Others_POInstock"), outs = TestEnv.Data("Get_OthersIn_OthersOut");
             Assert.Equal("72:14201/1 1003 3|72:14201/2 6401 2", Lines(notices, "DD140001"));
-            Assert.Equal("29:14101/1 1003 2 " + E("天猫专卖店") + "|29:14101/2 6401 2 " + E("天猫专卖店"), Lines(outs, "QOUT140001", "FCustID_DSPName"));
+            Assert.Equal("29:14101/1 1003 2 " + TestEnv.Enc("天猫专卖店") + "|29:14101/2 6401 2 " + TestEnv.Enc("天猫专卖店"), Lines(outs, "QOUT140001", "FCustID_DSPName"));
         }
 
         [Fact]
         public void OtherOutListsDeliveryNoticesAndOtherInBillsAllOrByNumber()
         {
-            Assert.Equal("83:14301/1 1003 6|83:14301/2 6401 2", Lines(Data("Get_OthersOut_FFTZ"), "SEOUT140001"));
-            Assert.Equal("10:14103/1 1003 4|10:14103/2 6401 2", Lines(Data("Get_OthersOut_OthersInStock"), "QIN140001"));
-            Assert.Contains("QIN140001", Join(Data("Get_OthersOut_OthersInStock_JustID"), r => (string)r["FSourBillNo"]).Split('|'));
-            JsonData one = Data("Get_OthersOut_OthersInStock_WithID", "{'Data':{'FSourBillNo':'QIN140001'}}");
+            Assert.Equal("83:14301/1 1003 6|83:14301/2 6401 2", Lines(TestEnv.Data("Get_OthersOut_FFTZ"), "SEOUT140001"));
+            Assert.Equal("10:14103/1 1003 4|10:14103/2 6401 2", Lines(TestEnv.Data("Get_OthersOut_OthersInStock"), "QIN140001"));
+            Assert.Contains("QIN140001", Join(TestEnv.Data("Get_OthersOut_OthersInStock_JustID"), r => (string)r["FSourBillNo"]).Split('|'));
+            JsonData one = TestEnv.Data("Get_OthersOut_OthersInStock_WithID", "{\"Data\":{\"FSourBillNo\":\"QIN140001\"}}");
             Assert.Equal("10:14103/1 1003 4|10:14103/2 6401 2", Lines(one, "QIN140001"));
             Assert.Equal(2, one.Count);
-            Assert.Equal(0, Data("Get_OthersOut_OthersInStock_WithID", "{'Data':{'FSourBillNo':'QIN149999'}}").Count);
+            Assert.Equal(0, TestEnv.Data("Get_OthersOut_OthersInStock_WithID", "{\"Data\":{\"FSourBillNo\":\"QIN149999\"}}").Count);
         }
 
         [Fact]
         public void TransferListsProductionMaterialAndPurchaseInBillsAllOrByNumber()
         {
-            Assert.Equal("85:14401/1 1003 40|85:14401/2 6401 2", Lines(Data("Get_DiaoBoDan_SCRWD"), "WORK140001"));
-            Assert.Contains("WORK140001", Join(Data("Get_DiaoBoDan_SCRWD_JustID"), r => (string)r["FSourBillNo"]).Split('|'));
-            Assert.Equal("85:14401/1 1003 40|85:14401/2 6401 2", Lines(Data("Get_DiaoBoDan_SCRWD_WithID", "{'Data':{'FSourBillNo':'WORK140001'}}"), "WORK140001"));
-            Assert.Equal("1:14105/1 1003 4|1:14105/2 6401 1", Lines(Data("Get_DiaoBoDan_WGInStock"), "WIN140001"));
-            Assert.Contains("WIN140001", Join(Data("Get_DiaoBoDan_WGInStock_JustID"), r => (string)r["FSourBillNo"]).Split('|'));
-            JsonData one = Data("Get_DiaoBoDan_WGInStock_WithID", "{'Data':{'FSourBillNo':'WIN140001'}}");
+            Assert.Equal("85:14401/1 1003 40|85:14401/2 6401 2", Lines(TestEnv.Data("Get_DiaoBoDan_SCRWD"), "WORK140001"));
+            Assert.Contains("WORK140001", Join(TestEnv.Data("Get_DiaoBoDan_SCRWD_JustID"), r => (string)r["FSourBillNo"]).Split('|'));
+            Assert.Equal("85:14401/1 1003 40|85:14401/2 6401 2", Lines(TestEnv.Data("Get_DiaoBoDan_SCRWD_WithID", "{\"Data\":{\"FSourBillNo\":\"WORK140001\"}}"), "WORK140001"));
+            Assert.Equal("1:14105/1 1003 4|1:14105/2 6401 1", Lines(TestEnv.Data("Get_DiaoBoDan_WGInStock"), "WIN140001"));
+            Assert.Contains("WIN140001", Join(TestEnv.Data("Get_DiaoBoDan_WGInStock_JustID"), r => (string)r["FSourBillNo"]).Split('|'));
+            JsonData one = TestEnv.Data("Get_DiaoBoDan_WGInStock_WithID", "{\"Data\":{\"FSourBillNo\":\"WIN140001\"}}");
             Assert.Equal("1:14105/1 1003 4|1:14105/2 6401 1", Lines(one, "WIN140001"));
             Assert.Equal(2, one.Count);
         }
@@ -122,9 +108,9 @@ namespace Tests
         [Fact]
         public void TransferListsNoticesAndOutsourcingOrdersByWhatIsLeftToTransfer()
         {
-            Assert.Equal("83:14301/1 1003 9|83:14301/2 6401 2", Lines(Data("Get_DiaoBoDan_FFTZ"), "SEOUT140001"));
-            Assert.Equal("82:14302/1 1003 2|82:14302/2 6401 1", Lines(Data("Get_DiaoBoDan_THTZ"), "SEOUT140002"));
-            Assert.Equal("1007105:14501/1 1003 3|1007105:14501/2 6401 3", Lines(Data("Get_DiaoBoDan_WWDD"), "WW140001"));
+            Assert.Equal("83:14301/1 1003 9|83:14301/2 6401 2", Lines(TestEnv.Data("Get_DiaoBoDan_FFTZ"), "SEOUT140001"));
+            Assert.Equal("82:14302/1 1003 2|82:14302/2 6401 1", Lines(TestEnv.Data("Get_DiaoBoDan_THTZ"), "SEOUT140002"));
+            Assert.Equal("1007105:14501/1 1003 3|1007105:14501/2 6401 3", Lines(TestEnv.Data("Get_DiaoBoDan_WWDD"), "WW140001"));
         }
 
         [Fact]
@@ -174,9 +160,9 @@ namespace Tests
         public void OtherOutRefusesMoreThanAStockWithoutNegativeStockHolds()
         {
             string refused = "审核失败，以下物料(代码 名称)所属仓库不能为负库存！\r\nA.001 螺丝";
-            JsonData data = Data("Others_Delivery", "{'UserID':'16394','Data':[{'FItemID':'1001','FQty':'99999','FUnitID':'101','FStock':'11','FSCSPID':'0','FBatchNo':'','FKFDate':''}]}");
+            JsonData data = TestEnv.Data("Others_Delivery", "{\"UserID\":\"16394\",\"Data\":[{\"FItemID\":\"1001\",\"FQty\":\"99999\",\"FUnitID\":\"101\",\"FStock\":\"11\",\"FSCSPID\":\"0\",\"FBatchNo\":\"\",\"FKFDate\":\"\"}]}");
             Assert.False((bool)data["IsSucess"]);
-            Assert.Equal(E(refused), (string)data["Msg"]);
+            Assert.Equal(TestEnv.Enc(refused), (string)data["Msg"]);
             Assert.Null(data["BillID"]);
         }
     }

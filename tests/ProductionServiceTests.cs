@@ -1,9 +1,6 @@
-using System;
 using System.Collections.Generic;
-using System.Data.SqlClient;
 using System.Linq;
 using LitJson;
-using PDAWebService;
 using Xunit;
 
 namespace Tests
@@ -13,20 +10,13 @@ namespace Tests
     {
         public ProductionServiceTests()
         {
-            TestEnv.Post("Get_AcctCnnStr", "result", "{\"AccountDB\":\"AIS_PDA01\"}");
-        }
-
-        static string E(string value) { return Common.Encrypt(value, Common.key); }
-
-        static JsonData Reply(string method, string result)
-        {
-            return JsonMapper.ToObject(result == null ? TestEnv.Post(method) : TestEnv.Post(method, "result", result));
+            TestEnv.UseAccount();
         }
 
         /// <summary>A look-up's rows, each as the values of the given fields joined by |.</summary>
         static string[] LookUp(string method, string billNo, params string[] fields)
         {
-            JsonData data = Reply(method, billNo == null ? null : "{\"Data\":{\"FSourBillNo\":\"" + billNo + "\"}}")["DataJson"]["Data"];
+            JsonData data = TestEnv.Data(method, billNo == null ? null : "{\"Data\":{\"FSourBillNo\":\"" + billNo + "\"}}");
             return Enumerable.Range(0, data.Count).Select(i => string.Join("|", fields.Select(f => data[i][f].ToString()))).ToArray();
         }
 
@@ -42,42 +32,28 @@ namespace Tests
 
         static JsonData Save(string method, params string[] lines)
         {
-            return Reply(method, ("{'UserID':'16394','Data':[{" + string.Join("},{", lines) + "}]}").Replace('\'', '"'));
-        }
-
-        /// <summary>The rows of a query on the account database, each as its values joined by |.</summary>
-        static string[] Rows(string sql)
-        {
-            var rows = new List<string>();
-            using (var cnn = new SqlConnection(TestEnv.AcctCnnStr))
-            {
-                cnn.Open();
-                using (SqlDataReader r = new SqlCommand(sql, cnn).ExecuteReader())
-                    while (r.Read())
-                        rows.Add(string.Join("|", Enumerable.Range(0, r.FieldCount).Select(i => r[i] is decimal ? ((decimal)r[i]).ToString("0.####") : r[i].ToString())));
-            }
-            return rows.ToArray();
+            return TestEnv.Reply(method, ("{'UserID':'16394','Data':[{" + string.Join("},{", lines) + "}]}").Replace('\'', '"'));
         }
 
         static decimal Inventory(int item, int stock, int place)
         {
-            return Convert.ToDecimal(Rows("SELECT ISNULL(SUM(FQty), 0) FROM ICInventory WHERE FItemID = " + item + " AND FStockID = " + stock + " AND FStockPlaceID = " + place)[0]);
+            return TestEnv.Num("SELECT ISNULL(SUM(FQty), 0) FROM ICInventory WHERE FItemID = " + item + " AND FStockID = " + stock + " AND FStockPlaceID = " + place);
         }
 
         /// <summary>A saved bill: type, supplier, department, source type; item, base quantity, stock in, place, stock out, source bill and line.</summary>
         static string[] Bill(string billNo)
         {
-            return Rows("SELECT b.FTranType, b.FSupplyID, b.FDeptID, b.FSelTranType, e.FItemID, e.FQty, e.FDCStockID, e.FDCSPID, e.FSCStockID, e.FSourInterId, e.FSourEntryID"
-                + " FROM ICStockBill b INNER JOIN ICStockBillEntry e ON e.FInterID = b.FInterID WHERE b.FBillNo = '" + billNo + "' ORDER BY e.FEntryID");
+            return TestEnv.Rows("SELECT b.FTranType, b.FSupplyID, b.FDeptID, b.FSelTranType, e.FItemID, e.FQty, e.FDCStockID, e.FDCSPID, e.FSCStockID, e.FSourInterId, e.FSourEntryID"
+                + " FROM ICStockBill b INNER JOIN ICStockBillEntry e ON e.FInterID = b.FInterID WHERE b.FBillNo = '" + billNo + "' ORDER BY e.FEntryID", "|");
         }
 
         [Fact]
         public void ProductionIssueOffersTaskMaterialAndInStockBillsStillToIssue()
         {
-            Assert.Equal(new[] { "1|" + E("外购入库"), "10|" + E("其他入库"), "85|" + E("生产任务单") }, LookUp("Get_SCLLOut_FSourTranType", null, "FSourTranTypeID", "FName"));
+            Assert.Equal(new[] { "1|" + TestEnv.Enc("外购入库"), "10|" + TestEnv.Enc("其他入库"), "85|" + TestEnv.Enc("生产任务单") }, LookUp("Get_SCLLOut_FSourTranType", null, "FSourTranTypeID", "FName"));
             Offers("Get_SCLLOut_SCRWD", null, "WORK000013", "FSCSPID", "85|1301|1|1001|15|0", "85|1301|2|1003|30|22");
-            Offers("Get_SCLL_WGInStock", null, "WIN130001", "FBatchNo", "1|13001|1|1001|60|" + E(""), "1|13001|2|1003|4|" + E("B2026-01"));
-            Offers("Get_SCLL_OthersInStock", "Get_SCLL_OthersInStock", "QIN130001", "FUnitName", "10|13002|1|1001|5|" + E("盒"), "10|13002|2|1002|2|" + E("台"));
+            Offers("Get_SCLL_WGInStock", null, "WIN130001", "FBatchNo", "1|13001|1|1001|60|" + TestEnv.Enc(""), "1|13001|2|1003|4|" + TestEnv.Enc("B2026-01"));
+            Offers("Get_SCLL_OthersInStock", "Get_SCLL_OthersInStock", "QIN130001", "FUnitName", "10|13002|1|1001|5|" + TestEnv.Enc("盒"), "10|13002|2|1002|2|" + TestEnv.Enc("台"));
         }
 
         [Fact]
@@ -85,14 +61,14 @@ namespace Tests
         {
             Assert.Equal(new[] { "72", "1007105" }, LookUp("Get_WWJGIn_FSourTranType", null, "FSourTranTypeID"));
             Offers("Get_WWJGIn_POInstock", "Get_WWJGIn_POInstock", "DD000013", "FSupplyID", "72|1301|1|1001|70|52", "72|1301|2|1003|2|52");
-            Offers("Get_WWJGIn_WWDD", "Get_WWJGIn_WWOrder", "WW000013", "FPurposeName", "1007105|1301|1|1001|40|" + E("来料加工"), "1007105|1301|2|1002|3|" + E("来料加工"));
+            Offers("Get_WWJGIn_WWDD", "Get_WWJGIn_WWOrder", "WW000013", "FPurposeName", "1007105|1301|1|1001|40|" + TestEnv.Enc("来料加工"), "1007105|1301|2|1002|3|" + TestEnv.Enc("来料加工"));
         }
 
         [Fact]
         public void OutsourcedOutOffersOrdersStillToSendOut()
         {
-            Assert.Equal(new[] { "1007105|" + E("委外订单") }, LookUp("Get_WWJGOut_FSourTranType", null, "FSourTranTypeID", "FName"));
-            Offers("Get_WWJGOut_WWDD", "Get_WWJGOut_WWDD", "WW000013", "FSupplyID", "1007105|1301|1|1001|90|" + E("52"), "1007105|1301|2|1002|2|" + E("52"));
+            Assert.Equal(new[] { "1007105|" + TestEnv.Enc("委外订单") }, LookUp("Get_WWJGOut_FSourTranType", null, "FSourTranTypeID", "FName"));
+            Offers("Get_WWJGOut_WWDD", "Get_WWJGOut_WWDD", "WW000013", "FSupplyID", "1007105|1301|1|1001|90|" + TestEnv.Enc("52"), "1007105|1301|2|1002|2|" + TestEnv.Enc("52"));
         }
 
         [Fact]
@@ -106,8 +82,8 @@ namespace Tests
             Assert.True((bool)msg["IsSucess"]);
             Assert.StartsWith("SOUT", msg["BillID"].ToString());
             Assert.Equal(new[] { "24|0|31|85|1001|8|11|0|11|1302|1", "24|0|31|85|1003|12|12|22|12|1302|2" }, Bill(msg["BillID"].ToString()));
-            Assert.Equal(new[] { "8", "12" }, Rows("SELECT FAuxStockQty FROM PPBOMEntry WHERE FICMOInterID = 1302 ORDER BY FEntryID"));
-            Assert.Equal(new[] { "2|1" }, Rows("SELECT FStatus, FIssueStatus FROM ICMO WHERE FInterID = 1302"));
+            Assert.Equal(new[] { "8", "12" }, TestEnv.Rows("SELECT FAuxStockQty FROM PPBOMEntry WHERE FICMOInterID = 1302 ORDER BY FEntryID", "|"));
+            Assert.Equal(new[] { "2|1" }, TestEnv.Rows("SELECT FStatus, FIssueStatus FROM ICMO WHERE FInterID = 1302", "|"));
             Assert.Equal(new[] { screws - 8, flour - 12 }, new[] { Inventory(1001, 11, 0), Inventory(1003, 12, 22) });
         }
 
@@ -124,10 +100,10 @@ namespace Tests
             string bill = msg["DataJson"]["Data"]["BillID"].ToString();
             Assert.StartsWith("JIN", bill);
             Assert.Equal(new[] { "5|52|31|1007105|1001|50|11|0|0|1302|1", "5|52|31|1007105|1002|2|12|21|0|1302|2" }, Bill(bill));
-            Assert.Equal(new[] { "50|50", "2|2" }, Rows("SELECT FAuxCommitQty, FAuxStockQty FROM ICSubContractEntry WHERE FInterID = 1302 ORDER BY FEntryID"));
-            Assert.Equal(new[] { "2" }, Rows("SELECT FStatus FROM ICSubContract WHERE FInterID = 1302"));
-            Assert.Equal(new[] { "1|12|21|5|" + bill, "1|12|21|5|" + bill }, Rows("SELECT s.FStatus, s.FStockID, s.FStockPlace, s.FTranType, b.FBillNo FROM ICSerial s"
-                + " INNER JOIN ICStockBill b ON b.FInterID = s.FInterID WHERE s.FSerialNum IN ('SN-1311', 'SN-1312')"));
+            Assert.Equal(new[] { "50|50", "2|2" }, TestEnv.Rows("SELECT FAuxCommitQty, FAuxStockQty FROM ICSubContractEntry WHERE FInterID = 1302 ORDER BY FEntryID", "|"));
+            Assert.Equal(new[] { "2" }, TestEnv.Rows("SELECT FStatus FROM ICSubContract WHERE FInterID = 1302", "|"));
+            Assert.Equal(new[] { "1|12|21|5|" + bill, "1|12|21|5|" + bill }, TestEnv.Rows("SELECT s.FStatus, s.FStockID, s.FStockPlace, s.FTranType, b.FBillNo FROM ICSerial s"
+                + " INNER JOIN ICStockBill b ON b.FInterID = s.FInterID WHERE s.FSerialNum IN ('SN-1311', 'SN-1312')", "|"));
             Assert.Equal(new[] { screws + 50, motors + 2 }, new[] { Inventory(1001, 11, 0), Inventory(1002, 12, 21) });
         }
 
@@ -144,23 +120,23 @@ namespace Tests
             string bill = msg["BillID"].ToString();
             Assert.StartsWith("JOUT", bill);
             Assert.Equal(new[] { "28|52|31|1007105|1001|60|11|0|11|1303|1", "28|52|31|1007105|1002|1|12|21|12|1303|2" }, Bill(bill));
-            Assert.Equal(new[] { "60", "1" }, Rows("SELECT FAuxOutQty FROM ICSubContractEntry WHERE FInterID = 1303 ORDER BY FEntryID"));
-            Assert.Equal(new[] { "2" }, Rows("SELECT FStatus FROM ICSubContract WHERE FInterID = 1303"));
-            Assert.Equal(new[] { "0|28|" + bill }, Rows("SELECT s.FStatus, s.FTranType, b.FBillNo FROM ICSerial s INNER JOIN ICStockBill b ON b.FInterID = s.FInterID WHERE s.FSerialNum = 'SN-1301'"));
+            Assert.Equal(new[] { "60", "1" }, TestEnv.Rows("SELECT FAuxOutQty FROM ICSubContractEntry WHERE FInterID = 1303 ORDER BY FEntryID", "|"));
+            Assert.Equal(new[] { "2" }, TestEnv.Rows("SELECT FStatus FROM ICSubContract WHERE FInterID = 1303", "|"));
+            Assert.Equal(new[] { "0|28|" + bill }, TestEnv.Rows("SELECT s.FStatus, s.FTranType, b.FBillNo FROM ICSerial s INNER JOIN ICStockBill b ON b.FInterID = s.FInterID WHERE s.FSerialNum = 'SN-1301'", "|"));
             Assert.Equal(new[] { screws - 60, motors - 1 }, new[] { Inventory(1001, 11, 0), Inventory(1002, 12, 21) });
         }
 
         [Fact]
         public void OutsourcedOutRefusesMoreThanTheStockThatMayNotGoNegativeHolds()
         {
-            string bills = Rows("SELECT COUNT(*) FROM ICStockBill WHERE FTranType = 28")[0];
+            string bills = TestEnv.Rows("SELECT COUNT(*) FROM ICStockBill WHERE FTranType = 28", "|")[0];
             JsonData msg = Save("WWJG_Delivery", OutOrder + "'FSourEntryID':'1','FItemID':'1001','FQty':'100000','FUnitID':'101','FStock':'11'");
 
             const string refused = "审核失败，以下物料(代码 名称)所属仓库不能为负库存！\r\nA.001 螺丝";
             Assert.Equal(refused, msg["ErrMsg"].ToString());
             Assert.False((bool)msg["DataJson"]["Data"]["IsSucess"]);
-            Assert.Equal(E(refused), msg["DataJson"]["Data"]["Msg"].ToString());
-            Assert.Equal(bills, Rows("SELECT COUNT(*) FROM ICStockBill WHERE FTranType = 28")[0]);
+            Assert.Equal(TestEnv.Enc(refused), msg["DataJson"]["Data"]["Msg"].ToString());
+            Assert.Equal(bills, TestEnv.Rows("SELECT COUNT(*) FROM ICStockBill WHERE FTranType = 28", "|")[0]);
         }
     }
 }

@@ -31,7 +31,7 @@ namespace Tests
             Assert.Contains("\"FAcctNumber\":\"01\"", reply);
             Assert.Contains("\"FDBName\":\"AIS_PDA02\"", reply);
             string name = Regex.Match(reply, "\"FDBName\":\"AIS_PDA01\",\"FAcctName\":\"([^\"]+)\"").Groups[1].Value;
-            Assert.Equal(PDAWebService.Common.Encrypt("PDA演示账套", PDAWebService.Common.key), name);
+            Assert.Equal(TestEnv.Enc("PDA演示账套"), name);
         }
 
         [Fact]

@@ -32,9 +32,7 @@ IF @v > 20
     SELECT FID, FName, FNum, @v AS FLast FROM #t ORDER BY FID
 ELSE
     SELECT 0 AS FID";
-            var table = new DataTable();
-            using (var cnn = new SqlConnection(TestEnv.AcctCnnStr))
-                new SqlDataAdapter(sql, cnn).Fill(table);
+            DataTable table = TestEnv.Query(sql);
             Assert.Equal(2, table.Rows.Count);
             Assert.Equal(new object[] { 1, "a", 10, 21 }, table.Rows[0].ItemArray);
             Assert.Equal(new object[] { 2, "b", 21, 21 }, table.Rows[1].ItemArray);

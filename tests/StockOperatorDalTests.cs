@@ -33,8 +33,8 @@ namespace Tests
         {
             const string orderQty = "SELECT FStockQty FROM POOrderEntry WHERE FInterID = 101 AND FEntryID = 1";
             const string stockQty = "SELECT SUM(FQty) FROM ICInventory WHERE FItemID = 1001 AND FStockID = 11 AND FStockPlaceID = 0";
-            decimal stockedBefore = Convert.ToDecimal(Query(orderQty).Rows[0][0]);
-            decimal inventoryBefore = Convert.ToDecimal(Query(stockQty).Rows[0][0]);
+            decimal stockedBefore = TestEnv.Num(orderQty);
+            decimal inventoryBefore = TestEnv.Num(stockQty);
 
             // 2 boxes of 10 against line 1 of purchase order 101
             NotifyMsg msg = StockOperatorDal.Purchase_Receipt(new List<Condition> { new Condition {
@@ -44,25 +44,14 @@ namespace Tests
                 FOrderInterID = "101", FOrderEntryID = "1", FOrderBillNo = "POORD000001" } });
 
             Assert.True(msg.IsSucess, msg.Msg);
-            DataRow line = Assert.Single(Query(@"SELECT b.FTranType, b.FSupplyID, e.FQty, e.FSourTranType, e.FSourInterId, e.FSourEntryID
+            DataRow line = Assert.Single(TestEnv.Query(@"SELECT b.FTranType, b.FSupplyID, e.FQty, e.FSourTranType, e.FSourInterId, e.FSourEntryID
 FROM ICStockBill b INNER JOIN ICStockBillEntry e ON e.FInterID = b.FInterID WHERE b.FBillNo = @FBillNo", new SqlParameter("@FBillNo", msg.BillID)).Rows.Cast<DataRow>());
             Assert.Equal(1, Convert.ToInt32(line["FTranType"]));
             Assert.Equal(51, Convert.ToInt32(line["FSupplyID"]));
             Assert.Equal(20m, Convert.ToDecimal(line["FQty"]));
             Assert.Equal(new[] { 71, 101, 1 }, new[] { line["FSourTranType"], line["FSourInterId"], line["FSourEntryID"] }.Select(Convert.ToInt32));
-            Assert.Equal(stockedBefore + 20, Convert.ToDecimal(Query(orderQty).Rows[0][0]));
-            Assert.Equal(inventoryBefore + 20, Convert.ToDecimal(Query(stockQty).Rows[0][0]));
-        }
-
-        private static DataTable Query(string sql, params SqlParameter[] parameters)
-        {
-            var dt = new DataTable();
-            using (var adapter = new SqlDataAdapter(sql, TestEnv.AcctCnnStr))
-            {
-                adapter.SelectCommand.Parameters.AddRange(parameters);
-                adapter.Fill(dt);
-            }
-            return dt;
+            Assert.Equal(stockedBefore + 20, TestEnv.Num(orderQty));
+            Assert.Equal(inventoryBefore + 20, TestEnv.Num(stockQty));
         }
     }
 }

@@ -1,7 +1,12 @@
 using System;
 using System.Collections.Specialized;
+using System.Data;
+using System.Data.SqlClient;
+using System.Globalization;
+using System.Linq;
 using System.Net;
 using System.Xml.Linq;
+using LitJson;
 using Xunit;
 
 // The tests share one database stand-in and one started service: run them one at a time.
@@ -37,6 +42,61 @@ namespace Tests
                 byte[] reply = client.UploadValues(Url + "/" + method, form);
                 return XDocument.Parse(System.Text.Encoding.UTF8.GetString(reply)).Root.Value;
             }
+        }
+
+        /// <summary>Sets the service on the account database, as a PDA does after choosing its account.</summary>
+        public static void UseAccount()
+        {
+            Assert.Equal("true", Post("Get_AcctCnnStr", "result", "{\"AccountDB\":\"AIS_PDA01\"}"));
+        }
+
+        /// <summary>A value as the service sends it.</summary>
+        public static string Enc(string value)
+        {
+            return PDAWebService.Common.Encrypt(value, PDAWebService.Common.key);
+        }
+
+        /// <summary>The JSON reply of a web method called with the JSON condition (or none).</summary>
+        public static JsonData Reply(string method, string json = null)
+        {
+            return JsonMapper.ToObject(json == null ? Post(method) : Post(method, "result", json));
+        }
+
+        /// <summary>The reply's DataJson.Data.</summary>
+        public static JsonData Data(string method, string json = null)
+        {
+            return Reply(method, json)["DataJson"]["Data"];
+        }
+
+        /// <summary>A query on the account database.</summary>
+        public static DataTable Query(string sql, params SqlParameter[] parameters)
+        {
+            var table = new DataTable();
+            using (var adapter = new SqlDataAdapter(sql, AcctCnnStr))
+            {
+                adapter.SelectCommand.Parameters.AddRange(parameters);
+                adapter.Fill(table);
+            }
+            return table;
+        }
+
+        /// <summary>Each row of a query as its values joined by separator, decimals without trailing zeros.</summary>
+        public static string[] Rows(string sql, string separator)
+        {
+            return Query(sql).Rows.Cast<DataRow>().Select(r => string.Join(separator,
+                r.ItemArray.Select(v => v is decimal ? ((decimal)v).ToString("0.####", CultureInfo.InvariantCulture) : v.ToString()))).ToArray();
+        }
+
+        /// <summary>The first value of a query's only row.</summary>
+        public static object Scalar(string sql)
+        {
+            return Query(sql).Rows.Cast<DataRow>().Single()[0];
+        }
+
+        /// <summary>The first value of a query's only row, as a number.</summary>
+        public static decimal Num(string sql)
+        {
+            return Convert.ToDecimal(Scalar(sql));
         }
     }
 }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
-using System.Globalization;
 using System.Text;
 using Kingdee.K3;
 using Kingdee.DRAVEZA.Mobile.Helper;
@@ -37,7 +36,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
         /// </summary>
         public static DataTable Search_SaleStype()
         {
-            return QueryWithParams(SqlRemark.Stock_SubMessage_Sql, new SqlParameter("@FTypeID", SaleStyleTypeID));
+            return StockOperatorDal.Query(SqlRemark.Stock_SubMessage_Sql, new SqlParameter("@FTypeID", SaleStyleTypeID));
         }
 
         /// <summary>
@@ -45,7 +44,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
         /// </summary>
         public static DataTable Search_Sale_BussinessStype()
         {
-            return QueryWithParams(SqlRemark.Stock_SubMessage_Sql, new SqlParameter("@FTypeID", MarketingStyleTypeID));
+            return StockOperatorDal.Query(SqlRemark.Stock_SubMessage_Sql, new SqlParameter("@FTypeID", MarketingStyleTypeID));
         }
 
         /// <summary>
@@ -53,7 +52,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
         /// </summary>
         public static DataTable Search_Sale_Organization()
         {
-            return QueryWithParams(SqlRemark.Stock_SubMessage_Sql, new SqlParameter("@FTypeID", SaleOrganizationTypeID));
+            return StockOperatorDal.Query(SqlRemark.Stock_SubMessage_Sql, new SqlParameter("@FTypeID", SaleOrganizationTypeID));
         }
         #endregion
 
@@ -63,7 +62,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
         /// </summary>
         public static DataTable Search_Sale_SEOrder()
         {
-            return QueryWithParams(SqlRemark.Sale_SEOrder_Sql, new SqlParameter("@FBillNo", ""));
+            return StockOperatorDal.Query(SqlRemark.Sale_SEOrder_Sql, new SqlParameter("@FBillNo", ""));
         }
 
         public static DataTable Search_Sale_SEOrder_JustID()
@@ -73,7 +72,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
 
         public static DataTable Search_Sale_SEOrder_WithID(Condition conditions)
         {
-            return QueryWithParams(SqlRemark.Sale_SEOrder_Sql, BillNoParam(conditions));
+            return StockOperatorDal.Query(SqlRemark.Sale_SEOrder_Sql, BillNoParam(conditions));
         }
 
         /// <summary>
@@ -86,7 +85,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
 
         public static DataTable Search_Sale_SEOutStock_WithID(Condition conditions)
         {
-            return QueryWithParams(SqlRemark.Sale_SEOutStock_Sql, BillNoParam(conditions));
+            return StockOperatorDal.Query(SqlRemark.Sale_SEOutStock_Sql, BillNoParam(conditions));
         }
 
         /// <summary>
@@ -99,7 +98,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
 
         public static DataTable Search_Sale_Product_ICStockBill_WithID(Condition conditions)
         {
-            return QueryWithParams(SqlRemark.Sale_Product_ICStockBill_Sql, BillNoParam(conditions));
+            return StockOperatorDal.Query(SqlRemark.Sale_Product_ICStockBill_Sql, BillNoParam(conditions));
         }
 
         /// <summary>
@@ -145,21 +144,21 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
             for (int i = 0; i < con.Count; i++)
             {
                 Condition c = con[i];
-                string fSCSPID = c.FSCSPID == null ? "0" : SqlNumber(c.FSCSPID);
-                string fKFPeriod = c.FKFPeriod == null ? "0" : SqlNumber(c.FKFPeriod);
-                string fAuxPropID = c.FAuxPropID == null ? "0" : SqlNumber(c.FAuxPropID);
-                string fBarCode = c.FBarcode == null ? "" : SqlText(c.FBarcode);
-                string fItemID = SqlNumber(c.FItemID);
-                string fStock = SqlNumber(c.FStock);
-                string fQty = SqlNumber(c.FQty);
-                string fUnitID = SqlNumber(c.FUnitID);
-                string fBatchNo = SqlText(c.FBatchNo);
-                string fKFDate = SqlText(c.FKFDate);
-                string fPeriodDate = SqlText(c.FPeriodDate);
-                string fAuxPrice = c.FAuxPrice == null ? "0" : SqlNumber(c.FAuxPrice);
-                string fPrice = c.FPrice == null ? "0" : SqlNumber(c.FPrice);
-                string fTaxPrice = c.FAuxTaxPrice == null ? "0" : SqlNumber(c.FAuxTaxPrice);
-                string fNote = c.FNote == null ? "" : SqlText(c.FNote);
+                string fSCSPID = c.FSCSPID == null ? "0" : StockOperatorDal.SqlNumber(c.FSCSPID);
+                string fKFPeriod = c.FKFPeriod == null ? "0" : StockOperatorDal.SqlNumber(c.FKFPeriod);
+                string fAuxPropID = c.FAuxPropID == null ? "0" : StockOperatorDal.SqlNumber(c.FAuxPropID);
+                string fBarCode = c.FBarcode == null ? "" : StockOperatorDal.SqlText(c.FBarcode);
+                string fItemID = StockOperatorDal.SqlNumber(c.FItemID);
+                string fStock = StockOperatorDal.SqlNumber(c.FStock);
+                string fQty = StockOperatorDal.SqlNumber(c.FQty);
+                string fUnitID = StockOperatorDal.SqlNumber(c.FUnitID);
+                string fBatchNo = StockOperatorDal.SqlText(c.FBatchNo);
+                string fKFDate = StockOperatorDal.SqlText(c.FKFDate);
+                string fPeriodDate = StockOperatorDal.SqlText(c.FPeriodDate);
+                string fAuxPrice = c.FAuxPrice == null ? "0" : StockOperatorDal.SqlNumber(c.FAuxPrice);
+                string fPrice = c.FPrice == null ? "0" : StockOperatorDal.SqlNumber(c.FPrice);
+                string fTaxPrice = c.FAuxTaxPrice == null ? "0" : StockOperatorDal.SqlNumber(c.FAuxTaxPrice);
+                string fNote = c.FNote == null ? "" : StockOperatorDal.SqlText(c.FNote);
 
                 msg.IsSucess = StockOperatorDal.CheckStockPlaceIsOK(c, out errMsg, false, true);
                 msg.Msg = errMsg;
@@ -177,17 +176,15 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                         {
                             continue;
                         }
-                        string stockID = c.FStock == null ? "0" : c.FStock;
-                        string spID = c.FSCSPID == null ? "0" : c.FSCSPID;
-                        DataTable dtSN = StockOperatorDal.Search_ItemStockSerial(c.FItemID, stockID, spID, sn, fAuxPropID, c.FBatchNo, c.FKFDate);
-                        if (dtSN != null && dtSN.Rows.Count == 0)
+                        DataTable dtSN = StockOperatorDal.Search_ItemStockSerial(c.FItemID, c.FStock, c.FSCSPID, sn, fAuxPropID, c.FBatchNo, c.FKFDate);
+                        if (dtSN.Rows.Count == 0)
                         {
                             msg.Msg = errMsg = string.Format("该序列号{0}未入库或不可用。", sn);
                             msg.IsSucess = false;
                             return msg;
                         }
-                        dtSN = StockOperatorDal.Search_ItemStockSnStatus(c.FItemID, stockID, spID, sn, fAuxPropID, c.FBatchNo, c.FKFDate);
-                        if (dtSN != null && dtSN.Rows.Count == 0)
+                        dtSN = StockOperatorDal.Search_ItemStockSnStatus(c.FItemID, c.FStock, c.FSCSPID, sn, fAuxPropID, c.FBatchNo, c.FKFDate);
+                        if (dtSN.Rows.Count == 0)
                         {
                             msg.Msg = errMsg = string.Format("该序列号{0}未审核！", sn);
                             msg.IsSucess = false;
@@ -217,7 +214,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                             msg.IsSucess = false;
                             return msg;
                     }
-                    if (orderInfo.Rows.Count == 0 || orderInfo.Select("FItemID=" + fItemID + " And FSourEntryID=" + SqlNumber(c.FSourEntryID)).Length == 0)
+                    if (orderInfo.Rows.Count == 0 || orderInfo.Select("FItemID=" + fItemID + " And FSourEntryID=" + StockOperatorDal.SqlNumber(c.FSourEntryID)).Length == 0)
                     {
                         msg.Msg = errMsg = "订单信息未找到!";
                         msg.IsSucess = false;
@@ -229,25 +226,25 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                     }
 
                     fSourceTranTypeID = orderInfo.Rows[0]["FSourTranTypeID"].ToString();
-                    fSourceInterID = c.FInterID == null ? "0" : SqlNumber(c.FInterID);
-                    string fOrderInterID = c.FOrderInterID == null ? "0" : SqlNumber(c.FOrderInterID);
-                    string fOrderEntryID = c.FOrderEntryID == null ? "0" : SqlNumber(c.FOrderEntryID);
-                    string fOrderBillNo = c.FOrderBillNo == null ? "" : SqlText(c.FOrderBillNo);
+                    fSourceInterID = c.FInterID == null ? "0" : StockOperatorDal.SqlNumber(c.FInterID);
+                    string fOrderInterID = c.FOrderInterID == null ? "0" : StockOperatorDal.SqlNumber(c.FOrderInterID);
+                    string fOrderEntryID = c.FOrderEntryID == null ? "0" : StockOperatorDal.SqlNumber(c.FOrderEntryID);
+                    string fOrderBillNo = c.FOrderBillNo == null ? "" : StockOperatorDal.SqlText(c.FOrderBillNo);
 
                     double qty = 0;
                     double.TryParse(c.FQty, out qty);
                     fBillQty += qty;
                     double fAuxQtyMust = 0;
                     double.TryParse(c.FAuxQtyMust, out fAuxQtyMust);
-                    decimal fSecQty = GetSecQty(c.FItemID, c.FUnitID, c.FQty);
+                    decimal fSecQty = StockOperatorDal.GetSecQty(c.FItemID, c.FUnitID, c.FQty);
 
-                    sb.Append(string.Format(SqlRemark.Sale_Insert_ICStockBillEntry_Sql + "\r\n", fInterID, i + 1, fQty, fItemID, fStock, SqlText(c.FSourBillNo), fSourceTranTypeID,
-                        fSourceInterID, SqlNumber(c.FSourEntryID), fSCSPID, fAuxPropID, fKFDate, fPeriodDate, fKFPeriod, fUnitID, fBatchNo, fOrderInterID, fOrderEntryID,
+                    sb.Append(string.Format(SqlRemark.Sale_Insert_ICStockBillEntry_Sql + "\r\n", fInterID, i + 1, fQty, fItemID, fStock, StockOperatorDal.SqlText(c.FSourBillNo), fSourceTranTypeID,
+                        fSourceInterID, StockOperatorDal.SqlNumber(c.FSourEntryID), fSCSPID, fAuxPropID, fKFDate, fPeriodDate, fKFPeriod, fUnitID, fBatchNo, fOrderInterID, fOrderEntryID,
                         fOrderBillNo, fBarCode, fAuxQtyMust, fSecQty, fAuxPrice, fTaxPrice, fNote, "", fPrice));
                 }
                 else
                 {
-                    decimal fSecQty = GetSecQty(c.FItemID, c.FUnitID, c.FQty);
+                    decimal fSecQty = StockOperatorDal.GetSecQty(c.FItemID, c.FUnitID, c.FQty);
                     sb.Append(string.Format(SqlRemark.Sale_Insert_ICStockBillEntry_Sql + "\r\n", fInterID, i + 1, fQty, fItemID, fStock, "", 0, 0, 0, fSCSPID, fAuxPropID,
                         fKFDate, fPeriodDate, fKFPeriod, fUnitID, fBatchNo, 0, 0, "", fBarCode, fQty, fSecQty, fAuxPrice, fTaxPrice, fNote, "", fPrice));
                 }
@@ -260,7 +257,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                     {
                         if (!string.IsNullOrEmpty(sn))
                         {
-                            sb.Append(string.Format(SqlRemark.Update_SerialNO_Sql + "\r\n", 21, fSourceInterID, fInterID, fItemID, fStock, fSCSPID, SqlText(sn), i + 1, fAuxPropID, fBatchNo, fKFDate, "#SerialTable" + i, 0, 0));
+                            sb.Append(string.Format(SqlRemark.Update_SerialNO_Sql + "\r\n", 21, fSourceInterID, fInterID, fItemID, fStock, fSCSPID, StockOperatorDal.SqlText(sn), i + 1, fAuxPropID, fBatchNo, fKFDate, "#SerialTable" + i, 0, 0));
                         }
                     }
                     sb.Append(string.Format(SqlRemark.Update_OutStockSerialNO_SNListID_Sql + "\r\n", fItemID, fInterID, i + 1, 21));
@@ -277,8 +274,10 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
             {
                 fSourceTranTypeID = "0";
             }
-            sb.Append(string.Format(SqlRemark.Sale_InsertICStockBill_Sql + "\r\n", fInterID, fBillID, SqlText(head.Fdate), SqlNumber(fSupplyID ?? "0"), SqlNumber(head.FSaleStyle ?? "0"),
-                SqlNumber(head.FFManagerID ?? "0"), SqlNumber(head.FSManagerID ?? "0"), SqlNumber(head.FUserID ?? "0"), SqlNumber(head.FMarketingStyle ?? "0"), SqlText(head.FSettleDate)));
+            sb.Append(string.Format(SqlRemark.Sale_InsertICStockBill_Sql + "\r\n", fInterID, fBillID, StockOperatorDal.SqlText(head.Fdate),
+                StockOperatorDal.SqlNumber(fSupplyID ?? "0"), StockOperatorDal.SqlNumber(head.FSaleStyle ?? "0"), StockOperatorDal.SqlNumber(head.FFManagerID ?? "0"),
+                StockOperatorDal.SqlNumber(head.FSManagerID ?? "0"), StockOperatorDal.SqlNumber(head.FUserID ?? "0"), StockOperatorDal.SqlNumber(head.FMarketingStyle ?? "0"),
+                StockOperatorDal.SqlText(head.FSettleDate)));
             sb.Append(string.Format(SqlRemark.Sale_UpdateICStockBill_FSettleDate_Sql + "\r\n", fInterID));
             sb.Append(string.Format(SqlRemark.Sale_Update_ICStockBillFUUID_Sql + "\r\n", fInterID));
             #endregion
@@ -319,8 +318,8 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
             //部门、业务员、摘要与收货信息
             SqlCommand headCmd = new SqlCommand(SqlRemark.Sale_UpdateICStockBillHead_Sql);
             headCmd.Parameters.AddWithValue("@FInterID", Convert.ToInt32(fInterID));
-            headCmd.Parameters.AddWithValue("@FDeptID", ToInt(head.FDeptID));
-            headCmd.Parameters.AddWithValue("@FEmpID", ToInt(head.FEmpID));
+            headCmd.Parameters.AddWithValue("@FDeptID", StockOperatorDal.Id(head.FDeptID));
+            headCmd.Parameters.AddWithValue("@FEmpID", StockOperatorDal.Id(head.FEmpID));
             headCmd.Parameters.AddWithValue("@FExplanation", head.FExplanation ?? "");
             headCmd.Parameters.AddWithValue("@FReceiverName", head.FReceiverName ?? "");
             headCmd.Parameters.AddWithValue("@FDeliveryAddress", head.FDeliveryAddress ?? "");
@@ -332,7 +331,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
 
             try
             {
-                ExecuteUseTran(sb.ToString(), headCmd);
+                StockOperatorDal.ExecuteInTran(new SqlCommand(sb.ToString()), headCmd);
                 if (fSourceTranTypeID == "81")
                 {
                     ExecuteSQL(string.Format(SqlRemark.Sale_Update_SEOrder_Sql6 + "\r\n", fSourceInterID));
@@ -350,22 +349,11 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
             }
             errMsg = "OK!";
             string strMsg = "PDA出库操作：FBillID:" + fBillID + "FInterID:" + fInterID;
-            LogHelper.WriteLog(App.PDA, con.Count > 0 ? con[0].FUserID : "-1", strMsg, Con);
+            LogHelper.WriteLog(App.PDA, head.FUserID, strMsg, Con);
             msg.IsSucess = true;
             msg.BillID = fBillID;
             msg.Msg = strMsg;
             return msg;
-        }
-
-        private static decimal GetSecQty(string itemid, string unitid, string qty)
-        {
-            decimal result = 0;
-            DataTable dt = QueryToDataTable(string.Format(SqlRemark.GetSecQty, SqlNumber(itemid), SqlNumber(qty), SqlNumber(unitid)));
-            if (dt != null && dt.Rows.Count > 0)
-            {
-                result = Convert.ToDecimal(dt.Rows[0][0]);
-            }
-            return result;
         }
 
         /// <summary>
@@ -380,8 +368,9 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
             foreach (Condition c in conditions)
             {
                 sb.Append(string.Format("INSERT INTO #TempBill (FItemID,FBatchNo,FAuxPropID,FStockID,FStockPlaceID,FKFPeriod,FKFDate,FQty) VALUES ({0},'{1}',{2},{3},{4},{5},'{6}',-1*{7})\r\n",
-                    SqlNumber(c.FItemID), SqlText(c.FBatchNo ?? ""), c.FAuxPropID == null ? "0" : SqlNumber(c.FAuxPropID), SqlNumber(c.FStock),
-                    c.FSCSPID == null ? "0" : SqlNumber(c.FSCSPID), c.FKFPeriod == null ? "0" : SqlNumber(c.FKFPeriod), SqlText(c.FKFDate ?? ""), SqlNumber(c.FQty)));
+                    StockOperatorDal.SqlNumber(c.FItemID), StockOperatorDal.SqlText(c.FBatchNo ?? ""), c.FAuxPropID == null ? "0" : StockOperatorDal.SqlNumber(c.FAuxPropID),
+                    StockOperatorDal.SqlNumber(c.FStock), c.FSCSPID == null ? "0" : StockOperatorDal.SqlNumber(c.FSCSPID),
+                    c.FKFPeriod == null ? "0" : StockOperatorDal.SqlNumber(c.FKFPeriod), StockOperatorDal.SqlText(c.FKFDate ?? ""), StockOperatorDal.SqlNumber(c.FQty)));
             }
             sb.Append(@"
         SELECT t2.FName,t3.FName as FItemName,t3.FNumber
@@ -414,7 +403,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
         /// </summary>
         public static DataTable SearchPDASNInfoBySn(Condition condition)
         {
-            return QueryWithParams(SqlRemark.PDASN_InfoBySn_Sql, new SqlParameter("@FPDASN", condition.FPDASN ?? ""));
+            return StockOperatorDal.Query(SqlRemark.PDASN_InfoBySn_Sql, new SqlParameter("@FPDASN", condition.FPDASN ?? ""));
         }
 
         /// <summary>
@@ -422,7 +411,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
         /// </summary>
         public static DataTable SearchPDASNInfoByOrder(Condition condition)
         {
-            return QueryWithParams(SqlRemark.PDASN_InfoByOrder_Sql, new SqlParameter("@FLogisticsOrder", condition.FLogisticsOrder ?? ""));
+            return StockOperatorDal.Query(SqlRemark.PDASN_InfoByOrder_Sql, new SqlParameter("@FLogisticsOrder", condition.FLogisticsOrder ?? ""));
         }
 
         /// <summary>
@@ -430,7 +419,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
         /// </summary>
         public static DataTable SearchPDASNItemInfoByOrder(Condition condition)
         {
-            return QueryWithParams(SqlRemark.PDASN_ItemInfoByOrder_Sql, new SqlParameter("@FLogisticsOrder", condition.FLogisticsOrder ?? ""));
+            return StockOperatorDal.Query(SqlRemark.PDASN_ItemInfoByOrder_Sql, new SqlParameter("@FLogisticsOrder", condition.FLogisticsOrder ?? ""));
         }
 
         /// <summary>
@@ -438,8 +427,8 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
         /// </summary>
         public static DataTable PDASNInfo(Condition condition)
         {
-            return QueryWithParams(SqlRemark.PDASN_Info_Sql, new SqlParameter("@FLogisticsOrder", condition.FLogisticsOrder ?? ""),
-                new SqlParameter("@FItemID", ToInt(condition.FItemID)));
+            return StockOperatorDal.Query(SqlRemark.PDASN_Info_Sql, new SqlParameter("@FLogisticsOrder", condition.FLogisticsOrder ?? ""),
+                new SqlParameter("@FItemID", StockOperatorDal.Id(condition.FItemID)));
         }
 
         /// <summary>
@@ -449,9 +438,9 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
         {
             SqlCommand cmd = new SqlCommand(SqlRemark.PDASN_UpdateByOrder_Sql);
             cmd.Parameters.AddWithValue("@FLogisticsOrder", condition.FLogisticsOrder ?? "");
-            cmd.Parameters.AddWithValue("@FItemID", ToInt(condition.FItemID));
+            cmd.Parameters.AddWithValue("@FItemID", StockOperatorDal.Id(condition.FItemID));
             cmd.Parameters.AddWithValue("@FPDASN", condition.FPDASN ?? "");
-            return ExecuteUseTran(null, cmd) > 0;
+            return StockOperatorDal.ExecuteInTran(cmd) > 0;
         }
 
         /// <summary>
@@ -468,7 +457,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                     cmd.Parameters.AddWithValue("@FPDASN", c.FPDASN ?? "");
                     cmds.Add(cmd);
                 }
-                ExecuteUseTran(null, cmds.ToArray());
+                StockOperatorDal.ExecuteInTran(cmds.ToArray());
                 return true;
             }
             catch
@@ -484,7 +473,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
         /// </summary>
         public static DataTable SearchPDASNInfoBySn_RepairIn(Condition condition)
         {
-            return QueryWithParams(SqlRemark.PDARepair_InInfo_Sql, new SqlParameter("@FPDASN", condition.FPDASN ?? ""));
+            return StockOperatorDal.Query(SqlRemark.PDARepair_InInfo_Sql, new SqlParameter("@FPDASN", condition.FPDASN ?? ""));
         }
 
         /// <summary>
@@ -492,7 +481,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
         /// </summary>
         public static DataTable SearchPDASNInfoBySn_RepairOut(Condition condition)
         {
-            return QueryWithParams(SqlRemark.PDARepair_OutInfo_Sql, new SqlParameter("@FPDASN", condition.FPDASN ?? ""));
+            return StockOperatorDal.Query(SqlRemark.PDARepair_OutInfo_Sql, new SqlParameter("@FPDASN", condition.FPDASN ?? ""));
         }
 
         /// <summary>
@@ -503,7 +492,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
             List<SqlCommand> cmds = new List<SqlCommand>();
             foreach (Condition c in conditions)
             {
-                if (QueryWithParams(SqlRemark.PDARepair_InInfo_Sql, new SqlParameter("@FPDASN", c.FPDASN ?? "")).Rows.Count == 0)
+                if (StockOperatorDal.Query(SqlRemark.PDARepair_InInfo_Sql, new SqlParameter("@FPDASN", c.FPDASN ?? "")).Rows.Count == 0)
                 {
                     errMsg = string.Format("序列号{0}不在订单上或已在返修中！", c.FPDASN);
                     return false;
@@ -514,7 +503,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
             }
             try
             {
-                ExecuteUseTran(null, cmds.ToArray());
+                StockOperatorDal.ExecuteInTran(cmds.ToArray());
             }
             catch (Exception ex)
             {
@@ -533,7 +522,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
             List<SqlCommand> cmds = new List<SqlCommand>();
             foreach (Condition c in conditions)
             {
-                if (QueryWithParams(SqlRemark.PDARepair_OutInfo_Sql, new SqlParameter("@FPDASN", c.FPDASN ?? "")).Rows.Count == 0)
+                if (StockOperatorDal.Query(SqlRemark.PDARepair_OutInfo_Sql, new SqlParameter("@FPDASN", c.FPDASN ?? "")).Rows.Count == 0)
                 {
                     errMsg = string.Format("序列号{0}不在返修中！", c.FPDASN);
                     return false;
@@ -544,7 +533,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
             }
             try
             {
-                ExecuteUseTran(null, cmds.ToArray());
+                StockOperatorDal.ExecuteInTran(cmds.ToArray());
             }
             catch (Exception ex)
             {
@@ -561,83 +550,11 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
         public static bool Insert_BreakenReason(Condition condition)
         {
             SqlCommand cmd = new SqlCommand(SqlRemark.PDARepair_BreakenReason_Sql);
-            cmd.Parameters.AddWithValue("@FInterID", ToInt(condition.FInterID));
+            cmd.Parameters.AddWithValue("@FInterID", StockOperatorDal.Id(condition.FInterID));
             cmd.Parameters.AddWithValue("@FSourceInterId", condition.FSourInterId);
-            cmd.Parameters.AddWithValue("@FItemID", ToInt(condition.FItemID));
+            cmd.Parameters.AddWithValue("@FItemID", StockOperatorDal.Id(condition.FItemID));
             cmd.Parameters.AddWithValue("@FFailureCause", condition.FFailureCause ?? "");
-            return ExecuteUseTran(null, cmd) > 0;
-        }
-        #endregion
-
-        #region 执行
-        private static DataTable QueryWithParams(string sql, params SqlParameter[] parameters)
-        {
-            DataTable dt = new DataTable();
-            using (SqlConnection conn = new SqlConnection(Con))
-            using (SqlDataAdapter adapter = new SqlDataAdapter(sql, conn))
-            {
-                adapter.SelectCommand.Parameters.AddRange(parameters);
-                adapter.Fill(dt);
-            }
-            return dt;
-        }
-
-        /// <summary>
-        /// 一个事务里先执行拼好的单据SQL(可为空)，再执行各条带参数的语句；返回带参数语句影响的行数
-        /// </summary>
-        private static int ExecuteUseTran(string sql, params SqlCommand[] commands)
-        {
-            int rows = 0;
-            using (SqlConnection conn = new SqlConnection(Con))
-            {
-                conn.Open();
-                SqlTransaction tran = conn.BeginTransaction();
-                try
-                {
-                    if (!string.IsNullOrEmpty(sql))
-                    {
-                        using (SqlCommand cmd = new SqlCommand(sql, conn, tran))
-                        {
-                            cmd.ExecuteNonQuery();
-                        }
-                    }
-                    foreach (SqlCommand cmd in commands)
-                    {
-                        cmd.Connection = conn;
-                        cmd.Transaction = tran;
-                        rows += cmd.ExecuteNonQuery();
-                    }
-                    tran.Commit();
-                }
-                catch
-                {
-                    tran.Rollback();
-                    throw;
-                }
-            }
-            return rows;
-        }
-
-        private static int ToInt(string value)
-        {
-            int result;
-            int.TryParse(value, out result);
-            return result;
-        }
-
-        private static string SqlText(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
-
-        private static string SqlNumber(string value)
-        {
-            decimal number;
-            if (string.IsNullOrEmpty(value) || decimal.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out number))
-            {
-                return value;
-            }
-            throw new FormatException("Invalid numeric value: " + value);
+            return StockOperatorDal.ExecuteInTran(cmd) > 0;
         }
         #endregion
     }

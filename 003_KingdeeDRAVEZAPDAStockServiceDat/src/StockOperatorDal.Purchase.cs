@@ -59,7 +59,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
         }
         #endregion
 
-        private static decimal GetSecQty(string itemid, string unitid, string qty)
+        internal static decimal GetSecQty(string itemid, string unitid, string qty)
         {
             decimal result = 0;
             DataTable data = QueryToDataTable(string.Format(SqlRemark.GetSecQty, SqlNumber(itemid), SqlNumber(qty), SqlNumber(unitid)));
@@ -214,30 +214,30 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
             string FBillID = GetNewBillID(parameters, true);
 
             DateTime billDate = Date(con[0].Fdate, DateTime.Today);
-            List<KeyValuePair<string, SqlParameter[]>> steps = new List<KeyValuePair<string, SqlParameter[]>>();
-            steps.Add(new KeyValuePair<string, SqlParameter[]>(sbSQL.ToString(), new SqlParameter[0]));
-            steps.Add(new KeyValuePair<string, SqlParameter[]>(SqlRemark.Stock_Insert_PurchaseInStock_Sql, new SqlParameter[] {
+            List<SqlCommand> steps = new List<SqlCommand>();
+            steps.Add(Command(sbSQL.ToString()));
+            steps.Add(Command(SqlRemark.Stock_Insert_PurchaseInStock_Sql,
                 P("@FInterID", Id(FInterID)), P("@FBillNo", FBillID), P("@FDate", billDate), P("@FSettleDate", Date(con[0].FSettleDate, billDate)),
                 P("@FSupplyID", Id(con[0].FSupplyID)), P("@FDeptID", Id(con[0].FDeptID)), P("@FPOStyle", Id(con[0].FPOStyle)),
                 P("@FSManagerID", Id(con[0].FSManagerID)), P("@FFManagerID", Id(con[0].FFManagerID)), P("@FBillerID", Id(UserID)),
-                P("@FSelTranType", Id(SourTranType)), P("@FExplanation", con[0].FExplanation ?? "") }));
+                P("@FSelTranType", Id(SourTranType)), P("@FExplanation", con[0].FExplanation ?? "")));
 
             string checkUpICinventory = QueryToDataTable(SqlRemark.Search_UPSTOCKWHENSAVE_Sql).Rows[0][0].ToString();
             if ("1" == checkUpICinventory)
             {
-                steps.Add(new KeyValuePair<string, SqlParameter[]>(string.Format(SqlRemark.up_ICInventory_sql, FInterID), new SqlParameter[0]));
+                steps.Add(Command(string.Format(SqlRemark.up_ICInventory_sql, FInterID)));
             }
             if (SourInterID != string.Empty)
             {
                 //回写源单的入库数量：采购订单；收料通知单(及其采购订单)同委外加工入库的回写
                 if (SourTranType == "71")
                 {
-                    steps.Add(new KeyValuePair<string, SqlParameter[]>(SqlRemark.Stock_Update_POOrder_Sql, new SqlParameter[] { P("@FInterID", Id(FInterID)) }));
+                    steps.Add(Command(SqlRemark.Stock_Update_POOrder_Sql, P("@FInterID", Id(FInterID))));
                 }
                 else
                 {
-                    steps.Add(new KeyValuePair<string, SqlParameter[]>(string.Format(SqlRemark.Sale_Update_POOrder_Sql1 + "\r\n" + SqlRemark.WWJGInStock_SLTZUpdate_Sql3
-                        + "\r\n" + SqlRemark.WWJGInStock_SLTZUpdate_Sql4, FInterID), new SqlParameter[0]));
+                    steps.Add(Command(string.Format(SqlRemark.Sale_Update_POOrder_Sql1 + "\r\n" + SqlRemark.WWJGInStock_SLTZUpdate_Sql3
+                        + "\r\n" + SqlRemark.WWJGInStock_SLTZUpdate_Sql4, FInterID)));
                 }
                 if (SumQty != 0)
                 {
@@ -246,7 +246,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
             }
             try
             {
-                ExecuteInTran(steps);
+                ExecuteInTran(steps.ToArray());
             }
             catch (Exception e)
             {
@@ -268,12 +268,12 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
             return DateTime.TryParse(value, out date) ? date.Date : defaultDate;
         }
 
-        private static string SqlText(string value)
+        internal static string SqlText(string value)
         {
             return value == null ? null : value.Replace("'", "''");
         }
 
-        private static string SqlNumber(string value)
+        internal static string SqlNumber(string value)
         {
             decimal number;
             if (string.IsNullOrEmpty(value) || decimal.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out number))

@@ -27,12 +27,12 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
         /// </summary>
         public static NotifyMsg Save_SNBatchSet(List<Condition> con)
         {
-            List<KeyValuePair<string, SqlParameter[]>> steps = new List<KeyValuePair<string, SqlParameter[]>>();
+            List<SqlCommand> steps = new List<SqlCommand>();
             foreach (Condition c in con)
             {
-                steps.Add(new KeyValuePair<string, SqlParameter[]>(SqlRemark.Stock_Save_SNBatchSet_Sql, new SqlParameter[] {
+                steps.Add(Command(SqlRemark.Stock_Save_SNBatchSet_Sql,
                     P("@FSerialClassID", Id(c.FSerialClassID)), P("@FHead", c.FHead ?? ""), P("@FTail", c.FTail ?? ""), P("@FLength", Id(c.FLength)),
-                    P("@FStart", c.FStart ?? ""), P("@FStep", Id(c.FStep)), P("@FEnd", c.FEnd ?? ""), P("@FUserID", Id(c.FUserID)) }));
+                    P("@FStart", c.FStart ?? ""), P("@FStep", Id(c.FStep)), P("@FEnd", c.FEnd ?? ""), P("@FUserID", Id(c.FUserID))));
             }
             return Save(steps, "序列号设置保存成功!");
         }
@@ -44,7 +44,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
         /// </summary>
         public static NotifyMsg Save_SerialNO(List<Condition> con)
         {
-            List<KeyValuePair<string, SqlParameter[]>> steps = new List<KeyValuePair<string, SqlParameter[]>>();
+            List<SqlCommand> steps = new List<SqlCommand>();
             foreach (Condition c in con)
             {
                 foreach (string sn in (c.FPDASN ?? "").Split('|').Where(s => s.Length > 0))
@@ -53,9 +53,9 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                     {
                         return new NotifyMsg { IsSucess = false, Msg = string.Format("序列号{0}已经存在!", sn) };
                     }
-                    steps.Add(new KeyValuePair<string, SqlParameter[]>(SqlRemark.Stock_Insert_PDASerialNO_Sql, new SqlParameter[] {
+                    steps.Add(Command(SqlRemark.Stock_Insert_PDASerialNO_Sql,
                         P("@FSerialNum", sn), P("@FItemID", Id(c.FItemID)), P("@FSerialClassID", Id(c.FSerialClassID)),
-                        P("@FROB", c.FROB == "-1" ? -1 : 1), P("@FUserID", Id(c.FUserID)) }));
+                        P("@FROB", c.FROB == "-1" ? -1 : 1), P("@FUserID", Id(c.FUserID))));
                 }
             }
             return Save(steps, "序列号保存成功!");
@@ -143,7 +143,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
         }
         #endregion
 
-        private static NotifyMsg Save(List<KeyValuePair<string, SqlParameter[]>> steps, string okMsg)
+        private static NotifyMsg Save(List<SqlCommand> steps, string okMsg)
         {
             NotifyMsg msg = new NotifyMsg();
             if (steps.Count == 0)
@@ -154,7 +154,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
             }
             try
             {
-                ExecuteInTran(steps);
+                ExecuteInTran(steps.ToArray());
             }
             catch (Exception ex)
             {

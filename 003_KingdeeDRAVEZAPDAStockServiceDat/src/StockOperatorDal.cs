@@ -1,9 +1,7 @@
 using System;
-using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
 using System.Globalization;
-using System.Text.RegularExpressions;
 using Kingdee.DRAVEZA.PDA.StockService.DataDal.Common;
 using Kingdee.DRAVEZA.PDA.StockService.DataDal.ConditionJSonEntity;
 
@@ -116,14 +114,19 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
         /// </summary>
         public static DataTable GetICPrcPly(Condition condition)
         {
-            SqlParameter[] ps = { P("@FItemID", Id(condition.FItemID)), P("@FRelatedID", Id(condition.FRelatedID)), P("@FAuxPropID", Id(condition.FAuxPropID)), P("@FQty", Dec(condition.FQty)) };
-            DataTable dt = Query(SqlRemark.Stock_PrcPly_Sql, Add(ps, P("@FUnitID", Id(condition.FUnitID)), P("@FCoefficient", 1m)));
+            DataTable dt = Query(SqlRemark.Stock_PrcPly_Sql, PrcPlyParams(condition, Id(condition.FUnitID), 1m));
             if (dt.Rows.Count == 0)
             {
                 //没有该单位的价格：@FUnitID 为空时取基本单位的价格
-                dt = Query(SqlRemark.Stock_PrcPly_Sql, Add(ps, P("@FUnitID", null), P("@FCoefficient", condition.FCoefficient)));
+                dt = Query(SqlRemark.Stock_PrcPly_Sql, PrcPlyParams(condition, null, condition.FCoefficient));
             }
             return dt;
+        }
+
+        private static SqlParameter[] PrcPlyParams(Condition condition, object unitID, object coefficient)
+        {
+            return new SqlParameter[] { P("@FItemID", Id(condition.FItemID)), P("@FRelatedID", Id(condition.FRelatedID)), P("@FAuxPropID", Id(condition.FAuxPropID)),
+                P("@FQty", Dec(condition.FQty)), P("@FUnitID", unitID), P("@FCoefficient", coefficient) };
         }
         #endregion
 
@@ -180,18 +183,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
             return new SqlParameter(name, value ?? DBNull.Value);
         }
 
-        private static SqlParameter[] Add(SqlParameter[] ps, params SqlParameter[] more)
-        {
-            List<SqlParameter> all = new List<SqlParameter>();
-            foreach (SqlParameter p in ps)
-            {
-                all.Add((SqlParameter)((ICloneable)p).Clone());
-            }
-            all.AddRange(more);
-            return all.ToArray();
-        }
-
-        private static int Id(string value)
+        internal static int Id(string value)
         {
             int id;
             return int.TryParse(value, out id) ? id : 0;
@@ -206,7 +198,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
         /// <summary>
         /// 带参数查询
         /// </summary>
-        private static DataTable Query(string sql, params SqlParameter[] parameters)
+        internal static DataTable Query(string sql, params SqlParameter[] parameters)
         {
             DataTable dt = new DataTable();
             using (SqlConnection conn = new SqlConnection(Con))
@@ -218,31 +210,30 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
             return dt;
         }
 
-        /// <summary>
-        /// 一个事务中依次执行各语句(与 ExecuteSqlWithGoUseTran 一样按 GO 行拆分)
-        /// </summary>
-        private static void ExecuteInTran(List<KeyValuePair<string, SqlParameter[]>> steps)
+        private static SqlCommand Command(string sql, params SqlParameter[] parameters)
         {
+            SqlCommand cmd = new SqlCommand(sql);
+            cmd.Parameters.AddRange(parameters);
+            return cmd;
+        }
+
+        /// <summary>
+        /// 一个事务中依次执行各语句，返回影响的行数
+        /// </summary>
+        internal static int ExecuteInTran(params SqlCommand[] commands)
+        {
+            int rows = 0;
             using (SqlConnection conn = new SqlConnection(Con))
             {
                 conn.Open();
                 SqlTransaction tran = conn.BeginTransaction();
                 try
                 {
-                    foreach (KeyValuePair<string, SqlParameter[]> step in steps)
+                    foreach (SqlCommand cmd in commands)
                     {
-                        foreach (string piece in Regex.Split(step.Key, @"^\s*GO\s*$", RegexOptions.Multiline | RegexOptions.IgnoreCase))
-                        {
-                            if (piece.Trim().Length == 0)
-                            {
-                                continue;
-                            }
-                            using (SqlCommand comm = new SqlCommand(piece, conn, tran))
-                            {
-                                comm.Parameters.AddRange(Add(step.Value));
-                                comm.ExecuteNonQuery();
-                            }
-                        }
+                        cmd.Connection = conn;
+                        cmd.Transaction = tran;
+                        rows += cmd.ExecuteNonQuery();
                     }
                     tran.Commit();
                 }
@@ -252,6 +243,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                     throw;
                 }
             }
+            return rows;
         }
         #endregion
     }

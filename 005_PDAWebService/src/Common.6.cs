@@ -803,8 +803,23 @@ namespace PDAWebService
         /// </summary>
         public static string Merge(object data, string errmsg, string method)
         {
-            Hashtable has2 = new Hashtable { { "Result", "200" }, { "ErrMsg", errmsg }, { "AccountDB", "" }, { "TotalPage", "5" }, { "CurrentPage", "1" }, { "ItemsOfPage", "10" }, { "Data", data } };
-            return JsonMapper.ToJson(new Hashtable { { "Method", method }, { "Result", 200 }, { "ErrMsg", errmsg }, { "DataJson", has2 } });
+            Hashtable has1 = new Hashtable();
+            has1["Method"] = method;
+            has1["Result"] = 200;
+            has1["ErrMsg"] = errmsg;
+
+            Hashtable has2 = new Hashtable();
+            has1["DataJson"] = has2;
+            has2["Result"] = "200";
+            has2["ErrMsg"] = errmsg;
+            has2["AccountDB"] = "";
+            has2["TotalPage"] = "5";
+            has2["CurrentPage"] = "1";
+            has2["ItemsOfPage"] = "10";
+
+            has2["Data"] = data;
+
+            return JsonMapper.ToJson(has1);
         }
 
         #endregion

@@ -6,7 +6,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal.Common
     public partial class SqlRemark
     {
         #region 销售出库源单
-        public const string Sale_FSourTranType_Sql = @"SELECT FID AS FSourTranTypeID, FName FROM ICTransactionType WHERE FID IN (81, 83, 2) ORDER BY FID";
+        public const string Sale_FSourTranType_Sql = TranType_Select + "(81, 83, 2) ORDER BY FID";
 
         public const string Sale_SEOrder_JustID_Sql = @"SELECT DISTINCT o.FBillNo AS FSourBillNo FROM SEOrder o INNER JOIN SEOrderEntry e ON e.FInterID = o.FInterID
 WHERE o.FCheckerID > 0 AND o.FStatus < 3 AND ISNULL(o.FCancellation, 0) = 0 AND e.FAuxQty > e.FAuxStockQty ORDER BY o.FBillNo";

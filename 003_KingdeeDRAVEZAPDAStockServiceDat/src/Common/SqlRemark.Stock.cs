@@ -41,8 +41,7 @@ WHERE (i.FNumber = @FBarcode OR i.FBarCode = @FBarcode) AND i.FDeleted = 0";
         /// <summary>
         /// 辅助资料(类别 @FTypeID)
         /// </summary>
-        public const string Stock_SubMessage_Sql = @"SELECT FTypeID, FInterID AS FItemID, FID AS FNumber, FName, ISNULL(FSpec, '') AS FSpec
-FROM t_SubMessage WHERE FTypeID = @FTypeID AND FDeleted = 0 ORDER BY FID";
+        public const string Stock_SubMessage_Sql = SubMessage_Select + "@FTypeID ORDER BY FID";
 
         public const string Stock_AuxClass_Sql = @"SELECT c.FItemClassID, c.FNumber, c.FName, c.FType
 FROM t_ICItem i INNER JOIN t_ItemClass c ON c.FItemClassID = i.FAuxClassID WHERE i.FItemID = @FItemID";
@@ -115,7 +114,7 @@ VALUES (@FSerialNum, @FItemID, @FSerialClassID, @FROB, @FUserID, GETDATE())";
         #endregion
 
         #region 采购入库
-        public const string Stock_PurchaseSourTranType_Sql = @"SELECT FID AS FSourTranTypeID, FName FROM ICTransactionType WHERE FID IN (71, 72) ORDER BY FID";
+        public const string Stock_PurchaseSourTranType_Sql = TranType_Select + "(71, 72) ORDER BY FID";
 
         public const string Stock_POOrderNo_Sql = @"SELECT DISTINCT o.FBillNo AS FSourBillNo FROM POOrder o INNER JOIN POOrderEntry e ON e.FInterID = o.FInterID
 WHERE o.FCheckerID > 0 AND o.FStatus < 3 AND ISNULL(o.FCancellation, 0) = 0 AND e.FAuxQty > e.FAuxStockQty ORDER BY o.FBillNo";
@@ -181,12 +180,10 @@ ORDER BY o.FBillNo, e.FEntryID";
         /// <summary>
         /// 外购入库单表头
         /// </summary>
-        public const string Stock_Insert_PurchaseInStock_Sql = @"INSERT INTO ICStockBill (FBrNo, FInterID, FBillNo, FTranType, FDate, FSettleDate, FSupplyID, FDeptID, FEmpID, FSaleStyle, FMarketingStyle,
- FPOStyle, FSManagerID, FFManagerID, FBillerID, FFetcherID, FStockID, FPurposeID, FBillTypeID, FRefType, FUse, FSelTranType, FExplanation,
- FROB, FStatus, FCheckerID, FCancellation, FClosed, FUpStockWhenSave, FVchInterID, FHookStatus, FUUID)
+        public const string Stock_Insert_PurchaseInStock_Sql = Bill_Columns + @"
 VALUES ('0', @FInterID, @FBillNo, 1, @FDate, @FSettleDate, @FSupplyID, @FDeptID, 0, 0, 0,
  @FPOStyle, @FSManagerID, @FFManagerID, @FBillerID, 0, 0, 0, 0, 0, '', @FSelTranType, @FExplanation,
- 1, 0, 0, 0, 0, 0, 0, 0, '')";
+ 1" + Bill_Zeros;
 
         /// <summary>
         /// 外购入库单 @FInterID 回写采购订单分录的入库数量、关闭入库完的分录、表头状态(2 部分入库，3 全部入库)

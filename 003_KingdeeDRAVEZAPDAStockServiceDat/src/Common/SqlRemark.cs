@@ -268,10 +268,7 @@ WHERE t.FItemID = {0} AND t.FInterID = {1} AND t.FEntryID = {2}";
         /// <summary>
         /// 出库单 {1} 分录 {2} (物料 {0}，单据类型 {3}) 的序列号清单
         /// </summary>
-        public const string Update_OutStockSerialNO_SNListID_Sql = @"UPDATE ICStockBillEntry SET FSNListID = (SELECT ISNULL(MAX(FSNListID), 0) + 1 FROM ICSNList) WHERE FInterID = {1} AND FEntryID = {2}
-INSERT INTO ICSNList (FSNListID, FSerialID, FItemID, FSerialNum, FSourInterID)
-SELECT e.FSNListID, t.FSerialID, t.FItemID, t.FSerialNum, t.FSourInterID FROM #SerialNO t INNER JOIN ICStockBillEntry e ON e.FInterID = t.FInterID AND e.FEntryID = t.FEntryID
-WHERE t.FItemID = {0} AND t.FInterID = {1} AND t.FEntryID = {2} AND t.FTranType = {3}";
+        public const string Update_OutStockSerialNO_SNListID_Sql = Update_InStockSerialNO_SNListID_Sql + " AND t.FTranType = {3}";
         #endregion
     }
 }
