@@ -71,8 +71,6 @@ namespace Kingdee.K3
             }
         }
 
-        public string UserName { get { return GetProperty("UserName"); } }
-
         public K3Language Language { get { return new K3Language(GetProperty("Language")); } }
     }
 
@@ -84,11 +82,9 @@ namespace Kingdee.K3
         public K3Language(string code) { this.code = string.IsNullOrEmpty(code) ? "chs" : code; }
 
         public string ToLower() { return ToString().ToLower(); }
-        public string ToUpper() { return ToString().ToUpper(); }
         public override string ToString() { return code ?? "chs"; }
 
         public static implicit operator string(K3Language language) { return language.ToString(); }
-        public static implicit operator K3Language(string code) { return new K3Language(code); }
 
         public static implicit operator int(K3Language language)
         {

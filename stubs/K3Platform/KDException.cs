@@ -1,14 +1,12 @@
-// Stand-in for the ERP platform's exceptions (Kingdee.K3.KDException and its kinds), each carrying an error code.
+// Stand-in for the ERP platform's exceptions (Kingdee.K3.KDException and its kinds).
 using System;
 
 namespace Kingdee.K3
 {
     public class KDException : Exception
     {
-        public KDException(string code, string message) : base(message) { Code = code; }
-        public KDException(string code, string source, string message) : base(message) { Code = code; Source = source; }
-
-        public string Code { get; private set; }
+        public KDException(string code, string message) : base(message) { }
+        public KDException(string code, string source, string message) : base(message) { Source = source; }
     }
 
     /// <summary>A database failure: the code, the failing statement or source, and the message.</summary>

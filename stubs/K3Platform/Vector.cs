@@ -16,17 +16,11 @@ namespace Kingdee.K3
         public object this[int index]
         {
             get { return items[index - 1]; }
-            set { items[index - 1] = value; }
         }
 
         public void Add(object value)
         {
             items.Add(value);
-        }
-
-        public void Clear()
-        {
-            items.Clear();
         }
 
         public IEnumerator GetEnumerator()

@@ -8,7 +8,7 @@ using System.Collections.Generic;
 namespace SqlServerStandIn
 {
     /// <summary>SQL Server column types the stand-in reports in COLMETADATA.</summary>
-    public enum SqlType { Int, BigInt, SmallInt, TinyInt, Bit, Decimal, Money, Float, Real, DateTime, NVarChar, VarChar, NText, Text, UniqueIdentifier, VarBinary }  // VarBinary: byte[] (binary, varbinary, image)
+    public enum SqlType { Int, BigInt, Bit, Decimal, Float, DateTime, NVarChar, VarChar, UniqueIdentifier, VarBinary }  // VarBinary: byte[] (binary, varbinary, image)
 
     public sealed class Column
     {

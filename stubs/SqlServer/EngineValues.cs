@@ -1,6 +1,6 @@
 /*
  * ERP database stand-in: SQL Server types and value conversions of the T-SQL engine, and the SQLite functions
- * that the translated SQL calls (string +, CONVERT, date and string functions, variables set per row).
+ * that the translated SQL calls (string +, CONVERT, string functions, variables set per row).
  * Values inside SQLite: long, double, string (datetime as 'yyyy-MM-dd HH:mm:ss.fff'), DBNull.
  */
 using System;
@@ -39,39 +39,30 @@ namespace SqlServerStandIn
                 case SqlType.Bit: return 'B';
                 case SqlType.VarBinary: return 'X';
                 case SqlType.DateTime: return 'D';
-                case SqlType.NVarChar: case SqlType.VarChar: case SqlType.NText: case SqlType.Text: case SqlType.UniqueIdentifier: return 'S';
+                case SqlType.NVarChar: case SqlType.VarChar: case SqlType.UniqueIdentifier: return 'S';
                 default: return 'N';
             }
         }
-        public static bool IsInt(Column c) => c != null && (c.Type == SqlType.Int || c.Type == SqlType.BigInt || c.Type == SqlType.SmallInt || c.Type == SqlType.TinyInt || c.Type == SqlType.Bit);
+        public static bool IsInt(Column c) => c != null && (c.Type == SqlType.Int || c.Type == SqlType.BigInt || c.Type == SqlType.Bit);
 
-        /// <summary>A SQL Server type by name; length -1 is max; a declared (n)varchar without length is 1 long, a CAST's 30.</summary>
+        /// <summary>A SQL Server type by name (the project's types, and those Decl writes); length -1 is image's;
+        /// a declared (n)varchar without length is 1 long, a CAST's 30.</summary>
         public static Column Parse(string name, IList<string> args, bool declared)
         {
-            int A(int i, int d) => args != null && args.Count > i
-                ? (args[i].Equals("max", StringComparison.OrdinalIgnoreCase) ? -1 : int.Parse(args[i], Inv)) : d;
+            int A(int i, int d) => args != null && args.Count > i ? int.Parse(args[i], Inv) : d;
             switch (name.ToLowerInvariant())
             {
-                case "int": case "integer": return Of(SqlType.Int);
-                case "smallint": return Of(SqlType.SmallInt);
-                case "tinyint": return Of(SqlType.TinyInt);
+                case "int": case "integer": case "smallint": return Of(SqlType.Int);
                 case "bigint": return Of(SqlType.BigInt);
                 case "bit": return Of(SqlType.Bit);
-                case "decimal": case "numeric": return Of(SqlType.Decimal, 0, A(0, 18), A(1, 0));
-                case "money": return Of(SqlType.Money, 0, 19, 4);
-                case "smallmoney": return Of(SqlType.Money, 0, 10, 4);
-                case "float": case "double": return Of(SqlType.Float);
-                case "real": return Of(SqlType.Real);
-                case "datetime": case "smalldatetime": case "datetime2": return Of(SqlType.DateTime);
-                case "date": return Of(SqlType.DateTime, 3);            // length 3 marks a date without time
-                case "nvarchar": case "nchar": return Of(SqlType.NVarChar, A(0, declared ? 1 : 30));
-                case "sysname": return Of(SqlType.NVarChar, 128);
-                case "varchar": case "char": return Of(SqlType.VarChar, A(0, declared ? 1 : 30));
-                case "ntext": case "xml": return Of(SqlType.NText, -1);
-                case "text": return Of(SqlType.Text, -1);
+                case "decimal": return Of(SqlType.Decimal, 0, A(0, 18), A(1, 0));
+                case "float": return Of(SqlType.Float);
+                case "datetime": case "smalldatetime": return Of(SqlType.DateTime);
+                case "nvarchar": return Of(SqlType.NVarChar, A(0, declared ? 1 : 30));
+                case "varchar": return Of(SqlType.VarChar, A(0, declared ? 1 : 30));
                 case "uniqueidentifier": return Of(SqlType.UniqueIdentifier, 36);
                 case "varbinary": case "binary": return Of(SqlType.VarBinary, A(0, declared ? 1 : 30));
-                case "image": case "timestamp": case "rowversion": return Of(SqlType.VarBinary, -1);
+                case "image": return Of(SqlType.VarBinary, -1);
                 default: return null;
             }
         }
@@ -85,7 +76,7 @@ namespace SqlServerStandIn
         }
 
         /// <summary>The SQLite column declaration of a type: the SQL Server name stays readable, the affinity fits
-        /// (decimal and money stored as REAL so that division is not integer division), strings compare case-insensitively.</summary>
+        /// (decimal stored as REAL so that division is not integer division), strings compare case-insensitively.</summary>
         public static string Decl(Column c)
         {
             string L = c.Length < 0 ? "(-1)" : "(" + c.Length + ")";
@@ -93,29 +84,20 @@ namespace SqlServerStandIn
             {
                 case SqlType.Int: return "int";
                 case SqlType.BigInt: return "bigint";
-                case SqlType.SmallInt: return "smallint";
-                case SqlType.TinyInt: return "tinyint";
                 case SqlType.Bit: return "bit";
                 case SqlType.Decimal: return $"decimal real({c.Precision},{c.Scale})";
-                case SqlType.Money: return "money real";
                 case SqlType.Float: return "float";
-                case SqlType.Real: return "real";
-                case SqlType.DateTime: return c.Length == 3 ? "date" : "datetime";
+                case SqlType.DateTime: return "datetime";
                 case SqlType.NVarChar: return "nvarchar" + L + " COLLATE NOCASE";
                 case SqlType.VarChar: return "varchar" + L + " COLLATE NOCASE";
-                case SqlType.NText: return "ntext COLLATE NOCASE";
-                case SqlType.Text: return "text COLLATE NOCASE";
                 case SqlType.VarBinary: return "varbinary" + L;
                 default: return "uniqueidentifier COLLATE NOCASE";
             }
         }
 
-        /// <summary>The type a result column reports (the CLR values the TDS side encodes).</summary>
-        public static Column Result(Column c, string name)
-        {
-            var t = c.Type == SqlType.SmallInt || c.Type == SqlType.TinyInt ? SqlType.Int : c.Type == SqlType.Real ? SqlType.Float : c.Type;
-            return new Column { Name = name, Type = t, Length = c.Length, Precision = c.Precision, Scale = c.Scale };
-        }
+        /// <summary>The type a result column reports (the CLR values the TDS side encodes): a copy of c under the column's name.</summary>
+        public static Column Result(Column c, string name) =>
+            new Column { Name = name, Type = c.Type, Length = c.Length, Precision = c.Precision, Scale = c.Scale };
 
         /// <summary>The type of arithmetic on two operands, after SQL Server's precedence and decimal rules.</summary>
         public static Column Arith(Column a, Column b, char op)
@@ -128,9 +110,8 @@ namespace SqlServerStandIn
             if (Class(b) == 'D') return b;
             if (Class(a) == 'S') return b;
             if (Class(b) == 'S') return a;
-            if (a.Type == SqlType.Float || a.Type == SqlType.Real || b.Type == SqlType.Float || b.Type == SqlType.Real) return Of(SqlType.Float);
+            if (a.Type == SqlType.Float || b.Type == SqlType.Float) return Of(SqlType.Float);
             if (IsInt(a) && IsInt(b)) return a.Type == SqlType.BigInt || b.Type == SqlType.BigInt ? Of(SqlType.BigInt) : Of(SqlType.Int);
-            if (a.Type == SqlType.Money && (b.Type == SqlType.Money || IsInt(b)) || b.Type == SqlType.Money && IsInt(a)) return a.Type == SqlType.Money ? a : b;
             (int p1, int s1) = Ps(a); (int p2, int s2) = Ps(b);
             int p, s;
             switch (op)
@@ -157,9 +138,8 @@ namespace SqlServerStandIn
                 case DateTime d: return d.ToString(DateFmt, Inv);
                 case bool b: return b ? 1L : 0L;
                 case decimal m: return (double)m;
-                case float f: return (double)f;
                 case Guid g: return g.ToString().ToUpperInvariant();
-                case int _: case short _: case byte _: case long _: return Convert.ToInt64(v);
+                case int _: case long _: return Convert.ToInt64(v);
                 case byte[] _: return v;
                 default: return v;
             }
@@ -227,35 +207,14 @@ namespace SqlServerStandIn
             {
                 case long l: return l.ToString(Inv);
                 case double d:
-                    if (from != null && (from.Type == SqlType.Decimal || from.Type == SqlType.Money))
-                        return d.ToString("F" + (from.Type == SqlType.Money ? 2 : from.Scale), Inv);
-                    if (from != null && (from.Type == SqlType.Float || from.Type == SqlType.Real)) return d.ToString("G6", Inv);
+                    if (from?.Type == SqlType.Decimal) return d.ToString("F" + from.Scale, Inv);
+                    if (from?.Type == SqlType.Float) return d.ToString("G6", Inv);
                     return ((decimal)d).ToString(Inv);
                 case string s:
                     if (from?.Type != SqlType.DateTime) return s;
                     var t = ToDateTime(s);
-                    switch (style)
-                    {
-                        case 1: return t.ToString("MM/dd/yy", Inv);
-                        case 101: return t.ToString("MM/dd/yyyy", Inv);
-                        case 2: return t.ToString("yy.MM.dd", Inv);
-                        case 102: return t.ToString("yyyy.MM.dd", Inv);
-                        case 103: return t.ToString("dd/MM/yyyy", Inv);
-                        case 104: return t.ToString("dd.MM.yyyy", Inv);
-                        case 105: return t.ToString("dd-MM-yyyy", Inv);
-                        case 8: case 108: return t.ToString("HH:mm:ss", Inv);
-                        case 10: return t.ToString("MM-dd-yy", Inv);
-                        case 110: return t.ToString("MM-dd-yyyy", Inv);
-                        case 11: return t.ToString("yy/MM/dd", Inv);
-                        case 111: return t.ToString("yyyy/MM/dd", Inv);
-                        case 12: return t.ToString("yyMMdd", Inv);
-                        case 112: return t.ToString("yyyyMMdd", Inv);
-                        case 20: case 120: return t.ToString("yyyy-MM-dd HH:mm:ss", Inv);
-                        case 21: case 25: case 121: return t.ToString(DateFmt, Inv);
-                        case 23: return t.ToString("yyyy-MM-dd", Inv);
-                        case 126: return t.ToString("yyyy-MM-ddTHH:mm:ss.fff", Inv);
-                        default: return t.ToString("MMM ", Inv) + t.Day.ToString(Inv).PadLeft(2) + t.ToString(" yyyy h:mmtt", Inv);
-                    }
+                    return style == 120 ? t.ToString("yyyy-MM-dd HH:mm:ss", Inv)
+                        : t.ToString("MMM ", Inv) + t.Day.ToString(Inv).PadLeft(2) + t.ToString(" yyyy h:mmtt", Inv);
                 case byte[] b: return "0x" + string.Concat(b.Select(x => x.ToString("X2")));
                 default: return Convert.ToString(v, Inv);
             }
@@ -267,7 +226,7 @@ namespace SqlServerStandIn
             if (Null(v) || to == null) return Null(v) ? DBNull.Value : v;
             switch (to.Type)
             {
-                case SqlType.Int: case SqlType.BigInt: case SqlType.SmallInt: case SqlType.TinyInt:
+                case SqlType.Int: case SqlType.BigInt:
                     if (from?.Type == SqlType.DateTime && v is string) return (long)(ToDateTime(v) - Base).TotalDays;
                     if (v is string s0 && to.Type != SqlType.BigInt && long.TryParse(s0.Trim(), NumberStyles.AllowLeadingSign, Inv, out var n0) && (n0 > int.MaxValue || n0 < int.MinValue))
                         throw new TsqlException(248, $"The conversion of the varchar value '{s0}' overflowed an int column.");
@@ -276,15 +235,15 @@ namespace SqlServerStandIn
                     if (v is string sb && (sb.Trim().Equals("true", StringComparison.OrdinalIgnoreCase) || sb.Trim().Equals("false", StringComparison.OrdinalIgnoreCase)))
                         return sb.Trim().Length == 4 ? 1L : 0L;
                     return ToDouble(v) != 0 ? 1L : 0L;
-                case SqlType.Decimal: case SqlType.Money:
+                case SqlType.Decimal:
                     return Math.Round(ToDouble(v), Math.Min((int)to.Scale, 15), MidpointRounding.AwayFromZero);
-                case SqlType.Float: case SqlType.Real: return ToDouble(v);
-                case SqlType.DateTime: return to.Length == 3 ? ToDateTime(v).Date.ToString(DateFmt, Inv) : ToDate(v);
+                case SqlType.Float: return ToDouble(v);
+                case SqlType.DateTime: return ToDate(v);
                 case SqlType.VarBinary:
                     {
                         bool number = v is long || v is double;
                         var b = v is byte[] bb ? bb : number ? BitConverter.GetBytes(ToLong(v)).Take(from?.Type == SqlType.BigInt ? 8 : 4).Reverse().ToArray()
-                            : from?.Type == SqlType.NVarChar || from?.Type == SqlType.NText ? Encoding.Unicode.GetBytes((string)v) : ((string)v).Select(c => (byte)c).ToArray();
+                            : from?.Type == SqlType.NVarChar ? Encoding.Unicode.GetBytes((string)v) : ((string)v).Select(c => (byte)c).ToArray();
                         return to.Length <= 0 || b.Length <= to.Length ? b : number ? b.Skip(b.Length - to.Length).ToArray() : b.Take(to.Length).ToArray();
                     }
                 default:
@@ -302,7 +261,7 @@ namespace SqlServerStandIn
                 case SqlType.Int: return checked((int)ToLong(v));
                 case SqlType.BigInt: return ToLong(v);
                 case SqlType.Bit: return v is string s && bool.TryParse(s, out var b) ? b : ToDouble(v) != 0;
-                case SqlType.Decimal: case SqlType.Money:
+                case SqlType.Decimal:
                     return v is long l ? l : Math.Round((decimal)ToDouble(v), Math.Min((int)c.Scale, 28), MidpointRounding.AwayFromZero);
                 case SqlType.Float: return ToDouble(v);
                 case SqlType.DateTime: return ToDateTime(v);
@@ -355,16 +314,8 @@ namespace SqlServerStandIn
             F(cn, "tband", a => Null(a[0]) || Null(a[1]) ? null : (object)(L(a[0]) & L(a[1])));
             F(cn, "tbor", a => Null(a[0]) || Null(a[1]) ? null : (object)(L(a[0]) | L(a[1])));
             F(cn, "tleft", a => Null(a[0]) || Null(a[1]) ? null : Cut(S(a[0]), 0, L(a[1])));
-            F(cn, "tright", a => Null(a[0]) || Null(a[1]) ? null : Cut(S(a[0]), Math.Max(0, S(a[0]).Length - L(a[1])), L(a[1])));
             F(cn, "tsubstring", a => Null(a[0]) || Null(a[1]) || Null(a[2]) ? null
                 : a[0] is byte[] b ? b.Skip((int)Math.Max(0, L(a[1]) - 1)).Take((int)Math.Max(0, L(a[1]) + L(a[2]) - Math.Max(1, L(a[1])))).ToArray() : (object)Sub(S(a[0]), L(a[1]), L(a[2])));
-            F(cn, "tcharindex", a =>
-            {
-                if (Null(a[0]) || Null(a[1])) return null;
-                string f = S(a[0]), s = S(a[1]);
-                int st = a.Length > 2 && !Null(a[2]) ? (int)Math.Max(1, L(a[2])) - 1 : 0;
-                return f.Length == 0 || st > s.Length ? 0L : (long)(s.IndexOf(f, st, StringComparison.OrdinalIgnoreCase) + 1);
-            });
             F(cn, "treplace", a => Null(a[0]) || Null(a[1]) || Null(a[2]) ? null : S(a[1]).Length == 0 ? S(a[0])
                 : Regex.Replace(S(a[0]), Regex.Escape(S(a[1])), S(a[2]).Replace("$", "$$"), RegexOptions.IgnoreCase));
             F(cn, "tstuff", a =>
@@ -377,39 +328,9 @@ namespace SqlServerStandIn
             F(cn, "treplicate", a => Null(a[0]) || Null(a[1]) || L(a[1]) < 0 ? null : a[0] is byte[] b ? Enumerable.Repeat(b, (int)L(a[1])).SelectMany(x => x).ToArray()
                 : (object)string.Concat(Enumerable.Repeat(S(a[0]), (int)L(a[1]))));
             F(cn, "tchar", a => Null(a[0]) ? null : L(a[0]) == 0 ? new byte[1] : (object)((char)L(a[0])).ToString());   // SQLite text cannot hold NUL
-            F(cn, "treverse", a => Null(a[0]) ? null : new string(S(a[0]).Reverse().ToArray()));
-            F(cn, "tconcat", a => string.Concat(a.Select(x => S(x) ?? "")));
-            F(cn, "tstr", a =>
-            {
-                if (Null(a[0])) return null;
-                int len = a.Length > 1 ? (int)L(a[1]) : 10, dec = a.Length > 2 ? (int)L(a[2]) : 0;
-                var s = Math.Round(ToDouble(a[0]), dec, MidpointRounding.AwayFromZero).ToString("F" + dec, Inv);
-                return s.Length > len ? new string('*', len) : s.PadLeft(len);
-            });
             F(cn, "tlike", a => Null(a[0]) || Null(a[1]) ? null : (object)(Like(S(a[1])).IsMatch(S(a[0])) ? 1L : 0L));
-            F(cn, "tpatindex", a => Null(a[0]) || Null(a[1]) ? null : (object)PatIndex(S(a[0]), S(a[1])));
-            F(cn, "tisnumeric", a => a[0] is long || a[0] is double || a[0] is string s && double.TryParse(s.Trim(), NumberStyles.Float | NumberStyles.AllowThousands, Inv, out _) ? 1L : 0L);
-            F(cn, "tisdate", a => { try { return Null(a[0]) ? 0L : ToDateTime(a[0]) > DateTime.MinValue ? 1L : 0L; } catch (TsqlException) { return 0L; } });
-            F(cn, "tround", a =>
-            {
-                if (Null(a[0]) || Null(a[1])) return null;
-                int n = (int)L(a[1]); bool trunc = a.Length > 2 && !Null(a[2]) && L(a[2]) != 0;
-                if (a[0] is long l) { if (n >= 0) return l; long p = (long)Math.Pow(10, -n); return trunc ? l / p * p : (long)Math.Round((double)l / p, MidpointRounding.AwayFromZero) * p; }
-                double d = ToDouble(a[0]), f = Math.Pow(10, n);
-                return trunc ? Math.Truncate(d * f) / f : n >= 0 && n <= 15 ? Math.Round(d, n, MidpointRounding.AwayFromZero) : Math.Round(d * f, MidpointRounding.AwayFromZero) / f;
-            });
-            F(cn, "tceiling", a => Null(a[0]) ? null : a[0] is long ? a[0] : Math.Ceiling(ToDouble(a[0])));
-            F(cn, "tfloor", a => Null(a[0]) ? null : a[0] is long ? a[0] : Math.Floor(ToDouble(a[0])));
             F(cn, "tpower", a => Null(a[0]) || Null(a[1]) ? null : a[0] is long ? (object)(long)Math.Pow(L(a[0]), ToDouble(a[1])) : Math.Pow(ToDouble(a[0]), ToDouble(a[1])));
-            F(cn, "tsqrt", a => Null(a[0]) ? null : (object)Math.Sqrt(ToDouble(a[0])));
-            F(cn, "tsign", a => Null(a[0]) ? null : a[0] is long l ? Math.Sign(l) : (object)(double)Math.Sign(ToDouble(a[0])));
             F(cn, "tnewid", a => Guid.NewGuid().ToString().ToUpperInvariant());
-            F(cn, "tdateadd", a => Null(a[1]) || Null(a[2]) ? null : DateAdd(S(a[0]), ToDouble(a[1]), ToDateTime(a[2])).ToString(DateFmt, Inv));
-            F(cn, "tdatediff", a => Null(a[1]) || Null(a[2]) ? null : (object)DateDiff(S(a[0]), ToDateTime(a[1]), ToDateTime(a[2])));
-            F(cn, "tdatepart", a => Null(a[1]) ? null : (object)DatePart(S(a[0]), ToDateTime(a[1])));
-            F(cn, "tdatename", a => Null(a[1]) ? null : Part(S(a[0])) == "month" ? ToDateTime(a[1]).ToString("MMMM", Inv)
-                : Part(S(a[0])) == "weekday" ? ToDateTime(a[1]).DayOfWeek.ToString() : DatePart(S(a[0]), ToDateTime(a[1])).ToString(Inv));
-            F(cn, "ttypename", a => { var c = FromDecl(S(a[0])); return c == null ? S(a[0]) : Regex.Match(S(a[0]), @"^\s*(\w+)").Groups[1].Value.ToLowerInvariant().Replace("integer", "int"); });
         }
 
         static string Cut(string s, long start, long n)
@@ -455,82 +376,6 @@ namespace SqlServerStandIn
                 else sb.Append(Regex.Escape(c.ToString()));
             }
             return new Regex(sb.Append('$').ToString(), RegexOptions.IgnoreCase | RegexOptions.Singleline);
-        }
-        static long PatIndex(string pattern, string s)
-        {
-            var p = pattern.StartsWith("%") ? pattern.Substring(1) : pattern;
-            var r = Like(p.EndsWith("%") ? p.Substring(0, p.Length - 1) : p);
-            var core = new Regex(r.ToString().TrimStart('^').TrimEnd('$'), r.Options);
-            var m = core.Match(s);
-            return m.Success && (pattern.StartsWith("%") || m.Index == 0) ? m.Index + 1 : 0;
-        }
-
-        static string Part(string p)
-        {
-            switch (p.ToLowerInvariant())
-            {
-                case "year": case "yy": case "yyyy": return "year";
-                case "quarter": case "qq": case "q": return "quarter";
-                case "month": case "mm": case "m": return "month";
-                case "dayofyear": case "dy": case "y": return "dayofyear";
-                case "day": case "dd": case "d": return "day";
-                case "week": case "wk": case "ww": return "week";
-                case "weekday": case "dw": return "weekday";
-                case "hour": case "hh": return "hour";
-                case "minute": case "mi": case "n": return "minute";
-                case "second": case "ss": case "s": return "second";
-                case "millisecond": case "ms": return "millisecond";
-                default: throw new TsqlException(155, $"'{p}' is not a recognized datepart option.");
-            }
-        }
-        static DateTime DateAdd(string part, double n, DateTime d)
-        {
-            int i = (int)Math.Truncate(n);
-            switch (Part(part))
-            {
-                case "year": return d.AddYears(i);
-                case "quarter": return d.AddMonths(3 * i);
-                case "month": return d.AddMonths(i);
-                case "week": return d.AddDays(7 * i);
-                case "hour": return d.AddHours(i);
-                case "minute": return d.AddMinutes(i);
-                case "second": return d.AddSeconds(i);
-                case "millisecond": return d.AddMilliseconds(i);
-                default: return d.AddDays(i);
-            }
-        }
-        static long DateDiff(string part, DateTime a, DateTime b)
-        {
-            switch (Part(part))
-            {
-                case "year": return b.Year - a.Year;
-                case "quarter": return (b.Year - a.Year) * 4 + (b.Month - 1) / 3 - (a.Month - 1) / 3;
-                case "month": return (b.Year - a.Year) * 12 + b.Month - a.Month;
-                case "week": return (long)((b.Date.AddDays(-(int)b.DayOfWeek) - a.Date.AddDays(-(int)a.DayOfWeek)).TotalDays / 7);
-                case "hour": return (long)(Trunc(b, TimeSpan.TicksPerHour) - Trunc(a, TimeSpan.TicksPerHour)) / TimeSpan.TicksPerHour;
-                case "minute": return (long)(Trunc(b, TimeSpan.TicksPerMinute) - Trunc(a, TimeSpan.TicksPerMinute)) / TimeSpan.TicksPerMinute;
-                case "second": return (long)(Trunc(b, TimeSpan.TicksPerSecond) - Trunc(a, TimeSpan.TicksPerSecond)) / TimeSpan.TicksPerSecond;
-                case "millisecond": return (long)(b - a).TotalMilliseconds;
-                default: return (long)(b.Date - a.Date).TotalDays;
-            }
-        }
-        static long Trunc(DateTime d, long unit) => d.Ticks / unit * unit;
-        static long DatePart(string part, DateTime d)
-        {
-            switch (Part(part))
-            {
-                case "year": return d.Year;
-                case "quarter": return (d.Month - 1) / 3 + 1;
-                case "month": return d.Month;
-                case "dayofyear": return d.DayOfYear;
-                case "week": return (d.DayOfYear + (int)new DateTime(d.Year, 1, 1).DayOfWeek - 1) / 7 + 1;
-                case "weekday": return (int)d.DayOfWeek + 1;
-                case "hour": return d.Hour;
-                case "minute": return d.Minute;
-                case "second": return d.Second;
-                case "millisecond": return d.Millisecond;
-                default: return d.Day;
-            }
         }
     }
 }

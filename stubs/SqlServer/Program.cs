@@ -1,5 +1,5 @@
 // ERP database stand-in: a SQL Server look-alike (TDS on 127.0.0.1) over SQLite files, for the project's code and tests.
-// Usage: SqlServerStandIn [--reset] [--port N] [--data-dir DIR]; env SQLSTANDIN_PORT / SQLSTANDIN_DATADIR override settings.json.
+// Usage: SqlServerStandIn [--reset] [--port N] [--data-dir DIR]; the options override settings.json.
 using System;
 using System.IO;
 using System.Net;
@@ -11,18 +11,15 @@ namespace SqlServerStandIn
 {
     public sealed class Settings
     {
-        public int Port = 14330;
-        public string User = "sa";
-        public string Password = "";
-        public string DataDir = "";
-        public string ScriptsDir = "db";
+        public int Port;
+        public string User, Password, DataDir, ScriptsDir;
     }
 
     public static class Program
     {
         public static int Main(string[] args)
         {
-            string file = FindSettings(AppContext.BaseDirectory) ?? FindSettings(Directory.GetCurrentDirectory());
+            string file = FindSettings(AppContext.BaseDirectory);
             if (file == null)
             {
                 Console.Error.WriteLine("settings.json not found");
@@ -39,17 +36,12 @@ namespace SqlServerStandIn
                 ScriptsDir = Path.GetFullPath(json.GetProperty("ScriptsDir").GetString(), dir),
             };
             bool reset = false;
-            string port = Environment.GetEnvironmentVariable("SQLSTANDIN_PORT");
-            string dataDir = Environment.GetEnvironmentVariable("SQLSTANDIN_DATADIR");
             for (int i = 0; i < args.Length; i++)
             {
                 if (args[i] == "--reset") reset = true;
-                else if (args[i] == "--port" && i + 1 < args.Length) port = args[++i];
-                else if (args[i] == "--data-dir" && i + 1 < args.Length) dataDir = args[++i];
+                else if (args[i] == "--port" && i + 1 < args.Length) settings.Port = int.Parse(args[++i]);
+                else if (args[i] == "--data-dir" && i + 1 < args.Length) settings.DataDir = Path.GetFullPath(args[++i]);
             }
-            if (!string.IsNullOrEmpty(port)) settings.Port = int.Parse(port);
-            if (!string.IsNullOrEmpty(dataDir)) settings.DataDir = Path.GetFullPath(dataDir);
-            Directory.CreateDirectory(settings.DataDir);
 
             IEngine engine = new Engine(settings.DataDir, settings.ScriptsDir, reset);
             var listener = new TcpListener(IPAddress.Loopback, settings.Port);

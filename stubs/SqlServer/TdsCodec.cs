@@ -116,22 +116,18 @@ namespace SqlServerStandIn
             {
                 case SqlType.Int: Byte(0x26); Byte(4); break;
                 case SqlType.BigInt: Byte(0x26); Byte(8); break;
-                case SqlType.SmallInt: Byte(0x26); Byte(2); break;
-                case SqlType.TinyInt: Byte(0x26); Byte(1); break;
                 case SqlType.Bit: Byte(0x68); Byte(1); break;
                 case SqlType.Decimal:
                     byte p = (byte)Math.Clamp((int)c.Precision, 1, 38), s = (byte)Math.Min(c.Scale, p);
                     Byte(0x6A); Byte(DecimalLength(p) + 1); Byte(p); Byte(s);
                     break;
-                case SqlType.Money: Byte(0x6E); Byte(8); break;
                 case SqlType.Float: Byte(0x6D); Byte(8); break;
-                case SqlType.Real: Byte(0x6D); Byte(4); break;
                 case SqlType.DateTime: Byte(0x6F); Byte(8); break;
                 case SqlType.UniqueIdentifier: Byte(0x24); Byte(16); break;
                 default:
-                    bool unicode = c.Type == SqlType.NVarChar || c.Type == SqlType.NText, binary = c.Type == SqlType.VarBinary;
+                    bool unicode = c.Type == SqlType.NVarChar, binary = c.Type == SqlType.VarBinary;
                     int max = unicode ? c.Length * 2 : c.Length;
-                    bool isMax = c.Type == SqlType.NText || c.Type == SqlType.Text || c.Length <= 0 || max > 8000;
+                    bool isMax = c.Length <= 0 || max > 8000;
                     if (!isMax)
                         foreach (object v in values)
                             if (v != null && !(v is DBNull) && Encode(unicode, v).Length > max)
@@ -167,16 +163,8 @@ namespace SqlServerStandIn
             {
                 case SqlType.Int: if (isNull) Byte(0); else { Byte(4); Int(Convert.ToInt32(v, inv)); } return;
                 case SqlType.BigInt: if (isNull) Byte(0); else { Byte(8); Long(Convert.ToInt64(v, inv)); } return;
-                case SqlType.SmallInt: if (isNull) Byte(0); else { Byte(2); UShort(Convert.ToInt16(v, inv)); } return;
-                case SqlType.TinyInt: if (isNull) Byte(0); else { Byte(1); Byte(Convert.ToByte(v, inv)); } return;
                 case SqlType.Bit: if (isNull) Byte(0); else { Byte(1); Byte(Convert.ToBoolean(v, inv) ? 1 : 0); } return;
                 case SqlType.Float: if (isNull) Byte(0); else { Byte(8); Long(BitConverter.DoubleToInt64Bits(Convert.ToDouble(v, inv))); } return;
-                case SqlType.Real: if (isNull) Byte(0); else { Byte(4); Int(BitConverter.SingleToInt32Bits(Convert.ToSingle(v, inv))); } return;
-                case SqlType.Money:
-                    if (isNull) { Byte(0); return; }
-                    long m = (long)Math.Round(Convert.ToDecimal(v, inv) * 10000m);
-                    Byte(8); Int((int)(m >> 32)); Int((int)m);
-                    return;
                 case SqlType.DateTime:
                     if (isNull) { Byte(0); return; }
                     DateTime d = Convert.ToDateTime(v, inv);
@@ -207,7 +195,7 @@ namespace SqlServerStandIn
                     for (int i = 0; i < len; i++) Byte(i < mb.Length ? mb[i] : 0);
                     return;
                 default:
-                    bool unicode = c.Type == SqlType.NVarChar || c.Type == SqlType.NText;
+                    bool unicode = c.Type == SqlType.NVarChar;
                     if (plp)
                     {
                         if (isNull) { Long(-1); return; }
@@ -227,7 +215,7 @@ namespace SqlServerStandIn
         static byte[] Encode(bool unicode, object v)
         {
             if (v is byte[] bytes) return bytes;
-            string s = v is DateTime dt ? dt.ToString("yyyy-MM-dd HH:mm:ss.fff") : Convert.ToString(v, System.Globalization.CultureInfo.InvariantCulture);
+            string s = Convert.ToString(v, System.Globalization.CultureInfo.InvariantCulture);
             return unicode ? Encoding.Unicode.GetBytes(s) : Ansi.GetBytes(s);
         }
     }
@@ -276,20 +264,14 @@ namespace SqlServerStandIn
             switch (type)
             {
                 case 0x26: // INTN
-                    int max = Byte(); len = Byte();
-                    p.Type = max == 8 ? SqlType.BigInt : max == 2 ? SqlType.SmallInt : max == 1 ? SqlType.TinyInt : SqlType.Int;
-                    if (len == 1) v = (int)Byte(); else if (len == 2) v = (int)(short)UShort(); else if (len == 4) v = Int(); else if (len == 8) v = Long();
+                    Byte(); p.Type = SqlType.Int;
+                    if (Byte() == 4) v = Int();
                     break;
-                case 0x30: p.Type = SqlType.TinyInt; v = (int)Byte(); break;
-                case 0x34: p.Type = SqlType.SmallInt; v = (int)(short)UShort(); break;
-                case 0x38: p.Type = SqlType.Int; v = Int(); break;
-                case 0x7F: p.Type = SqlType.BigInt; v = Long(); break;
-                case 0x32: p.Type = SqlType.Bit; v = Byte() != 0; break;
                 case 0x68: // BITN
                     Byte(); p.Type = SqlType.Bit;
                     if (Byte() == 1) v = Byte() != 0;
                     break;
-                case 0x6A: case 0x6C: // DECIMALN / NUMERICN
+                case 0x6C: // NUMERICN
                 {
                     Byte(); Byte(); p.Type = SqlType.Decimal;
                     int scale = Byte(); len = Byte();
@@ -303,98 +285,40 @@ namespace SqlServerStandIn
                     v = new decimal(BitConverter.ToInt32(mb, 0), BitConverter.ToInt32(mb, 4), BitConverter.ToInt32(mb, 8), !positive, (byte)scale);
                     break;
                 }
-                case 0x6E: Byte(); p.Type = SqlType.Money; v = Money(Byte()); break;
-                case 0x3C: p.Type = SqlType.Money; v = Money(8); break;
-                case 0x7A: p.Type = SqlType.Money; v = Money(4); break;
-                case 0x6D: Byte(); len = Byte(); p.Type = len == 4 ? SqlType.Real : SqlType.Float; v = Float(len); break;
-                case 0x3B: p.Type = SqlType.Real; v = Float(4); break;
-                case 0x3E: p.Type = SqlType.Float; v = Float(8); break;
-                case 0x6F: Byte(); p.Type = SqlType.DateTime; v = DateTimeValue(Byte()); break;
-                case 0x3D: p.Type = SqlType.DateTime; v = DateTimeValue(8); break;
-                case 0x3A: p.Type = SqlType.DateTime; v = DateTimeValue(4); break;
-                case 0x28: // DATE
-                    p.Type = SqlType.DateTime;
-                    if (Byte() == 3) v = Date();
-                    break;
-                case 0x2A: // DATETIME2
+                case 0x6F: // DATETIMN
                 {
-                    int scale = Byte(); len = Byte(); p.Type = SqlType.DateTime;
-                    if (len == 0) break;
-                    long t = 0;
-                    for (int i = 0; i < len - 3; i++) t |= (long)Byte() << (8 * i);
-                    for (int i = scale; i < 7; i++) t *= 10;
-                    v = Date().AddTicks(t);
+                    Byte(); p.Type = SqlType.DateTime;
+                    if (Byte() != 8) break;
+                    int days = Int(); uint ticks = (uint)Int();
+                    v = new DateTime(1900, 1, 1).AddDays(days).AddTicks((long)Math.Round(ticks * (TimeSpan.TicksPerSecond / 300.0)));
                     break;
                 }
                 case 0x24: // GUID
                     Byte(); p.Type = SqlType.UniqueIdentifier;
                     if (Byte() == 16) v = new Guid(Bytes(16));
                     break;
-                case 0xE7: case 0xEF: case 0xA7: case 0xAF: // NVARCHAR, NCHAR, BIGVARCHR, BIGCHAR
+                case 0xE7: case 0xA7: // NVARCHAR, BIGVARCHR
                 {
-                    bool unicode = type == 0xE7 || type == 0xEF;
+                    bool unicode = type == 0xE7;
                     int maxLen = UShort();
-                    Encoding enc = CollationEncoding(Bytes(5));
+                    Bytes(5);   // collation: the server's own (TdsWriter.Collation), whose code page is TdsWriter.Ansi
                     p.Type = unicode ? SqlType.NVarChar : SqlType.VarChar;
                     byte[] b;
                     if (maxLen == 0xFFFF) b = Plp();
                     else { len = UShort(); b = len == 0xFFFF ? null : Bytes(len); }
-                    if (b != null) v = unicode ? Encoding.Unicode.GetString(b) : enc.GetString(b);
+                    if (b != null) v = unicode ? Encoding.Unicode.GetString(b) : TdsWriter.Ansi.GetString(b);
                     break;
                 }
-                case 0xA5: case 0xAD: // BIGVARBIN, BIGBINARY
+                case 0xA5: // BIGVARBIN
                     p.Type = SqlType.VarBinary;
                     if (UShort() == 0xFFFF) v = (object)Plp() ?? DBNull.Value;
                     else if ((len = UShort()) != 0xFFFF) v = Bytes(len);
                     break;
-                case 0x22: // IMAGE
-                    Int(); p.Type = SqlType.VarBinary;
-                    if ((len = Int()) != -1) v = Bytes(len);
-                    break;
-                case 0x63: case 0x23: // NTEXT, TEXT
-                {
-                    Int();
-                    Encoding enc = CollationEncoding(Bytes(5));
-                    p.Type = type == 0x63 ? SqlType.NText : SqlType.Text;
-                    len = Int();
-                    if (len != -1) { byte[] b = Bytes(len); v = type == 0x63 ? Encoding.Unicode.GetString(b) : enc.GetString(b); }
-                    break;
-                }
                 default:
                     throw new NotSupportedException("Parameter type 0x" + type.ToString("X2") + " is not supported.");
             }
             p.Value = v;
             return p;
-        }
-
-        object Money(int len)
-        {
-            if (len == 4) return Int() / 10000m;
-            if (len != 8) return DBNull.Value;
-            long hi = Int(); uint lo = (uint)Int();
-            return ((hi << 32) | lo) / 10000m;
-        }
-
-        object Float(int len)
-        {
-            if (len == 4) return (double)BitConverter.Int32BitsToSingle(Int());
-            if (len == 8) return BitConverter.Int64BitsToDouble(Long());
-            return DBNull.Value;
-        }
-
-        object DateTimeValue(int len)
-        {
-            var baseDate = new DateTime(1900, 1, 1);
-            if (len == 4) { int days = UShort(); return baseDate.AddDays(days).AddMinutes(UShort()); }
-            if (len != 8) return DBNull.Value;
-            int d = Int(); uint t = (uint)Int();
-            return baseDate.AddDays(d).AddTicks((long)Math.Round(t * (TimeSpan.TicksPerSecond / 300.0)));
-        }
-
-        DateTime Date()
-        {
-            int days = Byte() | Byte() << 8 | Byte() << 16;
-            return new DateTime(1, 1, 1).AddDays(days);
         }
 
         byte[] Plp()
@@ -404,12 +328,6 @@ namespace SqlServerStandIn
             var ms = new MemoryStream();
             for (int n = Int(); n != 0; n = Int()) ms.Write(Bytes(n), 0, n);
             return ms.ToArray();
-        }
-
-        static Encoding CollationEncoding(byte[] collation)
-        {
-            int lcid = collation[0] | collation[1] << 8 | (collation[2] & 0x0F) << 16;
-            return lcid == 0x0409 ? Encoding.GetEncoding(1252) : TdsWriter.Ansi;
         }
     }
 }

@@ -155,7 +155,7 @@ namespace SqlServerStandIn
                 }
                 else
                 {
-                    if ((m.Status & 0x18) != 0) Reset((m.Status & 0x10) != 0);
+                    if ((m.Status & 0x08) != 0) Reset();
                     var r = new TdsReader(m.Data, 0);
                     long descriptor = r.AllHeaders();
                     if (m.Type == MsgBatch) Execute(w, descriptor, r.Unicode((m.Data.Length - r.Pos) / 2), new List<Parameter>(), false);
@@ -175,9 +175,8 @@ namespace SqlServerStandIn
         }
 
         /// <summary>A pooled connection handed out again: roll back, and start a fresh session on the login database.</summary>
-        void Reset(bool keepTransaction)
+        void Reset()
         {
-            if (keepTransaction && _session.InTransaction) return;
             Close();
             _transaction = 0;
             _session = _engine.Open(_loginDatabase) ?? throw new InvalidOperationException("Database '" + _loginDatabase + "' is gone.");
@@ -195,18 +194,8 @@ namespace SqlServerStandIn
                 w.Done(inProc ? DoneInProc : Done, TdsWriter.DoneError | (inProc ? TdsWriter.DoneMore : 0), 0, 0);
                 return false;
             }
-            string database = _session.Database;
-            bool inTransaction = _session.InTransaction;
             List<Result> results = _session.Execute(sql, parameters);
             bool failed = results.OfType<SqlError>().Any();
-
-            if (_session.Database != database)
-            {
-                w.EnvString(1, _session.Database, database);
-                w.Message(false, 5701, 0, "Changed database context to '" + _session.Database + "'.", ServerName);
-            }
-            if (_session.InTransaction && !inTransaction) Began(w);
-            else if (!_session.InTransaction && inTransaction) Ended(w, failed ? 10 : 9);
 
             int token = inProc ? DoneInProc : Done;
             for (int i = 0; i < results.Count; i++)
@@ -268,46 +257,25 @@ namespace SqlServerStandIn
             }
         }
 
-        /// <summary>Transaction manager requests: begin, commit and rollback (optionally beginning anew).</summary>
+        /// <summary>Transaction manager requests: begin, commit and rollback.</summary>
         void Transaction(TdsWriter w, TdsReader r, long descriptor)
         {
             int request = r.UShort();
             if (request == 5)
             {
-                r.Byte();      // isolation level
-                r.BVarChar();  // name
                 _session.Begin();
-                Began(w);
+                _transaction = Interlocked.Increment(ref s_transaction);
+                w.EnvBytes(8, BitConverter.GetBytes(_transaction), Array.Empty<byte>());
             }
             else if (request == 7 || request == 8)
             {
-                r.BVarChar();
-                int flags = r.AtEnd ? 0 : r.Byte();
                 if (descriptor != _transaction) throw new InvalidOperationException("The server failed to resume the transaction. Desc:" + descriptor.ToString("x16") + ".");
                 if (request == 7) _session.Commit(); else _session.Rollback();
-                Ended(w, request == 7 ? 9 : 10);
-                if ((flags & 1) != 0)
-                {
-                    r.Byte();
-                    r.BVarChar();
-                    _session.Begin();
-                    Began(w);
-                }
+                w.EnvBytes(request == 7 ? 9 : 10, Array.Empty<byte>(), BitConverter.GetBytes(_transaction));
+                _transaction = 0;
             }
             else throw new NotSupportedException("Transaction request " + request + " is not supported.");
             w.Done(Done, 0, 0, 0);
-        }
-
-        void Began(TdsWriter w)
-        {
-            _transaction = Interlocked.Increment(ref s_transaction);
-            w.EnvBytes(8, BitConverter.GetBytes(_transaction), Array.Empty<byte>());
-        }
-
-        void Ended(TdsWriter w, int type)
-        {
-            w.EnvBytes(type, Array.Empty<byte>(), BitConverter.GetBytes(_transaction));
-            _transaction = 0;
         }
     }
 }
