@@ -489,29 +489,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
         /// </summary>
         public static bool PDARepair_In(List<Condition> conditions, ref string errMsg)
         {
-            List<SqlCommand> cmds = new List<SqlCommand>();
-            foreach (Condition c in conditions)
-            {
-                if (StockOperatorDal.Query(SqlRemark.PDARepair_InInfo_Sql, new SqlParameter("@FPDASN", c.FPDASN ?? "")).Rows.Count == 0)
-                {
-                    errMsg = string.Format("序列号{0}不在订单上或已在返修中！", c.FPDASN);
-                    return false;
-                }
-                SqlCommand cmd = new SqlCommand(SqlRemark.PDARepair_In_Sql);
-                cmd.Parameters.AddWithValue("@FPDASN", c.FPDASN ?? "");
-                cmds.Add(cmd);
-            }
-            try
-            {
-                StockOperatorDal.ExecuteInTran(cmds.ToArray());
-            }
-            catch (Exception ex)
-            {
-                errMsg = ex.Message;
-                return false;
-            }
-            errMsg = string.Empty;
-            return true;
+            return Repair(conditions, SqlRemark.PDARepair_InInfo_Sql, SqlRemark.PDARepair_In_Sql, "序列号{0}不在订单上或已在返修中！", ref errMsg);
         }
 
         /// <summary>
@@ -519,15 +497,23 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
         /// </summary>
         public static bool PDARepair_Out(List<Condition> conditions, ref string errMsg)
         {
+            return Repair(conditions, SqlRemark.PDARepair_OutInfo_Sql, SqlRemark.PDARepair_Out_Sql, "序列号{0}不在返修中！", ref errMsg);
+        }
+
+        /// <summary>
+        /// 每个序列号须在 checkSql 中查得到（否则 errMsg 为 refusal），然后在一个事务里执行 sql
+        /// </summary>
+        private static bool Repair(List<Condition> conditions, string checkSql, string sql, string refusal, ref string errMsg)
+        {
             List<SqlCommand> cmds = new List<SqlCommand>();
             foreach (Condition c in conditions)
             {
-                if (StockOperatorDal.Query(SqlRemark.PDARepair_OutInfo_Sql, new SqlParameter("@FPDASN", c.FPDASN ?? "")).Rows.Count == 0)
+                if (StockOperatorDal.Query(checkSql, new SqlParameter("@FPDASN", c.FPDASN ?? "")).Rows.Count == 0)
                 {
-                    errMsg = string.Format("序列号{0}不在返修中！", c.FPDASN);
+                    errMsg = string.Format(refusal, c.FPDASN);
                     return false;
                 }
-                SqlCommand cmd = new SqlCommand(SqlRemark.PDARepair_Out_Sql);
+                SqlCommand cmd = new SqlCommand(sql);
                 cmd.Parameters.AddWithValue("@FPDASN", c.FPDASN ?? "");
                 cmds.Add(cmd);
             }
