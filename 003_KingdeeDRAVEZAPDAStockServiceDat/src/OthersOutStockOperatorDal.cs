@@ -330,7 +330,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
         }
 
         //检查库存库位
-        private static bool CheckedICInventoryAction(List<Condition> conditions, out string errMsg)
+        internal static bool CheckedICInventoryAction(List<Condition> conditions, out string errMsg)
         {
             StringBuilder sb = new StringBuilder();
             sb.Append(" CREATE TABLE #TempBill "+

@@ -120,7 +120,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
             string isUpstockWhenSave = QueryToDataTable(SqlRemark.Search_UPSTOCKWHENSAVE_Sql).Rows[0][0].ToString();
             if (isUpstockWhenSave == "1")
             {
-                if (!CheckedICInventoryAction(con, out errMsg))
+                if (!OthersOutStockOperatorDal.CheckedICInventoryAction(con, out errMsg))
                 {
                     msg.IsSucess = false;
                     msg.Msg = errMsg;
@@ -356,45 +356,6 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
             return msg;
         }
 
-        /// <summary>
-        /// 不允许负库存的仓库，出库后库存不能为负
-        /// </summary>
-        private static bool CheckedICInventoryAction(List<Condition> conditions, out string errMsg)
-        {
-            StringBuilder sb = new StringBuilder();
-            sb.Append(" CREATE TABLE #TempBill (FID INT IDENTITY (1,1), FItemID INT NOT NULL DEFAULT(0), FBatchNo NVARCHAR(255) NOT NULL DEFAULT(''),"
-                + " FAuxPropID INT NOT NULL DEFAULT(0), FStockID INT NOT NULL DEFAULT(0), FStockPlaceID INT NOT NULL DEFAULT(0),"
-                + " FKFPeriod INT NOT NULL DEFAULT(0), FKFDate VARCHAR(20) NOT NULL DEFAULT(''), FQty DECIMAL(28,10) NOT NULL DEFAULT(0))\r\n");
-            foreach (Condition c in conditions)
-            {
-                sb.Append(string.Format("INSERT INTO #TempBill (FItemID,FBatchNo,FAuxPropID,FStockID,FStockPlaceID,FKFPeriod,FKFDate,FQty) VALUES ({0},'{1}',{2},{3},{4},{5},'{6}',-1*{7})\r\n",
-                    StockOperatorDal.SqlNumber(c.FItemID), StockOperatorDal.SqlText(c.FBatchNo ?? ""), c.FAuxPropID == null ? "0" : StockOperatorDal.SqlNumber(c.FAuxPropID),
-                    StockOperatorDal.SqlNumber(c.FStock), c.FSCSPID == null ? "0" : StockOperatorDal.SqlNumber(c.FSCSPID),
-                    c.FKFPeriod == null ? "0" : StockOperatorDal.SqlNumber(c.FKFPeriod), StockOperatorDal.SqlText(c.FKFDate ?? ""), StockOperatorDal.SqlNumber(c.FQty)));
-            }
-            sb.Append(@"
-        SELECT t2.FName,t3.FName as FItemName,t3.FNumber
-        FROM (SELECT FItemID,FBatchNo,FAuxPropID,FStockID,FStockPlaceID,FKFPeriod,FKFDate,SUM(FQty) AS FQty
-              FROM #TempBill GROUP BY FItemID,FBatchNo,FAuxPropID,FStockID,FStockPlaceID,FKFPeriod,FKFDate) u1
-        INNER JOIN t_ICItem t3 on u1.FItemID=t3.FItemID
-        LEFT JOIN ICInventory t1 ON t1.FItemID=u1.FItemID AND t1.FBatchNo=u1.FBatchNo AND t1.FAuxPropID=u1.FAuxPropID
-             AND t1.FStockID=u1.FStockID AND t1.FStockPlaceID=u1.FStockPlaceID AND t1.FKFPeriod=u1.FKFPeriod AND t1.FKFDate=u1.FKFDate
-        LEFT JOIN t_Stock t2 ON u1.FStockID=t2.FItemID
-        WHERE (ISNULL(t1.FQty,0)+ISNULL(u1.FQty,0))<0 AND t2.FUnderStock=0
-        DROP TABLE #TempBill");
-            DataTable dt = QueryToDataTable(sb.ToString());
-            if (dt.Rows.Count > 0)
-            {
-                errMsg = "审核失败，以下物料(代码 名称)所属仓库不能为负库存！";
-                foreach (DataRow row in dt.Rows)
-                {
-                    errMsg = errMsg + "\r\n" + row["FNumber"].ToString() + " " + row["FItemName"].ToString();
-                }
-                return false;
-            }
-            errMsg = string.Empty;
-            return true;
-        }
         #endregion
 
         #region 产品序列号
