@@ -114,7 +114,7 @@ namespace Tests
         }
 
         [Fact]
-        public void OtherInFromOtherOutBillReturnsStockAndSerialAndCountsBack()
+        public void OtherInFromOtherOutBillOrReceiptNoticeReturnsStockAndSerialAndCountsBack()
         {
             decimal flour = Qty(1003, 12, 22), scanners = Qty(6401, 12, 21);
             string id = Save("OthersInStock", "{'UserID':'16394','Data':[{'FSourTranTypeID':'29','FSourBillNo':'QOUT140002','FInterID':'14102','FSourEntryID':'1','FItemID':'1003',"
@@ -125,6 +125,14 @@ namespace Tests
             Assert.Equal("25 1|1 1", Rows("SELECT FCommitQty, FAuxCommitQty FROM ICStockBillEntry WHERE FInterID = 14102 ORDER BY FEntryID"));
             Assert.Equal(new[] { flour + 25, scanners + 1 }, new[] { Qty(1003, 12, 22), Qty(6401, 12, 21) });
             Assert.Equal("1 12 21 " + id + " 10", Serial("SN-6401"));
+
+            // 1 bag (25 kg) against line 2 of receipt notice DD000001 (72): the notice counts it as received
+            const string notice = " FROM POInstockEntry WHERE FInterID = 201 AND FEntryID = 2";
+            decimal qty = TestEnv.Num("SELECT FStockQty" + notice), auxQty = TestEnv.Num("SELECT FAuxStockQty" + notice);
+            Save("OthersInStock", "{'UserID':'16394','Data':[{'FSourTranTypeID':'72','FSourBillNo':'DD000001','FInterID':'201','FSourEntryID':'2','FItemID':'1003','FQty':'1',"
+                + "'FUnitID':'302','FDCStockID':'12','FDCSPID':'22','FBatchNo':'B2026-02','FKFDate':'2026-02-01','FKFPeriod':'365','FAuxQtyMust':'10','FAuxPrice':'75',"
+                + "'FOrderInterID':'101','FOrderEntryID':'2','FOrderBillNo':'POORD000001','FDeptID':'32','Fdate':'2026-02-01'}]}", "PDA其它入库操作", "");
+            Assert.Equal(new[] { qty + 25, auxQty + 1 }, new[] { TestEnv.Num("SELECT FStockQty" + notice), TestEnv.Num("SELECT FAuxStockQty" + notice) });
         }
 
         [Fact]

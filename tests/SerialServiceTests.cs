@@ -72,11 +72,19 @@ namespace Tests
         }
 
         [Fact]
-        public void RepairInRefusesASerialAlreadyInRepair()
+        public void RepairInRefusesASerialAlreadyInRepairOrOfAnUnshippedOrder()
         {
             JsonData reply = TestEnv.Reply("PDARepair_In", "{\"Data\":[{\"FPDASN\":\"SN16-12\"}]}")["DataJson"];
             Assert.False((bool)reply["Data"]);
-            Assert.Equal("序列号SN16-12不在订单上或已在返修中！", (string)reply["ErrMsg"]);
+            Assert.Equal("序列号SN16-12所在的订单未发货或已在返修中！", (string)reply["ErrMsg"]);
+
+            // SN16-01 put on order SF1600000001, of which nothing has shipped
+            Assert.True((bool)TestEnv.Data("PDASnUpdateByOrder", "{\"Data\":{\"FLogisticsOrder\":\"SF1600000001\",\"FItemID\":\"1002\",\"FPDASN\":\"SN16-01\"}}"));
+            Assert.Equal(0, TestEnv.Data("PDASnInfoBySn_RepairIn", "{\"Data\":{\"FPDASN\":\"SN16-01\"}}").Count);
+            reply = TestEnv.Reply("PDARepair_In", "{\"Data\":[{\"FPDASN\":\"SN16-01\"}]}")["DataJson"];
+            Assert.Equal("序列号SN16-01所在的订单未发货或已在返修中！", (string)reply["ErrMsg"]);
+            Assert.Equal(0, Convert.ToInt32(TestEnv.Scalar("SELECT COUNT(*) FROM t_PDARepair WHERE FPDASn = 'SN16-01'")));
+            Assert.True((bool)TestEnv.Data("PDASnDel", "{\"Data\":[{\"FPDASN\":\"SN16-01\"}]}"));
         }
 
         [Fact]
@@ -90,17 +98,13 @@ namespace Tests
         }
 
         [Fact]
-        public void PdaSerialNumbersAreSavedOnceAndCountedByDirection()
+        public void PdaSerialNumbersAreSavedAndCountedByDirection()
         {
             string a = "P" + Guid.NewGuid().ToString("N").Substring(0, 10), save = "{\"UserID\":\"16395\",\"Data\":[{\"FItemID\":\"1002\",\"FSerialClassID\":\"1\",\"FROB\":\"1\",\"FPDASN\":\"" + a + "|" + a + "B\"}]}";
             Assert.True((bool)TestEnv.Data("Save_SerialNO", save)["IsSucess"]);
             Assert.Equal(2, Convert.ToInt32(TestEnv.Scalar("SELECT COUNT(*) FROM t_PDASerialNO WHERE FSerialNum LIKE '" + a + "%' AND FItemID = 1002")));
             Assert.Equal(1, (int)TestEnv.Data("Search_TempPDASN", "{\"Data\":{\"TempPDASN\":\"" + a + "\",\"FROB\":\"1\"}}")[0]["FCount"]);
             Assert.Equal(0, (int)TestEnv.Data("Search_TempPDASN", "{\"Data\":{\"TempPDASN\":\"" + a + "\",\"FROB\":\"-1\"}}")[0]["FCount"]);
-
-            JsonData again = TestEnv.Data("Save_SerialNO", save);
-            Assert.False((bool)again["IsSucess"]);
-            Assert.Equal(TestEnv.Enc("序列号" + a + "已经存在!"), (string)again["Msg"]);
         }
 
         [Fact]

@@ -18,17 +18,6 @@ namespace Tests
         }
 
         [Fact]
-        public void ItemInfoByBarcodeTakesTheNamedUnit()
-        {
-            DataTable dt = StockOperatorDal.SearchItemInfo(new Condition { FBarcode = "6900000000011", FUnitName = "盒" });
-
-            DataRow row = Assert.Single(dt.Rows.Cast<DataRow>());
-            Assert.Equal(1001, Convert.ToInt32(row["FItemID"]));
-            Assert.Equal(102, Convert.ToInt32(row["FUnitID"]));
-            Assert.Equal(10m, Convert.ToDecimal(row["FCoefficient"]));
-        }
-
-        [Fact]
         public void PurchaseReceiptWritesTheBillAndUpdatesOrderAndInventory()
         {
             const string orderQty = "SELECT FStockQty FROM POOrderEntry WHERE FInterID = 101 AND FEntryID = 1";

@@ -38,7 +38,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
         {
             return QueryToDataTable(SqlRemark.OthersOut_FFTZ_Sql);
         }
-        private static decimal GetSecQty(string itemid, string unitid, string qty)
+        internal static decimal GetSecQty(string itemid, string unitid, string qty)
         {
             decimal result = 0;
             DataTable dt = QueryToDataTable(string.Format(SqlRemark.GetSecQty, SqlNumber(itemid), SqlNumber(qty), SqlNumber(unitid)));
@@ -314,12 +314,12 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
             return nMsg;
         }
 
-        private static string SqlText(string value)
+        internal static string SqlText(string value)
         {
             return value == null ? null : value.Replace("'", "''");
         }
 
-        private static string SqlNumber(string value)
+        internal static string SqlNumber(string value)
         {
             decimal number;
             if (string.IsNullOrEmpty(value) || decimal.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out number))

@@ -36,7 +36,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
         /// </summary>
         public static DataTable Search_SaleStype()
         {
-            return StockOperatorDal.Query(SqlRemark.Stock_SubMessage_Sql, new SqlParameter("@FTypeID", SaleStyleTypeID));
+            return StockOperatorDal.Query(SqlRemark.Stock_SubMessage_Sql, StockOperatorDal.P("@FTypeID", SaleStyleTypeID));
         }
 
         /// <summary>
@@ -44,7 +44,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
         /// </summary>
         public static DataTable Search_Sale_BussinessStype()
         {
-            return StockOperatorDal.Query(SqlRemark.Stock_SubMessage_Sql, new SqlParameter("@FTypeID", MarketingStyleTypeID));
+            return StockOperatorDal.Query(SqlRemark.Stock_SubMessage_Sql, StockOperatorDal.P("@FTypeID", MarketingStyleTypeID));
         }
 
         /// <summary>
@@ -52,7 +52,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
         /// </summary>
         public static DataTable Search_Sale_Organization()
         {
-            return StockOperatorDal.Query(SqlRemark.Stock_SubMessage_Sql, new SqlParameter("@FTypeID", SaleOrganizationTypeID));
+            return StockOperatorDal.Query(SqlRemark.Stock_SubMessage_Sql, StockOperatorDal.P("@FTypeID", SaleOrganizationTypeID));
         }
         #endregion
 
@@ -62,7 +62,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
         /// </summary>
         public static DataTable Search_Sale_SEOrder()
         {
-            return StockOperatorDal.Query(SqlRemark.Sale_SEOrder_Sql, new SqlParameter("@FBillNo", ""));
+            return StockOperatorDal.Query(SqlRemark.Sale_SEOrder_Sql, StockOperatorDal.P("@FBillNo", ""));
         }
 
         public static DataTable Search_Sale_SEOrder_JustID()
@@ -106,7 +106,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
         /// </summary>
         private static SqlParameter BillNoParam(Condition conditions)
         {
-            return new SqlParameter("@FBillNo", string.IsNullOrEmpty(conditions.FSourBillNo) ? (object)DBNull.Value : conditions.FSourBillNo);
+            return StockOperatorDal.P("@FBillNo", string.IsNullOrEmpty(conditions.FSourBillNo) ? null : conditions.FSourBillNo);
         }
         #endregion
 
@@ -144,21 +144,21 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
             for (int i = 0; i < con.Count; i++)
             {
                 Condition c = con[i];
-                string fSCSPID = c.FSCSPID == null ? "0" : StockOperatorDal.SqlNumber(c.FSCSPID);
-                string fKFPeriod = c.FKFPeriod == null ? "0" : StockOperatorDal.SqlNumber(c.FKFPeriod);
-                string fAuxPropID = c.FAuxPropID == null ? "0" : StockOperatorDal.SqlNumber(c.FAuxPropID);
-                string fBarCode = c.FBarcode == null ? "" : StockOperatorDal.SqlText(c.FBarcode);
-                string fItemID = StockOperatorDal.SqlNumber(c.FItemID);
-                string fStock = StockOperatorDal.SqlNumber(c.FStock);
-                string fQty = StockOperatorDal.SqlNumber(c.FQty);
-                string fUnitID = StockOperatorDal.SqlNumber(c.FUnitID);
-                string fBatchNo = StockOperatorDal.SqlText(c.FBatchNo);
-                string fKFDate = StockOperatorDal.SqlText(c.FKFDate);
-                string fPeriodDate = StockOperatorDal.SqlText(c.FPeriodDate);
-                string fAuxPrice = c.FAuxPrice == null ? "0" : StockOperatorDal.SqlNumber(c.FAuxPrice);
-                string fPrice = c.FPrice == null ? "0" : StockOperatorDal.SqlNumber(c.FPrice);
-                string fTaxPrice = c.FAuxTaxPrice == null ? "0" : StockOperatorDal.SqlNumber(c.FAuxTaxPrice);
-                string fNote = c.FNote == null ? "" : StockOperatorDal.SqlText(c.FNote);
+                string fSCSPID = c.FSCSPID == null ? "0" : OthersOutStockOperatorDal.SqlNumber(c.FSCSPID);
+                string fKFPeriod = c.FKFPeriod == null ? "0" : OthersOutStockOperatorDal.SqlNumber(c.FKFPeriod);
+                string fAuxPropID = c.FAuxPropID == null ? "0" : OthersOutStockOperatorDal.SqlNumber(c.FAuxPropID);
+                string fBarCode = c.FBarcode == null ? "" : OthersOutStockOperatorDal.SqlText(c.FBarcode);
+                string fItemID = OthersOutStockOperatorDal.SqlNumber(c.FItemID);
+                string fStock = OthersOutStockOperatorDal.SqlNumber(c.FStock);
+                string fQty = OthersOutStockOperatorDal.SqlNumber(c.FQty);
+                string fUnitID = OthersOutStockOperatorDal.SqlNumber(c.FUnitID);
+                string fBatchNo = OthersOutStockOperatorDal.SqlText(c.FBatchNo);
+                string fKFDate = OthersOutStockOperatorDal.SqlText(c.FKFDate);
+                string fPeriodDate = OthersOutStockOperatorDal.SqlText(c.FPeriodDate);
+                string fAuxPrice = c.FAuxPrice == null ? "0" : OthersOutStockOperatorDal.SqlNumber(c.FAuxPrice);
+                string fPrice = c.FPrice == null ? "0" : OthersOutStockOperatorDal.SqlNumber(c.FPrice);
+                string fTaxPrice = c.FAuxTaxPrice == null ? "0" : OthersOutStockOperatorDal.SqlNumber(c.FAuxTaxPrice);
+                string fNote = c.FNote == null ? "" : OthersOutStockOperatorDal.SqlText(c.FNote);
 
                 msg.IsSucess = StockOperatorDal.CheckStockPlaceIsOK(c, out errMsg, false, true);
                 msg.Msg = errMsg;
@@ -214,7 +214,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                             msg.IsSucess = false;
                             return msg;
                     }
-                    if (orderInfo.Rows.Count == 0 || orderInfo.Select("FItemID=" + fItemID + " And FSourEntryID=" + StockOperatorDal.SqlNumber(c.FSourEntryID)).Length == 0)
+                    if (orderInfo.Rows.Count == 0 || orderInfo.Select("FItemID=" + fItemID + " And FSourEntryID=" + OthersOutStockOperatorDal.SqlNumber(c.FSourEntryID)).Length == 0)
                     {
                         msg.Msg = errMsg = "订单信息未找到!";
                         msg.IsSucess = false;
@@ -226,25 +226,25 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                     }
 
                     fSourceTranTypeID = orderInfo.Rows[0]["FSourTranTypeID"].ToString();
-                    fSourceInterID = c.FInterID == null ? "0" : StockOperatorDal.SqlNumber(c.FInterID);
-                    string fOrderInterID = c.FOrderInterID == null ? "0" : StockOperatorDal.SqlNumber(c.FOrderInterID);
-                    string fOrderEntryID = c.FOrderEntryID == null ? "0" : StockOperatorDal.SqlNumber(c.FOrderEntryID);
-                    string fOrderBillNo = c.FOrderBillNo == null ? "" : StockOperatorDal.SqlText(c.FOrderBillNo);
+                    fSourceInterID = c.FInterID == null ? "0" : OthersOutStockOperatorDal.SqlNumber(c.FInterID);
+                    string fOrderInterID = c.FOrderInterID == null ? "0" : OthersOutStockOperatorDal.SqlNumber(c.FOrderInterID);
+                    string fOrderEntryID = c.FOrderEntryID == null ? "0" : OthersOutStockOperatorDal.SqlNumber(c.FOrderEntryID);
+                    string fOrderBillNo = c.FOrderBillNo == null ? "" : OthersOutStockOperatorDal.SqlText(c.FOrderBillNo);
 
                     double qty = 0;
                     double.TryParse(c.FQty, out qty);
                     fBillQty += qty;
                     double fAuxQtyMust = 0;
                     double.TryParse(c.FAuxQtyMust, out fAuxQtyMust);
-                    decimal fSecQty = StockOperatorDal.GetSecQty(c.FItemID, c.FUnitID, c.FQty);
+                    decimal fSecQty = OthersOutStockOperatorDal.GetSecQty(c.FItemID, c.FUnitID, c.FQty);
 
-                    sb.Append(string.Format(SqlRemark.Sale_Insert_ICStockBillEntry_Sql + "\r\n", fInterID, i + 1, fQty, fItemID, fStock, StockOperatorDal.SqlText(c.FSourBillNo), fSourceTranTypeID,
-                        fSourceInterID, StockOperatorDal.SqlNumber(c.FSourEntryID), fSCSPID, fAuxPropID, fKFDate, fPeriodDate, fKFPeriod, fUnitID, fBatchNo, fOrderInterID, fOrderEntryID,
+                    sb.Append(string.Format(SqlRemark.Sale_Insert_ICStockBillEntry_Sql + "\r\n", fInterID, i + 1, fQty, fItemID, fStock, OthersOutStockOperatorDal.SqlText(c.FSourBillNo), fSourceTranTypeID,
+                        fSourceInterID, OthersOutStockOperatorDal.SqlNumber(c.FSourEntryID), fSCSPID, fAuxPropID, fKFDate, fPeriodDate, fKFPeriod, fUnitID, fBatchNo, fOrderInterID, fOrderEntryID,
                         fOrderBillNo, fBarCode, fAuxQtyMust, fSecQty, fAuxPrice, fTaxPrice, fNote, "", fPrice));
                 }
                 else
                 {
-                    decimal fSecQty = StockOperatorDal.GetSecQty(c.FItemID, c.FUnitID, c.FQty);
+                    decimal fSecQty = OthersOutStockOperatorDal.GetSecQty(c.FItemID, c.FUnitID, c.FQty);
                     sb.Append(string.Format(SqlRemark.Sale_Insert_ICStockBillEntry_Sql + "\r\n", fInterID, i + 1, fQty, fItemID, fStock, "", 0, 0, 0, fSCSPID, fAuxPropID,
                         fKFDate, fPeriodDate, fKFPeriod, fUnitID, fBatchNo, 0, 0, "", fBarCode, fQty, fSecQty, fAuxPrice, fTaxPrice, fNote, "", fPrice));
                 }
@@ -257,7 +257,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                     {
                         if (!string.IsNullOrEmpty(sn))
                         {
-                            sb.Append(string.Format(SqlRemark.Update_SerialNO_Sql + "\r\n", 21, fSourceInterID, fInterID, fItemID, fStock, fSCSPID, StockOperatorDal.SqlText(sn), i + 1, fAuxPropID, fBatchNo, fKFDate, "#SerialTable" + i, 0, 0));
+                            sb.Append(string.Format(SqlRemark.Update_SerialNO_Sql + "\r\n", 21, fSourceInterID, fInterID, fItemID, fStock, fSCSPID, OthersOutStockOperatorDal.SqlText(sn), i + 1, fAuxPropID, fBatchNo, fKFDate, "#SerialTable" + i, 0, 0));
                         }
                     }
                     sb.Append(string.Format(SqlRemark.Update_OutStockSerialNO_SNListID_Sql + "\r\n", fItemID, fInterID, i + 1, 21));
@@ -274,10 +274,10 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
             {
                 fSourceTranTypeID = "0";
             }
-            sb.Append(string.Format(SqlRemark.Sale_InsertICStockBill_Sql + "\r\n", fInterID, fBillID, StockOperatorDal.SqlText(head.Fdate),
-                StockOperatorDal.SqlNumber(fSupplyID ?? "0"), StockOperatorDal.SqlNumber(head.FSaleStyle ?? "0"), StockOperatorDal.SqlNumber(head.FFManagerID ?? "0"),
-                StockOperatorDal.SqlNumber(head.FSManagerID ?? "0"), StockOperatorDal.SqlNumber(head.FUserID ?? "0"), StockOperatorDal.SqlNumber(head.FMarketingStyle ?? "0"),
-                StockOperatorDal.SqlText(head.FSettleDate)));
+            sb.Append(string.Format(SqlRemark.Sale_InsertICStockBill_Sql + "\r\n", fInterID, fBillID, OthersOutStockOperatorDal.SqlText(head.Fdate),
+                OthersOutStockOperatorDal.SqlNumber(fSupplyID ?? "0"), OthersOutStockOperatorDal.SqlNumber(head.FSaleStyle ?? "0"), OthersOutStockOperatorDal.SqlNumber(head.FFManagerID ?? "0"),
+                OthersOutStockOperatorDal.SqlNumber(head.FSManagerID ?? "0"), OthersOutStockOperatorDal.SqlNumber(head.FUserID ?? "0"), OthersOutStockOperatorDal.SqlNumber(head.FMarketingStyle ?? "0"),
+                OthersOutStockOperatorDal.SqlText(head.FSettleDate)));
             sb.Append(string.Format(SqlRemark.Sale_UpdateICStockBill_FSettleDate_Sql + "\r\n", fInterID));
             sb.Append(string.Format(SqlRemark.Sale_Update_ICStockBillFUUID_Sql + "\r\n", fInterID));
             #endregion
@@ -315,23 +315,14 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                 sb.Append(string.Format(SqlRemark.Sale_Update_ICInventory_Sql + "\r\n", fInterID));
             }
 
-            //部门、业务员、摘要与收货信息
-            SqlCommand headCmd = new SqlCommand(SqlRemark.Sale_UpdateICStockBillHead_Sql);
-            headCmd.Parameters.AddWithValue("@FInterID", Convert.ToInt32(fInterID));
-            headCmd.Parameters.AddWithValue("@FDeptID", StockOperatorDal.Id(head.FDeptID));
-            headCmd.Parameters.AddWithValue("@FEmpID", StockOperatorDal.Id(head.FEmpID));
-            headCmd.Parameters.AddWithValue("@FExplanation", head.FExplanation ?? "");
-            headCmd.Parameters.AddWithValue("@FReceiverName", head.FReceiverName ?? "");
-            headCmd.Parameters.AddWithValue("@FDeliveryAddress", head.FDeliveryAddress ?? "");
-            headCmd.Parameters.AddWithValue("@FMobile", head.FMobile ?? "");
-            headCmd.Parameters.AddWithValue("@FDeliveryProvinceName", head.FDeliveryProvinceName ?? "");
-            headCmd.Parameters.AddWithValue("@FDeliveryCityName", head.FDeliveryCityName ?? "");
-            headCmd.Parameters.AddWithValue("@FDeliveryDistrictName", head.FDeliveryDistrictName ?? "");
-            headCmd.Parameters.AddWithValue("@FDeliveryTownshipName", head.FDeliveryTownshipName ?? "");
+            //部门、业务员、摘要
+            SqlCommand headCmd = StockOperatorDal.Command(SqlRemark.Sale_UpdateICStockBillHead_Sql, StockOperatorDal.P("@FInterID", Convert.ToInt32(fInterID)),
+                StockOperatorDal.P("@FDeptID", StockOperatorDal.Id(head.FDeptID)), StockOperatorDal.P("@FEmpID", StockOperatorDal.Id(head.FEmpID)),
+                StockOperatorDal.P("@FExplanation", head.FExplanation ?? ""));
 
             try
             {
-                StockOperatorDal.ExecuteInTran(new SqlCommand(sb.ToString()), headCmd);
+                StockOperatorDal.ExecuteInTran(StockOperatorDal.Command(sb.ToString()), headCmd);
                 if (fSourceTranTypeID == "81")
                 {
                     ExecuteSQL(string.Format(SqlRemark.Sale_Update_SEOrder_Sql6 + "\r\n", fSourceInterID));
@@ -364,7 +355,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
         /// </summary>
         public static DataTable SearchPDASNInfoBySn(Condition condition)
         {
-            return StockOperatorDal.Query(SqlRemark.PDASN_InfoBySn_Sql, new SqlParameter("@FPDASN", condition.FPDASN ?? ""));
+            return StockOperatorDal.Query(SqlRemark.PDASN_InfoBySn_Sql, StockOperatorDal.P("@FPDASN", condition.FPDASN ?? ""));
         }
 
         /// <summary>
@@ -372,7 +363,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
         /// </summary>
         public static DataTable SearchPDASNInfoByOrder(Condition condition)
         {
-            return StockOperatorDal.Query(SqlRemark.PDASN_InfoByOrder_Sql, new SqlParameter("@FLogisticsOrder", condition.FLogisticsOrder ?? ""));
+            return StockOperatorDal.Query(SqlRemark.PDASN_InfoByOrder_Sql, StockOperatorDal.P("@FLogisticsOrder", condition.FLogisticsOrder ?? ""));
         }
 
         /// <summary>
@@ -380,7 +371,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
         /// </summary>
         public static DataTable SearchPDASNItemInfoByOrder(Condition condition)
         {
-            return StockOperatorDal.Query(SqlRemark.PDASN_ItemInfoByOrder_Sql, new SqlParameter("@FLogisticsOrder", condition.FLogisticsOrder ?? ""));
+            return StockOperatorDal.Query(SqlRemark.PDASN_ItemInfoByOrder_Sql, StockOperatorDal.P("@FLogisticsOrder", condition.FLogisticsOrder ?? ""));
         }
 
         /// <summary>
@@ -388,8 +379,8 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
         /// </summary>
         public static DataTable PDASNInfo(Condition condition)
         {
-            return StockOperatorDal.Query(SqlRemark.PDASN_Info_Sql, new SqlParameter("@FLogisticsOrder", condition.FLogisticsOrder ?? ""),
-                new SqlParameter("@FItemID", StockOperatorDal.Id(condition.FItemID)));
+            return StockOperatorDal.Query(SqlRemark.PDASN_Info_Sql, StockOperatorDal.P("@FLogisticsOrder", condition.FLogisticsOrder ?? ""),
+                StockOperatorDal.P("@FItemID", StockOperatorDal.Id(condition.FItemID)));
         }
 
         /// <summary>
@@ -397,10 +388,8 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
         /// </summary>
         public static bool UpdatePDASNByOrder(Condition condition)
         {
-            SqlCommand cmd = new SqlCommand(SqlRemark.PDASN_UpdateByOrder_Sql);
-            cmd.Parameters.AddWithValue("@FLogisticsOrder", condition.FLogisticsOrder ?? "");
-            cmd.Parameters.AddWithValue("@FItemID", StockOperatorDal.Id(condition.FItemID));
-            cmd.Parameters.AddWithValue("@FPDASN", condition.FPDASN ?? "");
+            SqlCommand cmd = StockOperatorDal.Command(SqlRemark.PDASN_UpdateByOrder_Sql, StockOperatorDal.P("@FLogisticsOrder", condition.FLogisticsOrder ?? ""),
+                StockOperatorDal.P("@FItemID", StockOperatorDal.Id(condition.FItemID)), StockOperatorDal.P("@FPDASN", condition.FPDASN ?? ""));
             return StockOperatorDal.ExecuteInTran(cmd) > 0;
         }
 
@@ -414,8 +403,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                 List<SqlCommand> cmds = new List<SqlCommand>();
                 foreach (Condition c in conditions)
                 {
-                    SqlCommand cmd = new SqlCommand(SqlRemark.PDASN_DeleteBySn_Sql);
-                    cmd.Parameters.AddWithValue("@FPDASN", c.FPDASN ?? "");
+                    SqlCommand cmd = StockOperatorDal.Command(SqlRemark.PDASN_DeleteBySn_Sql, StockOperatorDal.P("@FPDASN", c.FPDASN ?? ""));
                     cmds.Add(cmd);
                 }
                 StockOperatorDal.ExecuteInTran(cmds.ToArray());
@@ -434,7 +422,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
         /// </summary>
         public static DataTable SearchPDASNInfoBySn_RepairIn(Condition condition)
         {
-            return StockOperatorDal.Query(SqlRemark.PDARepair_InInfo_Sql, new SqlParameter("@FPDASN", condition.FPDASN ?? ""));
+            return StockOperatorDal.Query(SqlRemark.PDARepair_InInfo_Sql, StockOperatorDal.P("@FPDASN", condition.FPDASN ?? ""));
         }
 
         /// <summary>
@@ -442,7 +430,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
         /// </summary>
         public static DataTable SearchPDASNInfoBySn_RepairOut(Condition condition)
         {
-            return StockOperatorDal.Query(SqlRemark.PDARepair_OutInfo_Sql, new SqlParameter("@FPDASN", condition.FPDASN ?? ""));
+            return StockOperatorDal.Query(SqlRemark.PDARepair_OutInfo_Sql, StockOperatorDal.P("@FPDASN", condition.FPDASN ?? ""));
         }
 
         /// <summary>
@@ -450,7 +438,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
         /// </summary>
         public static bool PDARepair_In(List<Condition> conditions, ref string errMsg)
         {
-            return Repair(conditions, SqlRemark.PDARepair_InInfo_Sql, SqlRemark.PDARepair_In_Sql, "序列号{0}不在订单上或已在返修中！", ref errMsg);
+            return Repair(conditions, SqlRemark.PDARepair_InInfo_Sql, SqlRemark.PDARepair_In_Sql, "序列号{0}所在的订单未发货或已在返修中！", ref errMsg);
         }
 
         /// <summary>
@@ -469,13 +457,12 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
             List<SqlCommand> cmds = new List<SqlCommand>();
             foreach (Condition c in conditions)
             {
-                if (StockOperatorDal.Query(checkSql, new SqlParameter("@FPDASN", c.FPDASN ?? "")).Rows.Count == 0)
+                if (StockOperatorDal.Query(checkSql, StockOperatorDal.P("@FPDASN", c.FPDASN ?? "")).Rows.Count == 0)
                 {
                     errMsg = string.Format(refusal, c.FPDASN);
                     return false;
                 }
-                SqlCommand cmd = new SqlCommand(sql);
-                cmd.Parameters.AddWithValue("@FPDASN", c.FPDASN ?? "");
+                SqlCommand cmd = StockOperatorDal.Command(sql, StockOperatorDal.P("@FPDASN", c.FPDASN ?? ""));
                 cmds.Add(cmd);
             }
             try
@@ -496,11 +483,8 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
         /// </summary>
         public static bool Insert_BreakenReason(Condition condition)
         {
-            SqlCommand cmd = new SqlCommand(SqlRemark.PDARepair_BreakenReason_Sql);
-            cmd.Parameters.AddWithValue("@FInterID", StockOperatorDal.Id(condition.FInterID));
-            cmd.Parameters.AddWithValue("@FSourceInterId", condition.FSourInterId);
-            cmd.Parameters.AddWithValue("@FItemID", StockOperatorDal.Id(condition.FItemID));
-            cmd.Parameters.AddWithValue("@FFailureCause", condition.FFailureCause ?? "");
+            SqlCommand cmd = StockOperatorDal.Command(SqlRemark.PDARepair_BreakenReason_Sql, StockOperatorDal.P("@FInterID", StockOperatorDal.Id(condition.FInterID)), StockOperatorDal.P("@FSourceInterId", condition.FSourInterId),
+                StockOperatorDal.P("@FItemID", StockOperatorDal.Id(condition.FItemID)), StockOperatorDal.P("@FFailureCause", condition.FFailureCause ?? ""));
             return StockOperatorDal.ExecuteInTran(cmd) > 0;
         }
         #endregion

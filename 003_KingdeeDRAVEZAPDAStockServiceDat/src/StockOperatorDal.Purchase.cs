@@ -59,17 +59,6 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
         }
         #endregion
 
-        internal static decimal GetSecQty(string itemid, string unitid, string qty)
-        {
-            decimal result = 0;
-            DataTable data = QueryToDataTable(string.Format(SqlRemark.GetSecQty, SqlNumber(itemid), SqlNumber(qty), SqlNumber(unitid)));
-            if (data != null && data.Rows.Count > 0)
-            {
-                result = Convert.ToDecimal(data.Rows[0][0]);
-            }
-            return result;
-        }
-
         #region 采购入库提交
         /// <summary>
         /// 采购入库：保存外购入库单(表头、分录、序列号)，回写源单入库数量，保存时更新库存的系统更新即时库存，一个事务完成
@@ -77,12 +66,6 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
         public static NotifyMsg Purchase_Receipt(List<Condition> con)
         {
             NotifyMsg result = new NotifyMsg();
-            if (con == null || con.Count == 0)
-            {
-                result.Msg = "没有需要入库的分录!";
-                result.IsSucess = false;
-                return result;
-            }
             string UserID = con[0].FUserID;
             if (string.IsNullOrEmpty(UserID))
             {
@@ -104,17 +87,17 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                 sbSQL.Append(SqlRemark.Insert_SerialNO_Temp_Sql + "\r\n");
                 for (int i = 0; i < con.Count; i++)
                 {
-                    string FDCSPID = con[i].FDCSPID == null ? "0" : SqlNumber(con[i].FDCSPID);
-                    string FKFPeriod = con[i].FKFPeriod == null ? "0" : SqlNumber(con[i].FKFPeriod);
-                    string FAuxPropID = con[i].FAuxPropID == null ? "0" : SqlNumber(con[i].FAuxPropID);
-                    string FBarcode = con[i].FBarcode == null ? "" : SqlText(con[i].FBarcode);
-                    string FItemID = SqlNumber(con[i].FItemID);
-                    string FQty = SqlNumber(con[i].FQty);
-                    string FDCStockID = SqlNumber(con[i].FDCStockID);
-                    string FUnitID = SqlNumber(con[i].FUnitID);
-                    string FBatchNo = SqlText(con[i].FBatchNo);
-                    string FKFDate = SqlText(con[i].FKFDate);
-                    string FPeriodDate = SqlText(con[i].FPeriodDate);
+                    string FDCSPID = con[i].FDCSPID == null ? "0" : OthersOutStockOperatorDal.SqlNumber(con[i].FDCSPID);
+                    string FKFPeriod = con[i].FKFPeriod == null ? "0" : OthersOutStockOperatorDal.SqlNumber(con[i].FKFPeriod);
+                    string FAuxPropID = con[i].FAuxPropID == null ? "0" : OthersOutStockOperatorDal.SqlNumber(con[i].FAuxPropID);
+                    string FBarcode = con[i].FBarcode == null ? "" : OthersOutStockOperatorDal.SqlText(con[i].FBarcode);
+                    string FItemID = OthersOutStockOperatorDal.SqlNumber(con[i].FItemID);
+                    string FQty = OthersOutStockOperatorDal.SqlNumber(con[i].FQty);
+                    string FDCStockID = OthersOutStockOperatorDal.SqlNumber(con[i].FDCStockID);
+                    string FUnitID = OthersOutStockOperatorDal.SqlNumber(con[i].FUnitID);
+                    string FBatchNo = OthersOutStockOperatorDal.SqlText(con[i].FBatchNo);
+                    string FKFDate = OthersOutStockOperatorDal.SqlText(con[i].FKFDate);
+                    string FPeriodDate = OthersOutStockOperatorDal.SqlText(con[i].FPeriodDate);
                     if (!CheckStockPlaceIsOK(con[i], out checkMsg, true, false))
                     {
                         result.IsSucess = false;
@@ -122,11 +105,11 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                         return result;
                     }
 
-                    string FAuxPrice = con[i].FAuxPrice == null ? "0" : SqlNumber(con[i].FAuxPrice);
-                    string FPrice = con[i].FPrice == null ? "0" : SqlNumber(con[i].FPrice);
-                    string FAuxTaxPrice = con[i].FAuxTaxPrice == null ? "0" : SqlNumber(con[i].FAuxTaxPrice);
+                    string FAuxPrice = con[i].FAuxPrice == null ? "0" : OthersOutStockOperatorDal.SqlNumber(con[i].FAuxPrice);
+                    string FPrice = con[i].FPrice == null ? "0" : OthersOutStockOperatorDal.SqlNumber(con[i].FPrice);
+                    string FAuxTaxPrice = con[i].FAuxTaxPrice == null ? "0" : OthersOutStockOperatorDal.SqlNumber(con[i].FAuxTaxPrice);
                     string FTaxRate = "";
-                    string FNote = con[i].FNote == null ? "" : SqlText(con[i].FNote);
+                    string FNote = con[i].FNote == null ? "" : OthersOutStockOperatorDal.SqlText(con[i].FNote);
                     string[] serialNumbers = string.IsNullOrEmpty(con[i].FPDASN) ? new string[0] : con[i].FPDASN.Split('|').Where(sn => sn.Length > 0).ToArray();
                     foreach (string sn in serialNumbers)
                     {
@@ -156,8 +139,8 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                             result.IsSucess = false;
                             return result;
                         }
-                        string sourBillNo = SqlText(con[i].FSourBillNo);
-                        if (orderInfo.Select("FSourBillNo='" + sourBillNo + "' And FItemID=" + FItemID + " And FSourEntryID=" + SqlNumber(con[i].FSourEntryID)).Length == 0)
+                        string sourBillNo = OthersOutStockOperatorDal.SqlText(con[i].FSourBillNo);
+                        if (orderInfo.Select("FSourBillNo='" + sourBillNo + "' And FItemID=" + FItemID + " And FSourEntryID=" + OthersOutStockOperatorDal.SqlNumber(con[i].FSourEntryID)).Length == 0)
                         {
                             result.Msg = "订单信息未找到!";
                             result.IsSucess = false;
@@ -168,22 +151,22 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                             double.TryParse(orderInfo.Compute("sum(FAuxQty)", "FSourBillNo='" + sourBillNo + "'").ToString(), out SumQty);
                         }
                         SourTranType = orderInfo.Rows[0]["FSourTranTypeID"].ToString();
-                        string FSourBillInterID = con[i].FInterID == null ? "0" : SqlNumber(con[i].FInterID);
-                        string FOrderInterID = con[i].FOrderInterID == null ? "0" : SqlNumber(con[i].FOrderInterID);
-                        string FOrderEntryID = con[i].FOrderEntryID == null ? "0" : SqlNumber(con[i].FOrderEntryID);
-                        string FOrderBillNo = con[i].FOrderBillNo == null ? "" : SqlText(con[i].FOrderBillNo);
+                        string FSourBillInterID = con[i].FInterID == null ? "0" : OthersOutStockOperatorDal.SqlNumber(con[i].FInterID);
+                        string FOrderInterID = con[i].FOrderInterID == null ? "0" : OthersOutStockOperatorDal.SqlNumber(con[i].FOrderInterID);
+                        string FOrderEntryID = con[i].FOrderEntryID == null ? "0" : OthersOutStockOperatorDal.SqlNumber(con[i].FOrderEntryID);
+                        string FOrderBillNo = con[i].FOrderBillNo == null ? "" : OthersOutStockOperatorDal.SqlText(con[i].FOrderBillNo);
                         double tmpQty = 0;
                         double.TryParse(con[i].FQty, NumberStyles.Float, CultureInfo.InvariantCulture, out tmpQty);
                         SumQty2 += tmpQty;
                         SourInterID = FSourBillInterID;
                         double FAuxQtyMust = 0;
                         double.TryParse(con[i].FAuxQtyMust, NumberStyles.Float, CultureInfo.InvariantCulture, out FAuxQtyMust);
-                        decimal FSecQty = GetSecQty(FItemID, FUnitID, FQty);
-                        sbSQL.Append(string.Format(SqlRemark.Insert_ICStockBillEntry_Sql + "\r\n", FInterID, FQty, FItemID, i + 1, FDCStockID, sourBillNo, SourTranType, FSourBillInterID, SqlNumber(con[i].FSourEntryID), FDCSPID, FBatchNo, FAuxPropID, FKFDate, FPeriodDate, FKFPeriod, FUnitID, FOrderInterID, FOrderEntryID, FOrderBillNo, FBarcode, FAuxQtyMust, FSecQty, FAuxPrice, FAuxTaxPrice, FTaxRate, FNote, FPrice));
+                        decimal FSecQty = OthersOutStockOperatorDal.GetSecQty(FItemID, FUnitID, FQty);
+                        sbSQL.Append(string.Format(SqlRemark.Insert_ICStockBillEntry_Sql + "\r\n", FInterID, FQty, FItemID, i + 1, FDCStockID, sourBillNo, SourTranType, FSourBillInterID, OthersOutStockOperatorDal.SqlNumber(con[i].FSourEntryID), FDCSPID, FBatchNo, FAuxPropID, FKFDate, FPeriodDate, FKFPeriod, FUnitID, FOrderInterID, FOrderEntryID, FOrderBillNo, FBarcode, FAuxQtyMust, FSecQty, FAuxPrice, FAuxTaxPrice, FTaxRate, FNote, FPrice));
                     }
                     else
                     {
-                        decimal FSecQty = GetSecQty(FItemID, FUnitID, FQty);
+                        decimal FSecQty = OthersOutStockOperatorDal.GetSecQty(FItemID, FUnitID, FQty);
                         sbSQL.Append(string.Format(SqlRemark.Insert_ICStockBillEntry_Sql + "\r\n", FInterID, FQty, FItemID, i + 1, FDCStockID, "", 0, 0, 0, FDCSPID, FBatchNo, FAuxPropID, FKFDate, FPeriodDate, FKFPeriod, FUnitID, 0, 0, "", FBarcode, FQty, FSecQty, FAuxPrice, FAuxTaxPrice, FTaxRate, FNote, FPrice));
                     }
 
@@ -193,7 +176,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                         sbSQL.Append(string.Format(SqlRemark.Create_SerialTable_Temp_sql + "\r\n", serialTable));
                         foreach (string sn in serialNumbers)
                         {
-                            sbSQL.Append(string.Format(SqlRemark.Insert_SerialNO_Sql + "\r\n", FItemID, FDCStockID, FDCSPID, 0, 0, FAuxPropID, FBatchNo, FKFDate, FKFPeriod, FInterID, SqlText(sn), i + 1, 1, serialTable));
+                            sbSQL.Append(string.Format(SqlRemark.Insert_SerialNO_Sql + "\r\n", FItemID, FDCStockID, FDCSPID, 0, 0, FAuxPropID, FBatchNo, FKFDate, FKFPeriod, FInterID, OthersOutStockOperatorDal.SqlText(sn), i + 1, 1, serialTable));
                         }
                         sbSQL.Append(string.Format(SqlRemark.Update_InStockSerialNO_SNListID_Sql + "\r\n", FItemID, FInterID, i + 1));
                         sbSQL.Append(string.Format(SqlRemark.Drop_SerialTable_Temp_Sql + "\r\n", serialTable));
@@ -266,21 +249,6 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
         {
             DateTime date;
             return DateTime.TryParse(value, out date) ? date.Date : defaultDate;
-        }
-
-        internal static string SqlText(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
-
-        internal static string SqlNumber(string value)
-        {
-            decimal number;
-            if (string.IsNullOrEmpty(value) || decimal.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out number))
-            {
-                return value;
-            }
-            throw new FormatException("Invalid numeric value: " + value);
         }
         #endregion
     }

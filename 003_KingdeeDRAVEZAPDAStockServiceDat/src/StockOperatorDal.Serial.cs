@@ -40,7 +40,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
 
         #region PDA生成的序列号
         /// <summary>
-        /// 保存PDA生成的序列号(FPDASN 以|分隔)，已保存过的序列号不能再保存
+        /// 保存PDA生成的序列号(FPDASN 以|分隔)
         /// </summary>
         public static NotifyMsg Save_SerialNO(List<Condition> con)
         {
@@ -49,10 +49,6 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
             {
                 foreach (string sn in (c.FPDASN ?? "").Split('|').Where(s => s.Length > 0))
                 {
-                    if (Query(SqlRemark.Stock_PDASerialNO_Sql, P("@FSerialNum", sn)).Rows.Count > 0)
-                    {
-                        return new NotifyMsg { IsSucess = false, Msg = string.Format("序列号{0}已经存在!", sn) };
-                    }
                     steps.Add(Command(SqlRemark.Stock_Insert_PDASerialNO_Sql,
                         P("@FSerialNum", sn), P("@FItemID", Id(c.FItemID)), P("@FSerialClassID", Id(c.FSerialClassID)),
                         P("@FROB", c.FROB == "-1" ? -1 : 1), P("@FUserID", Id(c.FUserID))));

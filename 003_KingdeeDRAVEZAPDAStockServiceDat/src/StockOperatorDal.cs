@@ -178,7 +178,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
         #endregion
 
         #region 参数化SQL
-        private static SqlParameter P(string name, object value)
+        internal static SqlParameter P(string name, object value)
         {
             return new SqlParameter(name, value ?? DBNull.Value);
         }
@@ -210,7 +210,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
             return dt;
         }
 
-        private static SqlCommand Command(string sql, params SqlParameter[] parameters)
+        internal static SqlCommand Command(string sql, params SqlParameter[] parameters)
         {
             SqlCommand cmd = new SqlCommand(sql);
             cmd.Parameters.AddRange(parameters);

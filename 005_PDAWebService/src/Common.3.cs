@@ -464,12 +464,12 @@ namespace PDAWebService
         #endregion
 
         /// <summary>
-        /// Key of Encrypt for the data sent to the PDA
+        /// 发给PDA的数据加密(Encrypt)所用的密钥
         /// </summary>
         public const string key = "PDA@Data";
 
         /// <summary>
-        /// DES (CBC, the key as IV) of the UTF-8 text, as Base64
+        /// DES加密(CBC，密钥兼作向量)UTF-8文本，返回Base64字符串
         /// </summary>
         public static string Encrypt(string value, string key)
         {

@@ -799,7 +799,7 @@ namespace PDAWebService
         }
 
         /// <summary>
-        /// Any other data (lists of the other models, a bool) in the same reply shape
+        /// 其他数据(其他实体的列表、布尔值等)按同样的格式返回
         /// </summary>
         public static string Merge(object data, string errmsg, string method)
         {

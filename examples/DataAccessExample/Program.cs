@@ -64,6 +64,7 @@ namespace DataAccessExample
                 Console.WriteLine("  next t_Item id: {0}", CodeRule.GetMaxBillID(ds, "t_Item"));
 
                 Console.WriteLine("== inserts");
+                SystemProfile.DeleteProfile(ds, "PDA", "Inserted");
                 CommandBuilder builder = new CommandBuilder("t_SystemProfile");
                 builder.AddFieldValue("FCategory", "PDA");
                 builder.AddFieldValue("FKey", "Inserted");

@@ -64,11 +64,9 @@ ORDER BY o.FBillNo, e.FEntryID";
 
         #region 销售出库单
         /// <summary>
-        /// 销售出库单 @FInterID 表头的部门、业务员、摘要与收货信息
+        /// 销售出库单 @FInterID 表头的部门、业务员、摘要
         /// </summary>
-        public const string Sale_UpdateICStockBillHead_Sql = @"UPDATE ICStockBill SET FDeptID = @FDeptID, FEmpID = @FEmpID, FExplanation = @FExplanation,
- FReceiverName = @FReceiverName, FDeliveryAddress = @FDeliveryAddress, FMobile = @FMobile, FDeliveryProvinceName = @FDeliveryProvinceName,
- FDeliveryCityName = @FDeliveryCityName, FDeliveryDistrictName = @FDeliveryDistrictName, FDeliveryTownshipName = @FDeliveryTownshipName
+        public const string Sale_UpdateICStockBillHead_Sql = @"UPDATE ICStockBill SET FDeptID = @FDeptID, FEmpID = @FEmpID, FExplanation = @FExplanation
 WHERE FInterID = @FInterID";
         #endregion
 
@@ -132,9 +130,9 @@ WHERE FDetailID IN (SELECT FDetailID FROM t_PDAOrderSerial WHERE FSerialNum = @F
 DELETE FROM t_PDAOrderSerial WHERE FSerialNum = @FPDASN";
 
         /// <summary>
-        /// 返修入库可选：序列号 @FPDASN 不在修
+        /// 返修入库可选：序列号 @FPDASN 所在的订单分录已发货(FStockQty > 0)且不在修
         /// </summary>
-        public const string PDARepair_InInfo_Sql = PDASN_Select + "s.FSerialNum = @FPDASN AND ISNULL(r.FProductStatus, 0) <> 1";
+        public const string PDARepair_InInfo_Sql = PDASN_Select + "s.FSerialNum = @FPDASN AND e.FStockQty > 0 AND ISNULL(r.FProductStatus, 0) <> 1";
 
         /// <summary>
         /// 返修出库可选：序列号 @FPDASN 在修

@@ -105,8 +105,6 @@ WHERE v.FItemID = @FItemID AND v.FStockID = @FStockID AND v.FStockPlaceID = @FSt
 INSERT INTO t_PDASNBatchSet (FSerialClassID, FHead, FTail, FLength, FStart, FStep, FEnd, FUserID, FDate)
 VALUES (@FSerialClassID, @FHead, @FTail, @FLength, @FStart, @FStep, @FEnd, @FUserID, GETDATE())";
 
-        public const string Stock_PDASerialNO_Sql = @"SELECT FSerialNum FROM t_PDASerialNO WHERE FSerialNum = @FSerialNum";
-
         public const string Stock_Insert_PDASerialNO_Sql = @"INSERT INTO t_PDASerialNO (FSerialNum, FItemID, FSerialClassID, FROB, FUserID, FDate)
 VALUES (@FSerialNum, @FItemID, @FSerialClassID, @FROB, @FUserID, GETDATE())";
 

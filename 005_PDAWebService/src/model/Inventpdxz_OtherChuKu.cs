@@ -1,7 +1,7 @@
 namespace PDAWebService.model
 {
     /// <summary>
-    /// The same entity as OtherChuKu_NoticeDelivery
+    /// 与OtherChuKu_NoticeDelivery相同的实体
     /// </summary>
     public class Inventpdxz_OtherChuKu : OtherChuKu_NoticeDelivery
     {

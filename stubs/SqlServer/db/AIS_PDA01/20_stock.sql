@@ -27,9 +27,7 @@ INSERT INTO ICTransactionType (FID, FHeadTable, FTemplateID, FName) VALUES
 CREATE TABLE ICStockBill (FBrNo varchar(10), FInterID int PRIMARY KEY, FBillNo varchar(255), FTranType int, FDate datetime, FSettleDate datetime,
  FSupplyID int, FDeptID int, FEmpID int, FSaleStyle int, FMarketingStyle int, FPOStyle int, FSManagerID int, FFManagerID int, FBillerID int, FFetcherID int,
  FStockID int, FPurposeID int, FBillTypeID int, FRefType int, FUse nvarchar(255), FSelTranType int, FExplanation nvarchar(255), FROB int, FStatus int,
- FCheckerID int, FCheckDate datetime, FCancellation int, FClosed int, FUpStockWhenSave int, FVchInterID int, FHookStatus int, FUUID varchar(50),
- FReceiverName nvarchar(80), FDeliveryAddress nvarchar(255), FMobile varchar(40), FDeliveryProvinceName nvarchar(80), FDeliveryCityName nvarchar(80),
- FDeliveryDistrictName nvarchar(80), FDeliveryTownshipName nvarchar(80))
+ FCheckerID int, FCheckDate datetime, FCancellation int, FClosed int, FUpStockWhenSave int, FVchInterID int, FHookStatus int, FUUID varchar(50))
 INSERT INTO ICStockBill (FBrNo, FInterID, FBillNo, FTranType, FDate, FSettleDate, FSupplyID, FDeptID, FEmpID, FSaleStyle, FMarketingStyle, FPOStyle,
  FSManagerID, FFManagerID, FBillerID, FFetcherID, FStockID, FPurposeID, FBillTypeID, FRefType, FUse, FSelTranType, FExplanation, FROB, FStatus,
  FCheckerID, FCheckDate, FCancellation, FClosed, FUpStockWhenSave, FVchInterID, FHookStatus, FUUID) VALUES
