@@ -79,9 +79,8 @@ VALUES ('0', {0}, '{1}', 41, ISNULL(NULLIF('{2}', ''), CONVERT(varchar(10), GETD
         /// 调拨单 {0} 回写投料的调拨数量
         /// </summary>
         public const string DiaoBoDan_Update_SCRWInStock_Sql1 = @"UPDATE o SET o.FCommitQty = o.FCommitQty + t.FQty, o.FAuxCommitQty = (o.FCommitQty + t.FQty) / ISNULL(u.FCoefficient, 1)
-FROM PPBOMEntry o INNER JOIN (SELECT FSourInterId, FSourEntryID, SUM(FQty) AS FQty FROM ICStockBillEntry WHERE FInterID = {0} AND FSourTranType = 85 GROUP BY FSourInterId, FSourEntryID) t
- ON t.FSourInterId = o.FICMOInterID AND t.FSourEntryID = o.FEntryID
-LEFT JOIN t_MeasureUnit u ON u.FMeasureUnitID = o.FUnitID";
+FROM PPBOMEntry" + Source_Join + @"85 GROUP BY FSourInterId, FSourEntryID) t
+ ON t.FSourInterId = o.FICMOInterID AND t.FSourEntryID = o.FEntryID" + Unit_Join;
 
         /// <summary>
         /// 发货/退货通知单 {1} 分录 {3} (物料 {2}) 的调拨数量加 {0}
@@ -98,8 +97,7 @@ WHERE FInterID IN (SELECT FSourInterId FROM ICStockBillEntry WHERE FInterID = {0
         /// 调拨单 {0}：发货/退货通知单分录的基本单位调拨数量
         /// </summary>
         public const string DiaoBoDan_Update_FHTZInStock_Sql2 = @"UPDATE o SET o.FCommitQty = o.FCommitQty + t.FQty
-FROM SEOutStockEntry o INNER JOIN (SELECT FSourInterId, FSourEntryID, SUM(FQty) AS FQty FROM ICStockBillEntry WHERE FInterID = {0} AND FSourTranType IN (82, 83) GROUP BY FSourInterId, FSourEntryID) t
- ON t.FSourInterId = o.FInterID AND t.FSourEntryID = o.FEntryID";
+FROM SEOutStockEntry o INNER JOIN (SELECT FSourInterId, FSourEntryID, SUM(FQty) AS FQty FROM ICStockBillEntry WHERE FInterID = {0} AND FSourTranType IN (82, 83)" + Source_On;
 
         /// <summary>
         /// 调拨单 {0}：发货/退货通知单分录调完的关闭
@@ -116,10 +114,7 @@ WHERE FInterID IN (SELECT FSourInterId FROM ICStockBillEntry WHERE FInterID = {0
         /// <summary>
         /// 调拨单 {0} 回写外购入库单分录的调拨数量
         /// </summary>
-        public const string DiaoBoDan_Update_WGInStock_Sql1 = @"UPDATE o SET o.FCommitQty = o.FCommitQty + t.FQty, o.FAuxCommitQty = (o.FCommitQty + t.FQty) / ISNULL(u.FCoefficient, 1)
-FROM ICStockBillEntry o INNER JOIN (SELECT FSourInterId, FSourEntryID, SUM(FQty) AS FQty FROM ICStockBillEntry WHERE FInterID = {0} AND FSourTranType = 1 GROUP BY FSourInterId, FSourEntryID) t
- ON t.FSourInterId = o.FInterID AND t.FSourEntryID = o.FEntryID
-LEFT JOIN t_MeasureUnit u ON u.FMeasureUnitID = o.FUnitID";
+        public const string DiaoBoDan_Update_WGInStock_Sql1 = StockBill_Commit + "1" + Source_On + Unit_Join;
 
         /// <summary>
         /// 委外订单 {1} 分录 {3} (物料 {2}) 的发出数量加 {0}
@@ -130,14 +125,12 @@ LEFT JOIN t_MeasureUnit u ON u.FMeasureUnitID = o.FUnitID";
         /// 调拨单 {0}：委外订单分录的基本单位发出数量
         /// </summary>
         public const string DiaoBoDan_Update_WWInStock_Sql1 = @"UPDATE o SET o.FOutQty = o.FOutQty + t.FQty
-FROM ICSubContractEntry o INNER JOIN (SELECT FSourInterId, FSourEntryID, SUM(FQty) AS FQty FROM ICStockBillEntry WHERE FInterID = {0} AND FSourTranType = 1007105 GROUP BY FSourInterId, FSourEntryID) t
- ON t.FSourInterId = o.FInterID AND t.FSourEntryID = o.FEntryID";
+FROM ICSubContractEntry" + Source_Join + "1007105" + Source_On;
 
         /// <summary>
         /// 调拨单 {0}：委外订单分录发完的出库关闭，审核的委外订单改为执行中
         /// </summary>
-        public const string DiaoBoDan_Update_WWInStock_Sql2 = @"UPDATE ICSubContractEntry SET FOutClosed = CASE WHEN FAuxOutQty >= FAuxQty THEN 1 ELSE 0 END
-WHERE FInterID IN (SELECT FSourInterId FROM ICStockBillEntry WHERE FInterID = {0} AND FSourTranType = 1007105)
+        public const string DiaoBoDan_Update_WWInStock_Sql2 = "UPDATE ICSubContractEntry SET FOutClosed = CASE WHEN FAuxOutQty >= FAuxQty THEN 1 ELSE 0 END" + Source_Where + @"1007105)
 UPDATE ICSubContract SET FStatus = 2 WHERE FStatus = 1 AND FInterID IN (SELECT FSourInterId FROM ICStockBillEntry WHERE FInterID = {0} AND FSourTranType = 1007105)";
         #endregion
     }

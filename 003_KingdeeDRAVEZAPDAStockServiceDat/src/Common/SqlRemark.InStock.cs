@@ -167,8 +167,7 @@ WHERE o.FCheckerID > 0 AND o.FCancellation = 0 AND o.FStatus < 3";
         /// 委外加工入库单 {0} 回写收料通知单分录的入库数量
         /// </summary>
         public const string WWJGInStock_SLTZUpdate_Sql1 = @"UPDATE o SET o.FStockQty = o.FStockQty + t.FQty
-FROM POInstockEntry o INNER JOIN (SELECT FSourInterId, FSourEntryID, SUM(FQty) AS FQty FROM ICStockBillEntry WHERE FInterID = {0} AND FSourTranType = 72 GROUP BY FSourInterId, FSourEntryID) t
- ON t.FSourInterId = o.FInterID AND t.FSourEntryID = o.FEntryID";
+FROM POInstockEntry" + Source_Join + "72" + Source_On;
 
         /// <summary>
         /// 委外加工入库单 {0}：收料通知单分录按单位的累计入库数量，及其采购订单分录的入库数量
@@ -178,27 +177,24 @@ FROM POInstockEntry o LEFT JOIN t_MeasureUnit u ON u.FMeasureUnitID = o.FUnitID
 WHERE EXISTS (SELECT 1 FROM ICStockBillEntry b WHERE b.FInterID = {0} AND b.FSourTranType = 72 AND b.FSourInterId = o.FInterID AND b.FSourEntryID = o.FEntryID)
 UPDATE o SET o.FStockQty = o.FStockQty + t.FQty, o.FAuxStockQty = (o.FStockQty + t.FQty) / ISNULL(u.FCoefficient, 1)
 FROM POOrderEntry o INNER JOIN (SELECT FOrderInterID, FOrderEntryID, SUM(FQty) AS FQty FROM ICStockBillEntry WHERE FInterID = {0} AND FSourTranType = 72 GROUP BY FOrderInterID, FOrderEntryID) t
- ON t.FOrderInterID = o.FInterID AND t.FOrderEntryID = o.FEntryID
-LEFT JOIN t_MeasureUnit u ON u.FMeasureUnitID = o.FUnitID";
+ ON t.FOrderInterID = o.FInterID AND t.FOrderEntryID = o.FEntryID" + Unit_Join;
 
         /// <summary>
         /// 委外加工入库单 {0}：收料通知单分录入库数量达到申请数量的关闭
         /// </summary>
-        public const string WWJGInStock_SLTZUpdate_Sql3 = @"UPDATE POInstockEntry SET FEntryClosed = CASE WHEN FAuxStockQty >= FAuxQty THEN 1 ELSE 0 END
-WHERE FInterID IN (SELECT FSourInterId FROM ICStockBillEntry WHERE FInterID = {0} AND FSourTranType = 72)";
+        public const string WWJGInStock_SLTZUpdate_Sql3 = "UPDATE POInstockEntry SET FEntryClosed = CASE WHEN FAuxStockQty >= FAuxQty THEN 1 ELSE 0 END" + Source_Where + "72)";
 
         /// <summary>
         /// 委外加工入库单 {0}：收料通知单表头状态(2 部分入库，3 全部入库)
         /// </summary>
-        public const string WWJGInStock_SLTZUpdate_Sql4 = @"UPDATE POInstock SET FStatus = CASE WHEN EXISTS (SELECT 1 FROM POInstockEntry e WHERE e.FInterID = POInstock.FInterID AND e.FEntryClosed = 0) THEN 2 ELSE 3 END
-WHERE FInterID IN (SELECT FSourInterId FROM ICStockBillEntry WHERE FInterID = {0} AND FSourTranType = 72)";
+        public const string WWJGInStock_SLTZUpdate_Sql4 = "UPDATE POInstock SET FStatus = CASE WHEN EXISTS (SELECT 1 FROM POInstockEntry e WHERE e.FInterID = POInstock.FInterID AND e.FEntryClosed = 0) THEN 2 ELSE 3 END"
+            + Source_Where + "72)";
 
         /// <summary>
         /// 委外加工入库单 {0} 回写委外订单分录的收货数量
         /// </summary>
         public const string WWJGInStock_WWDDUpdate_Sql1 = @"UPDATE o SET o.FCommitQty = o.FCommitQty + t.FQty
-FROM ICSubContractEntry o INNER JOIN (SELECT FSourInterId, FSourEntryID, SUM(FQty) AS FQty FROM ICStockBillEntry WHERE FInterID = {0} AND FSourTranType = 1007105 GROUP BY FSourInterId, FSourEntryID) t
- ON t.FSourInterId = o.FInterID AND t.FSourEntryID = o.FEntryID";
+FROM ICSubContractEntry" + Source_Join + "1007105" + Source_On;
 
         /// <summary>
         /// 委外加工入库单 {0}：委外订单分录按单位的累计收货数量
@@ -210,22 +206,19 @@ WHERE EXISTS (SELECT 1 FROM ICStockBillEntry b WHERE b.FInterID = {0} AND b.FSou
         /// <summary>
         /// 委外加工入库单 {0}：委外订单分录收货数量达到订货数量的关闭
         /// </summary>
-        public const string WWJGInStock_WWDDUpdate_Sql3 = @"UPDATE ICSubContractEntry SET FEntryClosed = CASE WHEN FAuxCommitQty >= FAuxQty THEN 1 ELSE 0 END
-WHERE FInterID IN (SELECT FSourInterId FROM ICStockBillEntry WHERE FInterID = {0} AND FSourTranType = 1007105)";
+        public const string WWJGInStock_WWDDUpdate_Sql3 = "UPDATE ICSubContractEntry SET FEntryClosed = CASE WHEN FAuxCommitQty >= FAuxQty THEN 1 ELSE 0 END" + Source_Where + "1007105)";
 
         /// <summary>
         /// 委外加工入库单 {0}：委外订单表头状态(2 部分收货，3 全部收货)
         /// </summary>
-        public const string WWJGInStock_WWDDUpdate_Sql4 = @"UPDATE ICSubContract SET FStatus = CASE WHEN EXISTS (SELECT 1 FROM ICSubContractEntry e WHERE e.FInterID = ICSubContract.FInterID AND e.FEntryClosed = 0) THEN 2 ELSE 3 END
-WHERE FInterID IN (SELECT FSourInterId FROM ICStockBillEntry WHERE FInterID = {0} AND FSourTranType = 1007105)";
+        public const string WWJGInStock_WWDDUpdate_Sql4 = "UPDATE ICSubContract SET FStatus = CASE WHEN EXISTS (SELECT 1 FROM ICSubContractEntry e WHERE e.FInterID = ICSubContract.FInterID AND e.FEntryClosed = 0) THEN 2 ELSE 3 END"
+            + Source_Where + "1007105)";
 
         /// <summary>
         /// 委外加工入库单 {0} (已更新库存) 回写委外订单分录的入库数量
         /// </summary>
         public const string WWJGInStock_WWDDUpdate_Sql5 = @"UPDATE o SET o.FStockQty = o.FStockQty + t.FQty, o.FAuxStockQty = (o.FStockQty + t.FQty) / ISNULL(u.FCoefficient, 1)
-FROM ICSubContractEntry o INNER JOIN (SELECT FSourInterId, FSourEntryID, SUM(FQty) AS FQty FROM ICStockBillEntry WHERE FInterID = {0} AND FSourTranType = 1007105 GROUP BY FSourInterId, FSourEntryID) t
- ON t.FSourInterId = o.FInterID AND t.FSourEntryID = o.FEntryID
-LEFT JOIN t_MeasureUnit u ON u.FMeasureUnitID = o.FUnitID";
+FROM ICSubContractEntry" + Source_Join + "1007105" + Source_On + Unit_Join;
         #endregion
 
         #region 其他入库选单与回写
@@ -256,29 +249,21 @@ WHERE (b.FCheckerID > 0 OR b.FUpStockWhenSave = 1) AND b.FCancellation = 0 AND b
         /// 其他入库单 {0} 回写收料通知单及其采购订单的入库数量
         /// </summary>
         public const string Sale_Update_POOrder_Sql1 = @"UPDATE o SET o.FStockQty = o.FStockQty + t.FQty, o.FAuxStockQty = (o.FStockQty + t.FQty) / ISNULL(u.FCoefficient, 1)
-FROM POInstockEntry o INNER JOIN (SELECT FSourInterId, FSourEntryID, SUM(FQty) AS FQty FROM ICStockBillEntry WHERE FInterID = {0} AND FSourTranType = 72 GROUP BY FSourInterId, FSourEntryID) t
- ON t.FSourInterId = o.FInterID AND t.FSourEntryID = o.FEntryID
-LEFT JOIN t_MeasureUnit u ON u.FMeasureUnitID = o.FUnitID
+FROM POInstockEntry" + Source_Join + "72" + Source_On + Unit_Join + @"
 UPDATE o SET o.FStockQty = o.FStockQty + t.FQty, o.FAuxStockQty = (o.FStockQty + t.FQty) / ISNULL(u.FCoefficient, 1)
 FROM POOrderEntry o INNER JOIN (SELECT FOrderInterID, FOrderEntryID, SUM(FQty) AS FQty FROM ICStockBillEntry WHERE FInterID = {0} AND FSourTranType = 72 GROUP BY FOrderInterID, FOrderEntryID) t
- ON t.FOrderInterID = o.FInterID AND t.FOrderEntryID = o.FEntryID
-LEFT JOIN t_MeasureUnit u ON u.FMeasureUnitID = o.FUnitID";
+ ON t.FOrderInterID = o.FInterID AND t.FOrderEntryID = o.FEntryID" + Unit_Join;
 
         /// <summary>
         /// 其他入库单 {0} 回写其他出库单分录的执行数量
         /// </summary>
-        public const string OthersIn_OthersOut_Sql1 = @"UPDATE o SET o.FCommitQty = o.FCommitQty + t.FQty, o.FAuxCommitQty = (o.FCommitQty + t.FQty) / ISNULL(u.FCoefficient, 1)
-FROM ICStockBillEntry o INNER JOIN (SELECT FSourInterId, FSourEntryID, SUM(FQty) AS FQty FROM ICStockBillEntry WHERE FInterID = {0} AND FSourTranType = 29 GROUP BY FSourInterId, FSourEntryID) t
- ON t.FSourInterId = o.FInterID AND t.FSourEntryID = o.FEntryID
-LEFT JOIN t_MeasureUnit u ON u.FMeasureUnitID = o.FUnitID";
+        public const string OthersIn_OthersOut_Sql1 = StockBill_Commit + "29" + Source_On + Unit_Join;
 
         /// <summary>
         /// 其他入库单 {0} (已更新库存) 回写其他出库单分录的退回入库数量
         /// </summary>
         public const string OthersIn_OthersOut_Sql3 = @"UPDATE o SET o.FBackQty = o.FBackQty + t.FQty, o.FAuxBackQty = (o.FBackQty + t.FQty) / ISNULL(u.FCoefficient, 1)
-FROM ICStockBillEntry o INNER JOIN (SELECT FSourInterId, FSourEntryID, SUM(FQty) AS FQty FROM ICStockBillEntry WHERE FInterID = {0} AND FSourTranType = 29 GROUP BY FSourInterId, FSourEntryID) t
- ON t.FSourInterId = o.FInterID AND t.FSourEntryID = o.FEntryID
-LEFT JOIN t_MeasureUnit u ON u.FMeasureUnitID = o.FUnitID";
+FROM ICStockBillEntry" + Source_Join + "29" + Source_On + Unit_Join;
         #endregion
     }
 }

@@ -60,42 +60,35 @@ WHERE m.FCheckerID > 0 AND m.FCancellation = 0 AND m.FStatus IN (1, 2)";
         /// 生产领料单 {0} 回写投料的已领数量
         /// </summary>
         public const string Sale_SCLLOut_SCRWUpdate_Sql = @"UPDATE o SET o.FStockQty = o.FStockQty + t.FQty, o.FAuxStockQty = (o.FStockQty + t.FQty) / ISNULL(u.FCoefficient, 1)
-FROM PPBOMEntry o INNER JOIN (SELECT FSourInterId, FSourEntryID, SUM(FQty) AS FQty FROM ICStockBillEntry WHERE FInterID = {0} AND FSourTranType = 85 GROUP BY FSourInterId, FSourEntryID) t
- ON t.FSourInterId = o.FICMOInterID AND t.FSourEntryID = o.FEntryID
-LEFT JOIN t_MeasureUnit u ON u.FMeasureUnitID = o.FUnitID";
+FROM PPBOMEntry" + Source_Join + @"85 GROUP BY FSourInterId, FSourEntryID) t
+ ON t.FSourInterId = o.FICMOInterID AND t.FSourEntryID = o.FEntryID" + Unit_Join;
 
         /// <summary>
         /// 生产领料单 {0}：生产任务单的领料状态(1 部分领料，2 全部领料)
         /// </summary>
-        public const string Sale_SCLLOut_SCRWUpdate_Sql1 = @"UPDATE ICMO SET FIssueStatus = CASE WHEN EXISTS (SELECT 1 FROM PPBOMEntry e WHERE e.FICMOInterID = ICMO.FInterID AND e.FAuxStockQty < e.FAuxQtyMust) THEN 1 ELSE 2 END
-WHERE FInterID IN (SELECT FSourInterId FROM ICStockBillEntry WHERE FInterID = {0} AND FSourTranType = 85)";
+        public const string Sale_SCLLOut_SCRWUpdate_Sql1 = "UPDATE ICMO SET FIssueStatus = CASE WHEN EXISTS (SELECT 1 FROM PPBOMEntry e WHERE e.FICMOInterID = ICMO.FInterID AND e.FAuxStockQty < e.FAuxQtyMust) THEN 1 ELSE 2 END"
+            + Source_Where + "85)";
 
         /// <summary>
         /// 生产领料单 {0} 回写外购入库单分录的已领数量
         /// </summary>
-        public const string Sale_SCLLOut_WGRKUpdate_Sql1 = @"UPDATE o SET o.FCommitQty = o.FCommitQty + t.FQty, o.FAuxCommitQty = (o.FCommitQty + t.FQty) / ISNULL(u.FCoefficient, 1)
-FROM ICStockBillEntry o INNER JOIN (SELECT FSourInterId, FSourEntryID, SUM(FQty) AS FQty FROM ICStockBillEntry WHERE FInterID = {0} AND FSourTranType = 1 GROUP BY FSourInterId, FSourEntryID) t
- ON t.FSourInterId = o.FInterID AND t.FSourEntryID = o.FEntryID
-LEFT JOIN t_MeasureUnit u ON u.FMeasureUnitID = o.FUnitID";
+        public const string Sale_SCLLOut_WGRKUpdate_Sql1 = StockBill_Commit + "1" + Source_On + Unit_Join;
 
         /// <summary>
         /// 生产领料单 {0}：外购入库单分录领完的关闭
         /// </summary>
-        public const string Sale_SCLLOut_WGRKUpdate_Sql2 = @"UPDATE ICStockBillEntry SET FEntryClosed = CASE WHEN FAuxCommitQty >= FAuxQty THEN 1 ELSE 0 END
-WHERE FInterID IN (SELECT FSourInterId FROM ICStockBillEntry WHERE FInterID = {0} AND FSourTranType = 1)";
+        public const string Sale_SCLLOut_WGRKUpdate_Sql2 = StockBillEntry_Close + "1)";
 
         /// <summary>
         /// 生产领料单 {0}：外购入库单分录全部关闭的关闭表头
         /// </summary>
-        public const string Sale_SCLLOut_WGRKUpdate_Sql3 = @"UPDATE ICStockBill SET FClosed = CASE WHEN EXISTS (SELECT 1 FROM ICStockBillEntry e WHERE e.FInterID = ICStockBill.FInterID AND e.FEntryClosed = 0) THEN 0 ELSE 1 END
-WHERE FInterID IN (SELECT FSourInterId FROM ICStockBillEntry WHERE FInterID = {0} AND FSourTranType = 1)";
+        public const string Sale_SCLLOut_WGRKUpdate_Sql3 = StockBill_Close + "1)";
 
         /// <summary>
         /// 生产领料单 {0} 回写其他入库单分录的已领数量
         /// </summary>
         public const string Sale_SCLLOut_QTRKUpdate_Sql1 = @"UPDATE o SET o.FCommitQty = o.FCommitQty + t.FQty
-FROM ICStockBillEntry o INNER JOIN (SELECT FSourInterId, FSourEntryID, SUM(FQty) AS FQty FROM ICStockBillEntry WHERE FInterID = {0} AND FSourTranType = 10 GROUP BY FSourInterId, FSourEntryID) t
- ON t.FSourInterId = o.FInterID AND t.FSourEntryID = o.FEntryID";
+FROM ICStockBillEntry" + Source_Join + "10" + Source_On;
 
         /// <summary>
         /// 生产领料单 {0}：其他入库单分录按单位的已领数量
@@ -107,14 +100,12 @@ WHERE EXISTS (SELECT 1 FROM ICStockBillEntry b WHERE b.FInterID = {0} AND b.FSou
         /// <summary>
         /// 生产领料单 {0}：其他入库单分录领完的关闭
         /// </summary>
-        public const string Sale_SCLLOut_QTRKUpdate_Sql3 = @"UPDATE ICStockBillEntry SET FEntryClosed = CASE WHEN FAuxCommitQty >= FAuxQty THEN 1 ELSE 0 END
-WHERE FInterID IN (SELECT FSourInterId FROM ICStockBillEntry WHERE FInterID = {0} AND FSourTranType = 10)";
+        public const string Sale_SCLLOut_QTRKUpdate_Sql3 = StockBillEntry_Close + "10)";
 
         /// <summary>
         /// 生产领料单 {0}：其他入库单分录全部关闭的关闭表头
         /// </summary>
-        public const string Sale_SCLLOut_QTRKUpdate_Sql4 = @"UPDATE ICStockBill SET FClosed = CASE WHEN EXISTS (SELECT 1 FROM ICStockBillEntry e WHERE e.FInterID = ICStockBill.FInterID AND e.FEntryClosed = 0) THEN 0 ELSE 1 END
-WHERE FInterID IN (SELECT FSourInterId FROM ICStockBillEntry WHERE FInterID = {0} AND FSourTranType = 10)";
+        public const string Sale_SCLLOut_QTRKUpdate_Sql4 = StockBill_Close + "10)";
         #endregion
 
         #region 委外订单(1007105)发料选单与回写
@@ -134,15 +125,12 @@ WHERE FInterID IN (SELECT FSourInterId FROM ICStockBillEntry WHERE FInterID = {0
         /// 委外加工出库单 {0} 回写委外订单分录的发出数量
         /// </summary>
         public const string WWOutStock_Update_WW_Sql2 = @"UPDATE o SET o.FOutQty = o.FOutQty + t.FQty, o.FAuxOutQty = (o.FOutQty + t.FQty) / ISNULL(u.FCoefficient, 1)
-FROM ICSubContractEntry o INNER JOIN (SELECT FSourInterId, FSourEntryID, SUM(FQty) AS FQty FROM ICStockBillEntry WHERE FInterID = {0} AND FSourTranType = 1007105 GROUP BY FSourInterId, FSourEntryID) t
- ON t.FSourInterId = o.FInterID AND t.FSourEntryID = o.FEntryID
-LEFT JOIN t_MeasureUnit u ON u.FMeasureUnitID = o.FUnitID";
+FROM ICSubContractEntry" + Source_Join + "1007105" + Source_On + Unit_Join;
 
         /// <summary>
         /// 委外加工出库单 {0}：委外订单分录发完的出库关闭
         /// </summary>
-        public const string WWOutStock_Update_WW_Sql3 = @"UPDATE ICSubContractEntry SET FOutClosed = CASE WHEN FAuxOutQty >= FAuxQty THEN 1 ELSE 0 END
-WHERE FInterID IN (SELECT FSourInterId FROM ICStockBillEntry WHERE FInterID = {0} AND FSourTranType = 1007105)";
+        public const string WWOutStock_Update_WW_Sql3 = "UPDATE ICSubContractEntry SET FOutClosed = CASE WHEN FAuxOutQty >= FAuxQty THEN 1 ELSE 0 END" + Source_Where + "1007105)";
 
         /// <summary>
         /// 委外加工出库单 {0}：审核的委外订单改为执行中
@@ -173,10 +161,7 @@ WHERE o.FCheckerID > 0 AND o.FCancellation = 0 AND o.FClosed = 0 AND o.FTranType
         /// <summary>
         /// 其他出库单 {0} 回写其他入库单分录的出库数量
         /// </summary>
-        public const string othersOut_OutersIn_Sql1 = @"UPDATE o SET o.FCommitQty = o.FCommitQty + t.FQty, o.FAuxCommitQty = (o.FCommitQty + t.FQty) / ISNULL(u.FCoefficient, 1)
-FROM ICStockBillEntry o INNER JOIN (SELECT FSourInterId, FSourEntryID, SUM(FQty) AS FQty FROM ICStockBillEntry WHERE FInterID = {0} AND FSourTranType = 10 GROUP BY FSourInterId, FSourEntryID) t
- ON t.FSourInterId = o.FInterID AND t.FSourEntryID = o.FEntryID
-LEFT JOIN t_MeasureUnit u ON u.FMeasureUnitID = o.FUnitID";
+        public const string othersOut_OutersIn_Sql1 = StockBill_Commit + "10" + Source_On + Unit_Join;
         #endregion
 
         #region 回写销售订单(81)
@@ -184,9 +169,7 @@ LEFT JOIN t_MeasureUnit u ON u.FMeasureUnitID = o.FUnitID";
         /// 出库单 {0} 回写销售订单分录的出库数量
         /// </summary>
         public const string Sale_Update_SEOrder_Sql1 = @"UPDATE o SET o.FStockQty = o.FStockQty + t.FQty, o.FAuxStockQty = (o.FStockQty + t.FQty) / ISNULL(u.FCoefficient, 1)
-FROM SEOrderEntry o INNER JOIN (SELECT FSourInterId, FSourEntryID, SUM(FQty) AS FQty FROM ICStockBillEntry WHERE FInterID = {0} AND FSourTranType = 81 GROUP BY FSourInterId, FSourEntryID) t
- ON t.FSourInterId = o.FInterID AND t.FSourEntryID = o.FEntryID
-LEFT JOIN t_MeasureUnit u ON u.FMeasureUnitID = o.FUnitID";
+FROM SEOrderEntry" + Source_Join + "81" + Source_On + Unit_Join;
 
         /// <summary>
         /// 销售订单 {0} 的状态(2 部分出库，3 全部出库)
@@ -197,14 +180,13 @@ WHERE FInterID = {0}";
         /// <summary>
         /// 出库单 {0}：销售订单分录出完的关闭
         /// </summary>
-        public const string Sale_Update_SEOrder_Sql3 = @"UPDATE SEOrderEntry SET FEntryClosed = CASE WHEN FAuxStockQty >= FAuxQty THEN 1 ELSE 0 END
-WHERE FInterID IN (SELECT FSourInterId FROM ICStockBillEntry WHERE FInterID = {0} AND FSourTranType = 81)";
+        public const string Sale_Update_SEOrder_Sql3 = "UPDATE SEOrderEntry SET FEntryClosed = CASE WHEN FAuxStockQty >= FAuxQty THEN 1 ELSE 0 END" + Source_Where + "81)";
 
         /// <summary>
         /// 出库单 {0}：销售订单分录全部关闭的关闭订单
         /// </summary>
-        public const string Sale_Update_SEOrder_Sql4 = @"UPDATE SEOrder SET FClosed = CASE WHEN EXISTS (SELECT 1 FROM SEOrderEntry e WHERE e.FInterID = SEOrder.FInterID AND e.FEntryClosed = 0) THEN 0 ELSE 1 END
-WHERE FInterID IN (SELECT FSourInterId FROM ICStockBillEntry WHERE FInterID = {0} AND FSourTranType = 81)";
+        public const string Sale_Update_SEOrder_Sql4 = "UPDATE SEOrder SET FClosed = CASE WHEN EXISTS (SELECT 1 FROM SEOrderEntry e WHERE e.FInterID = SEOrder.FInterID AND e.FEntryClosed = 0) THEN 0 ELSE 1 END"
+            + Source_Where + "81)";
 
         /// <summary>
         /// 销售订单 {0} 的订单状态(1 部分发货，2 已发货)
@@ -217,21 +199,18 @@ WHERE FInterID IN (SELECT FSourInterId FROM ICStockBillEntry WHERE FInterID = {0
         /// 出库单 {0} 回写发货通知单分录的出库数量
         /// </summary>
         public const string Sale_Update_SEOutStock_Sql1 = @"UPDATE o SET o.FStockQty = o.FStockQty + t.FQty, o.FAuxStockQty = (o.FStockQty + t.FQty) / ISNULL(u.FCoefficient, 1)
-FROM SEOutStockEntry o INNER JOIN (SELECT FSourInterId, FSourEntryID, SUM(FQty) AS FQty FROM ICStockBillEntry WHERE FInterID = {0} AND FSourTranType = 83 GROUP BY FSourInterId, FSourEntryID) t
- ON t.FSourInterId = o.FInterID AND t.FSourEntryID = o.FEntryID
-LEFT JOIN t_MeasureUnit u ON u.FMeasureUnitID = o.FUnitID";
+FROM SEOutStockEntry" + Source_Join + "83" + Source_On + Unit_Join;
 
         /// <summary>
         /// 出库单 {0}：发货通知单分录出完的关闭
         /// </summary>
-        public const string Sale_Update_SEOutStock_Sql2 = @"UPDATE SEOutStockEntry SET FEntryClosed = CASE WHEN FAuxStockQty >= FAuxQty THEN 1 ELSE 0 END
-WHERE FInterID IN (SELECT FSourInterId FROM ICStockBillEntry WHERE FInterID = {0} AND FSourTranType = 83)";
+        public const string Sale_Update_SEOutStock_Sql2 = "UPDATE SEOutStockEntry SET FEntryClosed = CASE WHEN FAuxStockQty >= FAuxQty THEN 1 ELSE 0 END" + Source_Where + "83)";
 
         /// <summary>
         /// 出库单 {0}：发货通知单的状态(2 部分出库，3 全部出库)
         /// </summary>
-        public const string Sale_Update_SEOutStock_Sql3 = @"UPDATE SEOutStock SET FStatus = CASE WHEN EXISTS (SELECT 1 FROM SEOutStockEntry e WHERE e.FInterID = SEOutStock.FInterID AND e.FEntryClosed = 0) THEN 2 ELSE 3 END
-WHERE FInterID IN (SELECT FSourInterId FROM ICStockBillEntry WHERE FInterID = {0} AND FSourTranType = 83)";
+        public const string Sale_Update_SEOutStock_Sql3 = "UPDATE SEOutStock SET FStatus = CASE WHEN EXISTS (SELECT 1 FROM SEOutStockEntry e WHERE e.FInterID = SEOutStock.FInterID AND e.FEntryClosed = 0) THEN 2 ELSE 3 END"
+            + Source_Where + "83)";
 
         /// <summary>
         /// 出库单 {0}：全部出库的发货通知单关闭
@@ -245,8 +224,7 @@ WHERE FInterID IN (SELECT FSourInterId FROM ICStockBillEntry WHERE FInterID = {0
         /// 出库单 {0} 回写产品入库单分录的出库数量
         /// </summary>
         public const string Sale_Update_Product_ICStockBill_Sql1 = @"UPDATE o SET o.FCommitQty = o.FCommitQty + t.FQty
-FROM ICStockBillEntry o INNER JOIN (SELECT FSourInterId, FSourEntryID, SUM(FQty) AS FQty FROM ICStockBillEntry WHERE FInterID = {0} AND FSourTranType = 2 GROUP BY FSourInterId, FSourEntryID) t
- ON t.FSourInterId = o.FInterID AND t.FSourEntryID = o.FEntryID";
+FROM ICStockBillEntry" + Source_Join + "2" + Source_On;
 
         /// <summary>
         /// 出库单 {0}：产品入库单分录按单位的出库数量
@@ -258,22 +236,19 @@ WHERE EXISTS (SELECT 1 FROM ICStockBillEntry b WHERE b.FInterID = {0} AND b.FSou
         /// <summary>
         /// 出库单 {0}：产品入库单分录出完的关闭
         /// </summary>
-        public const string Sale_Update_Product_ICStockBill_Sql3 = @"UPDATE ICStockBillEntry SET FEntryClosed = CASE WHEN FAuxCommitQty >= FAuxQty THEN 1 ELSE 0 END
-WHERE FInterID IN (SELECT FSourInterId FROM ICStockBillEntry WHERE FInterID = {0} AND FSourTranType = 2)";
+        public const string Sale_Update_Product_ICStockBill_Sql3 = StockBillEntry_Close + "2)";
 
         /// <summary>
         /// 出库单 {0}：产品入库单分录全部关闭的关闭表头
         /// </summary>
-        public const string Sale_Update_Product_ICStockBill_Sql4 = @"UPDATE ICStockBill SET FClosed = CASE WHEN EXISTS (SELECT 1 FROM ICStockBillEntry e WHERE e.FInterID = ICStockBill.FInterID AND e.FEntryClosed = 0) THEN 0 ELSE 1 END
-WHERE FInterID IN (SELECT FSourInterId FROM ICStockBillEntry WHERE FInterID = {0} AND FSourTranType = 2)";
+        public const string Sale_Update_Product_ICStockBill_Sql4 = StockBill_Close + "2)";
 
         /// <summary>
         /// 出库单 {0}：产品入库单行所属的销售订单分录的出库数量
         /// </summary>
         public const string Sale_Update_Product_ICStockBill_Sql5 = @"UPDATE o SET o.FStockQty = o.FStockQty + t.FQty, o.FAuxStockQty = (o.FStockQty + t.FQty) / ISNULL(u.FCoefficient, 1)
 FROM SEOrderEntry o INNER JOIN (SELECT FOrderInterID, FOrderEntryID, SUM(FQty) AS FQty FROM ICStockBillEntry WHERE FInterID = {0} AND FSourTranType = 2 AND FOrderInterID > 0 GROUP BY FOrderInterID, FOrderEntryID) t
- ON t.FOrderInterID = o.FInterID AND t.FOrderEntryID = o.FEntryID
-LEFT JOIN t_MeasureUnit u ON u.FMeasureUnitID = o.FUnitID";
+ ON t.FOrderInterID = o.FInterID AND t.FOrderEntryID = o.FEntryID" + Unit_Join;
         #endregion
     }
 }

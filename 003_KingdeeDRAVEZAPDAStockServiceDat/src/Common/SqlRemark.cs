@@ -270,5 +270,38 @@ WHERE t.FItemID = {0} AND t.FInterID = {1} AND t.FEntryID = {2}";
         /// </summary>
         public const string Update_OutStockSerialNO_SNListID_Sql = Update_InStockSerialNO_SNListID_Sql + " AND t.FTranType = {3}";
         #endregion
+
+        #region 回写源单的共用片段(各片段后接源单类型)
+        /// <summary>
+        /// 单据 {0} 中该类型源单的内码，后接类型与")"
+        /// </summary>
+        private const string Source_Where = @"
+WHERE FInterID IN (SELECT FSourInterId FROM ICStockBillEntry WHERE FInterID = {0} AND FSourTranType = ";
+
+        /// <summary>
+        /// 源单分录 o 连接单据 {0} 按源单分录汇总的基本单位数量 t，后接类型与 Source_On
+        /// </summary>
+        private const string Source_Join = " o INNER JOIN (SELECT FSourInterId, FSourEntryID, SUM(FQty) AS FQty FROM ICStockBillEntry WHERE FInterID = {0} AND FSourTranType = ";
+
+        private const string Source_On = @" GROUP BY FSourInterId, FSourEntryID) t
+ ON t.FSourInterId = o.FInterID AND t.FSourEntryID = o.FEntryID";
+
+        /// <summary>
+        /// 源单分录 o 的单位 u
+        /// </summary>
+        private const string Unit_Join = @"
+LEFT JOIN t_MeasureUnit u ON u.FMeasureUnitID = o.FUnitID";
+
+        /// <summary>
+        /// 源单为库存单据(ICStockBill)时：分录的执行数量、分录关闭、表头关闭
+        /// </summary>
+        private const string StockBill_Commit = @"UPDATE o SET o.FCommitQty = o.FCommitQty + t.FQty, o.FAuxCommitQty = (o.FCommitQty + t.FQty) / ISNULL(u.FCoefficient, 1)
+FROM ICStockBillEntry" + Source_Join;
+
+        private const string StockBillEntry_Close = "UPDATE ICStockBillEntry SET FEntryClosed = CASE WHEN FAuxCommitQty >= FAuxQty THEN 1 ELSE 0 END" + Source_Where;
+
+        private const string StockBill_Close = "UPDATE ICStockBill SET FClosed = CASE WHEN EXISTS (SELECT 1 FROM ICStockBillEntry e WHERE e.FInterID = ICStockBill.FInterID AND e.FEntryClosed = 0) THEN 0 ELSE 1 END"
+            + Source_Where;
+        #endregion
     }
 }
