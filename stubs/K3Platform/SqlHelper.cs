@@ -9,41 +9,20 @@ namespace Kingdee.K3
     {
         public static DataSet ExecuteDataset(SqlConnection connection, CommandType commandType, string commandText, params SqlParameter[] commandParameters)
         {
-            bool mustClose;
-            using (SqlCommand cmd = PrepareCommand(connection, commandType, commandText, commandParameters, out mustClose))
+            return Execute(connection, commandType, commandText, commandParameters, cmd =>
             {
-                try
+                DataSet ds = new DataSet();
+                using (SqlDataAdapter da = new SqlDataAdapter(cmd))
                 {
-                    DataSet ds = new DataSet();
-                    using (SqlDataAdapter da = new SqlDataAdapter(cmd))
-                    {
-                        da.Fill(ds);
-                    }
-                    return ds;
+                    da.Fill(ds);
                 }
-                finally
-                {
-                    cmd.Parameters.Clear();
-                    if (mustClose) connection.Close();
-                }
-            }
+                return ds;
+            });
         }
 
         public static int ExecuteNonQuery(SqlConnection connection, CommandType commandType, string commandText, params SqlParameter[] commandParameters)
         {
-            bool mustClose;
-            using (SqlCommand cmd = PrepareCommand(connection, commandType, commandText, commandParameters, out mustClose))
-            {
-                try
-                {
-                    return cmd.ExecuteNonQuery();
-                }
-                finally
-                {
-                    cmd.Parameters.Clear();
-                    if (mustClose) connection.Close();
-                }
-            }
+            return Execute(connection, commandType, commandText, commandParameters, cmd => cmd.ExecuteNonQuery());
         }
 
         /// <summary>Runs the stored procedure spName with the given parameters (output parameters receive their values).</summary>
@@ -54,19 +33,7 @@ namespace Kingdee.K3
 
         public static object ExecuteScalar(SqlConnection connection, CommandType commandType, string commandText, params SqlParameter[] commandParameters)
         {
-            bool mustClose;
-            using (SqlCommand cmd = PrepareCommand(connection, commandType, commandText, commandParameters, out mustClose))
-            {
-                try
-                {
-                    return cmd.ExecuteScalar();
-                }
-                finally
-                {
-                    cmd.Parameters.Clear();
-                    if (mustClose) connection.Close();
-                }
-            }
+            return Execute(connection, commandType, commandText, commandParameters, cmd => cmd.ExecuteScalar());
         }
 
         /// <summary>A reader over the results; when this call had to open the connection, closing the reader closes it.</summary>
@@ -85,6 +52,24 @@ namespace Kingdee.K3
                 cmd.Parameters.Clear();
                 if (mustClose) connection.Close();
                 throw;
+            }
+        }
+
+        /// <summary>Runs one command; the parameters are released and a connection this call opened is closed again.</summary>
+        private static T Execute<T>(SqlConnection connection, CommandType commandType, string commandText, SqlParameter[] commandParameters, Func<SqlCommand, T> run)
+        {
+            bool mustClose;
+            using (SqlCommand cmd = PrepareCommand(connection, commandType, commandText, commandParameters, out mustClose))
+            {
+                try
+                {
+                    return run(cmd);
+                }
+                finally
+                {
+                    cmd.Parameters.Clear();
+                    if (mustClose) connection.Close();
+                }
             }
         }
 
