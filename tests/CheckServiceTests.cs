@@ -15,59 +15,47 @@ namespace Tests
             return json == null ? TestEnv.Post(method) : TestEnv.Post(method, "result", json);
         }
 
-        /// <summary>A value as the service sends it, as a JSON string.</summary>
-        static string Enc(string value)
-        {
-            return "\"" + TestEnv.Enc(value) + "\"";
-        }
-
-        static void Has(string reply, params string[] parts)
-        {
-            foreach (string part in parts)
-                Assert.Contains(part, reply);
-        }
-
         [Fact]
         public void CountedQuantitiesGoToTheInventoryBackupOfTheOpenProcess()
         {
             string processes = Call("Get_StockCheckProcess");
-            Has(processes, "\"FID\":6501", "\"FProcessID\":" + Enc("PD2026065"), "\"Username\":" + Enc("PDA"), "\"FRemark\":" + Enc("二月盘点"), "\"FID\":1,");
-            Assert.DoesNotContain(Enc("PD2025065"), processes);
+            TestEnv.Has(processes, "\"FID\":6501", "\"FProcessID\":" + TestEnv.EncJson("PD2026065"), "\"Username\":" + TestEnv.EncJson("PDA"), "\"FRemark\":" + TestEnv.EncJson("二月盘点"), "\"FID\":1,");
+            Assert.DoesNotContain(TestEnv.EncJson("PD2025065"), processes);
 
             // 36 boxes of screws (book 380 pcs) and 2 motors in the store stock, which has no backup row yet
-            Has(Call("Add_ICInvBackup", "{\"UserID\":\"16395\",\"Data\":["
+            TestEnv.Has(Call("Add_ICInvBackup", "{\"UserID\":\"16395\",\"Data\":["
                 + "{\"FItemID\":\"1001\",\"FDCStockID\":\"11\",\"FDCSPID\":\"0\",\"FCheckQty\":36.0,\"FProcessID\":\"PD2026065\",\"FUnitID\":\"102\"},"
                 + "{\"FItemID\":\"1002\",\"FDCStockID\":\"14\",\"FCheckQty\":2.0,\"FProcessID\":\"PD2026065\",\"FUnitID\":\"201\"}]}"),
-                "\"IsSucess\":true", "\"Msg\":" + Enc("添加成功！"));
+                "\"IsSucess\":true", "\"Msg\":" + TestEnv.EncJson("添加成功！"));
             const string backup = "SELECT FQty, FCheckQty, FAuxCheckQty, FAdjQty, FPDACheckQty, FPDAUnitID FROM ICInvBackup WHERE FInterID = 6501 AND FItemID = ";
             Assert.Equal("380|360|360|-20|36|102", TestEnv.Rows(backup + "1001 AND FStockID = 11", "|")[0]);
             Assert.Equal("0|2|2|2|2|201", TestEnv.Rows(backup + "1002 AND FStockID = 14", "|")[0]);
             Assert.Equal("250|0", TestEnv.Rows("SELECT FQty, FCheckQty FROM ICInvBackup WHERE FID = 6502", "|")[0]);
 
             // a stock that does not exist
-            Has(Call("Add_ICInvBackup", "{\"UserID\":\"16395\",\"Data\":[{\"FItemID\":\"1001\",\"FDCStockID\":\"99\",\"FCheckQty\":1.0,\"FProcessID\":\"PD2026065\",\"FUnitID\":\"101\"}]}"),
-                "\"IsSucess\":false", "\"Msg\":" + Enc("该仓库不存在！"));
+            TestEnv.Has(Call("Add_ICInvBackup", "{\"UserID\":\"16395\",\"Data\":[{\"FItemID\":\"1001\",\"FDCStockID\":\"99\",\"FCheckQty\":1.0,\"FProcessID\":\"PD2026065\",\"FUnitID\":\"101\"}]}"),
+                "\"IsSucess\":false", "\"Msg\":" + TestEnv.EncJson("该仓库不存在！"));
         }
 
         [Fact]
         public void LogisticsOrderIsReadCheckedItemByItemMarkedPickedAndCleared()
         {
             const string order = "{\"Data\":{\"FLogisticsOrder\":\"SF6500000001\"}}";
-            Has(Call("IsOrderPicked", order), "\"FPIckingGoodsStatus\":false", "\"hasRefundItem\":0");
-            Has(Call("GetGoodsInfo", order), "\"FItemID\":1002", "\"FItemName\":" + Enc("电机"), "\"FIsSnManage\":true", "\"FQuantity\":2.",
-                "\"FSTockName\":" + Enc("门店仓"), "\"FItemID\":1001", "\"FQuantity\":3.", "\"FSiteOrderID\":" + Enc("JD20260065"), "\"FPickingGoodManName\":" + Enc("李四"));
+            TestEnv.Has(Call("IsOrderPicked", order), "\"FPIckingGoodsStatus\":false", "\"hasRefundItem\":0");
+            TestEnv.Has(Call("GetGoodsInfo", order), "\"FItemID\":1002", "\"FItemName\":" + TestEnv.EncJson("电机"), "\"FIsSnManage\":true", "\"FQuantity\":2.",
+                "\"FSTockName\":" + TestEnv.EncJson("门店仓"), "\"FItemID\":1001", "\"FQuantity\":3.", "\"FSiteOrderID\":" + TestEnv.EncJson("JD20260065"), "\"FPickingGoodManName\":" + TestEnv.EncJson("李四"));
 
-            Has(Call("SubmitCheckGoods", "{\"UserID\":\"16395\",\"Data\":[{\"FLogisticsOrder\":\"SF6500000001\",\"FItemID\":\"1002\",\"SerialNumlist\":\"SN-6501|SN-6502\"},"
+            TestEnv.Has(Call("SubmitCheckGoods", "{\"UserID\":\"16395\",\"Data\":[{\"FLogisticsOrder\":\"SF6500000001\",\"FItemID\":\"1002\",\"SerialNumlist\":\"SN-6501|SN-6502\"},"
                 + "{\"FLogisticsOrder\":\"SF6500000001\",\"FItemID\":\"1001\"}]}"), "\"Data\":true");
-            Has(Call("IsOrderPicked", order), "\"FPIckingGoodsStatus\":true");
+            TestEnv.Has(Call("IsOrderPicked", order), "\"FPIckingGoodsStatus\":true");
             Assert.Equal("SN-6501,SN-6502", TestEnv.Rows("SELECT FPDASn FROM SEOrderEntry WHERE FDetailID = 65011", "|")[0]);
             Assert.Equal("0|SN-6501|14|1", TestEnv.Rows("SELECT s.FIndex, s.FSerialNum, s.FStockID, CASE WHEN s.FSerialID = c.FSerialID THEN 1 ELSE 0 END"
                 + " FROM t_PDAOrderSerial s INNER JOIN ICSerial c ON c.FSerialNum = s.FSerialNum WHERE s.FDetailID = 65011 ORDER BY s.FIndex", "|")[0]);
-            Has(Call("Search_PickGoodsItemSN", "{\"Data\":{\"FPDASn\":\"SN-6502\"}}"), "\"FSerialNum\":\"SN-6502\"", "\"FItemNumber\":" + Enc("A.002"),
-                "\"FStockName\":" + Enc("门店仓"), "\"FStatus\":" + Enc("1"), "\"FStockNumber\":\"MD01\"");
+            TestEnv.Has(Call("Search_PickGoodsItemSN", "{\"Data\":{\"FPDASn\":\"SN-6502\"}}"), "\"FSerialNum\":\"SN-6502\"", "\"FItemNumber\":" + TestEnv.EncJson("A.002"),
+                "\"FStockName\":" + TestEnv.EncJson("门店仓"), "\"FStatus\":" + TestEnv.EncJson("1"), "\"FStockNumber\":\"MD01\"");
 
-            Has(Call("ClearPickGoodsStatus", order), "\"Data\":true");
-            Has(Call("IsOrderPicked", order), "\"FPIckingGoodsStatus\":false");
+            TestEnv.Has(Call("ClearPickGoodsStatus", order), "\"Data\":true");
+            TestEnv.Has(Call("IsOrderPicked", order), "\"FPIckingGoodsStatus\":false");
             Assert.Equal("|0", TestEnv.Rows("SELECT e.FPDASn, (SELECT COUNT(*) FROM t_PDAOrderSerial s WHERE s.FInterID = 6501) FROM SEOrderEntry e WHERE e.FDetailID = 65011", "|")[0]);
         }
 
@@ -76,19 +64,19 @@ namespace Tests
         {
             // SN-0001 lies in the finished-goods stock, the order line ships from the store
             string reply = Call("SubmitCheckGoods", "{\"UserID\":\"16395\",\"Data\":[{\"FLogisticsOrder\":\"SF6500000001\",\"FItemID\":\"1002\",\"SerialNumlist\":\"SN-0001|SN-6502\"}]}");
-            Has(reply, "\"Data\":false", "\"ErrMsg\":" + Enc("商品电机，序列号SN-0001的仓库与订单分录上的不一致！"));
+            TestEnv.Has(reply, "\"Data\":false", "\"ErrMsg\":" + TestEnv.EncJson("商品电机，序列号SN-0001的仓库与订单分录上的不一致！"));
         }
 
         [Fact]
         public void DistributionRequestsDepartmentsAndTheirStocks()
         {
-            Has(Call("Get_DistributionListNumber"), "{\"FSourBillNo\":\"DB000001\"}", "{\"FSourBillNo\":\"DB006501\"}");
-            Has(Call("GetDistributionList"), "\"FBillNo\":" + Enc("DB006501"), "\"FRequestBrID\":33", "\"FRequestStockID_DSPName\":" + Enc("门店仓"),
-                "\"FItemID\":1001", "\"FRequestQty\":6.", "\"FAllocateUnit_DSPName\":" + Enc("盒"), "\"FItemID\":1003", "\"FBatchNo\":" + Enc("B2026-01"));
-            Has(Call("GetDistributionMechanism"), "\"FItemID\":32", "\"FName\":" + Enc("仓储部"), "\"FItemID\":33", "\"FName\":" + Enc("销售部"));
+            TestEnv.Has(Call("Get_DistributionListNumber"), "{\"FSourBillNo\":\"DB000001\"}", "{\"FSourBillNo\":\"DB006501\"}");
+            TestEnv.Has(Call("GetDistributionList"), "\"FBillNo\":" + TestEnv.EncJson("DB006501"), "\"FRequestBrID\":33", "\"FRequestStockID_DSPName\":" + TestEnv.EncJson("门店仓"),
+                "\"FItemID\":1001", "\"FRequestQty\":6.", "\"FAllocateUnit_DSPName\":" + TestEnv.EncJson("盒"), "\"FItemID\":1003", "\"FBatchNo\":" + TestEnv.EncJson("B2026-01"));
+            TestEnv.Has(Call("GetDistributionMechanism"), "\"FItemID\":32", "\"FName\":" + TestEnv.EncJson("仓储部"), "\"FItemID\":33", "\"FName\":" + TestEnv.EncJson("销售部"));
             string stocks = Call("GetDistributionSTOCK", "{\"Data\":{\"FAllocateBrID\":\"32\"}}");
-            Has(stocks, "\"FName\":" + Enc("原料仓"), "\"FName\":" + Enc("成品仓"), "\"FIsPositionsManage1\":" + Enc("True"));
-            Assert.DoesNotContain(Enc("门店仓"), stocks);
+            TestEnv.Has(stocks, "\"FName\":" + TestEnv.EncJson("原料仓"), "\"FName\":" + TestEnv.EncJson("成品仓"), "\"FIsPositionsManage1\":" + TestEnv.EncJson("True"));
+            Assert.DoesNotContain(TestEnv.EncJson("门店仓"), stocks);
         }
 
         [Fact]
@@ -96,8 +84,8 @@ namespace Tests
         {
             const string line = "{{\"FBillNo\":\"DB006501\",\"FBarcode\":\"{0}\",\"FRequestBrID\":\"33\",\"FRequestStockID\":\"14\",\"FRequestPlaceID\":\"0\",\"FAllocateQty\":\"{1}\","
                 + "\"FAllocateBrID\":\"32\",\"FAllocateStockID\":\"{2}\",\"FAllocatePlaceID\":\"{3}\",\"FBatchNo\":\"{4}\",\"FExplanation\":\"配货\",\"FNOTE1\":\"\",\"FAllocateCargoUser\":\"41\"}}";
-            Has(Call("GetDistributionSubmit", "{\"UserID\":\"16395\",\"Data\":[" + string.Format(line, "6900000000011", "5", "11", "0", "") + ","
-                + string.Format(line, "B.001", "3", "12", "22", "B2026-01") + "]}"), "\"IsSucess\":true", "\"Msg\":" + Enc("添加成功！"));
+            TestEnv.Has(Call("GetDistributionSubmit", "{\"UserID\":\"16395\",\"Data\":[" + string.Format(line, "6900000000011", "5", "11", "0", "") + ","
+                + string.Format(line, "B.001", "3", "12", "22", "B2026-01") + "]}"), "\"IsSucess\":true", "\"Msg\":" + TestEnv.EncJson("添加成功！"));
             const string entry = "SELECT FAllocateQty, FCheckQty, FAllocateAmount, FAllocateStockID, FAllocatePlaceID, FExplanation FROM t_PDADistributionEntry WHERE FEntryID = ";
             Assert.Equal("5|5|15|11|0|配货", TestEnv.Rows(entry + "6501", "|")[0]);
             Assert.Equal("3|3|225|12|22|配货", TestEnv.Rows(entry + "6502", "|")[0]);

@@ -56,6 +56,19 @@ namespace Tests
             return PDAWebService.Common.Encrypt(value, PDAWebService.Common.key);
         }
 
+        /// <summary>A value as the service sends it, as a JSON string.</summary>
+        public static string EncJson(string value)
+        {
+            return "\"" + Enc(value) + "\"";
+        }
+
+        /// <summary>The reply holds each part.</summary>
+        public static void Has(string reply, params string[] parts)
+        {
+            foreach (string part in parts)
+                Assert.Contains(part, reply);
+        }
+
         /// <summary>The JSON reply of a web method called with the JSON condition (or none).</summary>
         public static JsonData Reply(string method, string json = null)
         {
