@@ -54,12 +54,10 @@ namespace SqlServerStandIn
             Ty.Parse(dt.Name.BaseIdentifier.Value, (dt as ParameterizedDataTypeReference)?.Parameters.Select(p => p.Value).ToList(), declared)
             ?? throw new TsqlException(2715, $"Column, parameter, or variable #1: Cannot find data type {dt.Name.BaseIdentifier.Value}.");
 
-        (string, string) TableName(SchemaObjectName n)
-        {
-            string db = n.DatabaseIdentifier?.Value, t = n.BaseIdentifier.Value;
-            if (t.StartsWith("#") || "tempdb".Equals(db, OIC)) return ("temp", t);
-            return ("main", t);                 // a database name other than tempdb is taken as this database
-        }
+        /// <summary>#tables and tempdb's live in SQLite's temp schema; a database name other than tempdb is taken as this database.</summary>
+        static string Schema(string db, string t) => t.StartsWith("#") || "tempdb".Equals(db, OIC) ? "temp" : "main";
+
+        (string, string) TableName(SchemaObjectName n) => (Schema(n.DatabaseIdentifier?.Value, n.BaseIdentifier.Value), n.BaseIdentifier.Value);
 
         /// <summary>The columns of a table, or null when there is no such table.</summary>
         List<QCol> Table(string sch, string tbl)
@@ -83,7 +81,7 @@ namespace SqlServerStandIn
         /// <summary>The system views the code reads (sysobjects, syscolumns: id and name), over SQLite's catalog.</summary>
         Src SysView(SchemaObjectName so, string alias)
         {
-            string s = "tempdb".Equals(so.DatabaseIdentifier?.Value, OIC) ? "temp" : "main";
+            string s = Schema(so.DatabaseIdentifier?.Value, so.BaseIdentifier.Value);
             string sql;
             switch (so.BaseIdentifier.Value.ToLowerInvariant())
             {
@@ -107,8 +105,7 @@ namespace SqlServerStandIn
             string alias = n.Alias?.Value ?? so.BaseIdentifier.Value;
             var sys = SysView(so, alias);
             if (sys != null) return sys;
-            var (sch, tbl) = TableName(so);
-            var cols = Table(sch, tbl) ?? throw Invalid(so.BaseIdentifier.Value);
+            var (sch, tbl, cols) = Target(n);
             return new Src { Alias = alias, Cols = cols, Sql = $"{Qi(sch)}.{Qi(tbl)} AS {Qi(alias)}", Schema = sch, Table = tbl };
         }
 
@@ -381,8 +378,7 @@ namespace SqlServerStandIn
             var txt = a is StringLiteral s ? s.Value : throw Unsupported(a);
             var parts = txt.Split('.').Select(p => p.Trim().Trim('[', ']')).ToArray();
             string t = parts[parts.Length - 1], db = parts.Length >= 3 ? parts[0] : null;
-            string sch = t.StartsWith("#") || "tempdb".Equals(db, OIC) ? "temp" : "main";
-            return new E($"(SELECT rowid FROM {Qi(sch)}.sqlite_master WHERE type = 'table' AND name = {Lit(t)} COLLATE NOCASE)", Ty.Of(SqlType.Int));
+            return new E($"(SELECT rowid FROM {Qi(Schema(db, t))}.sqlite_master WHERE type = 'table' AND name = {Lit(t)} COLLATE NOCASE)", Ty.Of(SqlType.Int));
         }
 
         // ---- conditions ----
@@ -401,24 +397,23 @@ namespace SqlServerStandIn
             }
         }
 
-        /// <summary>Operands as SQL Server compares them: a string against a datetime as a date, strings case-insensitively.</summary>
-        (string, string) Operands(E l, E r)
+        /// <summary>Operands as SQL Server compares them: a string against a datetime as a date, strings case-insensitively (nocase).</summary>
+        (string, string, bool nocase) Operands(E l, E r)
         {
             char lc = Ty.Class(l.T), rc = Ty.Class(r.T);
             bool num(char c) => c == 'N' || c == 'B';
             Column To(Column t) => Ty.IsInt(t) ? Ty.Of(SqlType.BigInt) : Ty.Of(SqlType.Float);
-            if (lc == 'D' && rc != 'D') return (l.S, $"tdate({r.S})");
-            if (rc == 'D' && lc != 'D') return ($"tdate({l.S})", r.S);
-            if (num(lc) && rc == 'S') return (l.S, Conv(r, To(l.T), null).S);
-            if (num(rc) && lc == 'S') return (Conv(l, To(r.T), null).S, r.S);
-            if (!num(lc) && !num(rc)) return (l.S, r.S + " COLLATE NOCASE");
-            return (l.S, r.S);
+            if (lc == 'D' && rc != 'D') return (l.S, $"tdate({r.S})", false);
+            if (rc == 'D' && lc != 'D') return ($"tdate({l.S})", r.S, false);
+            if (num(lc) && rc == 'S') return (l.S, Conv(r, To(l.T), null).S, false);
+            if (num(rc) && lc == 'S') return (Conv(l, To(r.T), null).S, r.S, false);
+            return (l.S, r.S, !num(lc) && !num(rc));
         }
 
         string Compare(E l, E r, string op)
         {
-            var (a, b) = Operands(l, r);
-            return $"({a} {op} {b})";
+            var (a, b, nocase) = Operands(l, r);
+            return $"({a} {op} {b}{(nocase ? " COLLATE NOCASE" : "")})";
         }
 
         string B(BooleanExpression b)
@@ -438,15 +433,14 @@ namespace SqlServerStandIn
                         if (i.Subquery != null)
                         {
                             var q = Query(i.Subquery.QueryExpression);
-                            var (a, _) = Operands(l, new E("", q.Cols[0].T));
+                            var (a, _, _) = Operands(l, new E("", q.Cols[0].T));
                             return $"({a} {not}IN ({q.Sql}))";
                         }
                         var vs = i.Values.Select(X).ToList();
                         var ops = vs.Select(v => Operands(l, v)).ToList();
                         string left = Ty.Class(l.T) != 'D' && ops.Any(o => o.Item1 != l.S) ? ops.First(o => o.Item1 != l.S).Item1 : l.S;
-                        string right = string.Join(", ", ops.Select(o => o.Item2.EndsWith(" COLLATE NOCASE") ? o.Item2.Substring(0, o.Item2.Length - 15) : o.Item2));
-                        if (Ty.Class(l.T) != 'N' && Ty.Class(l.T) != 'B' && Ty.Class(l.T) != 'D' && ops.Any(o => o.Item2.EndsWith(" COLLATE NOCASE"))) left += " COLLATE NOCASE";
-                        return $"({left} {not}IN ({right}))";
+                        if (Ty.Class(l.T) != 'D' && ops.Any(o => o.nocase)) left += " COLLATE NOCASE";
+                        return $"({left} {not}IN ({string.Join(", ", ops.Select(o => o.Item2))}))";
                     }
                 case LikePredicate lk:
                     {
@@ -489,11 +483,9 @@ namespace SqlServerStandIn
             var (sch, tbl) = TableName(s.Into);
             if (rs.Columns.Any(c => c.Name.Length == 0))
                 throw new TsqlException(1038, "An object or column name is missing or empty. For SELECT INTO statements, verify each column has a name.");
-            if (Table(sch, tbl) != null) throw new TsqlException(2714, $"There is already an object named '{tbl}' in the database.");
             Atomic(() =>
             {
-                var defs = rs.Columns.Select(c => Qi(c.Name) + " " + Ty.Decl(c));
-                Exec($"CREATE {(sch == "temp" ? "TEMP TABLE " : "TABLE " + Qi(sch) + ".")}{Qi(tbl)} ({string.Join(", ", defs)})");
+                Create(sch, tbl, rs.Columns.Select(c => Qi(c.Name) + " " + Ty.Decl(c)));
                 var insert = $"INSERT INTO {Qi(sch)}.{Qi(tbl)} VALUES ({string.Join(", ", rs.Columns.Select((c, i) => "$p" + i))})";
                 foreach (var row in rs.Rows)
                 {
@@ -638,6 +630,11 @@ namespace SqlServerStandIn
         {
             var defs = def.ColumnDefinitions.Select(cd => ColumnDecl(cd, false)).ToList();
             Fresh();
+            Create(sch, tbl, defs);
+        }
+
+        void Create(string sch, string tbl, IEnumerable<string> defs)
+        {
             if (Table(sch, tbl) != null) throw new TsqlException(2714, $"There is already an object named '{tbl}' in the database.");
             Exec($"CREATE {(sch == "temp" ? "TEMP TABLE " : "TABLE " + Qi(sch) + ".")}{Qi(tbl)} ({string.Join(", ", defs)})");
         }

@@ -65,12 +65,12 @@ namespace SqlServerStandIn
         bool Login()
         {
             TdsMessage m = _t.Read();
-            if (m != null && m.Type == MsgPrelogin)
+            if (m.Type == MsgPrelogin)
             {
                 _t.Write(m, MsgReply, Prelogin(m.Data));
                 m = _t.Read();
             }
-            if (m == null || m.Type != MsgLogin) return false;
+            if (m.Type != MsgLogin) return false;
 
             byte[] d = m.Data;
             string Field(int at) { return Encoding.Unicode.GetString(d, BitConverter.ToUInt16(d, at), BitConverter.ToUInt16(d, at + 2) * 2); }
@@ -145,7 +145,6 @@ namespace SqlServerStandIn
         bool Serve()
         {
             TdsMessage m = _t.Read();
-            if (m == null) return false;
             var w = new TdsWriter();
             try
             {

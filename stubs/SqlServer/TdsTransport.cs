@@ -28,8 +28,8 @@ namespace SqlServerStandIn
 
         readonly Stream _stream;
         readonly Dictionary<ushort, SmpSession> _sessions = new Dictionary<ushort, SmpSession>();
-        MemoryStream _buffer;
-        byte _type, _status, _packetId;
+        readonly SmpSession _plain = new SmpSession();   // the message being read without MARS
+        byte _packetId;
         public int PacketSize = 4096;
         public ushort Spid;
         /// <summary>Set after login: from then on a frame starting with 0x53 is an SMP header.</summary>
@@ -37,17 +37,15 @@ namespace SqlServerStandIn
 
         public TdsTransport(Stream stream) { _stream = stream; }
 
-        /// <summary>Reads the next whole message; null when the client has gone.</summary>
+        /// <summary>Reads the next whole message; an EndOfStreamException when the client has gone.</summary>
         public TdsMessage Read()
         {
             while (true)
             {
                 byte[] first = ReadExact(1);
-                if (first == null) return null;
                 if (AllowSmp && first[0] == SmpId)
                 {
                     byte[] h = ReadExact(15);
-                    if (h == null) return null;
                     byte flags = h[0];
                     ushort sid = BitConverter.ToUInt16(h, 1);
                     int length = BitConverter.ToInt32(h, 3);
@@ -57,41 +55,35 @@ namespace SqlServerStandIn
                     else if (flags == DataFlag)
                     {
                         byte[] payload = ReadExact(length - 16);
-                        if (payload == null) return null;
                         if (!_sessions.TryGetValue(sid, out SmpSession s)) _sessions[sid] = s = new SmpSession();
                         s.LastSeq = seq;
                         for (int at = 0; at + 8 <= payload.Length;)
                         {
                             int plen = payload[at + 2] << 8 | payload[at + 3];
-                            if (s.Buffer == null) { s.Buffer = new MemoryStream(); s.Type = payload[at]; s.Status = payload[at + 1]; }
-                            s.Buffer.Write(payload, at + 8, plen - 8);
-                            bool eom = (payload[at + 1] & 1) != 0;
+                            var m = Append(s, sid, payload[at], payload[at + 1], payload, at + 8, plen - 8);
                             at += plen;
-                            if (eom)
-                            {
-                                var m = new TdsMessage { Session = sid, Type = s.Type, Status = s.Status, Data = s.Buffer.ToArray() };
-                                s.Buffer = null;
-                                return m;
-                            }
+                            if (m != null) return m;
                         }
                         SendAck(sid, s);   // open the client's window for the rest of the message
                     }
                     continue;
                 }
                 byte[] rest = ReadExact(7);
-                if (rest == null) return null;
-                int len = rest[1] << 8 | rest[2];
-                byte[] body = ReadExact(len - 8);
-                if (body == null) return null;
-                if (_buffer == null) { _buffer = new MemoryStream(); _type = first[0]; _status = rest[0]; }
-                _buffer.Write(body, 0, body.Length);
-                if ((rest[0] & 1) != 0)
-                {
-                    var m = new TdsMessage { Type = _type, Status = _status, Data = _buffer.ToArray() };
-                    _buffer = null;
-                    return m;
-                }
+                byte[] body = ReadExact((rest[1] << 8 | rest[2]) - 8);
+                var plain = Append(_plain, 0, first[0], rest[0], body, 0, body.Length);
+                if (plain != null) return plain;
             }
+        }
+
+        /// <summary>Adds a packet's data to the session's message; the whole message once the packet ends it (status bit 1).</summary>
+        static TdsMessage Append(SmpSession s, ushort sid, byte type, byte status, byte[] data, int at, int count)
+        {
+            if (s.Buffer == null) { s.Buffer = new MemoryStream(); s.Type = type; s.Status = status; }
+            s.Buffer.Write(data, at, count);
+            if ((status & 1) == 0) return null;
+            var m = new TdsMessage { Session = sid, Type = s.Type, Status = s.Status, Data = s.Buffer.ToArray() };
+            s.Buffer = null;
+            return m;
         }
 
         /// <summary>Sends a message as TDS packets of at most PacketSize bytes, each in an SMP DATA frame for a MARS session.</summary>
@@ -142,12 +134,7 @@ namespace SqlServerStandIn
         byte[] ReadExact(int n)
         {
             var b = new byte[n];
-            for (int got = 0; got < n;)
-            {
-                int r = _stream.Read(b, got, n - got);
-                if (r <= 0) return null;
-                got += r;
-            }
+            _stream.ReadExactly(b);
             return b;
         }
     }
