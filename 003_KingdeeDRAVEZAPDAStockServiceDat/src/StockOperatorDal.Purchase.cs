@@ -127,11 +127,11 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                         DataTable orderInfo;
                         if (con[i].FSourTranTypeID == "71")
                         {
-                            orderInfo = Query(SqlRemark.Stock_POOrder_Sql, P("@FBillNo", ""));
+                            orderInfo = Query(SqlRemark.Stock_POOrder_Sql, P("@FBillNo", con[i].FSourBillNo));
                         }
                         else if (con[i].FSourTranTypeID == "72")
                         {
-                            orderInfo = Query(SqlRemark.Stock_POInstock_Sql, P("@FBillNo", ""));
+                            orderInfo = Query(SqlRemark.Stock_POInstock_Sql, P("@FBillNo", con[i].FSourBillNo));
                         }
                         else
                         {

@@ -130,8 +130,7 @@ FROM ICSubContractEntry" + Source_Join + "1007105" + Source_On;
         /// <summary>
         /// 调拨单 {0}：委外订单分录发完的出库关闭，审核的委外订单改为执行中
         /// </summary>
-        public const string DiaoBoDan_Update_WWInStock_Sql2 = "UPDATE ICSubContractEntry SET FOutClosed = CASE WHEN FAuxOutQty >= FAuxQty THEN 1 ELSE 0 END" + Source_Where + @"1007105)
-UPDATE ICSubContract SET FStatus = 2 WHERE FStatus = 1 AND FInterID IN (SELECT FSourInterId FROM ICStockBillEntry WHERE FInterID = {0} AND FSourTranType = 1007105)";
+        public const string DiaoBoDan_Update_WWInStock_Sql2 = WWOutStock_Update_WW_Sql3 + "\n" + WWOutStock_Update_WW_Sql4;
         #endregion
     }
 }

@@ -175,7 +175,12 @@ FROM POInstockEntry" + Source_Join + "72" + Source_On;
         public const string WWJGInStock_SLTZUpdate_Sql2 = @"UPDATE o SET o.FAuxStockQty = o.FStockQty / ISNULL(u.FCoefficient, 1)
 FROM POInstockEntry o LEFT JOIN t_MeasureUnit u ON u.FMeasureUnitID = o.FUnitID
 WHERE EXISTS (SELECT 1 FROM ICStockBillEntry b WHERE b.FInterID = {0} AND b.FSourTranType = 72 AND b.FSourInterId = o.FInterID AND b.FSourEntryID = o.FEntryID)
-UPDATE o SET o.FStockQty = o.FStockQty + t.FQty, o.FAuxStockQty = (o.FStockQty + t.FQty) / ISNULL(u.FCoefficient, 1)
+" + POOrder_ByNotice;
+
+        /// <summary>
+        /// 单据 {0} 中收料通知单(72)分录所属采购订单分录的入库数量
+        /// </summary>
+        private const string POOrder_ByNotice = @"UPDATE o SET o.FStockQty = o.FStockQty + t.FQty, o.FAuxStockQty = (o.FStockQty + t.FQty) / ISNULL(u.FCoefficient, 1)
 FROM POOrderEntry o INNER JOIN (SELECT FOrderInterID, FOrderEntryID, SUM(FQty) AS FQty FROM ICStockBillEntry WHERE FInterID = {0} AND FSourTranType = 72 GROUP BY FOrderInterID, FOrderEntryID) t
  ON t.FOrderInterID = o.FInterID AND t.FOrderEntryID = o.FEntryID" + Unit_Join;
 
@@ -249,10 +254,7 @@ WHERE (b.FCheckerID > 0 OR b.FUpStockWhenSave = 1) AND b.FCancellation = 0 AND b
         /// 其他入库单 {0} 回写收料通知单及其采购订单的入库数量
         /// </summary>
         public const string Sale_Update_POOrder_Sql1 = @"UPDATE o SET o.FStockQty = o.FStockQty + t.FQty, o.FAuxStockQty = (o.FStockQty + t.FQty) / ISNULL(u.FCoefficient, 1)
-FROM POInstockEntry" + Source_Join + "72" + Source_On + Unit_Join + @"
-UPDATE o SET o.FStockQty = o.FStockQty + t.FQty, o.FAuxStockQty = (o.FStockQty + t.FQty) / ISNULL(u.FCoefficient, 1)
-FROM POOrderEntry o INNER JOIN (SELECT FOrderInterID, FOrderEntryID, SUM(FQty) AS FQty FROM ICStockBillEntry WHERE FInterID = {0} AND FSourTranType = 72 GROUP BY FOrderInterID, FOrderEntryID) t
- ON t.FOrderInterID = o.FInterID AND t.FOrderEntryID = o.FEntryID" + Unit_Join;
+FROM POInstockEntry" + Source_Join + "72" + Source_On + Unit_Join + "\n" + POOrder_ByNotice;
 
         /// <summary>
         /// 其他入库单 {0} 回写其他出库单分录的执行数量
