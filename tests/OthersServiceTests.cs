@@ -47,11 +47,6 @@ namespace Tests
             return Rows("SELECT FStatus, FStockID, FStockPlace, FInterID, FTranType FROM ICSerial WHERE FSerialNum = '" + sn + "'");
         }
 
-        static decimal Qty(int item, int stock, int place)
-        {
-            return TestEnv.Num("SELECT ISNULL(SUM(FQty), 0) FROM ICInventory WHERE FItemID = " + item + " AND FStockID = " + stock + " AND FStockPlaceID = " + place);
-        }
-
         /// <summary>Saves through method; returns the new bill's FInterID after checking the reply.</summary>
         static string Save(string method, string result, string log, string errMsg)
         {
@@ -116,14 +111,14 @@ namespace Tests
         [Fact]
         public void OtherInFromOtherOutBillOrReceiptNoticeReturnsStockAndSerialAndCountsBack()
         {
-            decimal flour = Qty(1003, 12, 22), scanners = Qty(6401, 12, 21);
+            decimal flour = TestEnv.Inventory(1003, 12, 22), scanners = TestEnv.Inventory(6401, 12, 21);
             string id = Save("OthersInStock", "{'UserID':'16394','Data':[{'FSourTranTypeID':'29','FSourBillNo':'QOUT140002','FInterID':'14102','FSourEntryID':'1','FItemID':'1003',"
                 + "'FQty':'1','FUnitID':'302','FDCStockID':'12','FDCSPID':'22','FBatchNo':'B14-01','FKFDate':'2026-02-01','FKFPeriod':'365','FAuxQtyMust':'2','FCustID':'62','Fdate':'2026-03-01'},"
                 + "{'FSourTranTypeID':'29','FSourBillNo':'QOUT140002','FInterID':'14102','FSourEntryID':'2','FItemID':'6401','FQty':'1','FUnitID':'201','FDCStockID':'12','FDCSPID':'21',"
                 + "'FBatchNo':'','FKFDate':'','FAuxQtyMust':'1','FPDASN':'SN-6401'}]}", "PDA其它入库操作", "");
             Assert.Equal("10 62 1003 25 12 22 29 14102 1|10 62 6401 1 12 21 29 14102 2", Bill(id, "b.FTranType, b.FSupplyID, e.FItemID, e.FQty, e.FDCStockID, e.FDCSPID, e.FSourTranType, e.FSourInterId, e.FSourEntryID"));
             Assert.Equal("25 1|1 1", Rows("SELECT FCommitQty, FAuxCommitQty FROM ICStockBillEntry WHERE FInterID = 14102 ORDER BY FEntryID"));
-            Assert.Equal(new[] { flour + 25, scanners + 1 }, new[] { Qty(1003, 12, 22), Qty(6401, 12, 21) });
+            Assert.Equal(new[] { flour + 25, scanners + 1 }, new[] { TestEnv.Inventory(1003, 12, 22), TestEnv.Inventory(6401, 12, 21) });
             Assert.Equal("1 12 21 " + id + " 10", Serial("SN-6401"));
 
             // 1 bag (25 kg) against line 2 of receipt notice DD000001 (72): the notice counts it as received
@@ -138,21 +133,21 @@ namespace Tests
         [Fact]
         public void OtherOutFromOtherInBillTakesStockAndSerialAndCountsOut()
         {
-            decimal flour = Qty(1003, 12, 22), scanners = Qty(6401, 12, 21);
+            decimal flour = TestEnv.Inventory(1003, 12, 22), scanners = TestEnv.Inventory(6401, 12, 21);
             string id = Save("Others_Delivery", "{'UserID':'16394','Data':[{'FSourTranTypeID':'10','FSourBillNo':'QIN140002','FInterID':'14104','FSourEntryID':'1','FItemID':'1003',"
                 + "'FQty':'1','FUnitID':'302','FStock':'12','FSCSPID':'22','FBatchNo':'B14-01','FKFDate':'2026-02-01','FKFPeriod':'365','FAuxQtyMust':'4','FSupplyID':'61','Fdate':'2026-03-02'},"
                 + "{'FSourTranTypeID':'10','FSourBillNo':'QIN140002','FInterID':'14104','FSourEntryID':'2','FItemID':'6401','FQty':'1','FUnitID':'201','FStock':'12','FSCSPID':'21',"
                 + "'FBatchNo':'','FKFDate':'','FAuxQtyMust':'2','FPDASN':'SN-6402'}]}", "PDA出库操作", "OK!");
             Assert.Equal("29 61 1003 25 12 22 10 14104 1|29 61 6401 1 12 21 10 14104 2", Bill(id, "b.FTranType, b.FSupplyID, e.FItemID, e.FQty, e.FSCStockID, e.FSCSPID, e.FSourTranType, e.FSourInterId, e.FSourEntryID"));
             Assert.Equal("25 1|1 1", Rows("SELECT FCommitQty, FAuxCommitQty FROM ICStockBillEntry WHERE FInterID = 14104 ORDER BY FEntryID"));
-            Assert.Equal(new[] { flour - 25, scanners - 1 }, new[] { Qty(1003, 12, 22), Qty(6401, 12, 21) });
+            Assert.Equal(new[] { flour - 25, scanners - 1 }, new[] { TestEnv.Inventory(1003, 12, 22), TestEnv.Inventory(6401, 12, 21) });
             Assert.Equal("0 12 21 " + id + " 29", Serial("SN-6402"));
         }
 
         [Fact]
         public void TransferMovesStockAndSerialToTheOtherPlaceOrStockAndCountsOnTheReturnNotice()
         {
-            decimal[] before = { Qty(1003, 12, 22), Qty(1003, 12, 21), Qty(6401, 12, 21), Qty(6401, 14, 0) };
+            decimal[] before = { TestEnv.Inventory(1003, 12, 22), TestEnv.Inventory(1003, 12, 21), TestEnv.Inventory(6401, 12, 21), TestEnv.Inventory(6401, 14, 0) };
             string id = Save("DiaoBoDan", "{'UserID':'16394','Data':[{'FSourTranTypeID':'82','FSourBillNo':'SEOUT140003','FInterID':'14303','FSourEntryID':'1','FItemID':'1003',"
                 + "'FQty':'1','FUnitID':'302','FStock':'12','FSCSPID':'22','FDCStockID':'12','FDCSPID':'21','FBatchNo':'B14-01','FKFDate':'2026-02-01','FKFPeriod':'365','FRefType':'16601','Fdate':'2026-03-03'},"
                 + "{'FSourTranTypeID':'82','FSourBillNo':'SEOUT140003','FInterID':'14303','FSourEntryID':'2','FItemID':'6401','FQty':'1','FUnitID':'201','FStock':'12','FSCSPID':'21',"
@@ -160,7 +155,7 @@ namespace Tests
             Assert.Equal("41 16601 1003 25 12 22 12 21 82 14303|41 16601 6401 1 12 21 14 0 82 14303", Bill(id, "b.FTranType, b.FRefType, e.FItemID, e.FQty, e.FSCStockID, e.FSCSPID, e.FDCStockID, e.FDCSPID, e.FSourTranType, e.FSourInterId"));
             Assert.Equal("25 1 0 2|1 1 1 2", Rows("SELECT e.FCommitQty, e.FAuxCommitQty, e.FEntryClosed, o.FStatus FROM SEOutStockEntry e INNER JOIN SEOutStock o ON o.FInterID = e.FInterID "
                 + "WHERE o.FInterID = 14303 ORDER BY e.FEntryID"));
-            Assert.Equal(new[] { before[0] - 25, before[1] + 25, before[2] - 1, before[3] + 1 }, new[] { Qty(1003, 12, 22), Qty(1003, 12, 21), Qty(6401, 12, 21), Qty(6401, 14, 0) });
+            Assert.Equal(new[] { before[0] - 25, before[1] + 25, before[2] - 1, before[3] + 1 }, new[] { TestEnv.Inventory(1003, 12, 22), TestEnv.Inventory(1003, 12, 21), TestEnv.Inventory(6401, 12, 21), TestEnv.Inventory(6401, 14, 0) });
             Assert.Equal("1 14 0 " + id + " 41", Serial("SN-6403"));
         }
 

@@ -35,11 +35,6 @@ namespace Tests
             return TestEnv.Reply(method, ("{'UserID':'16394','Data':[{" + string.Join("},{", lines) + "}]}").Replace('\'', '"'));
         }
 
-        static decimal Inventory(int item, int stock, int place)
-        {
-            return TestEnv.Num("SELECT ISNULL(SUM(FQty), 0) FROM ICInventory WHERE FItemID = " + item + " AND FStockID = " + stock + " AND FStockPlaceID = " + place);
-        }
-
         /// <summary>A saved bill: type, supplier, department, source type; item, base quantity, stock in, place, stock out, source bill and line.</summary>
         static string[] Bill(string billNo)
         {
@@ -74,7 +69,7 @@ namespace Tests
         [Fact]
         public void ProductionIssueWritesTheBillIssuesTheTaskMaterialAndTakesItFromStock()
         {
-            decimal screws = Inventory(1001, 11, 0), flour = Inventory(1003, 12, 22);
+            decimal screws = TestEnv.Inventory(1001, 11, 0), flour = TestEnv.Inventory(1003, 12, 22);
             const string task = "'FSourTranTypeID':'85','FSourBillNo':'WORK000014','FInterID':'1302','FDeptID':'31',";
             JsonData msg = Save("SCLL_Delivery", task + "'FSourEntryID':'1','FItemID':'1001','FQty':'8','FUnitID':'101','FStock':'11','FAuxQtyMust':'20'",
                 task + "'FSourEntryID':'2','FItemID':'1003','FQty':'12','FUnitID':'301','FStock':'12','FSCSPID':'22','FBatchNo':'B2026-01','FKFDate':'2026-01-05','FKFPeriod':'365'")["DataJson"]["Data"];
@@ -84,13 +79,13 @@ namespace Tests
             Assert.Equal(new[] { "24|0|31|85|1001|8|11|0|11|1302|1", "24|0|31|85|1003|12|12|22|12|1302|2" }, Bill(msg["BillID"].ToString()));
             Assert.Equal(new[] { "8", "12" }, TestEnv.Rows("SELECT FAuxStockQty FROM PPBOMEntry WHERE FICMOInterID = 1302 ORDER BY FEntryID", "|"));
             Assert.Equal(new[] { "2|1" }, TestEnv.Rows("SELECT FStatus, FIssueStatus FROM ICMO WHERE FInterID = 1302", "|"));
-            Assert.Equal(new[] { screws - 8, flour - 12 }, new[] { Inventory(1001, 11, 0), Inventory(1003, 12, 22) });
+            Assert.Equal(new[] { screws - 8, flour - 12 }, new[] { TestEnv.Inventory(1001, 11, 0), TestEnv.Inventory(1003, 12, 22) });
         }
 
         [Fact]
         public void OutsourcedInWritesTheBillReceivesTheOrderAndPutsGoodsAndSerialsInStock()
         {
-            decimal screws = Inventory(1001, 11, 0), motors = Inventory(1002, 12, 21);
+            decimal screws = TestEnv.Inventory(1001, 11, 0), motors = TestEnv.Inventory(1002, 12, 21);
             const string order = "'FSourTranTypeID':'1007105','FSourBillNo':'WW000014','FInterID':'1302','FSupplyID':'52','FDeptID':'31',";
             JsonData msg = Save("WWJGInStock", order + "'FSourEntryID':'1','FItemID':'1001','FQty':'50','FUnitID':'101','FDCStockID':'11','FAuxPrice':'0.1'",
                 order + "'FSourEntryID':'2','FItemID':'1002','FQty':'2','FUnitID':'201','FDCStockID':'12','FDCSPID':'21','FPDASN':'SN-1311|SN-1312'");
@@ -104,7 +99,7 @@ namespace Tests
             Assert.Equal(new[] { "2" }, TestEnv.Rows("SELECT FStatus FROM ICSubContract WHERE FInterID = 1302", "|"));
             Assert.Equal(new[] { "1|12|21|5|" + bill, "1|12|21|5|" + bill }, TestEnv.Rows("SELECT s.FStatus, s.FStockID, s.FStockPlace, s.FTranType, b.FBillNo FROM ICSerial s"
                 + " INNER JOIN ICStockBill b ON b.FInterID = s.FInterID WHERE s.FSerialNum IN ('SN-1311', 'SN-1312')", "|"));
-            Assert.Equal(new[] { screws + 50, motors + 2 }, new[] { Inventory(1001, 11, 0), Inventory(1002, 12, 21) });
+            Assert.Equal(new[] { screws + 50, motors + 2 }, new[] { TestEnv.Inventory(1001, 11, 0), TestEnv.Inventory(1002, 12, 21) });
         }
 
         const string OutOrder = "'FSourTranTypeID':'1007105','FSourBillNo':'WW000015','FInterID':'1303','FSupplyID':'52','FDeptID':'31',";
@@ -112,7 +107,7 @@ namespace Tests
         [Fact]
         public void OutsourcedOutWritesTheBillSendsOutTheOrderAndTakesGoodsAndSerialsFromStock()
         {
-            decimal screws = Inventory(1001, 11, 0), motors = Inventory(1002, 12, 21);
+            decimal screws = TestEnv.Inventory(1001, 11, 0), motors = TestEnv.Inventory(1002, 12, 21);
             JsonData msg = Save("WWJG_Delivery", OutOrder + "'FSourEntryID':'1','FItemID':'1001','FQty':'60','FUnitID':'101','FStock':'11'",
                 OutOrder + "'FSourEntryID':'2','FItemID':'1002','FQty':'1','FUnitID':'201','FStock':'12','FSCSPID':'21','FPDASN':'SN-1301'")["DataJson"]["Data"];
 
@@ -123,7 +118,7 @@ namespace Tests
             Assert.Equal(new[] { "60", "1" }, TestEnv.Rows("SELECT FAuxOutQty FROM ICSubContractEntry WHERE FInterID = 1303 ORDER BY FEntryID", "|"));
             Assert.Equal(new[] { "2" }, TestEnv.Rows("SELECT FStatus FROM ICSubContract WHERE FInterID = 1303", "|"));
             Assert.Equal(new[] { "0|28|" + bill }, TestEnv.Rows("SELECT s.FStatus, s.FTranType, b.FBillNo FROM ICSerial s INNER JOIN ICStockBill b ON b.FInterID = s.FInterID WHERE s.FSerialNum = 'SN-1301'", "|"));
-            Assert.Equal(new[] { screws - 60, motors - 1 }, new[] { Inventory(1001, 11, 0), Inventory(1002, 12, 21) });
+            Assert.Equal(new[] { screws - 60, motors - 1 }, new[] { TestEnv.Inventory(1001, 11, 0), TestEnv.Inventory(1002, 12, 21) });
         }
 
         [Fact]

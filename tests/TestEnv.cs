@@ -111,5 +111,11 @@ namespace Tests
         {
             return Convert.ToDecimal(Scalar(sql));
         }
+
+        /// <summary>The stock of an item in a stock and place, in base units.</summary>
+        public static decimal Inventory(int item, int stock, int place)
+        {
+            return Num("SELECT ISNULL(SUM(FQty), 0) FROM ICInventory WHERE FItemID = " + item + " AND FStockID = " + stock + " AND FStockPlaceID = " + place);
+        }
     }
 }
