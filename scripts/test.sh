@@ -6,9 +6,8 @@ set -uo pipefail
 cd "$(dirname "$0")/.."
 RUN=${PDA_RUN:-$PWD/.run}
 bash scripts/start.sh || exit 1
-# the test assembly runs from the run folder, with the settings PDAServer writes beside it
-rm -rf "$RUN/tests" && mkdir -p "$RUN/tests" && cp -r tests/bin/Debug/net48 "$RUN/tests/"
-(cd "$RUN/tests/net48" && MONO_IOMAP=all mono PDAServer.exe "127.0.0.1,${PDA_SQL_PORT:-14330}" sa 'PdaSa#2026' >/dev/null)
+# the test assembly runs from the run folder, beside the settings start.sh wrote through PDAServer
+rm -rf "$RUN/tests" && mkdir -p "$RUN/tests" && cp -r tests/bin/Debug/net48 "$RUN/root/ini" "$RUN/tests/"
 PDA_URL=http://127.0.0.1:${PDA_HTTP_PORT:-8088}/PDAService.asmx PDA_OUTBOX=$RUN/outbox MONO_IOMAP=all \
   mono ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net472/xunit.console.exe "$RUN/tests/net48/Tests.dll" -xml "$RUN/tests.xml" "$@"
 rc=$?

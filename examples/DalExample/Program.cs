@@ -4,7 +4,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using System.Data.SqlClient;
+using Kingdee.DRAVEZA.MobWeb.Utility;
 using Kingdee.DRAVEZA.PDA.StockService.DataDal;
 using Kingdee.DRAVEZA.PDA.StockService.DataDal.ConditionJSonEntity;
 
@@ -70,12 +70,7 @@ namespace DalExample
 
         private static void Print(string title, string sql)
         {
-            using (var cnn = new SqlConnection(BaseOperatorDal.Con))
-            {
-                DataTable table = new DataTable();
-                new SqlDataAdapter(sql, cnn).Fill(table);
-                Print(title, table);
-            }
+            Print(title, new SQLDBHelper(BaseOperatorDal.Con).QueryToDataTable(sql));
         }
 
         private static void Print(string title, DataTable table)
