@@ -189,6 +189,14 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
             return int.TryParse(value, out id) ? id : 0;
         }
 
+        /// <summary>
+        /// 客户端传来的数字作参数：不是数字时抛出 FormatException，与拼进 SQL 时一样失败
+        /// </summary>
+        internal static decimal Num(string value)
+        {
+            return decimal.Parse(value, NumberStyles.Float, CultureInfo.InvariantCulture);
+        }
+
         private static decimal Dec(string value)
         {
             decimal number;
