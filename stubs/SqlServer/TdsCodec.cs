@@ -309,6 +309,14 @@ namespace SqlServerStandIn
                     if (b != null) v = unicode ? Encoding.Unicode.GetString(b) : TdsWriter.Ansi.GetString(b);
                     break;
                 }
+                case 0x63: case 0x23: // NTEXT, TEXT: SqlClient sends sp_executesql's statement as NTEXT past 4000 characters
+                {
+                    bool unicode = type == 0x63;
+                    Int(); Bytes(5);   // max length, collation
+                    p.Type = unicode ? SqlType.NVarChar : SqlType.VarChar;
+                    if ((len = Int()) != -1) v = unicode ? Encoding.Unicode.GetString(Bytes(len)) : TdsWriter.Ansi.GetString(Bytes(len));
+                    break;
+                }
                 case 0xA5: // BIGVARBIN
                     p.Type = SqlType.VarBinary;
                     if (UShort() == 0xFFFF) v = (object)Plp() ?? DBNull.Value;
