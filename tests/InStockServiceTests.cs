@@ -96,6 +96,8 @@ namespace Tests
             Assert.Equal(new object[] { "12501", "551", "12403", TestEnv.Enc("WORK120003"), 3m },
                 new object[] { report[1]["FInterID"].ToString(), report[1]["FSourTranTypeID"].ToString(), report[1]["FICMOInterID"].ToString(),
                     report[1]["FICMOBillNo"].ToString(), (decimal)(double)report[1]["FAuxQty"] });
+            Assert.Equal(0, TestEnv.Data("Get_Product_ICMO_WithID", "{\"Data\":{\"FSourBillNo\":\"WORK'1\"}}").Count);
+            Assert.Equal(0, TestEnv.Data("Get_Product_ICMORpt_WithID", "{\"Data\":{\"FSourBillNo\":\"GXHB'1\"}}").Count);
         }
 
         [Fact]

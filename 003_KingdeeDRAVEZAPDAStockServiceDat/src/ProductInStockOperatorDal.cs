@@ -51,7 +51,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
         /// <returns></returns>
         public static DataTable Search_Product_ICMORpt_WithID(Condition conditions)
         {
-            return QueryToDataTable(string.Format(SqlRemark.Product_ICMORpt_WithID_Sql, conditions.FSourBillNo));
+            return StockOperatorDal.Query(SqlRemark.Product_ICMORpt_WithID_Sql, StockOperatorDal.P("@FBillNo", conditions.FSourBillNo ?? ""));
         }
         /// <summary>
         /// 搜索生产入库源单数据
@@ -86,7 +86,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
         /// <returns></returns>
         public static DataTable Search_Product_ICMO_WithID(Condition conditions)
         {
-            return QueryToDataTable(string.Format(SqlRemark.Product_ICMO_WithID_Sql, conditions.FSourBillNo));
+            return StockOperatorDal.Query(SqlRemark.Product_ICMO_WithID_Sql, StockOperatorDal.P("@FBillNo", conditions.FSourBillNo ?? ""));
         }
         /// <summary>
         /// 获取辅助数量

@@ -50,9 +50,9 @@ WHERE e.FCheckerID > 0 AND e.FCancellation = 0 AND e.FStatus IN (1, 2) AND e.FAu
         public const string Product_ICMO_JustID_Sql = @"SELECT DISTINCT e.FBillNo AS FSourBillNo" + ICMO_From + " ORDER BY FSourBillNo";
 
         /// <summary>
-        /// 生产任务单 {0}
+        /// 生产任务单 @FBillNo
         /// </summary>
-        public const string Product_ICMO_WithID_Sql = ICMO_Select + Item_Columns + ICMO_From + " AND e.FBillNo = '{0}' ORDER BY e.FBillNo";
+        public const string Product_ICMO_WithID_Sql = ICMO_Select + Item_Columns + ICMO_From + " AND e.FBillNo = @FBillNo ORDER BY e.FBillNo";
 
         private const string ICMORpt_Select = @"SELECT r.FInterID, 551 AS FSourTranTypeID, e.FEntryID AS FSourEntryID, r.FBillNo AS FSourBillNo, r.FBillNo, r.FDate, 0 AS FCustID, '' AS FCustID_DSPName,
  e.FAuxQty - e.FAuxStockQty AS FAuxQty, ISNULL(i.FPlanPrice, 0) AS Fauxprice, ISNULL(e.FBatchNo, '') AS asFBatchNo, ISNULL(e.FBatchNo, '') AS FBatchNo, ISNULL(e.FNote, '') AS FNote,
@@ -71,9 +71,9 @@ WHERE r.FCheckerID > 0 AND r.FCancellation = 0 AND e.FAuxQty > e.FAuxStockQty";
         public const string Product_ICMORpt_JustID_Sql = @"SELECT DISTINCT r.FBillNo AS FSourBillNo" + ICMORpt_From + " ORDER BY FSourBillNo";
 
         /// <summary>
-        /// 生产任务汇报单 {0}
+        /// 生产任务汇报单 @FBillNo
         /// </summary>
-        public const string Product_ICMORpt_WithID_Sql = ICMORpt_Select + Item_Columns + ICMORpt_From + " AND r.FBillNo = '{0}' ORDER BY r.FBillNo, e.FEntryID";
+        public const string Product_ICMORpt_WithID_Sql = ICMORpt_Select + Item_Columns + ICMORpt_From + " AND r.FBillNo = @FBillNo ORDER BY r.FBillNo, e.FEntryID";
         #endregion
 
         #region 产品入库回写
