@@ -128,6 +128,15 @@ namespace Tests
                 + "'FUnitID':'302','FDCStockID':'12','FDCSPID':'22','FBatchNo':'B2026-02','FKFDate':'2026-02-01','FKFPeriod':'365','FAuxQtyMust':'10','FAuxPrice':'75',"
                 + "'FOrderInterID':'101','FOrderEntryID':'2','FOrderBillNo':'POORD000001','FDeptID':'32','Fdate':'2026-02-01'}]}", "PDA其它入库操作", "");
             Assert.Equal(new[] { qty + 25, auxQty + 1 }, new[] { TestEnv.Num("SELECT FStockQty" + notice), TestEnv.Num("SELECT FAuxStockQty" + notice) });
+
+            // a free line whose batch, note, serial and explanation hold an apostrophe is saved as sent; a free line without unit is refused
+            id = Save("OthersInStock", "{'UserID':'16394','Data':[{'FItemID':'6401','FQty':'1','FUnitID':'201','FDCStockID':'12','FDCSPID':'21','FBatchNo':'B14-O\\u00271','FKFDate':'',"
+                + "'FNote':'O\\u0027Brien','FExplanation':'O\\u0027Brien','FPDASN':'SN-O\\u00276401'}]}", "PDA其它入库操作", "");
+            Assert.Equal("O'Brien 6401 1 B14-O'1 O'Brien", Bill(id, "b.FExplanation, e.FItemID, e.FQty, e.FBatchNo, e.FNote"));
+            Assert.Equal("1 12 21 " + id + " 10", Serial("SN-O''6401"));
+            JsonData refused = TestEnv.Data("OthersInStock", "{\"UserID\":\"16394\",\"Data\":[{\"FItemID\":\"1003\",\"FQty\":\"1\",\"FDCStockID\":\"12\",\"FDCSPID\":\"22\",\"FBatchNo\":\"B14-01\",\"FKFDate\":\"2026-02-01\"}]}");
+            Assert.False((bool)refused["IsSucess"]);
+            Assert.Null(refused["BillID"]);
         }
 
         [Fact]

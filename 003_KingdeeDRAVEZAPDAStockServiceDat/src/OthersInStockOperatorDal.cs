@@ -50,7 +50,8 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
         private static decimal GetSecQty(string itemid, string unitid, string qty)
         {
             decimal result = 0;
-            DataTable data = QueryToDataTable(string.Format(SqlRemark.GetSecQty, itemid, qty, unitid));
+            DataTable data = StockOperatorDal.Query(string.Format(SqlRemark.GetSecQty, "@FItemID", "@FQty", "@FUnitID"),
+                StockOperatorDal.P("@FItemID", StockOperatorDal.Num(itemid)), StockOperatorDal.P("@FQty", StockOperatorDal.Num(qty)), StockOperatorDal.P("@FUnitID", StockOperatorDal.Num(unitid)));
             if (data != null && data.Rows.Count > 0)
             {
                 result = Convert.ToDecimal(data.Rows[0][0]);
@@ -100,6 +101,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
             double SumQty2 = 0.0;
 
             StringBuilder sbSQL = new StringBuilder();
+            List<SqlParameter> ps = new List<SqlParameter>();
             string insert_ICStockBill_sql = string.Empty;
             sbSQL.Append(SqlRemark.Insert_SerialNO_Temp_Sql + "\r\n");
             for (int i = 0; i < con.Count; i++)
@@ -200,18 +202,32 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                     double FAuxQtyMust = 0;
                     double.TryParse(con[i].FAuxQtyMust, out FAuxQtyMust);
                     decimal FSecCoefficient = GetSecQty(con[i].FItemID, con[i].FUnitID, con[i].FQty);
-                    sbSQL.Append(string.Format(SqlRemark.Insert_ICStockBillEntry_Sql + "\r\n", FInterID, con[i].FQty, con[i].FItemID, i + 1, con[i].FDCStockID, con[i].FSourBillNo, FSourTranType, FSourBillInterID, con[i].FSourEntryID, FDCSPID, con[i].FBatchNo, FAuxPropID, con[i].FKFDate, con[i].FPeriodDate, FKFPeriod, con[i].FUnitID, FOrderInterID, FOrderEntryID, FOrderBillNo, FBarcode, FAuxQtyMust, FSecCoefficient, FAuxPrice, FAuxTaxPrice, FTaxRate, FNote, FPrice));
+                    sbSQL.Append(string.Format(SqlRemark.Insert_ICStockBillEntry_Param_Sql + "\r\n", FInterID, "@FQty" + i, "@FItemID" + i, i + 1, "@FDCStockID" + i, "@FSourBillNo" + i, FSourTranType, "@FSourInterID" + i, "@FSourEntryID" + i, "@FDCSPID" + i, "@FBatchNo" + i, "@FAuxPropID" + i, "@FKFDate" + i, "@FPeriodDate" + i, "@FKFPeriod" + i, "@FUnitID" + i, "@FOrderInterID" + i, "@FOrderEntryID" + i, "@FOrderBillNo" + i, "@FBarcode" + i, FAuxQtyMust, FSecCoefficient, "@FAuxPrice" + i, "@FAuxTaxPrice" + i, FTaxRate, "@FNote" + i, "@FPrice" + i));
+                    ps.AddRange(new SqlParameter[] { StockOperatorDal.P("@FQty" + i, StockOperatorDal.Num(con[i].FQty)), StockOperatorDal.P("@FItemID" + i, StockOperatorDal.Num(con[i].FItemID)), StockOperatorDal.P("@FDCStockID" + i, StockOperatorDal.Num(con[i].FDCStockID)),
+                        StockOperatorDal.P("@FSourBillNo" + i, con[i].FSourBillNo), StockOperatorDal.P("@FSourInterID" + i, StockOperatorDal.Num(FSourBillInterID)), StockOperatorDal.P("@FSourEntryID" + i, StockOperatorDal.Num(con[i].FSourEntryID)),
+                        StockOperatorDal.P("@FDCSPID" + i, StockOperatorDal.Num(FDCSPID)), StockOperatorDal.P("@FBatchNo" + i, con[i].FBatchNo ?? ""), StockOperatorDal.P("@FAuxPropID" + i, StockOperatorDal.Num(FAuxPropID)),
+                        StockOperatorDal.P("@FKFDate" + i, con[i].FKFDate ?? ""), StockOperatorDal.P("@FPeriodDate" + i, con[i].FPeriodDate ?? ""), StockOperatorDal.P("@FKFPeriod" + i, StockOperatorDal.Num(FKFPeriod)),
+                        StockOperatorDal.P("@FUnitID" + i, StockOperatorDal.Num(con[i].FUnitID)), StockOperatorDal.P("@FOrderInterID" + i, StockOperatorDal.Num(FOrderInterID)), StockOperatorDal.P("@FOrderEntryID" + i, StockOperatorDal.Num(FOrderEntryID)),
+                        StockOperatorDal.P("@FOrderBillNo" + i, FOrderBillNo), StockOperatorDal.P("@FBarcode" + i, FBarcode), StockOperatorDal.P("@FAuxPrice" + i, StockOperatorDal.Num(FAuxPrice)),
+                        StockOperatorDal.P("@FAuxTaxPrice" + i, StockOperatorDal.Num(FAuxTaxPrice)), StockOperatorDal.P("@FNote" + i, FNote), StockOperatorDal.P("@FPrice" + i, StockOperatorDal.Num(FPrice)) });
                 }
                 else
                 {
                     try
                     {
                         decimal FSecCoefficient = GetSecQty(con[i].FItemID, con[i].FUnitID, con[i].FQty);
-                        sbSQL.Append(string.Format(SqlRemark.Insert_ICStockBillEntry_Sql + "\r\n", FInterID, con[i].FQty, con[i].FItemID, i + 1, con[i].FDCStockID, "", 0, 0, 0, FDCSPID, con[i].FBatchNo, FAuxPropID, con[i].FKFDate, con[i].FPeriodDate, FKFPeriod, con[i].FUnitID, 0, 0, "", FBarcode, con[i].FQty, FSecCoefficient, FAuxPrice, FAuxTaxPrice, FTaxRate, FNote, FPrice));
+                        sbSQL.Append(string.Format(SqlRemark.Insert_ICStockBillEntry_Param_Sql + "\r\n", FInterID, "@FQty" + i, "@FItemID" + i, i + 1, "@FDCStockID" + i, "''", 0, 0, 0, "@FDCSPID" + i, "@FBatchNo" + i, "@FAuxPropID" + i, "@FKFDate" + i, "@FPeriodDate" + i, "@FKFPeriod" + i, "@FUnitID" + i, 0, 0, "''", "@FBarcode" + i, "@FQty" + i, FSecCoefficient, "@FAuxPrice" + i, "@FAuxTaxPrice" + i, FTaxRate, "@FNote" + i, "@FPrice" + i));
+                        ps.AddRange(new SqlParameter[] { StockOperatorDal.P("@FQty" + i, StockOperatorDal.Num(con[i].FQty)), StockOperatorDal.P("@FItemID" + i, StockOperatorDal.Num(con[i].FItemID)), StockOperatorDal.P("@FDCStockID" + i, StockOperatorDal.Num(con[i].FDCStockID)),
+                            StockOperatorDal.P("@FDCSPID" + i, StockOperatorDal.Num(FDCSPID)), StockOperatorDal.P("@FBatchNo" + i, con[i].FBatchNo ?? ""), StockOperatorDal.P("@FAuxPropID" + i, StockOperatorDal.Num(FAuxPropID)),
+                            StockOperatorDal.P("@FKFDate" + i, con[i].FKFDate ?? ""), StockOperatorDal.P("@FPeriodDate" + i, con[i].FPeriodDate ?? ""), StockOperatorDal.P("@FKFPeriod" + i, StockOperatorDal.Num(FKFPeriod)),
+                            StockOperatorDal.P("@FUnitID" + i, StockOperatorDal.Num(con[i].FUnitID)), StockOperatorDal.P("@FBarcode" + i, FBarcode), StockOperatorDal.P("@FAuxPrice" + i, StockOperatorDal.Num(FAuxPrice)),
+                            StockOperatorDal.P("@FAuxTaxPrice" + i, StockOperatorDal.Num(FAuxTaxPrice)), StockOperatorDal.P("@FNote" + i, FNote), StockOperatorDal.P("@FPrice" + i, StockOperatorDal.Num(FPrice)) });
                     }
                     catch (Exception ex)
                     {
-                        result.Msg = ex.ToString();
+                        result.IsSucess = false;
+                        result.Msg = ex.Message;
+                        return result;
                     }
                 }
 
@@ -226,10 +242,11 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                     {
                         if (!string.IsNullOrEmpty(serialNumbers[j].ToString()))
                         {
-                            sbSQL.Append(string.Format(SqlRemark.Insert_SerialNO_Sql + "\r\n", con[i].FItemID, con[i].FDCStockID, FDCSPID, 0, 0, FAuxPropID, con[i].FBatchNo, con[i].FKFDate, FKFPeriod, FInterID, serialNumbers[j].ToString(), i + 1, 10, serialTable));
+                            sbSQL.Append(string.Format(SqlRemark.Insert_SerialNO_Param_Sql + "\r\n", "@FItemID" + i, "@FDCStockID" + i, "@FDCSPID" + i, 0, 0, "@FAuxPropID" + i, "@FBatchNo" + i, "@FKFDate" + i, "@FKFPeriod" + i, FInterID, "@FSerialNum" + i + "_" + j, i + 1, 10, serialTable));
+                            ps.Add(StockOperatorDal.P("@FSerialNum" + i + "_" + j, serialNumbers[j]));
                         }
                     }
-                    sbSQL.Append(string.Format(SqlRemark.Update_InStockSerialNO_SNListID_Sql + "\r\n", con[i].FItemID, FInterID, i + 1));
+                    sbSQL.Append(string.Format(SqlRemark.Update_InStockSerialNO_SNListID_Sql + "\r\n", "@FItemID" + i, FInterID, i + 1));
                     sbSQL.Append(string.Format(SqlRemark.Drop_SerialTable_Temp_Sql + "\r\n", serialTable));
                 }
 
@@ -241,7 +258,10 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
             }
 
             sbSQL.Append(string.Format(SqlRemark.UpdateBillRelateData_Sql + "\r\n", FInterID));
-            sbSQL.Append(string.Format(SqlRemark.Insert_OthersIn_Sql + "\r\n", 0, FSupplyID, FBillDate, Fdate, FInterID, FBillID, FSManagerID, FFManagerID, FModerID, FDeptID, FBillType, 0, SourwareZoneID, Explanation));
+            sbSQL.Append(string.Format(SqlRemark.Insert_OthersIn_Sql + "\r\n", 0, "@FSupplyID", "@FSettleDate", "@Fdate", FInterID, FBillID, "@FSManagerID", "@FFManagerID", "@FBillerID", "@FDeptID", "@FBillType", 0, SourwareZoneID, "@FExplanation"));
+            ps.AddRange(new SqlParameter[] { StockOperatorDal.P("@FSupplyID", FSupplyID ?? ""), StockOperatorDal.P("@FSettleDate", FBillDate ?? ""), StockOperatorDal.P("@Fdate", Fdate ?? ""),
+                StockOperatorDal.P("@FSManagerID", FSManagerID ?? ""), StockOperatorDal.P("@FFManagerID", FFManagerID ?? ""), StockOperatorDal.P("@FBillerID", StockOperatorDal.Num(FModerID)),
+                StockOperatorDal.P("@FDeptID", FDeptID ?? ""), StockOperatorDal.P("@FBillType", FBillType), StockOperatorDal.P("@FExplanation", Explanation) });
 
             string checkUpICinventory = QueryToDataTable(SqlRemark.Search_UPSTOCKWHENSAVE_Sql).Rows[0][0].ToString();
             if ("1" == checkUpICinventory)
@@ -274,7 +294,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
             }
             try
             {
-                ExecuteSqlWithGoUseTran(sbSQL.ToString());
+                StockOperatorDal.ExecuteInTran(StockOperatorDal.Command(sbSQL.ToString(), ps.ToArray()));
             }
             catch (Exception e)
             {

@@ -23,11 +23,12 @@ VALUES ('{0}', {4}, '{5}', 5, ISNULL(NULLIF('{3}', ''), CONVERT(varchar(10), GET
  1" + Bill_Zeros;
 
         /// <summary>
-        /// 其他入库单表头 {0}分支机构 {1}供应商 {2}日期 {3}日期 {4}内码 {5}单号 {6}保管 {7}验收 {8}制单 {9}部门 {10}单据类型 {11}用途 {12}源单类型 {13}摘要
+        /// 其他入库单表头 {0}分支机构 {1}供应商 {2}日期 {3}日期 {4}内码 {5}单号 {6}保管 {7}验收 {8}制单 {9}部门 {10}单据类型 {11}用途 {12}源单类型 {13}摘要；
+        /// {1}{2}{3}{6}{7}{8}{9}{10}{13}填参数名
         /// </summary>
         public const string Insert_OthersIn_Sql = Bill_Columns + @"
-VALUES ('{0}', {4}, '{5}', 10, ISNULL(NULLIF('{3}', ''), CONVERT(varchar(10), GETDATE(), 120)), NULLIF('{2}', ''), ISNULL(NULLIF('{1}', ''), 0), ISNULL(NULLIF('{9}', ''), 0), 0,
- 0, 0, 0, ISNULL(NULLIF('{6}', ''), 0), ISNULL(NULLIF('{7}', ''), 0), {8}, 0, 0, ISNULL(NULLIF('{11}', ''), 0), ISNULL(NULLIF('{10}', ''), 0), 0, '', {12}, '{13}',
+VALUES ('{0}', {4}, '{5}', 10, ISNULL(NULLIF({3}, ''), CONVERT(varchar(10), GETDATE(), 120)), NULLIF({2}, ''), ISNULL(NULLIF({1}, ''), 0), ISNULL(NULLIF({9}, ''), 0), 0,
+ 0, 0, 0, ISNULL(NULLIF({6}, ''), 0), ISNULL(NULLIF({7}, ''), 0), {8}, 0, 0, ISNULL(NULLIF('{11}', ''), 0), ISNULL(NULLIF({10}, ''), 0), 0, '', {12}, {13},
  1" + Bill_Zeros;
         #endregion
 

@@ -53,6 +53,15 @@ VALUES ('0', {0}, {3}, {2}, {1}, {1}, {20}, {20}, {21}, {15},
  {16}, {17}, '{18}', 0, '', '{19}', '{25}', '', '', 0" + Entry_Zeros;
 
         /// <summary>
+        /// 入库单分录，各{n}同上，文本{5}{10}{12}{13}{18}{19}{25}填参数名
+        /// </summary>
+        public const string Insert_ICStockBillEntry_Param_Sql = Entry_Columns + @"
+VALUES ('0', {0}, {3}, {2}, {1}, {1}, {20}, {20}, {21}, {15},
+ {22}, {23}, ISNULL(NULLIF('{24}', ''), 0), {26}, {10}, '', {11}, {12}, {14}, {13},
+ {4}, {9}, 0, 0, {6}, {7}, {8}, {5}, '',
+ {16}, {17}, {18}, 0, '', {19}, {25}, '', '', 0" + Entry_Zeros;
+
+        /// <summary>
         /// 产品入库单分录 {0}..{18}同入库单分录 {19}生产任务单内码 {20}生产任务单号 {21}条码 {22}应收数量 {23}第二数量
         /// {24}生产日期(行上没有时) {25}备注 {26}基本单位单价 {27}单价
         /// </summary>
@@ -246,6 +255,19 @@ ELSE
  SELECT FItemID, '{10}', FSerialClassID, 1, {1}, {2}, {3}, {4}, {5}, '{6}', '{7}', {8}, {9}, {11}, {12}, '' FROM t_ICItem WHERE FItemID = {0}
 INSERT INTO {13} (FSerialID, FSerialNum) SELECT FSerialID, FSerialNum FROM ICSerial WHERE FItemID = {0} AND FSerialNum = '{10}'
 INSERT INTO #SerialNO (FItemID, FInterID, FEntryID, FTranType, FSourInterID, FSerialID, FSerialNum) SELECT {0}, {9}, {11}, {12}, 0, FSerialID, FSerialNum FROM {13} WHERE FSerialNum = '{10}'";
+
+        /// <summary>
+        /// 序列号入库，各{n}同上，文本{6}{7}{10}填参数名
+        /// </summary>
+        public const string Insert_SerialNO_Param_Sql = @"IF EXISTS (SELECT 1 FROM ICSerial WHERE FItemID = {0} AND FSerialNum = {10})
+ UPDATE ICSerial SET FStatus = 1, FStockID = {1}, FStockPlace = {2}, FOwnerID = {3}, FStockStatus = {4}, FAuxPropID = {5}, FBatchNo = {6}, FKFDate = {7},
+  FKFPeriod = {8}, FInterID = {9}, FEntryID = {11}, FTranType = {12} WHERE FItemID = {0} AND FSerialNum = {10}
+ELSE
+ INSERT INTO ICSerial (FItemID, FSerialNum, FSerialClassID, FStatus, FStockID, FStockPlace, FOwnerID, FStockStatus, FAuxPropID, FBatchNo, FKFDate, FKFPeriod,
+  FInterID, FEntryID, FTranType, F_S001)
+ SELECT FItemID, {10}, FSerialClassID, 1, {1}, {2}, {3}, {4}, {5}, {6}, {7}, {8}, {9}, {11}, {12}, '' FROM t_ICItem WHERE FItemID = {0}
+INSERT INTO {13} (FSerialID, FSerialNum) SELECT FSerialID, FSerialNum FROM ICSerial WHERE FItemID = {0} AND FSerialNum = {10}
+INSERT INTO #SerialNO (FItemID, FInterID, FEntryID, FTranType, FSourInterID, FSerialID, FSerialNum) SELECT {0}, {9}, {11}, {12}, 0, FSerialID, FSerialNum FROM {13} WHERE FSerialNum = {10}";
 
         /// <summary>
         /// 序列号出库或调拨 {0}单据类型 {1}源单内码 {2}单据内码 {3}物料 {4}仓库 {5}仓位 {6}序列号 {7}分录 {8}辅助属性 {9}批号 {10}生产日期
