@@ -107,13 +107,13 @@ namespace Tests
             const string stock = "SELECT ISNULL(SUM(FQty), 0) FROM ICInventory WHERE FItemID = 1003 AND FStockID = 12 AND FStockPlaceID = 22 AND FBatchNo = 'B12-02'";
             decimal taskBefore = TestEnv.Num(task), stockBefore = TestEnv.Num(stock);
 
-            // two bags of flour (50 kg) made for WORK120001
-            string billNo = Save("ProductInStock", "{\"FDeptID\":\"31\",\"FItemID\":\"1003\",\"FQty\":\"2\",\"FUnitID\":\"302\",\"FDCStockID\":\"12\",\"FDCSPID\":\"22\","
+            // two bags of flour (50 kg) made for WORK120001, note and explanation with an apostrophe
+            string billNo = Save("ProductInStock", "{\"FDeptID\":\"31\",\"FNote\":\"O'Brien\",\"FExplanation\":\"O'Brien\",\"FItemID\":\"1003\",\"FQty\":\"2\",\"FUnitID\":\"302\",\"FDCStockID\":\"12\",\"FDCSPID\":\"22\","
                 + "\"FBatchNo\":\"B12-02\",\"FKFDate\":\"2026-02-13\",\"FKFPeriod\":\"365\",\"FAuxQtyMust\":\"2\",\"FSourTranTypeID\":\"85\",\"FSourBillNo\":\"WORK120001\","
                 + "\"FInterID\":\"12401\",\"FSourEntryID\":\"0\",\"FICMOInterID\":\"12401\",\"FICMOBillNo\":\"WORK120001\"}");
 
             Assert.Equal(1, TestEnv.Num("SELECT COUNT(*) FROM ICStockBill b INNER JOIN ICStockBillEntry e ON e.FInterID = b.FInterID WHERE b.FBillNo = '" + billNo
-                + "' AND b.FTranType = 2 AND b.FDeptID = 31 AND e.FSourTranType = 85 AND e.FSourInterId = 12401 AND e.FICMOInterID = 12401 AND e.FQty = 50"));
+                + "' AND b.FTranType = 2 AND b.FDeptID = 31 AND b.FExplanation = 'O''Brien' AND e.FNote = 'O''Brien' AND e.FSourTranType = 85 AND e.FSourInterId = 12401 AND e.FICMOInterID = 12401 AND e.FQty = 50"));
             Assert.Equal(taskBefore + 50, TestEnv.Num(task));
             Assert.Equal(2, TestEnv.Num("SELECT FStatus FROM ICMO WHERE FInterID = 12401"));
             Assert.Equal(stockBefore + 50, TestEnv.Num(stock));
@@ -129,14 +129,14 @@ namespace Tests
 
             // two serial-managed motors reported on line 1 of GXHB120001 (task WORK120002)
             string billNo = Save("ProductInStock", "{\"FDeptID\":\"31\",\"FItemID\":\"1002\",\"FQty\":\"2\",\"FUnitID\":\"201\",\"FDCStockID\":\"12\",\"FDCSPID\":\"21\","
-                + "\"FAuxQtyMust\":\"2\",\"FPDASN\":\"SN-1201|SN-1202\",\"FSourTranTypeID\":\"551\",\"FSourBillNo\":\"GXHB120001\",\"FInterID\":\"12501\",\"FSourEntryID\":\"1\","
+                + "\"FAuxQtyMust\":\"2\",\"FPDASN\":\"SN-1201|SN-O'1202\",\"FSourTranTypeID\":\"551\",\"FSourBillNo\":\"GXHB120001\",\"FInterID\":\"12501\",\"FSourEntryID\":\"1\","
                 + "\"FICMOInterID\":\"12402\",\"FICMOBillNo\":\"WORK120002\"}");
 
             string bill = "(SELECT FInterID FROM ICStockBill WHERE FBillNo = '" + billNo + "' AND FTranType = 2 AND FSelTranType = 551)";
             Assert.Equal(reportBefore + 2, TestEnv.Num(report));
             Assert.Equal(taskBefore + 2, TestEnv.Num(task));
             Assert.Equal(stockBefore + 2, TestEnv.Num(stock));
-            Assert.Equal(2, TestEnv.Num("SELECT COUNT(*) FROM ICSerial WHERE FItemID = 1002 AND FSerialNum IN ('SN-1201', 'SN-1202') AND FStatus = 1 AND FStockID = 12 AND FInterID = " + bill));
+            Assert.Equal(2, TestEnv.Num("SELECT COUNT(*) FROM ICSerial WHERE FItemID = 1002 AND FSerialNum IN ('SN-1201', 'SN-O''1202') AND FStatus = 1 AND FStockID = 12 AND FInterID = " + bill));
             Assert.Equal(2, TestEnv.Num("SELECT COUNT(*) FROM ICSNList l INNER JOIN ICStockBillEntry e ON e.FSNListID = l.FSNListID WHERE e.FInterID = " + bill));
         }
     }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Data;
+using System.Data.SqlClient;
 using Kingdee.DRAVEZA.PDA.StockService.DataDal.Common;
 using Kingdee.DRAVEZA.PDA.StockService.DataDal.ConditionJSonEntity;
 using Kingdee.K3;
@@ -100,7 +101,8 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
             , string qty)
         {
             decimal SecQty = 0;
-            DataTable tmpData = QueryToDataTable(string.Format(SqlRemark.GetSecQty, itemid, qty, unitid));
+            DataTable tmpData = StockOperatorDal.Query(string.Format(SqlRemark.GetSecQty, "@FItemID", "@FQty", "@FUnitID"),
+                StockOperatorDal.P("@FItemID", StockOperatorDal.Num(itemid)), StockOperatorDal.P("@FQty", StockOperatorDal.Num(qty)), StockOperatorDal.P("@FUnitID", StockOperatorDal.Num(unitid)));
 
             if ((tmpData != null) && (tmpData.Rows.Count > 0))
             {
@@ -157,6 +159,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
             double DocsEntryQty = 0;
 
             StringBuilder UnionSql = new StringBuilder();
+            List<SqlParameter> ps = new List<SqlParameter>();
             string serialNOSql=string.Empty;
             //存放序列号 初始化存序列号和条码对照表的临时表
             UnionSql.Append(SqlRemark.Insert_SerialNO_Temp_Sql + "\r\n");
@@ -242,7 +245,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                     #region 对原单操作的检查 检查订单明细是否存在
                     if ((orderInfo.Rows.Count == 0)
                       || (
-                         orderInfo.Select("FSourBillNo='" + con[i].FSourBillNo.ToString() + "' And FItemID=" + con[i].FItemID.ToString() + " And FSourEntryID=" + con[i].FSourEntryID.ToString()).Count() == 0
+                         orderInfo.Select("FSourBillNo='" + con[i].FSourBillNo.Replace("'", "''") + "' And FItemID=" + con[i].FItemID.ToString() + " And FSourEntryID=" + con[i].FSourEntryID.ToString()).Count() == 0
                          )
                       )
                     {
@@ -259,7 +262,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                             {
                                 try
                                 {
-                                    string getDocQty = orderInfo.Select("FSourBillNo='" + con[i].FSourBillNo.ToString() + "'").CopyToDataTable().Compute("sum(FAuxQty)", "").ToString();
+                                    string getDocQty = orderInfo.Select("FSourBillNo='" + con[i].FSourBillNo.Replace("'", "''") + "'").CopyToDataTable().Compute("sum(FAuxQty)", "").ToString();
                                     double _ReturnDouble;
 
                                     double.TryParse(getDocQty, out _ReturnDouble);
@@ -298,66 +301,81 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                     #endregion
 
                     #region 标准执行下推操作出入库单据明细
-                    UnionSql.Append(string.Format(SqlRemark.Insert_ProductICStockBillEntry_Sql + "\r\n", FInterID, con[i].FQty
-                        , con[i].FItemID
+                    UnionSql.Append(string.Format(SqlRemark.Insert_ProductICStockBillEntry_Sql + "\r\n", FInterID, "@FQty" + i
+                        , "@FItemID" + i
                         , i + 1
-                        , con[i].FDCStockID
-                        , con[i].FSourBillNo
+                        , "@FDCStockID" + i
+                        , "@FSourBillNo" + i
                         , FSourTranTypeID
-                        , FEntryID
-                        , con[i].FSourEntryID
-                        , FDCSPID
-                        , con[i].FBatchNo
-                        , FAuxPropID
-                        , con[i].FKFDate
-                        , con[i].FPeriodDate
-                        , FKFPeriod
-                        , con[i].FUnitID
-                        , FOrderInterID
-                        , FOrderEntryID
-                        , FOrderBillNo
-                        , FICMOInterID
-                        , FICMOBillNo
-                        , FCBarCode
+                        , "@FSourInterID" + i
+                        , "@FSourEntryID" + i
+                        , "@FDCSPID" + i
+                        , "@FBatchNo" + i
+                        , "@FAuxPropID" + i
+                        , "@FKFDate" + i
+                        , "@FPeriodDate" + i
+                        , "@FKFPeriod" + i
+                        , "@FUnitID" + i
+                        , "@FOrderInterID" + i
+                        , "@FOrderEntryID" + i
+                        , "@FOrderBillNo" + i
+                        , "@FICMOInterID" + i
+                        , "@FICMOBillNo" + i
+                        , "@FBarcode" + i
                         , doubleAuxQtyMust
                         , fSecQty
                         , FKFDate
-                        , Fmemo
-                        , Fprice
-                        , FAuxPrice));
+                        , "@FNote" + i
+                        , "@FPrice" + i
+                        , "@FAuxPrice" + i));
+                    ps.AddRange(new SqlParameter[] { StockOperatorDal.P("@FQty" + i, StockOperatorDal.Num(con[i].FQty)), StockOperatorDal.P("@FItemID" + i, StockOperatorDal.Num(con[i].FItemID)),
+                        StockOperatorDal.P("@FDCStockID" + i, StockOperatorDal.Num(con[i].FDCStockID)), StockOperatorDal.P("@FSourBillNo" + i, con[i].FSourBillNo),
+                        StockOperatorDal.P("@FSourInterID" + i, StockOperatorDal.Num(FEntryID)), StockOperatorDal.P("@FSourEntryID" + i, StockOperatorDal.Num(con[i].FSourEntryID)),
+                        StockOperatorDal.P("@FDCSPID" + i, StockOperatorDal.Num(FDCSPID)), StockOperatorDal.P("@FBatchNo" + i, con[i].FBatchNo ?? ""), StockOperatorDal.P("@FAuxPropID" + i, StockOperatorDal.Num(FAuxPropID)),
+                        StockOperatorDal.P("@FKFDate" + i, con[i].FKFDate ?? ""), StockOperatorDal.P("@FPeriodDate" + i, con[i].FPeriodDate ?? ""), StockOperatorDal.P("@FKFPeriod" + i, StockOperatorDal.Num(FKFPeriod)),
+                        StockOperatorDal.P("@FUnitID" + i, StockOperatorDal.Num(con[i].FUnitID)), StockOperatorDal.P("@FOrderInterID" + i, StockOperatorDal.Num(FOrderInterID)),
+                        StockOperatorDal.P("@FOrderEntryID" + i, StockOperatorDal.Num(FOrderEntryID)), StockOperatorDal.P("@FOrderBillNo" + i, FOrderBillNo),
+                        StockOperatorDal.P("@FICMOInterID" + i, StockOperatorDal.Num(FICMOInterID)), StockOperatorDal.P("@FICMOBillNo" + i, FICMOBillNo), StockOperatorDal.P("@FBarcode" + i, FCBarCode),
+                        StockOperatorDal.P("@FNote" + i, Fmemo), StockOperatorDal.P("@FPrice" + i, StockOperatorDal.Num(Fprice)), StockOperatorDal.P("@FAuxPrice" + i, StockOperatorDal.Num(FAuxPrice)) });
                     #endregion
                 }
                 else //没有源单 表示没有执行计划和执行订单 FSL是直接剩余
                 {
                     #region 辅助数量
                     decimal fSecQty = GetSecQty(con[i].FItemID, con[i].FUnitID, con[i].FQty);
-                    UnionSql.Append(string.Format(SqlRemark.Insert_ProductICStockBillEntry_Sql + "\r\n", FInterID, con[i].FQty
-                        , con[i].FItemID
+                    UnionSql.Append(string.Format(SqlRemark.Insert_ProductICStockBillEntry_Sql + "\r\n", FInterID, "@FQty" + i
+                        , "@FItemID" + i
                         , i + 1
-                        , con[i].FDCStockID
-                        , ""
+                        , "@FDCStockID" + i
+                        , "''"
                         , 0
                         , 0
                         , 0
-                        , FDCSPID
-                        , con[i].FBatchNo
-                        , FAuxPropID
-                        , con[i].FKFDate
-                        , con[i].FPeriodDate
-                        , FKFPeriod
-                        , con[i].FUnitID
+                        , "@FDCSPID" + i
+                        , "@FBatchNo" + i
+                        , "@FAuxPropID" + i
+                        , "@FKFDate" + i
+                        , "@FPeriodDate" + i
+                        , "@FKFPeriod" + i
+                        , "@FUnitID" + i
                         , 0
                         , 0
-                        , ""
+                        , "''"
                         , 0
-                        , ""
-                        , FCBarCode
-                        , con[i].FQty
+                        , "''"
+                        , "@FBarcode" + i
+                        , "@FQty" + i
                         , fSecQty
                         , FKFDate
-                        , Fmemo
-                        , Fprice
-                        , FAuxPrice));
+                        , "@FNote" + i
+                        , "@FPrice" + i
+                        , "@FAuxPrice" + i));
+                    ps.AddRange(new SqlParameter[] { StockOperatorDal.P("@FQty" + i, StockOperatorDal.Num(con[i].FQty)), StockOperatorDal.P("@FItemID" + i, StockOperatorDal.Num(con[i].FItemID)),
+                        StockOperatorDal.P("@FDCStockID" + i, StockOperatorDal.Num(con[i].FDCStockID)), StockOperatorDal.P("@FDCSPID" + i, StockOperatorDal.Num(FDCSPID)),
+                        StockOperatorDal.P("@FBatchNo" + i, con[i].FBatchNo ?? ""), StockOperatorDal.P("@FAuxPropID" + i, StockOperatorDal.Num(FAuxPropID)),
+                        StockOperatorDal.P("@FKFDate" + i, con[i].FKFDate ?? ""), StockOperatorDal.P("@FPeriodDate" + i, con[i].FPeriodDate ?? ""), StockOperatorDal.P("@FKFPeriod" + i, StockOperatorDal.Num(FKFPeriod)),
+                        StockOperatorDal.P("@FUnitID" + i, StockOperatorDal.Num(con[i].FUnitID)), StockOperatorDal.P("@FBarcode" + i, FCBarCode),
+                        StockOperatorDal.P("@FNote" + i, Fmemo), StockOperatorDal.P("@FPrice" + i, StockOperatorDal.Num(Fprice)), StockOperatorDal.P("@FAuxPrice" + i, StockOperatorDal.Num(FAuxPrice)) });
                     #endregion
                 }
 
@@ -375,25 +393,26 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                     {
                         if (!string.IsNullOrEmpty(Fsn[j].ToString()))
                         {
-                            UnionSql.Append(string.Format(SqlRemark.Insert_SerialNO_Sql + "\r\n"
-                             , con[i].FItemID
-                             , con[i].FDCStockID
-                             , FDCSPID//货主
+                            UnionSql.Append(string.Format(SqlRemark.Insert_SerialNO_Param_Sql + "\r\n"
+                             , "@FItemID" + i
+                             , "@FDCStockID" + i
+                             , "@FDCSPID" + i//货主
                              , 0
                              , 0//库存状态
-                             , FAuxPropID //辅助属性类别
-                             , con[i].FBatchNo
-                             , con[i].FKFDate//保质期
-                             , FKFPeriod
+                             , "@FAuxPropID" + i //辅助属性类别
+                             , "@FBatchNo" + i
+                             , "@FKFDate" + i//保质期
+                             , "@FKFPeriod" + i
                              , FInterID
-                             , Fsn[j].ToString()
+                             , "@FSerialNum" + i + "_" + j
                              , i + 1
                              , 2
                              , "#SerialTable" + i));
+                            ps.Add(StockOperatorDal.P("@FSerialNum" + i + "_" + j, Fsn[j]));
                         }
                     }
 
-                    UnionSql.Append(string.Format(SqlRemark.Update_InStockSerialNO_SNListID_Sql + "\r\n", con[i].FItemID, FInterID, i + 1));
+                    UnionSql.Append(string.Format(SqlRemark.Update_InStockSerialNO_SNListID_Sql + "\r\n", "@FItemID" + i, FInterID, i + 1));
                     //清除临时表
                     UnionSql.Append(string.Format(SqlRemark.Drop_SerialTable_Temp_Sql + "\r\n", "#SerialTable" + i));
                 }
@@ -410,19 +429,22 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
 
              //添加生产入库信息表
             UnionSql.Append(string.Format(SqlRemark.Insert_ProductInstock_Sql + "\r\n", 0
-                        , FSupplyID
-                        , FSettleDate
-                        , FDate
+                        , "@FSupplyID"
+                        , "@FSettleDate"
+                        , "@FDate"
                         , FInterID
                         , FBillID
-                        , FSManagerID
-                        , FFManagerID
-                        , FUserID
+                        , "@FSManagerID"
+                        , "@FFManagerID"
+                        , "@FBillerID"
                         , 0
                         , 0//FFetch
-                        , FDeptID
+                        , "@FDeptID"
                         , FSourTranTypeID
-                        , Fnote));
+                        , "@FExplanation"));
+            ps.AddRange(new SqlParameter[] { StockOperatorDal.P("@FSupplyID", FSupplyID), StockOperatorDal.P("@FSettleDate", FSettleDate ?? ""), StockOperatorDal.P("@FDate", FDate ?? ""),
+                StockOperatorDal.P("@FSManagerID", FSManagerID ?? ""), StockOperatorDal.P("@FFManagerID", FFManagerID ?? ""), StockOperatorDal.P("@FBillerID", StockOperatorDal.Num(FUserID)),
+                StockOperatorDal.P("@FDeptID", FDeptID), StockOperatorDal.P("@FExplanation", Fnote) });
 
              #region 直接处理库存数量
              //更新现存量表
@@ -440,7 +462,8 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                  {
                     
                      UnionSql.Append(string.Format(SqlRemark.Sale_Update_SEOrder_Sql1 + "\r\n", FInterID));
-                     UnionSql.Append(string.Format(SqlRemark.Sale_Update_SEOrder_Sql2 + "\r\n", FSourInterID));
+                     UnionSql.Append(string.Format(SqlRemark.Sale_Update_SEOrder_Sql2 + "\r\n", "@FSourInterID"));
+                     ps.Add(StockOperatorDal.P("@FSourInterID", StockOperatorDal.Num(FSourInterID)));
                      UnionSql.Append(string.Format(SqlRemark.Sale_Update_SEOrder_Sql3 + "\r\n", FInterID));
                      UnionSql.Append(string.Format(SqlRemark.Sale_Update_SEOrder_Sql4 + "\r\n", FInterID));
                  }
@@ -464,11 +487,11 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
 
             try
             {
-                BaseOperatorDal.ExecuteSqlWithGoUseTran(UnionSql.ToString());
+                StockOperatorDal.ExecuteInTran(StockOperatorDal.Command(UnionSql.ToString(), ps.ToArray()));
                 if (FSourTranTypeID == "81")//源单是销售执行订单 回写订单
                 {
                   
-                    BaseOperatorDal.ExecuteSQL(string.Format(SqlRemark.Sale_Update_SEOrder_Sql6 + "\r\n", FSourInterID));
+                    StockOperatorDal.ExecuteInTran(StockOperatorDal.Command(string.Format(SqlRemark.Sale_Update_SEOrder_Sql6 + "\r\n", "@FSourInterID"), StockOperatorDal.P("@FSourInterID", StockOperatorDal.Num(FSourInterID))));
                 }
 
             }

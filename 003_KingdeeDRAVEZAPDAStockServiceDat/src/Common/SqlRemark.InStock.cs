@@ -7,11 +7,12 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal.Common
     {
         #region 入库单表头
         /// <summary>
-        /// 产品入库单表头 {0}分支机构 {1}供应商 {2}日期 {3}日期 {4}内码 {5}单号 {6}保管 {7}验收 {8}制单 {9}用途 {10}领料 {11}部门 {12}源单类型 {13}摘要
+        /// 产品入库单表头 {0}分支机构 {1}供应商 {2}日期 {3}日期 {4}内码 {5}单号 {6}保管 {7}验收 {8}制单 {9}用途 {10}领料 {11}部门 {12}源单类型 {13}摘要；
+        /// {1}{2}{3}{6}{7}{8}{11}{13}填参数名
         /// </summary>
         public const string Insert_ProductInstock_Sql = Bill_Columns + @"
-VALUES ('{0}', {4}, '{5}', 2, ISNULL(NULLIF('{3}', ''), CONVERT(varchar(10), GETDATE(), 120)), NULLIF('{2}', ''), ISNULL(NULLIF('{1}', ''), 0), ISNULL(NULLIF('{11}', ''), 0), 0,
- 0, 0, 0, ISNULL(NULLIF('{6}', ''), 0), ISNULL(NULLIF('{7}', ''), 0), {8}, ISNULL(NULLIF('{10}', ''), 0), 0, ISNULL(NULLIF('{9}', ''), 0), 0, 0, '', {12}, '{13}',
+VALUES ('{0}', {4}, '{5}', 2, ISNULL(NULLIF({3}, ''), CONVERT(varchar(10), GETDATE(), 120)), NULLIF({2}, ''), ISNULL(NULLIF({1}, ''), 0), ISNULL(NULLIF({11}, ''), 0), 0,
+ 0, 0, 0, ISNULL(NULLIF({6}, ''), 0), ISNULL(NULLIF({7}, ''), 0), {8}, ISNULL(NULLIF('{10}', ''), 0), 0, ISNULL(NULLIF('{9}', ''), 0), 0, 0, '', {12}, {13},
  1" + Bill_Zeros;
 
         /// <summary>
