@@ -169,12 +169,16 @@ namespace Tests
         }
 
         [Fact]
-        public void OtherOutRefusesMoreThanAStockWithoutNegativeStockHolds()
+        public void OtherOutRefusesMoreThanAStockWithoutNegativeStockHoldsOrALineWithoutUnit()
         {
             string refused = "审核失败，以下物料(代码 名称)所属仓库不能为负库存！\r\nA.001 螺丝";
             JsonData data = TestEnv.Data("Others_Delivery", "{\"UserID\":\"16394\",\"Data\":[{\"FItemID\":\"1001\",\"FQty\":\"99999\",\"FUnitID\":\"101\",\"FStock\":\"11\",\"FSCSPID\":\"0\",\"FBatchNo\":\"\",\"FKFDate\":\"\"}]}");
             Assert.False((bool)data["IsSucess"]);
             Assert.Equal(TestEnv.Enc(refused), (string)data["Msg"]);
+            Assert.Null(data["BillID"]);
+
+            data = TestEnv.Data("Others_Delivery", "{\"UserID\":\"16394\",\"Data\":[{\"FItemID\":\"1003\",\"FQty\":\"1\",\"FStock\":\"12\",\"FSCSPID\":\"22\",\"FBatchNo\":\"B14-01\",\"FKFDate\":\"2026-02-01\"}]}");
+            Assert.False((bool)data["IsSucess"]);
             Assert.Null(data["BillID"]);
         }
     }

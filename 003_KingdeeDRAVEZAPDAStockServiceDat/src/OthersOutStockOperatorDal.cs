@@ -234,7 +234,9 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                     }
                     catch (Exception ex)
                     {
-                        errMsg = ex.ToString();
+                        nMsg.Msg = errMsg = ex.Message;
+                        nMsg.IsSucess = false;
+                        return nMsg;
                     }
                 }
                 if (con[i].FPDASN != null && !string.IsNullOrEmpty(con[i].FPDASN) && con[i].FPDASN.Length > 0)
