@@ -53,9 +53,9 @@ namespace PDAServer
                 {
                     string line = reader.ReadLine();
 
-                    // Splitting on every '=' means "data0=a=b" stores only "a"; lines without '='
+                    // Splitting at the first '=' only, "data0=a=b" stores "a=b"; lines without '='
                     // are skipped, and a repeated key keeps its last value.
-                    string[] str = line.Split(new char[] { '=' });
+                    string[] str = line.Split(new char[] { '=' }, 2);
                     if (str.Length > 1)
                     {
                         switch (str[0])
