@@ -51,6 +51,25 @@ namespace Tests
         }
 
         [Fact]
+        public void NewBillIdSkipsEvalRowsPadsItemCodesAndStoresTheCurrentNumber()
+        {
+            Common.Con = TestEnv.AcctCnnStr;
+            Common.ExecuteSqlWithGoUseTran("DELETE FROM t_BillCodeRule WHERE FBillTypeID = '9054'\r\nDELETE FROM ICBillNo WHERE FBillID = 9054\r\n"
+                + "DELETE FROM t_Option WHERE FProjectID = 4\r\nDELETE FROM t_CheckProject WHERE FBillTypeID = '9054'\r\n"
+                + "INSERT INTO t_BillCodeRule (FBillTypeID, FBillType, FClassIndex, FProjectID, FProjectVal, FFormatIndex, FLength, FAddChar, FReChar, FIsBy) VALUES "
+                + "('9054', '9054', 1, 4, 'FDeptID', 1, 5, '0', '', 0), ('9054', '9054', 2, 10, '', 0, 0, '', '', 0), ('9054', '9054', 3, 3, '7', 0, 4, '', '', 0)\r\n"
+                + "INSERT INTO ICBillNo (FBillID, FCurNo) VALUES (9054, 0)\r\nINSERT INTO t_Option (FProjectID, FID, FFieldName) VALUES (4, 1, 'FNumber')\r\n"
+                + "INSERT INTO t_CheckProject (FBillTypeID, FField, FTable) VALUES ('9054', 'FDeptID', 't_Item')");
+            // department D01 filled with '0' to length 5, the eval row left out, sequence 7 in 4 digits
+            Assert.Equal("D01000007", Common.GetNewBillID(new Dictionary { { "FBillType", "9054" }, { "FDeptID", 3 } }, false));
+            Assert.Equal("D0100$$$", Common.GetNewBillID(new Dictionary { { "FBillType", "9054" }, { "FDeptID", 3 }, { "MoreBillID", true }, { "BillNumber", 3 }, { "AutoUpdateCurNo", true } }, false));
+            // three numbers taken from 7: the next is 10, in the rule and in ICBillNo
+            DataRow curNo = Common.QueryToDataTable("SELECT r.FProjectVal, n.FCurNo FROM t_BillCodeRule r, ICBillNo n WHERE r.FBillTypeID = '9054' AND r.FProjectID = 3 AND n.FBillID = 9054").Rows[0];
+            Assert.Equal("10", curNo[0].ToString());
+            Assert.Equal("10", curNo[1].ToString());
+        }
+
+        [Fact]
         public void SystemProfileReadsAValueAndEmptyForAMissingKey()
         {
             Common.Con = TestEnv.AcctCnnStr;

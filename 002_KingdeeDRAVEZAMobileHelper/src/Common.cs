@@ -130,9 +130,8 @@ namespace Kingdee.DRAVEZA.Mobile.Helper
                                     rule[index] = string.Format("{0:000}", Convert.ToInt32(dataRow["fprojectid"])) + Common.GetItemVal(sqlHelper, Convert.ToInt32(vDict.GetValue(dataRow["FProjectVal"], 0)), dataRow["FTable"].ToString(), dataRow["FieldName"].ToString(), Convert.ToInt32(dataRow["FLength"]), dataRow["FAddChar"].ToString(), dataRow["FReChar"].ToString());
                                     break;
                             }
+                            index += 1L;
                         }
-
-                        index += 1L;
                     }
                     sql = string.Format("SELECT FBillTypeID ,  FProjectID ,  FProjectVal ,  FClassIndex  \r\n                       FROM t_billcoderule  WHERE FBillTypeID = '{0}'  AND FIsBy = 1", Common.SqlText(vDict["FBillType"]));
                     dataTable = sqlHelper.QueryToDataTable(sql);
@@ -265,7 +264,7 @@ namespace Kingdee.DRAVEZA.Mobile.Helper
                         if (blnUpdateMaxNo)
                         {
                             byInfo["Interface"] = false;
-                            billCode = Common.UpdateSeqNo(vDict["FBillType"].ToString(), billCode, seqNo, seqFormat, byInfo);
+                            billCode = Common.UpdateSeqNo(sqlHelper, vDict["FBillType"].ToString(), billCode, seqNo, seqFormat, byInfo);
                         }
                         billCode = ((billCode.Length <= 255) ? billCode : billCode.Substring(0, 255));
                     }
@@ -280,7 +279,7 @@ namespace Kingdee.DRAVEZA.Mobile.Helper
                             Dictionary curNoInfo = new Dictionary();
                             curNoInfo["NewCurNo"] = billNumber + seqNo;
                             curNoInfo["BillTypeID"] = vDict["FBillType"];
-                            Common.UpdateCurNo(curNoInfo);
+                            Common.UpdateCurNo(sqlHelper, curNoInfo);
                         }
                     }
                 }
@@ -293,13 +292,13 @@ namespace Kingdee.DRAVEZA.Mobile.Helper
             }
         }
 
-        private static bool UpdateCurNo(Dictionary vDictUpdate)
+        private static bool UpdateCurNo(SQLDBHelper sqlHelper, Dictionary vDictUpdate)
         {
             string sql = "";
             try
             {
-                sql = string.Format(" Declare @TmpID INT \r\n                    SET @TmpID = (SELECT FID FROM t_BillCodeRule WITH(READUNCOMMITTED) WHERE FBillTypeID = '{0}' And FProjectID = 3\r\n                    Update t_BillCodeRule Set FProjectVal = {1} ,\r\n                                            FLength = case when FLength <= IsNull(Len({1}) ,0) then IsNull(Len({1}),0)\r\n                                                        else FLength end Where FID = @TmpID \r\n                    Update ICBillNo Set FCurNo ={1} where fbillid ='{0}' \r\n                ", Common.SqlText(vDictUpdate["BillTypeID"]), vDictUpdate["NewCurNo"]);
-                Common.ExecuteSqlWithGoUseTran(sql);
+                sql = string.Format(" Declare @TmpID INT \r\n                    SET @TmpID = (SELECT FID FROM t_BillCodeRule WITH(READUNCOMMITTED) WHERE FBillTypeID = '{0}' And FProjectID = 3)\r\n                    Update t_BillCodeRule Set FProjectVal = {1} ,\r\n                                            FLength = case when FLength <= IsNull(Len({1}) ,0) then IsNull(Len({1}),0)\r\n                                                        else FLength end Where FID = @TmpID \r\n                    Update ICBillNo Set FCurNo ={1} where fbillid ='{0}' \r\n                ", Common.SqlText(vDictUpdate["BillTypeID"]), vDictUpdate["NewCurNo"]);
+                sqlHelper.ExecuteSqlWithGoUseTran(sql);
             }
             catch (Exception ex)
             {
@@ -308,18 +307,18 @@ namespace Kingdee.DRAVEZA.Mobile.Helper
             return true;
         }
 
-        private static string UpdateSeqNo(string vBillType, string vNewBillCode, long vSeqNo, string vFormat, Dictionary vDict = null)
+        private static string UpdateSeqNo(SQLDBHelper sqlHelper, string vBillType, string vNewBillCode, long vSeqNo, string vFormat, Dictionary vDict = null)
         {
             string sql = "";
             string billCode = "";
             try
             {
                 sql = string.Format("select fid from icclasstype where FID>0 And FBillTypeID Not In(5,6) and FBillTypeID<> 1 and fid ='{0}' ", Common.SqlText(vBillType));
-                DataTable dataTable = Common.QueryToDataTable(sql);
+                DataTable dataTable = sqlHelper.QueryToDataTable(sql);
                 if (dataTable != null && dataTable.Rows.Count > 0)
                 {
                     sql = string.Format("select ffieldname, FPage from icclasstableinfo where fclasstypeid= '{0}' and fkeyword='BILLNO' ", Common.SqlText(vBillType));
-                    dataTable = Common.QueryToDataTable(sql);
+                    dataTable = sqlHelper.QueryToDataTable(sql);
                     if (dataTable != null && dataTable.Rows.Count > 0)
                     {
                         sql = string.Format("select ftablename from icclasstypeentry where fparentid= '{0}' and findex={1}", Common.SqlText(vBillType), dataTable.Rows[0]["FPage"]);
@@ -328,7 +327,7 @@ namespace Kingdee.DRAVEZA.Mobile.Helper
                 else
                 {
                     sql = string.Format("select distinct a.fheadtable as TableName,b.ffieldname as BillFieldName from ictransactiontype a inner join ictemplate b on a.ftemplateid = b.fid and  \r\n        \r\n        b.fctltype = 4 and a.fid ='{0}' ", Common.SqlText(vBillType));
-                    dataTable = Common.QueryToDataTable(sql);
+                    dataTable = sqlHelper.QueryToDataTable(sql);
                     if (dataTable == null || dataTable.Rows.Count == 0)
                     {
                         throw new Exception("单据模板错误!");
@@ -350,7 +349,7 @@ namespace Kingdee.DRAVEZA.Mobile.Helper
                 {
                     sql = string.Format(" DECLARE @TmpID INT DECLARE @fprojectval varchar(80) select @fprojectval='' SET @TmpID =  \r\n\r\n            (SELECT FID FROM t_BillCodeRule WITH(READUNCOMMITTED) WHERE fbilltypeid='{0}' and fprojectid=3) update t_billcoderule set fprojectval = fprojectval+1,@fprojectval=isnull(fprojectval,1),flength=case when (flength-len(fprojectval)) >= 0 then flength else len(fprojectval) end where FID = @TmpID Update ICBillNo Set FCurNo = @fprojectval where fbillid = '{0}' ", Common.SqlText(vBillType));
                 }
-                Common.ExecuteSqlWithGoUseTran(sql);
+                sqlHelper.ExecuteSqlWithGoUseTran(sql);
                 return billCode;
             }
             catch (Exception ex)
@@ -404,9 +403,9 @@ namespace Kingdee.DRAVEZA.Mobile.Helper
                             itemValue = itemValue.Trim();
                             if (vLength - itemValue.Length > 0L)
                             {
-                                if (vAddChar.Length > vLength - itemValue.Length)
+                                if (vAddChar.Length > 0)
                                 {
-                                    result = itemValue + vAddChar.Substring(0, (int)(vLength - itemValue.Length));
+                                    result = itemValue + new string(' ', (int)vLength).Replace(" ", vAddChar).Substring(0, (int)(vLength - itemValue.Length));
                                     return result;
                                 }
                                 result = itemValue;
