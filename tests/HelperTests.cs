@@ -97,6 +97,8 @@ namespace Tests
             DataRow user = Common.QueryToDataTable("SELECT TOP 1 FUserID, FName FROM t_User").Rows[0];
             string desc = "log " + Guid.NewGuid().ToString("N");
             LogHelper.WriteLog(App.MO100002, user["FUserID"].ToString(), desc, TestEnv.AcctCnnStr);
+            // the function is registered now: the second row alone is a success too
+            Assert.True(LogHelper.WriteLog(App.MO100002, user["FUserID"].ToString(), desc, TestEnv.AcctCnnStr));
             DataTable rows = Common.QueryToDataTable("SELECT FFunctionID, FDescription FROM t_Log WHERE FDescription LIKE '%" + desc + "'");
             Assert.Equal("MO100002", rows.Rows[0]["FFunctionID"]);
             Assert.Equal(user["FName"] + ":" + desc, rows.Rows[0]["FDescription"]);

@@ -115,12 +115,13 @@ namespace Kingdee.DRAVEZA.Mobile.Helper
             string sqlAll = sb.ToString();
 
             // The user ID and description are passed as parameters, not formatted into the text.
-            // The result is true only when ExecuteNonQuery reports more than one affected row.
+            // The result is true when ExecuteNonQuery reports at least one affected row: the log row,
+            // plus the t_LogFunction row on the function's first call.
             if (ExecuteNonQuery(sqlAll, con, new SqlParameter[]
                 {
                     new SqlParameter("@UserID", (object)fuserid ?? DBNull.Value),
                     new SqlParameter("@Desc", desc ?? string.Empty)
-                }) > 1)
+                }) > 0)
                 return true;
             else
                 return false;
