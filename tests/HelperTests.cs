@@ -36,6 +36,8 @@ namespace Tests
         public void SqlInstanceAndPortComeFromTheRegistry()
         {
             Assert.Equal(@"\KEE," + TestEnv.Server.Split(',')[1], SqlInstanceDAL.GetUESQLInstanceAndPort());
+            Assert.Equal(@"\KEE", SqlInstanceDAL.GetUESQLInstance());
+            Assert.Equal(@"\KEE," + TestEnv.Server.Split(',')[1], SqlInstanceDAL.GetUESQLInstanceAndPort());
         }
 
         [Fact]

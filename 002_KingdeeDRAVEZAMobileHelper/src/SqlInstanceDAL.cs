@@ -98,8 +98,7 @@ namespace Kingdee.DRAVEZA.Mobile.Helper
                 {
                     return "";
                 }
-                ueSqlInstance = strInstance;
-                return ueSqlInstance;
+                return strInstance;
             }
             catch
             {
@@ -391,7 +390,7 @@ namespace Kingdee.DRAVEZA.Mobile.Helper
                     instance = "";
                     return false;
                 }
-                string[] strs = regV as string[];
+                string[] strs = regV as string[] ?? new string[] { regV as string };
                 string strTempInstance = strs[0];
                 if (strTempInstance.ToUpper().IndexOf("MSSQLSERVER") >= 0)
                 {
