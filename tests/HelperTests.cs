@@ -120,7 +120,7 @@ namespace Tests
             string dir = Path.Combine(Path.GetTempPath(), "xt" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
             Environment.SetEnvironmentVariable("PDA_OUTBOX", Path.Combine(dir, "outbox"));
-            UEHelper.fAcctID = "1";
+            UEHelper.fAcctID = "2"; // left by an earlier request for account AIS_PDA02
             string errMsg;
             Assert.True(UEHelper.SendXTMsg("AIS_PDA01", "3,7,", "t", "x", "", out errMsg, 2, 15, dir), errMsg);
             string[] sent = Directory.GetFiles(Path.Combine(dir, "outbox"));

@@ -34,9 +34,9 @@ namespace Kingdee.DRAVEZA.Mobile.Helper
         #region 帐套控制台
 
         /// <summary>
-        /// Account ID of the last row matched by GetAcctCnnStr. SendXTMsg puts it into its open-ID
-        /// query, so a GetAcctCnnStr call must come first. The DBConfig branch and a failed match
-        /// leave it unchanged.
+        /// Account ID of the last row matched by GetAcctCnnStr, in both branches. SendXTMsg puts it
+        /// into its open-ID query, so a GetAcctCnnStr call must come first. A failed match leaves it
+        /// unchanged.
         /// </summary>
         public static string fAcctID = "";
         /// <summary>
@@ -112,11 +112,15 @@ namespace Kingdee.DRAVEZA.Mobile.Helper
             //V4.x的WMS供应链登录 后台无法调用UE服务 向上
             // 从DBConfig读取
             string errMsg = "";
-            // With DBConfig loaded, the account database name becomes the catalog directly, and
-            // the account table is not consulted.
+            // With DBConfig loaded, the account database name becomes the catalog directly; the
+            // account table gives only the account ID, and an unreadable table leaves it unchanged.
             if (DBConfig.Load())
             {
                 cnnStr = string.Format(C_ACCTCTRLDB_1, DBConfig.Server, acctDBName, DBConfig.UID, si.Decrypt(DBConfig.PWD));
+                DataTable accts = AcctInforTable ?? GetAcctsDataTable(out errMsg);
+                DataRow acct = accts == null ? null : accts.Rows.Cast<DataRow>().FirstOrDefault(r => r["FDBName"].ToString().Equals(acctDBName, StringComparison.CurrentCultureIgnoreCase));
+                if (acct != null)
+                    fAcctID = acct["FAcctID"].ToString();
             }
             else
             {
@@ -191,9 +195,8 @@ namespace Kingdee.DRAVEZA.Mobile.Helper
                 {
                     key = string.Format(C_UEVERKEY, @"");
                 }
-                // The key is opened with write access, although only the Version value is read
-                // from it.
-                Microsoft.Win32.RegistryKey regKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(key, true);
+                // The key is opened read-only; only the Version value is read from it.
+                Microsoft.Win32.RegistryKey regKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(key);
 
                 object oUEValue = regKey.GetValue("Version"); //先看下有没有或者是Unisql
                 // A missing Version value leaves m_UEVer empty, so the next call reads the

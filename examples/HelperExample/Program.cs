@@ -79,8 +79,7 @@ namespace HelperExample
             string logDir = Path.Combine(root, "log");
             Directory.CreateDirectory(logDir);
             string outbox = Environment.GetEnvironmentVariable("PDA_OUTBOX") ?? Path.Combine(root, "outbox");
-            // GetAcctCnnStr through DBConfig leaves fAcctID alone: the account's ID comes from its row
-            UEHelper.fAcctID = accts.Rows[0]["FAcctID"].ToString();
+            // SendXTMsg's GetAcctCnnStr call sets fAcctID from the account's row
             bool sent = UEHelper.SendXTMsg(dbName, "3,7", "PDA", "Bill WIN000001 awaits approval", "", out errMsg, 1, 1, logDir);
             Console.WriteLine("to 3,7: " + sent + " " + errMsg);
             FileInfo message = new DirectoryInfo(outbox).GetFiles("*.txt").OrderBy(f => f.Name).LastOrDefault();
