@@ -36,6 +36,8 @@ namespace Tests
         public void SqlInstanceAndPortComeFromTheRegistry()
         {
             Assert.Equal(@"\KEE," + TestEnv.Server.Split(',')[1], SqlInstanceDAL.GetUESQLInstanceAndPort());
+            Assert.Equal(@"\KEE", SqlInstanceDAL.GetUESQLInstance());
+            Assert.Equal(@"\KEE," + TestEnv.Server.Split(',')[1], SqlInstanceDAL.GetUESQLInstanceAndPort());
         }
 
         [Fact]
@@ -48,6 +50,25 @@ namespace Tests
             Assert.Equal(preview, first);
             Assert.StartsWith("CHG", first);
             Assert.Equal(int.Parse(first.Substring(3)) + 1, int.Parse(next.Substring(3)));
+        }
+
+        [Fact]
+        public void NewBillIdSkipsEvalRowsPadsItemCodesAndStoresTheCurrentNumber()
+        {
+            Common.Con = TestEnv.AcctCnnStr;
+            Common.ExecuteSqlWithGoUseTran("DELETE FROM t_BillCodeRule WHERE FBillTypeID = '9054'\r\nDELETE FROM ICBillNo WHERE FBillID = 9054\r\n"
+                + "DELETE FROM t_Option WHERE FProjectID = 4\r\nDELETE FROM t_CheckProject WHERE FBillTypeID = '9054'\r\n"
+                + "INSERT INTO t_BillCodeRule (FBillTypeID, FBillType, FClassIndex, FProjectID, FProjectVal, FFormatIndex, FLength, FAddChar, FReChar, FIsBy) VALUES "
+                + "('9054', '9054', 1, 4, 'FDeptID', 1, 5, '0', '', 0), ('9054', '9054', 2, 10, '', 0, 0, '', '', 0), ('9054', '9054', 3, 3, '7', 0, 4, '', '', 0)\r\n"
+                + "INSERT INTO ICBillNo (FBillID, FCurNo) VALUES (9054, 0)\r\nINSERT INTO t_Option (FProjectID, FID, FFieldName) VALUES (4, 1, 'FNumber')\r\n"
+                + "INSERT INTO t_CheckProject (FBillTypeID, FField, FTable) VALUES ('9054', 'FDeptID', 't_Item')");
+            // department D01 filled with '0' to length 5, the eval row left out, sequence 7 in 4 digits
+            Assert.Equal("D01000007", Common.GetNewBillID(new Dictionary { { "FBillType", "9054" }, { "FDeptID", 3 } }, false));
+            Assert.Equal("D0100$$$", Common.GetNewBillID(new Dictionary { { "FBillType", "9054" }, { "FDeptID", 3 }, { "MoreBillID", true }, { "BillNumber", 3 }, { "AutoUpdateCurNo", true } }, false));
+            // three numbers taken from 7: the next is 10, in the rule and in ICBillNo
+            DataRow curNo = Common.QueryToDataTable("SELECT r.FProjectVal, n.FCurNo FROM t_BillCodeRule r, ICBillNo n WHERE r.FBillTypeID = '9054' AND r.FProjectID = 3 AND n.FBillID = 9054").Rows[0];
+            Assert.Equal("10", curNo[0].ToString());
+            Assert.Equal("10", curNo[1].ToString());
         }
 
         [Fact]
@@ -78,6 +99,8 @@ namespace Tests
             DataRow user = Common.QueryToDataTable("SELECT TOP 1 FUserID, FName FROM t_User").Rows[0];
             string desc = "log " + Guid.NewGuid().ToString("N");
             LogHelper.WriteLog(App.MO100002, user["FUserID"].ToString(), desc, TestEnv.AcctCnnStr);
+            // the function is registered now: the second row alone is a success too
+            Assert.True(LogHelper.WriteLog(App.MO100002, user["FUserID"].ToString(), desc, TestEnv.AcctCnnStr));
             DataTable rows = Common.QueryToDataTable("SELECT FFunctionID, FDescription FROM t_Log WHERE FDescription LIKE '%" + desc + "'");
             Assert.Equal("MO100002", rows.Rows[0]["FFunctionID"]);
             Assert.Equal(user["FName"] + ":" + desc, rows.Rows[0]["FDescription"]);
@@ -97,7 +120,7 @@ namespace Tests
             string dir = Path.Combine(Path.GetTempPath(), "xt" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
             Environment.SetEnvironmentVariable("PDA_OUTBOX", Path.Combine(dir, "outbox"));
-            UEHelper.fAcctID = "1";
+            UEHelper.fAcctID = "2"; // left by an earlier request for account AIS_PDA02
             string errMsg;
             Assert.True(UEHelper.SendXTMsg("AIS_PDA01", "3,7,", "t", "x", "", out errMsg, 2, 15, dir), errMsg);
             string[] sent = Directory.GetFiles(Path.Combine(dir, "outbox"));
