@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using System.Threading.Tasks;
+using Kingdee.K3;
 using Kingdee.DRAVEZA.PDA.StockService.DataDal;
 using Kingdee.DRAVEZA.PDA.StockService.DataDal.ConditionJSonEntity;
 using Xunit;
@@ -41,6 +43,14 @@ namespace Tests
             Assert.Equal(new object[] { 21, 2m, 198m, 1701, good }, new object[] { Convert.ToInt32(bills.Rows[0]["FTranType"]), Convert.ToDecimal(bills.Rows[0]["FQty"]),
                 Convert.ToDecimal(bills.Rows[0]["FAmount"]), Convert.ToInt32(bills.Rows[0]["FSCStockID"]), bills.Rows[0]["FSourceBillNo"] });
             Assert.Equal(before - 2, TestEnv.Num(inventory));
+        }
+
+        [Fact]
+        public void BillNumbersTakenAtOnceDiffer()
+        {
+            string[] numbers = new string[8];
+            Parallel.For(0, numbers.Length, i => numbers[i] = BaseOperatorDal.GetNewBillID(new Dictionary { { "FBillType", "1005457" }, { "FDate", DateTime.Now } }, true));
+            Assert.Equal(numbers.Length, numbers.Distinct().Count());
         }
 
         [Fact]

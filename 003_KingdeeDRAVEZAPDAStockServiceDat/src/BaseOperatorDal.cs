@@ -580,7 +580,8 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                         throw new Exception("单据模板错误!");
                     }
                 }
-                newBillID = vNewBillCode.Replace("|", "");//处理老的蓝色单据编码不可编辑时有|的问题
+                //流水号在加一的同一语句中取得，同时取号的请求各得一个
+                SqlParameter seqNo = new SqlParameter("@FSeqNo", (int)vSeqNo) { Direction = ParameterDirection.InputOutput };
                 if (Convert.ToBoolean(vDict.GetValue("IsBy", false)))
                 {
                     if (Convert.ToBoolean(vDict.GetValue("IsInsert", false)))
@@ -590,7 +591,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                     }
                     else
                     {
-                        strSql += string.Format(@" Update t_billcodeby set FNumMax=FNumMax+1 where FBillTypeID = '{0}' and FFormatChar='{1}' "
+                        strSql += string.Format(@" Update t_billcodeby set FNumMax=FNumMax+1,@FSeqNo=FNumMax where FBillTypeID = '{0}' and FFormatChar='{1}' "
                             , ((Hashtable)vDict)["BillTypeID"], ((Hashtable)vDict)["FormatChar"]);
                     }
 
@@ -599,12 +600,13 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                 {
                     strSql = string.Format(@" DECLARE @TmpID INT DECLARE @fprojectval varchar(80) select @fprojectval='' SET @TmpID =  
 
-            (SELECT FID FROM t_BillCodeRule WITH(READUNCOMMITTED) WHERE fbilltypeid='{0}' and fprojectid=3) update t_billcoderule set fprojectval = fprojectval+1,@fprojectval=isnull(fprojectval,1),flength=case when (flength-len(fprojectval)) >= 0 then flength else len(fprojectval) end where FID = @TmpID Update ICBillNo Set FCurNo = @fprojectval where fbillid = {0} ", vBillType);
+            (SELECT FID FROM t_BillCodeRule WITH(READUNCOMMITTED) WHERE fbilltypeid='{0}' and fprojectid=3) update t_billcoderule set fprojectval = fprojectval+1,@fprojectval=isnull(fprojectval,1),@FSeqNo=fprojectval,flength=case when (flength-len(fprojectval)) >= 0 then flength else len(fprojectval) end where FID = @TmpID Update ICBillNo Set FCurNo = @fprojectval where fbillid = {0} ", vBillType);
 
                 }
 
 
-                ExecuteSqlWithGoUseTran(strSql);
+                StockOperatorDal.ExecuteInTran(StockOperatorDal.Command(strSql, seqNo));
+                newBillID = vNewBillCode.Replace("|" + string.Format(vFormat, vSeqNo) + "|", string.Format(vFormat, seqNo.Value)).Replace("|", "");//处理老的蓝色单据编码不可编辑时有|的问题
 
                 return newBillID;
             }
