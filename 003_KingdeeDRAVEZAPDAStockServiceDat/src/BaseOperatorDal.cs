@@ -664,7 +664,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                             sCharFlag = new string(' ', (int)l);
                             sRP = new string(' ', vAddChar.Length);
 
-                            strReturn += sCharFlag;
+                            strReturn += sRP.Length > 0 ? sCharFlag.Replace(sRP, vAddChar) : sCharFlag;//不足的位数以补位字符补足
                             strReturn = strReturn.Trim();
 
                             if (vLength - strReturn.Length > 0)
