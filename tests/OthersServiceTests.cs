@@ -98,6 +98,8 @@ namespace Tests
             JsonData one = TestEnv.Data("Get_DiaoBoDan_WGInStock_WithID", "{\"Data\":{\"FSourBillNo\":\"WIN140001\"}}");
             Assert.Equal("1:14105/1 1003 4|1:14105/2 6401 1", Lines(one, "WIN140001"));
             Assert.Equal(2, one.Count);
+            Assert.Equal(0, TestEnv.Data("Get_DiaoBoDan_SCRWD_WithID", "{\"Data\":{\"FSourBillNo\":\"O'Brien\"}}").Count);
+            Assert.Equal(0, TestEnv.Data("Get_DiaoBoDan_WGInStock_WithID", "{\"Data\":{\"FSourBillNo\":\"O'Brien\"}}").Count);
         }
 
         [Fact]
@@ -157,6 +159,11 @@ namespace Tests
                 + "WHERE o.FInterID = 14303 ORDER BY e.FEntryID"));
             Assert.Equal(new[] { before[0] - 25, before[1] + 25, before[2] - 1, before[3] + 1 }, new[] { TestEnv.Inventory(1003, 12, 22), TestEnv.Inventory(1003, 12, 21), TestEnv.Inventory(6401, 12, 21), TestEnv.Inventory(6401, 14, 0) });
             Assert.Equal("1 14 0 " + id + " 41", Serial("SN-6403"));
+
+            // an explanation and a note with an apostrophe
+            id = Save("DiaoBoDan", "{'UserID':'16394','Data':[{'FItemID':'1003','FQty':'1','FUnitID':'302','FStock':'12','FSCSPID':'22','FDCStockID':'12','FDCSPID':'21',"
+                + "'FBatchNo':'B14-01','FKFDate':'2026-02-01','FKFPeriod':'365','FRefType':'16601','Fdate':'2026-03-03','FNote':'box of O\\u0027Brien','FExplanation':'for O\\u0027Brien'}]}", "PDA出库操作", "OK!");
+            Assert.Equal("for O'Brien box of O'Brien 25", Bill(id, "b.FExplanation, e.FNote, e.FQty"));
         }
 
         [Fact]

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Data.SqlClient;
 using System.Linq;
 using System.Text;
 using Kingdee.DRAVEZA.PDA.StockService.DataDal.Common;
@@ -43,7 +44,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
         }
         public static DataTable Search_DiaoBoDan_SCRWD_WithID(ConditionJSonEntity.Condition conditions)
         {
-            return BaseOperatorDal.QueryToDataTable(string.Format(SqlRemark.DiaoBoDan_SCRWD_Sql_WithID, conditions.FSourBillNo));
+            return StockOperatorDal.Query(SqlRemark.DiaoBoDan_SCRWD_Sql_WithID, StockOperatorDal.P("@FBillNo", conditions.FSourBillNo ?? ""));
         }
         /// <summary>
         /// 调拨单-返工通知
@@ -75,7 +76,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
         }
         public static DataTable Search_DiaoBoDan_WGInStock_WithID(ConditionJSonEntity.Condition conditions)
         {
-            return BaseOperatorDal.QueryToDataTable(string.Format(SqlRemark.DiaoBoDan_WGInStock_Sql_WithID, conditions.FSourBillNo));
+            return StockOperatorDal.Query(SqlRemark.DiaoBoDan_WGInStock_Sql_WithID, StockOperatorDal.P("@FBillNo", conditions.FSourBillNo ?? ""));
         }
 
         /// <summary>
@@ -96,7 +97,8 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
         private static decimal GetSecQty(string itemid, string unitid, string qty)
         {
             decimal result = 0;
-            DataTable dt = BaseOperatorDal.QueryToDataTable(string.Format(SqlRemark.GetSecQty, itemid, qty, unitid));
+            DataTable dt = StockOperatorDal.Query(string.Format(SqlRemark.GetSecQty, "@FItemID", "@FQty", "@FUnitID"), StockOperatorDal.P("@FItemID", StockOperatorDal.Id(itemid)),
+                StockOperatorDal.P("@FQty", StockOperatorDal.Num(qty)), StockOperatorDal.P("@FUnitID", StockOperatorDal.Id(unitid)));
             if (dt != null && dt.Rows.Count > 0)
             {
                 result = Convert.ToDecimal(dt.Rows[0][0]);
@@ -140,6 +142,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
             string FExplanation = con[0].FExplanation == null ? "" : con[0].FExplanation;
 
             StringBuilder SqlBuilder = new StringBuilder();
+            List<SqlParameter> ps = new List<SqlParameter>();
             SqlBuilder.Append(SqlRemark.Update_SerialNO_Temp_Sql + "\r\n");
 
             #region 循环生成调拨单明细
@@ -196,6 +199,14 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                     }
                 }
 
+                //本行客户端传来的值作参数 @名称+行号
+                ps.AddRange(new SqlParameter[] { StockOperatorDal.P("@FQty" + i, StockOperatorDal.Num(MasterCon.FQty)), StockOperatorDal.P("@FItemID" + i, StockOperatorDal.Id(MasterCon.FItemID)),
+                    StockOperatorDal.P("@FStock" + i, StockOperatorDal.Id(MasterCon.FStock)), StockOperatorDal.P("@FDCSPID" + i, StockOperatorDal.Id(FDCSPID)), StockOperatorDal.P("@FAuxPropID" + i, StockOperatorDal.Id(FAuxPropID)),
+                    StockOperatorDal.P("@FKFDate" + i, con[i].FKFDate ?? ""), StockOperatorDal.P("@FPeriodDate" + i, con[i].FPeriodDate ?? ""), StockOperatorDal.P("@FKFPeriod" + i, StockOperatorDal.Id(FKFPeriod)),
+                    StockOperatorDal.P("@FUnitID" + i, StockOperatorDal.Id(con[i].FUnitID)), StockOperatorDal.P("@FBatchNo" + i, MasterCon.FBatchNo ?? ""), StockOperatorDal.P("@FDCStockID" + i, StockOperatorDal.Id(MasterCon.FDCStockID)),
+                    StockOperatorDal.P("@FSCSPID" + i, StockOperatorDal.Id(FSCSPID)), StockOperatorDal.P("@FBarcode" + i, FBarcode), StockOperatorDal.P("@FNote" + i, FNote),
+                    StockOperatorDal.P("@FAuxPrice" + i, StockOperatorDal.Num(FAuxPrice)), StockOperatorDal.P("@FPrice" + i, StockOperatorDal.Num(FPrice)) });
+
                 #region 更改成可以任意转下推条件
 
                 if (con[i].FSourBillNo != null && con[i].FSourBillNo != string.Empty && !String.IsNullOrEmpty(con[i].FSourTranTypeID))
@@ -227,15 +238,15 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                         }
                         if (SourType == "83")
                         {
-                            SqlBuilder.Append(string.Format(SqlRemark.DiaoBoDan_Update_FHTZInStock_Sql5 + "\r\n", con[i].FQty, FSourID, con[i].FItemID, con[i].FSourEntryID));
+                            SqlBuilder.Append(string.Format(SqlRemark.DiaoBoDan_Update_FHTZInStock_Sql5 + "\r\n", "@FQty" + i, FSourID, "@FItemID" + i, "@FSourEntryID" + i));
                         }
                         else if (SourType == "82")
                         {
-                            SqlBuilder.Append(string.Format(SqlRemark.DiaoBoDan_Update_FHTZInStock_Sql5 + "\r\n", con[i].FQty, FSourID, con[i].FItemID, con[i].FSourEntryID));
+                            SqlBuilder.Append(string.Format(SqlRemark.DiaoBoDan_Update_FHTZInStock_Sql5 + "\r\n", "@FQty" + i, FSourID, "@FItemID" + i, "@FSourEntryID" + i));
                         }
                         else if (SourType == "1007105")
                         {
-                            SqlBuilder.Append(string.Format(SqlRemark.DiaoBoDan_Update_WWInStock_Sql3 + "\r\n", con[i].FQty, FSourID, con[i].FItemID, con[i].FSourEntryID));
+                            SqlBuilder.Append(string.Format(SqlRemark.DiaoBoDan_Update_WWInStock_Sql3 + "\r\n", "@FQty" + i, FSourID, "@FItemID" + i, "@FSourEntryID" + i));
                         }
                     }
                     catch
@@ -255,42 +266,46 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                     double.TryParse(con[i].FQty,out tempqty);
                     QtyMaster += tempqty;
                     decimal FsecQty = GetSecQty(con[i].FItemID, con[i].FUnitID, con[i].FQty);
+                    ps.AddRange(new SqlParameter[] { StockOperatorDal.P("@FSourBillNo" + i, con[i].FSourBillNo), StockOperatorDal.P("@FSourTranType" + i, StockOperatorDal.Id(FARHeadRefType)),
+                        StockOperatorDal.P("@FSourInterId" + i, StockOperatorDal.Id(FARHeadID)), StockOperatorDal.P("@FSourEntryID" + i, StockOperatorDal.Id(con[i].FSourEntryID)),
+                        StockOperatorDal.P("@FOrderInterID" + i, StockOperatorDal.Id(FKQHeadRefType)), StockOperatorDal.P("@FOrderEntryID" + i, StockOperatorDal.Id(FKQHeadID)),
+                        StockOperatorDal.P("@FOrderBillNo" + i, FKQSourRefType), StockOperatorDal.P("@FICMOInterID" + i, StockOperatorDal.Id(FICMOInterID)), StockOperatorDal.P("@FICMOBillNo" + i, FICMOBillNo) });
                     SqlBuilder.Append(string.Format(SqlRemark.DiaoBoDan_Insert_ICStockBillEntry_Sql + "\r\n",
-                    FInterID, (i + 1), MasterCon.FQty, MasterCon.FItemID, MasterCon.FStock, //原单据数量
-                    con[i].FSourBillNo, FARHeadRefType, FARHeadID, con[i].FSourEntryID,
-                    FDCSPID, //调出仓位
-                    FAuxPropID,//辅助属性
-                    con[i].FKFDate, con[i].FPeriodDate, FKFPeriod,
-                    con[i].FUnitID,
-                    MasterCon.FBatchNo, //批号
-                    FKQHeadRefType,
-                    FKQHeadID,
-                    FKQSourRefType,
-                    MasterCon.FDCStockID, //调出仓库
-                    FICMOInterID,
-                    FICMOBillNo,
-                    FSCSPID, //调入仓位
-                    FBarcode,
+                    FInterID, (i + 1), "@FQty" + i, "@FItemID" + i, "@FStock" + i, //原单据数量
+                    "@FSourBillNo" + i, "@FSourTranType" + i, "@FSourInterId" + i, "@FSourEntryID" + i,
+                    "@FDCSPID" + i, //调出仓位
+                    "@FAuxPropID" + i,//辅助属性
+                    "@FKFDate" + i, "@FPeriodDate" + i, "@FKFPeriod" + i,
+                    "@FUnitID" + i,
+                    "@FBatchNo" + i, //批号
+                    "@FOrderInterID" + i,
+                    "@FOrderEntryID" + i,
+                    "@FOrderBillNo" + i,
+                    "@FDCStockID" + i, //调出仓库
+                    "@FICMOInterID" + i,
+                    "@FICMOBillNo" + i,
+                    "@FSCSPID" + i, //调入仓位
+                    "@FBarcode" + i,
                     FsecQty,//副单位数量
-                    FNote, FAuxPrice, FPrice));
+                    "@FNote" + i, "@FAuxPrice" + i, "@FPrice" + i));
                 }
                 else//新增走这里
                 {
                     decimal FsecQty = GetSecQty(con[i].FItemID, con[i].FUnitID, con[i].FQty);
                     SqlBuilder.Append(string.Format(SqlRemark.DiaoBoDan_Insert_ICStockBillEntry_Sql + "\r\n",
-                    FInterID, (i + 1), MasterCon.FQty, MasterCon.FItemID, MasterCon.FStock, //原单据数量
-                    "", 0, 0, 0,
-                    FDCSPID, //调出仓位
-                    FAuxPropID,//辅助属性
-                    con[i].FKFDate, con[i].FPeriodDate, FKFPeriod,
-                    con[i].FUnitID,
-                    MasterCon.FBatchNo,//批号
-                    0, 0, "", MasterCon.FDCStockID, //调出仓库
-                    0, "",
-                    FSCSPID, //调入仓位
-                    FBarcode,
+                    FInterID, (i + 1), "@FQty" + i, "@FItemID" + i, "@FStock" + i, //原单据数量
+                    "''", 0, 0, 0,
+                    "@FDCSPID" + i, //调出仓位
+                    "@FAuxPropID" + i,//辅助属性
+                    "@FKFDate" + i, "@FPeriodDate" + i, "@FKFPeriod" + i,
+                    "@FUnitID" + i,
+                    "@FBatchNo" + i,//批号
+                    0, 0, "''", "@FDCStockID" + i, //调出仓库
+                    0, "''",
+                    "@FSCSPID" + i, //调入仓位
+                    "@FBarcode" + i,
                     FsecQty,//副单位数量
-                    FNote, FAuxPrice, FPrice));
+                    "@FNote" + i, "@FAuxPrice" + i, "@FPrice" + i));
                 }
 
                 #endregion
@@ -308,11 +323,11 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                         if (!string.IsNullOrEmpty(ItemSn[j].ToString()))
                         {
                             SqlBuilder.Append(string.Format(SqlRemark.Update_SerialNO_Sql + "\r\n",
-                            41, FARSourID, FInterID, con[i].FItemID, con[i].FDCStockID,
-                                            FDCSPID, ItemSn[j].ToString(), (i + 1), FAuxPropID, con[i].FBatchNo, con[i].FKFDate, "#SerialTable" + i, MasterCon.FStock, FSCSPID));
+                            41, StockOperatorDal.Id(FARSourID), FInterID, "@FItemID" + i, "@FDCStockID" + i,
+                                            "@FDCSPID" + i, SqlQuote(ItemSn[j].ToString()), (i + 1), "@FAuxPropID" + i, SqlQuote(con[i].FBatchNo), SqlQuote(con[i].FKFDate), "#SerialTable" + i, "@FStock" + i, "@FSCSPID" + i));
                         }
                     }
-                    SqlBuilder.Append(string.Format(SqlRemark.Update_OutStockSerialNO_SNListID_Sql + "\r\n", con[i].FItemID, FInterID, (i + 1), "41"));
+                    SqlBuilder.Append(string.Format(SqlRemark.Update_OutStockSerialNO_SNListID_Sql + "\r\n", "@FItemID" + i, FInterID, (i + 1), "41"));
                     SqlBuilder.Append(string.Format(SqlRemark.Drop_SerialTable_Temp_Sql + "\r\n", "#SerialTable" + i));
                 }
 
@@ -336,11 +351,15 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
             //用于修改下推单据的关联列
             SqlBuilder.Append(string.Format(SqlRemark.DiaoBoDan_UpdateBillRelateData_Sql + "\r\n", FInterID));
 
+            ps.AddRange(new SqlParameter[] { StockOperatorDal.P("@Fdate", condition.Fdate ?? ""), StockOperatorDal.P("@FDeptID", FDeptID), StockOperatorDal.P("@FSaleStyle", FSaleStyle),
+                StockOperatorDal.P("@FFManagerID", condition.FFManagerID ?? ""), StockOperatorDal.P("@FSManagerID", condition.FSManagerID ?? ""), StockOperatorDal.P("@FBillerID", StockOperatorDal.Id(condition.FUserID)),
+                StockOperatorDal.P("@FMarketingStyle", FMarketingStyle), StockOperatorDal.P("@FSettleDate", FSettleDate), StockOperatorDal.P("@FSelTranType", FARSourRefType),
+                StockOperatorDal.P("@FRefType", FRefType ?? ""), StockOperatorDal.P("@FEmpID", FEmpID), StockOperatorDal.P("@FExplanation", FExplanation) });
             SqlBuilder.Append(string.Format(SqlRemark.DiaoBoDan_InsertICStockBill_Sql + "\r\n",
-                                            FInterID, FBillNo, condition.Fdate,
-                                            FDeptID, FSaleStyle, condition.FFManagerID, condition.FSManagerID,
-                                            condition.FUserID, FMarketingStyle,
-                                            FSettleDate, FARSourRefType, FRefType, FEmpID, FExplanation));
+                                            FInterID, FBillNo, "@Fdate",
+                                            "@FDeptID", "@FSaleStyle", "@FFManagerID", "@FSManagerID",
+                                            "@FBillerID", "@FMarketingStyle",
+                                            "@FSettleDate", "@FSelTranType", "@FRefType", "@FEmpID", "@FExplanation"));
 
             //更新结算日期
             SqlBuilder.Append(string.Format(SqlRemark.Sale_UpdateICStockBill_FSettleDate_Sql + "\r\n", FInterID));
@@ -398,7 +417,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
             string DiaoBoDan_UpdateIcStockBill_Table = SqlBuilder.ToString();
             try
             {
-                BaseOperatorDal.ExecuteSqlWithGoUseTran(DiaoBoDan_UpdateIcStockBill_Table);
+                StockOperatorDal.ExecuteInTran(StockOperatorDal.Command(DiaoBoDan_UpdateIcStockBill_Table, ps.ToArray()));
             }
             catch (Exception ex)
             {
@@ -423,6 +442,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
         private static bool CheckedICInventoryAction(List<ConditionJSonEntity.Condition> conditions, out string errMsg)
         {
             System.Text.StringBuilder sbSQL = new System.Text.StringBuilder();
+            List<SqlParameter> ps = new List<SqlParameter>();
             sbSQL.Append(" \r\n" +
                          "CREATE TABLE #TempBill  (FID INT IDENTITY (1,1),FBrNo VARCHAR(10) NOT NULL DEFAULT(''),   FInterID INT NOT NULL DEFAULT(0), FEntryID INT NOT NULL DEFAULT(0),   \r\n" +
                          "FTranType INT NOT NULL DEFAULT(0),   FItemID INT NOT NULL DEFAULT(0),   FBatchNo NVARCHAR(255) NOT NULL DEFAULT(''), FMTONo NVARCHAR(255) NOT NULL DEFAULT(''),   \r\n" +
@@ -446,13 +466,16 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                 sbSQL.Append(
                     "'',"
                     + 1 + ","
-                    + (i + 1) + "/*FEntryID*/,21," + conditions[i].FItemID + "/*FItemID*/\r\n");
+                    + (i + 1) + "/*FEntryID*/,21,@FItemID" + i + "/*FItemID*/\r\n");
                 sbSQL.Append(
-                    ",'" + SqlQuote(conditions[i].FBatchNo) + "'" + ",'',"
-                    + FAuxPropID + "/*FAuxPropID*/," + conditions[i].FStock + "/*调出仓库*/," + FSCSPID + "/*ISNULL(u1.FDCSPID,0)调出仓库的仓位*/\r\n");
+                    ",@FBatchNo" + i + ",'',"
+                    + "@FAuxPropID" + i + "/*FAuxPropID*/,@FStock" + i + "/*调出仓库*/,@FSCSPID" + i + "/*ISNULL(u1.FDCSPID,0)调出仓库的仓位*/\r\n");
                 sbSQL.Append(
-                    "," + FKFPeriod + ",'" + SqlQuote(conditions[i].FKFDate) + "',"
-                    + "-1*" + conditions[i].FQty + "/*FQty*/" + ",-1*" + conditions[i].FQty + "/*FSecQty*/)\r\n");
+                    ",@FKFPeriod" + i + ",@FKFDate" + i + ","
+                    + "-1*@FQty" + i + "/*FQty*/" + ",-1*@FQty" + i + "/*FSecQty*/)\r\n");
+                ps.AddRange(new SqlParameter[] { StockOperatorDal.P("@FItemID" + i, StockOperatorDal.Id(conditions[i].FItemID)), StockOperatorDal.P("@FBatchNo" + i, conditions[i].FBatchNo ?? ""),
+                    StockOperatorDal.P("@FAuxPropID" + i, StockOperatorDal.Id(FAuxPropID)), StockOperatorDal.P("@FStock" + i, StockOperatorDal.Id(conditions[i].FStock)), StockOperatorDal.P("@FSCSPID" + i, StockOperatorDal.Id(FSCSPID)),
+                    StockOperatorDal.P("@FKFPeriod" + i, StockOperatorDal.Id(FKFPeriod)), StockOperatorDal.P("@FKFDate" + i, conditions[i].FKFDate ?? ""), StockOperatorDal.P("@FQty" + i, StockOperatorDal.Num(conditions[i].FQty)) });
 
             }
 
@@ -470,7 +493,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                          "\r\n" +
                          "DROP TABLE #TempBill\r\n        \r\n");
 
-            DataTable DtResult = BaseOperatorDal.QueryToDataTable(sbSQL.ToString());
+            DataTable DtResult = StockOperatorDal.Query(sbSQL.ToString(), ps.ToArray());
             if (DtResult.Rows.Count > 0)
             {
                 errMsg = "审核失败，以下物料(代码 名称)所属仓库不能为负库存！";

@@ -16,7 +16,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal.Common
 
         public const string DiaoBoDan_SCRWD_Sql_JustID = @"SELECT DISTINCT m.FBillNo AS FSourBillNo" + PPBOMMove_From + " ORDER BY FSourBillNo";
 
-        public const string DiaoBoDan_SCRWD_Sql_WithID = PPBOM_Select + " e.FAuxQtyMust - e.FAuxCommitQty AS FAuxQty," + Item_Columns + PPBOMMove_From + " AND m.FBillNo = '{0}' ORDER BY m.FBillNo, e.FEntryID";
+        public const string DiaoBoDan_SCRWD_Sql_WithID = PPBOM_Select + " e.FAuxQtyMust - e.FAuxCommitQty AS FAuxQty," + Item_Columns + PPBOMMove_From + " AND m.FBillNo = @FBillNo ORDER BY m.FBillNo, e.FEntryID";
 
         /// <summary>
         /// 未调拨完的发货通知单
@@ -35,7 +35,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal.Common
 
         public const string DiaoBoDan_WGInStock_Sql_JustID = @"SELECT DISTINCT b.FBillNo AS FSourBillNo" + StockBill_From + "1 ORDER BY FSourBillNo";
 
-        public const string DiaoBoDan_WGInStock_Sql_WithID = StockBill_Select + Item_Columns + StockBill_From + "1 AND b.FBillNo = '{0}' ORDER BY b.FBillNo, e.FEntryID";
+        public const string DiaoBoDan_WGInStock_Sql_WithID = StockBill_Select + Item_Columns + StockBill_From + "1 AND b.FBillNo = @FBillNo ORDER BY b.FBillNo, e.FEntryID";
 
         /// <summary>
         /// 未发完料的委外订单(调拨到加工单位)
@@ -47,13 +47,13 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal.Common
         /// <summary>
         /// 调拨单分录 {0}内码 {1}行号 {2}数量 {3}物料 {4}调出仓库 {5}源单号 {6}源单类型 {7}源单内码 {8}源单分录 {9}调入仓位 {10}辅助属性
         /// {11}生产日期 {12}到期日 {13}保质期 {14}单位 {15}批号 {16}订单内码 {17}订单分录 {18}订单号 {19}调入仓库 {20}生产任务单内码
-        /// {21}生产任务单号 {22}调出仓位 {23}条码 {24}第二数量 {25}备注 {26}单价 {27}基本单位单价
+        /// {21}生产任务单号 {22}调出仓位 {23}条码 {24}第二数量 {25}备注 {26}单价 {27}基本单位单价；客户端的值以参数名填入
         /// </summary>
         public const string DiaoBoDan_Insert_ICStockBillEntry_Sql = Entry_Columns + @"
 VALUES ('0', {0}, {1}, {3}, {2}, {2}, 0, 0, {24}, {14},
- {26}, {26}, 0, {27}, '{15}', '', {10}, '{11}', {13}, '{12}',
- {19}, {9}, {4}, {22}, {6}, {7}, {8}, '{5}', '',
- {16}, {17}, '{18}', {20}, '{21}', '{23}', '{25}', '', '', 0" + Entry_Zeros;
+ {26}, {26}, 0, {27}, {15}, '', {10}, {11}, {13}, {12},
+ {19}, {9}, {4}, {22}, {6}, {7}, {8}, {5}, '',
+ {16}, {17}, {18}, {20}, {21}, {23}, {25}, '', '', 0" + Entry_Zeros;
 
         /// <summary>
         /// 调拨单 {0} 分录：按单位换算基本单位数量、基本单位单价、金额
@@ -65,12 +65,12 @@ FROM ICStockBillEntry e INNER JOIN t_ICItem i ON i.FItemID = e.FItemID LEFT JOIN
 WHERE e.FInterID = {0}";
 
         /// <summary>
-        /// 调拨单表头 {0}内码 {1}单号 {2}日期 {3}部门 {4}销售方式 {5}发货 {6}保管 {7}制单 {8}业务类型 {9}日期 {10}源单类型 {11}参照类型 {12}业务员 {13}摘要
+        /// 调拨单表头 {0}内码 {1}单号 {2}日期 {3}部门 {4}销售方式 {5}发货 {6}保管 {7}制单 {8}业务类型 {9}日期 {10}源单类型 {11}参照类型 {12}业务员 {13}摘要；{2}..{13}为参数名
         /// </summary>
         public const string DiaoBoDan_InsertICStockBill_Sql = Bill_Columns + @"
-VALUES ('0', {0}, '{1}', 41, ISNULL(NULLIF('{2}', ''), CONVERT(varchar(10), GETDATE(), 120)), NULLIF(NULLIF('{9}', ''), '0'), 0, ISNULL(NULLIF('{3}', ''), 0), ISNULL(NULLIF('{12}', ''), 0),
- ISNULL(NULLIF('{4}', ''), 0), ISNULL(NULLIF('{8}', ''), 0), 0, ISNULL(NULLIF('{6}', ''), 0), ISNULL(NULLIF('{5}', ''), 0), {7}, 0, 0, 0, 0, ISNULL(NULLIF('{11}', ''), 0), '',
- ISNULL(NULLIF('{10}', ''), 0), '{13}',
+VALUES ('0', {0}, '{1}', 41, ISNULL(NULLIF({2}, ''), CONVERT(varchar(10), GETDATE(), 120)), NULLIF(NULLIF({9}, ''), '0'), 0, ISNULL(NULLIF({3}, ''), 0), ISNULL(NULLIF({12}, ''), 0),
+ ISNULL(NULLIF({4}, ''), 0), ISNULL(NULLIF({8}, ''), 0), 0, ISNULL(NULLIF({6}, ''), 0), ISNULL(NULLIF({5}, ''), 0), {7}, 0, 0, 0, 0, ISNULL(NULLIF({11}, ''), 0), '',
+ ISNULL(NULLIF({10}, ''), 0), {13},
  1" + Bill_Zeros;
         #endregion
 
