@@ -46,6 +46,20 @@ namespace Tests
         }
 
         [Fact]
+        public void ShopOrdersBeyondTheShopStockAreRefused()
+        {
+            // MD17 holds 50 shirts 1004 and no flour 1003, which stock 02 holds
+            string order = "T17-" + Guid.NewGuid().ToString("N");
+            foreach (string[] item in new[] { new[] { "1004", "51" }, new[] { "1003", "1" } })
+            {
+                string errMsg;
+                DradefenSalesOperatorDal.GenerateDradefenSalesDelivery(new List<DradefenSales> { Line(order, "MD17", item[0], item[1], "1") }, out errMsg);
+                Assert.StartsWith("审核失败，以下物料(代码 名称)所属仓库不能为负库存！", errMsg);
+            }
+            Assert.Empty(TestEnv.Query("SELECT FInterID FROM ICStockBillEntry WHERE FSourceBillNo = '" + order + "'").Rows);
+        }
+
+        [Fact]
         public void BillNumbersTakenAtOnceDiffer()
         {
             string[] numbers = new string[8];

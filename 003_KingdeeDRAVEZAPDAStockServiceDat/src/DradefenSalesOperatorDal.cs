@@ -19,7 +19,10 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
             ExecuteSQL(SqlRemark.DradefenSaleslog_Sql);    
 
             DateTime dateStamp = DateTime.Now;
-            CheckedICInventoryAction(conditions,dateStamp,out errMsg);
+            if (!CheckedICInventoryAction(conditions,dateStamp,out errMsg))
+            {
+                return returnDt;
+            }
 
 
             StringBuilder sb = new StringBuilder();
@@ -225,7 +228,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
 	                                   ", dateStamp, EscapeSql(conditions[i].FStockNumber));
                     ExecuteSQL(sql);
                     errMsg = "";
-                    return false;
+                    continue;//该行在生成单据时记失败，其余行照常检查
                 }
 
                 int itemIdValue = Convert.ToInt32(FItemID, CultureInfo.InvariantCulture);
@@ -249,7 +252,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
         INNER JOIN t_ICItem t3 on u1.FItemID =t3.FItemID   
         LEFT JOIN
            ICInventory t1 
-            ON t1.FItemID=u1.FItemID            
+            ON t1.FItemID=u1.FItemID AND t1.FStockID=u1.FStockID
         LEFT JOIN dbo.t_Stock t2 ON u1.FStockID=t2.FItemID 
         WHERE 
         (ISNULL(t1.FQty,0)+ISNULL(u1.FQty,0))<0 
