@@ -98,12 +98,12 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                     sb.Append(string.Format(SqlRemark.Dradefen_Sales_Deivery_Sql + "\r\n", newInterid, i+1, calQty, itemIdValue, Fsku,
                         EscapeSql(conditions[i].FSourceBillNo), 0,0,0,0,
                         0, null, null, null, FUnitID, null,
-                        0, 0, "", FPrice));
+                        0, 0, "", "@FPrice"));
 
                     DradefenSales hansinsertbill = conditions[0];//获取表头
 
                     sb.Append(string.Format(SqlRemark.Sale_UpdateBillRelateData_Sql + "\r\n", newInterid));
-                    sb.Append(string.Format(SqlRemark.Sale_InsertICStockBill_Sql+"\r\n", newInterid, BillID, hansinsertbill.FDateTime, 0, "0", 0, 0, 0,0, hansinsertbill.FDateTime));
+                    sb.Append(string.Format(SqlRemark.Sale_InsertICStockBill_Sql+"\r\n", newInterid, BillID, EscapeSql(hansinsertbill.FDateTime), 0, "0", 0, 0, 0,0, EscapeSql(hansinsertbill.FDateTime)));
                     //FBOR
                     if (FBOR == "-1")
                     {
@@ -122,7 +122,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                     string stip = sb.ToString();
                     try
                     {
-                        ExecuteSqlWithGoUseTran(stip);
+                        StockOperatorDal.ExecuteInTran(StockOperatorDal.Command(stip, StockOperatorDal.P("@FPrice", StockOperatorDal.Num(FPrice))));
                         sql = String.Format(@" UPDATE t_PDASalesLog
 	                                  SET ErrMsg='',
                                       FStatus='Successful'
