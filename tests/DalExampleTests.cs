@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using System.Threading.Tasks;
+using Kingdee.K3;
 using Kingdee.DRAVEZA.PDA.StockService.DataDal;
 using Kingdee.DRAVEZA.PDA.StockService.DataDal.ConditionJSonEntity;
 using Xunit;
@@ -41,6 +43,28 @@ namespace Tests
             Assert.Equal(new object[] { 21, 2m, 198m, 1701, good }, new object[] { Convert.ToInt32(bills.Rows[0]["FTranType"]), Convert.ToDecimal(bills.Rows[0]["FQty"]),
                 Convert.ToDecimal(bills.Rows[0]["FAmount"]), Convert.ToInt32(bills.Rows[0]["FSCStockID"]), bills.Rows[0]["FSourceBillNo"] });
             Assert.Equal(before - 2, TestEnv.Num(inventory));
+        }
+
+        [Fact]
+        public void ShopOrdersBeyondTheShopStockAreRefused()
+        {
+            // MD17 holds 50 shirts 1004 and no flour 1003, which stock 02 holds
+            string order = "T17-" + Guid.NewGuid().ToString("N");
+            foreach (string[] item in new[] { new[] { "1004", "51" }, new[] { "1003", "1" } })
+            {
+                string errMsg;
+                DradefenSalesOperatorDal.GenerateDradefenSalesDelivery(new List<DradefenSales> { Line(order, "MD17", item[0], item[1], "1") }, out errMsg);
+                Assert.StartsWith("审核失败，以下物料(代码 名称)所属仓库不能为负库存！", errMsg);
+            }
+            Assert.Empty(TestEnv.Query("SELECT FInterID FROM ICStockBillEntry WHERE FSourceBillNo = '" + order + "'").Rows);
+        }
+
+        [Fact]
+        public void BillNumbersTakenAtOnceDiffer()
+        {
+            string[] numbers = new string[8];
+            Parallel.For(0, numbers.Length, i => numbers[i] = BaseOperatorDal.GetNewBillID(new Dictionary { { "FBillType", "1005457" }, { "FDate", DateTime.Now } }, true));
+            Assert.Equal(numbers.Length, numbers.Distinct().Count());
         }
 
         [Fact]

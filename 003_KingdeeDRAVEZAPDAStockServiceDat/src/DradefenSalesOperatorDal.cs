@@ -19,7 +19,10 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
             ExecuteSQL(SqlRemark.DradefenSaleslog_Sql);    
 
             DateTime dateStamp = DateTime.Now;
-            CheckedICInventoryAction(conditions,dateStamp,out errMsg);
+            if (!CheckedICInventoryAction(conditions,dateStamp,out errMsg))
+            {
+                return returnDt;
+            }
 
 
             StringBuilder sb = new StringBuilder();
@@ -95,12 +98,12 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                     sb.Append(string.Format(SqlRemark.Dradefen_Sales_Deivery_Sql + "\r\n", newInterid, i+1, calQty, itemIdValue, Fsku,
                         EscapeSql(conditions[i].FSourceBillNo), 0,0,0,0,
                         0, null, null, null, FUnitID, null,
-                        0, 0, "", FPrice));
+                        0, 0, "", "@FPrice"));
 
                     DradefenSales hansinsertbill = conditions[0];//获取表头
 
                     sb.Append(string.Format(SqlRemark.Sale_UpdateBillRelateData_Sql + "\r\n", newInterid));
-                    sb.Append(string.Format(SqlRemark.Sale_InsertICStockBill_Sql+"\r\n", newInterid, BillID, hansinsertbill.FDateTime, 0, "0", 0, 0, 0,0, hansinsertbill.FDateTime));
+                    sb.Append(string.Format(SqlRemark.Sale_InsertICStockBill_Sql+"\r\n", newInterid, BillID, EscapeSql(hansinsertbill.FDateTime), 0, "0", 0, 0, 0,0, EscapeSql(hansinsertbill.FDateTime)));
                     //FBOR
                     if (FBOR == "-1")
                     {
@@ -119,7 +122,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                     string stip = sb.ToString();
                     try
                     {
-                        ExecuteSqlWithGoUseTran(stip);
+                        StockOperatorDal.ExecuteInTran(StockOperatorDal.Command(stip, StockOperatorDal.P("@FPrice", StockOperatorDal.Num(FPrice))));
                         sql = String.Format(@" UPDATE t_PDASalesLog
 	                                  SET ErrMsg='',
                                       FStatus='Successful'
@@ -225,7 +228,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
 	                                   ", dateStamp, EscapeSql(conditions[i].FStockNumber));
                     ExecuteSQL(sql);
                     errMsg = "";
-                    return false;
+                    continue;//该行在生成单据时记失败，其余行照常检查
                 }
 
                 int itemIdValue = Convert.ToInt32(FItemID, CultureInfo.InvariantCulture);
@@ -249,7 +252,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
         INNER JOIN t_ICItem t3 on u1.FItemID =t3.FItemID   
         LEFT JOIN
            ICInventory t1 
-            ON t1.FItemID=u1.FItemID            
+            ON t1.FItemID=u1.FItemID AND t1.FStockID=u1.FStockID
         LEFT JOIN dbo.t_Stock t2 ON u1.FStockID=t2.FItemID 
         WHERE 
         (ISNULL(t1.FQty,0)+ISNULL(u1.FQty,0))<0 

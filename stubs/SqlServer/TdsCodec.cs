@@ -309,14 +309,10 @@ namespace SqlServerStandIn
                     if (b != null) v = unicode ? Encoding.Unicode.GetString(b) : TdsWriter.Ansi.GetString(b);
                     break;
                 }
-                case 0x63: case 0x23: // NTEXT, TEXT: SqlClient sends sp_executesql's statement as NTEXT past 4000 characters
-                {
-                    bool unicode = type == 0x63;
-                    Int(); Bytes(5);   // max length, collation
-                    p.Type = unicode ? SqlType.NVarChar : SqlType.VarChar;
-                    if ((len = Int()) != -1) v = unicode ? Encoding.Unicode.GetString(Bytes(len)) : TdsWriter.Ansi.GetString(Bytes(len));
+                case 0x63: // NTEXT: SqlClient sends a statement or parameter list over 4000 characters as NTEXT
+                    Int(); Bytes(5); p.Type = SqlType.NVarChar; // max length, collation
+                    if ((len = Int()) != -1) v = Encoding.Unicode.GetString(Bytes(len));
                     break;
-                }
                 case 0xA5: // BIGVARBIN
                     p.Type = SqlType.VarBinary;
                     if (UShort() == 0xFFFF) v = (object)Plp() ?? DBNull.Value;
