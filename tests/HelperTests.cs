@@ -64,6 +64,8 @@ namespace Tests
                 + "INSERT INTO t_CheckProject (FBillTypeID, FField, FTable) VALUES ('9054', 'FDeptID', 't_Item')");
             // department D01 filled with '0' to length 5, the eval row left out, sequence 7 in 4 digits
             Assert.Equal("D01000007", Common.GetNewBillID(new Dictionary { { "FBillType", "9054" }, { "FDeptID", 3 } }, false));
+            // 003 reads the same rules the same way
+            Assert.Equal("D01000007", Kingdee.DRAVEZA.PDA.StockService.DataDal.BaseOperatorDal.GetNewBillID(new Dictionary { { "FBillType", "9054" }, { "FDeptID", 3 } }, false, TestEnv.AcctCnnStr));
             Assert.Equal("D0100$$$", Common.GetNewBillID(new Dictionary { { "FBillType", "9054" }, { "FDeptID", 3 }, { "MoreBillID", true }, { "BillNumber", 3 }, { "AutoUpdateCurNo", true } }, false));
             // three numbers taken from 7: the next is 10, in the rule and in ICBillNo
             DataRow curNo = Common.QueryToDataTable("SELECT r.FProjectVal, n.FCurNo FROM t_BillCodeRule r, ICBillNo n WHERE r.FBillTypeID = '9054' AND r.FProjectID = 3 AND n.FBillID = 9054").Rows[0];

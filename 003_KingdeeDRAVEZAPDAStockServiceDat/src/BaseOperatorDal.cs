@@ -247,9 +247,9 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                     switch (Convert.ToInt32(record["FProjectID"]))
                     {
                         case 10:
-                            break;
+                            continue;//不占编号位置
                         case 100: // PROJECTID_EVAL:
-                            break;
+                            continue;
                         case 1: // PROJECTID_CONST:
                             ((Hashtable)di)[i] = "001" + record["fprojectval"].ToString();
                             break;
