@@ -123,6 +123,9 @@ namespace Tests
                 Assert.True(Security.AccessCheck(pda, 100, 0, 0x200000, false, "test"));
                 Assert.False(Security.AccessCheck(guest, 100, 0, 0x200000, false, "test"));
                 Assert.False(Security.AccessCheck(pda, 100, 0, 0x400000, false, "test"));
+                // a deny row outweighs a grant of all standard rights
+                Assert.False(Security.AccessCheck(pda, 101, 0, 0x400000, false, "test"));
+                Assert.True(Security.AccessCheck(pda, 101, 0, 0x200000, false, "test"));
                 KDExceptionPrompt e = Assert.Throws<KDExceptionPrompt>(() => Security.AccessCheck(guest, 100, 0, 0x200000, "test"));
                 Assert.Contains("物料", e.Message);
             }

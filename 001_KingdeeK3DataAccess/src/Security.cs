@@ -150,11 +150,10 @@ namespace Kingdee.K3.DataAccess
                     if ((accmask & ebSecAllAccess)!=0)
                         return false;
 
-                    // A deny row that lacks ebSecAllAccess never ends the check, whether or not
-                    // its mask overlaps DesiredAccess; the loop moves on to the next row either
-                    // way.
-                    if ((accmask & DesiredAccess) == 0)
-                        continue;
+                    // A deny row that lacks ebSecAllAccess ends the check only when its mask
+                    // overlaps DesiredAccess; otherwise the loop moves on to the next row.
+                    if ((accmask & DesiredAccess) != 0)
+                        return false;
                 }
                 else if (acctype == 1) //granted
                 {

@@ -81,6 +81,8 @@ CREATE TABLE t_MsgList (FID uniqueidentifier, FUserID int, FChecked int, FMesSta
 
 CREATE TABLE t_AccessControl (FUserID int, FObjectType int, FObjectID int, FAccessType int, FAccessMask int)
 INSERT INTO t_AccessControl (FUserID, FObjectType, FObjectID, FAccessType, FAccessMask) VALUES (16395, 100, 0, 1, 2097152)
+-- object type 101: PDA is denied write data but granted all standard rights
+INSERT INTO t_AccessControl (FUserID, FObjectType, FObjectID, FAccessType, FAccessMask) VALUES (16395, 101, 0, 0, 4194304), (16395, 101, 0, 1, 8323072)
 
 CREATE TABLE t_ObjectType (FObjectType int, FObjectID int, FName nvarchar(80), FName_cht nvarchar(80), FName_en nvarchar(80))
 INSERT INTO t_ObjectType (FObjectType, FObjectID, FName, FName_cht, FName_en) VALUES (100, 0, '物料', '物料', 'Item')
