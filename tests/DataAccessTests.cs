@@ -24,6 +24,20 @@ namespace Tests
             {
                 Assert.Equal(16395, ds.UserID);
                 Assert.Equal(ConnectionState.Open, ds.Connection.State);
+                ds.Close();
+                ds.Open();
+                Assert.Equal(ConnectionState.Open, ds.Connection.State);
+            }
+            // an Open that failed (the only pooled connection busy) connects when tried again
+            using (CDataSource ds = new CDataSource("ConnectString={" + TestEnv.AcctCnnStr + "Max Pool Size=1;Connect Timeout=1}"))
+            {
+                using (var busy = new System.Data.SqlClient.SqlConnection(ds.ConStr))
+                {
+                    busy.Open();
+                    Assert.Throws<KDExceptionDatabase>(() => ds.Open());
+                }
+                ds.Open();
+                Assert.Equal(ConnectionState.Open, ds.Connection.State);
             }
             Assert.Throws<KDExceptionValidate>(() => new BaseAccess().LoginBkg("GL", "", "", "NO_SUCH_ACCT", "PDA", ""));
         }

@@ -1,8 +1,8 @@
 /*
- * Wraps a K3ConnectString with a SqlConnection that is created on the first Open and exposed
+ * Wraps a K3ConnectString with a SqlConnection that Open creates whenever none is open and exposes
  * through Connection for every query in this namespace. Open can switch the session to READ
  * UNCOMMITTED, either from its argument or from the flag set by SetDirtyRead.
- * UnCommitedTransaction lazily begins one READ UNCOMMITTED transaction and keeps returning it.
+ * UnCommitedTransaction lazily begins one READ UNCOMMITTED transaction and keeps returning it until Close.
  * Close and Dispose close an open connection. Failures while opening or closing are rethrown as
  * KDExceptionDatabase with a localized message.
  */
@@ -49,9 +49,10 @@ namespace Kingdee.K3.DataAccess
         {
             try
             {
-                // A connection is built only once; later calls return at once, even when
+                // A connection is built when none is open (first call, after Close or after a
+                // failed Open); while one is open, later calls return at once, even when
                 // bDirtyRead differs.
-                if (null == m_Connection)
+                if (null == m_Connection || m_Connection.State == ConnectionState.Closed)
                 {
                     m_Connection = new SqlConnection();
                     m_Connection.ConnectionString = ConStr;
@@ -99,7 +100,7 @@ namespace Kingdee.K3.DataAccess
                 if (null == m_SqlTransaction)
                 {
                     // Needs an open connection. The first access starts the transaction, and later
-                    // accesses return the same object.
+                    // accesses return the same object until Close.
                     m_SqlTransaction = Connection.BeginTransaction(IsolationLevel.ReadUncommitted);
                 }
                 return m_SqlTransaction;
@@ -128,7 +129,7 @@ namespace Kingdee.K3.DataAccess
         {
             try
             {
-                if (null == m_Connection)
+                if (null == m_Connection || m_Connection.State == ConnectionState.Closed)
                 {
                     m_Connection = new SqlConnection();
                     m_Connection.ConnectionString = ConStr;
@@ -160,11 +161,11 @@ namespace Kingdee.K3.DataAccess
         {
             try
             {
-                // m_Connection is never set back to null, so after Close a later Open finds it
-                // non-null and does not reopen it.
+                // m_Connection stays set; a later Open finds it closed and opens a new one.
                 if ((m_Connection != null) && (m_Connection.State == ConnectionState.Open))
                 {
                     m_Connection.Close();
+                    m_SqlTransaction = null;
                 }
             }
             catch (Exception e)
