@@ -95,6 +95,19 @@ namespace Tests
                 Assert.Equal("1122", seen.Rows[0][0]);
                 from = "";
                 Assert.Equal("", DataAccess.GetCheckAcctBaseRight(guest, guest.UserID, 1, ref from));
+                // Clerk has no access UUID: no account is held back
+                Assert.Equal("", DataAccess.GetCheckAcctBaseRight(pda, 16397, 1, ref from));
+                // the item access table is joined once
+                where = DataAccess.GetBaseTableNewRightCheck(pda, pda.UserID, 1, "t_Item", "FItemID", ref from, 0, "i");
+                Assert.DoesNotContain("t_AccessItem2", from + where);
+                // a schema on the checked table itself is a condition on its alias
+                Vector checks = new Vector();
+                checks.Add(new Dictionary { { "FBaseClassTypeID", 3000001 }, { "FSrcTableName", "t_Item" }, { "FSrcTableNameAs", "i" }, { "FTableName", "i" }, { "FFieldName", "FItemID" } });
+                Assert.Equal("i.FItemClassID=1 AND\r\n", DataRightChecker.GetBaseDataRightSQL(pda, 1, checks, out from));
+                Assert.Equal("", from);
+                // without any item schema every item is seen
+                where = DataRightChecker.GetItemDataRightSQL(guest, 1, new Dictionary { { "FTableName", "i" }, { "FFieldName", "FItemID" } }, out from);
+                Assert.Equal(4, SqlHelper.ExecuteDataset(guest.Connection, CommandType.Text, "select i.FNumber from t_Item i " + from + " where " + where).Tables[0].Rows.Count);
             }
         }
 

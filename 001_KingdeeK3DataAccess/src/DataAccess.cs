@@ -175,6 +175,8 @@ namespace Kingdee.K3.DataAccess
 				}
 				vector.Add(dictionary2);
 				dictionary = DataAccess.GetRowAccessInfo2(DataSource, iUserID, vector);
+				vector = new Vector();
+				dictionary2 = new Dictionary();
 				bool flag4 = sBaseTable.ToLower() == "t_item";
 				if (flag4)
 				{
@@ -502,6 +504,7 @@ namespace Kingdee.K3.DataAccess
 				if (flag2)
 				{
 					dictionary["AccessInfo"] = new Dictionary();
+					return dictionary;
 				}
 				Dictionary dictionary2 = new Dictionary();
 				foreach (DataRow dataRow in dataTable.Rows)

@@ -44,7 +44,7 @@ namespace Kingdee.K3.DataAccess
                 {
                     drDRSchema = dvRight[0];
 
-                    if (strSQLFROMTemp.Equals(dicBaseCheck["FSrcTableName"].ToString(), StringComparison.OrdinalIgnoreCase))
+                    if (drDRSchema["FFrom"].ToString().Equals(dicBaseCheck["FSrcTableName"].ToString(), StringComparison.OrdinalIgnoreCase))
                     {
                         strAccessRight += StringLib.CustomReplace(drDRSchema["FWHERE"].ToString(), drDRSchema["FFrom"].ToString(), dicBaseCheck["FSrcTableNameAs"].ToString(), '\'') + " AND\r\n";
                     }
@@ -140,6 +140,11 @@ namespace Kingdee.K3.DataAccess
                 if (StringLib.Right(strItemClassList, 1).Equals(","))
                 {
                     strItemClassList = strItemClassList.Substring(0, strItemClassList.Length - 1);
+                }
+                else
+                {
+                    //没有方案时不排除任何类别
+                    strItemClassList = "0";
                 }
 
                 strFrom = strFrom + "\r\n LEFT JOIN(\r\n SELECT FItemID FROM t_Item WHERE FItemClassID NOT IN(" + strItemClassList + ")";

@@ -7,6 +7,8 @@ INSERT INTO t_User (FUserID, FName, FSID, FAuthRight, FAccessUUID, FDataVokeType
  (16394, 'Administrator', NULL, 7, 0, 0),
  (16395, 'PDA', NULL, 6, 1, 128),
  (16396, 'Guest', NULL, 3, 2, 128)
+-- Clerk: a disabled user that has no access UUID yet but a data-type right on accounts
+INSERT INTO t_User (FUserID, FName, FSID, FAuthRight, FAccessUUID, FDataVokeType, FForbidden) VALUES (16397, 'Clerk', NULL, 6, 0, 128, 1)
 
 CREATE TABLE t_Group (FUserID int, FGroupID int)
 INSERT INTO t_Group (FUserID, FGroupID) VALUES (16394, 1)
@@ -100,7 +102,7 @@ INSERT INTO t_AccessRowData (FUsed, FType, FClassID, FFromTable, FAccessTable, F
  (1, 1, 0, 't_Item', 't_AccessItem', '4194304', 'FDataAccessDelete')
 
 CREATE TABLE t_DataTypeRight (FUserID int, FType int, FClassID int, FAccess int)
-INSERT INTO t_DataTypeRight (FUserID, FType, FClassID, FAccess) VALUES (-1, 1, 1052, 0), (16395, 1, 1052, 0), (16396, 1, 1052, 16)
+INSERT INTO t_DataTypeRight (FUserID, FType, FClassID, FAccess) VALUES (-1, 1, 1052, 0), (16395, 1, 1052, 0), (16396, 1, 1052, 16), (16397, 1, 1052, 0)
 
 CREATE TABLE t_AccessAccount (FItemID int, FParentIDX int, FDataAccessView varbinary(7200), FDataAccessEdit varbinary(7200), FDataAccessDelete varbinary(7200))
 
