@@ -63,6 +63,18 @@ namespace Tests
                 string second = CodeRule.GetNewBillID(ds);
                 Assert.StartsWith("PDA", first);
                 Assert.Equal(int.Parse(first.Substring(3)) + 1, int.Parse(second.Substring(3)));
+                // several numbers at once follow one another
+                Dictionary numbers = new Dictionary();
+                CodeRule.GetNewBillID(ds, new Dictionary { { "FBillType", 1007101 }, { "FDate", DateTime.Now }, { "MoreBillID", true }, { "BillNumber", 2 } }, false, ref numbers);
+                Assert.Equal(int.Parse(((string)numbers[1]).Substring(3)) + 1, int.Parse(((string)numbers[2]).Substring(3)));
+                // a number already on a bill is passed over, the rule's other segments kept
+                string month = "PK" + DateTime.Now.ToString("yyyyMM");
+                foreach (var type in new[] { new { ID = 1007102, Taken = month + "0001", Next = month + "0002" }, new { ID = 1007103, Taken = "IN0001-A", Next = "IN0002-A" } })
+                {
+                    SqlHelper.ExecuteNonQuery(ds.Connection, CommandType.Text, "insert into ICStockBill (FInterID, FBillNo) values (@ID, @No)",
+                        new System.Data.SqlClient.SqlParameter("@ID", type.ID), new System.Data.SqlClient.SqlParameter("@No", type.Taken));
+                    Assert.Equal(type.Next, CodeRule.GetNewBillID(ds, new Dictionary { { "FBillType", type.ID }, { "FDate", DateTime.Now } }, true));
+                }
             }
         }
 
@@ -135,6 +147,9 @@ namespace Tests
                 DateTime start = DateTime.MinValue, end = DateTime.MinValue;
                 Period.GetPeriodStartEnd(ds, 2, 2026, ref start, ref end);
                 Assert.Equal(new DateTime(2026, 2, 28), end);
+                // a year past the table takes the nearest stored year's dates moved into it
+                Period.GetPeriodStartEnd(ds, 2, 2028, ref start, ref end);
+                Assert.Equal(new DateTime(2028, 2, 1), start);
                 Assert.Equal(new DateTime(2027, 1, 1), Period.GetPeriodDate(ds, 2026, 13));
             }
         }

@@ -288,7 +288,7 @@ namespace Kingdee.K3.DataAccess
                 {
                     if (blnUpdateMaxNo && UpdateSeqNoByBillType(vBillType))
                     {
-                        vSbCode = new StringBuilder(UpdateSeqNo(vDataSource, vBillType, vSbCode.ToString(), vIntSeqNo, vRc, billBy));
+                        vSbCode = new StringBuilder(UpdateSeqNo(vDataSource, vBillType, vSbCode.ToString(), vIntSeqNo, vRc, billBy, billRuleList));
                     }
                 }
                 else
@@ -463,7 +463,7 @@ namespace Kingdee.K3.DataAccess
         /// <param name="vBillType"></param>
         /// <returns></returns>
         private static string UpdateSeqNo(CDataSource DataSource, string vBillType,
-            string vNewBillCode, int vSeqNo, string vFormat, BillCodeBy billCode)
+            string vNewBillCode, int vSeqNo, string vFormat, BillCodeBy billCode, BillCodeRuleList billRuleList)
         {
             StringBuilder vStr = new StringBuilder();
             DataTable vDT = null;
@@ -522,7 +522,18 @@ namespace Kingdee.K3.DataAccess
                     if (vShort == 0)
                     {
                         vVal++;
-                        vKeyValue = vReCaps[0] + vFormat + vVal.ToString();
+                        if (billCode == null)
+                        {
+                            vKeyValue = vReCaps[0] + StringLib.Space(vFormat.Length + vSeqNo.ToString().Length - vVal.ToString().Length, "0")
+                                + vVal.ToString() + (vReCaps.Length > 2 ? vReCaps[2] : "");
+                        }
+                        else
+                        {
+                            //按类别编号：以该类别的下一个流水号重组编号
+                            billCode.FNumMax++;
+                            billCode.IsExist = true;
+                            vKeyValue = billRuleList.GetBillNo(billCode);
+                        }
                     }
 
                 } while (vShort == 0);

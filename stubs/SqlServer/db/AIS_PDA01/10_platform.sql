@@ -52,16 +52,20 @@ INSERT INTO t_Identity (FName, FNext, FStep) VALUES ('t_Item', 5, 1)
 CREATE TABLE IcMaxNum (FTableName varchar(80), FMaxNum int)
 INSERT INTO IcMaxNum (FTableName, FMaxNum) VALUES ('t_Item', 4)
 
--- Bill numbers of 001's CodeRule: type 1007101 (prefix and sequence) and 1007102 (prefix, month, and a
--- sequence counted per month in t_BillCodeBy); both checked against ICStockBill.FBillNo.
+-- Bill numbers of 001's CodeRule: type 1007101 (prefix and sequence), 1007102 (prefix, month, and a
+-- sequence counted per month in t_BillCodeBy) and 1007103 (prefix, sequence, suffix); all checked
+-- against ICStockBill.FBillNo.
 INSERT INTO t_BillCodeRule (FBillTypeID, FBillType, FProjectID, FProjectVal, FFormatIndex, FClassIndex, FLength, FAddChar, FReChar, FIsBy) VALUES
  ('1007101', '1007101', 1, 'PDA', 0, 1, 3, '', '', 0),
  ('1007101', '1007101', 3, '1', 0, 2, 6, '', '', 0),
  ('1007102', '1007102', 1, 'PK', 0, 1, 2, '', '', 0),
  ('1007102', '1007102', 2, 'yyyymm', 0, 2, 6, '', '', 1),
- ('1007102', '1007102', 3, '1', 0, 3, 4, '', '', 0)
-INSERT INTO ICBillNo (FBillID, FCurNo, FDesc) VALUES (1007101, 1, 'PDA+000001'), (1007102, 1, 'PK+Date+0001')
-INSERT INTO ICTransactionType (FID, FHeadTable, FTemplateID) VALUES (1007101, 'ICStockBill', 1), (1007102, 'ICStockBill', 1)
+ ('1007102', '1007102', 3, '1', 0, 3, 4, '', '', 0),
+ ('1007103', '1007103', 1, 'IN', 0, 1, 2, '', '', 0),
+ ('1007103', '1007103', 3, '1', 0, 2, 4, '', '', 0),
+ ('1007103', '1007103', 1, '-A', 0, 3, 2, '', '', 0)
+INSERT INTO ICBillNo (FBillID, FCurNo, FDesc) VALUES (1007101, 1, 'PDA+000001'), (1007102, 1, 'PK+Date+0001'), (1007103, 1, 'IN+0001+-A')
+INSERT INTO ICTransactionType (FID, FHeadTable, FTemplateID) VALUES (1007101, 'ICStockBill', 1), (1007102, 'ICStockBill', 1), (1007103, 'ICStockBill', 1)
 INSERT INTO ICClassType (FID, FBillTypeID, FPrimaryKey) VALUES (3000001, 0, 'FItemID')
 
 CREATE TABLE T_PeriodDate (FYear int, FPeriod int, FStartDate datetime, FEndDate datetime)
