@@ -34,6 +34,8 @@ namespace DataAccessExample
                 Console.WriteLine("== data source Open/Close");
                 ds.Open(); pda.Open(); guest.Open();
                 Console.WriteLine("  connection state {0}", ds.Connection.State);
+                ds.Close(); ds.Open();
+                Console.WriteLine("  closed and opened again: {0}", ds.Connection.State);
 
                 Console.WriteLine("== item classes");
                 Console.WriteLine("  classes sharing details with class 1: {0}", Column(BaseAccess.GetRsItemCalss(ds, "1"), 0));
@@ -95,7 +97,8 @@ namespace DataAccessExample
                 Vector checks = new Vector();
                 checks.Add(new Dictionary { { "FBaseClassTypeID", 3000001 }, { "FSrcTableName", "t_Item" }, { "FSrcTableNameAs", "i" }, { "FTableName", "i" }, { "FFieldName", "FItemID" } });
                 string right = DataRightChecker.GetBaseDataRightSQL(pda, 1, checks, out schemaFrom);
-                Console.WriteLine("  base data right of PDA: FROM t_Item i{0} {1}", schemaFrom, right);
+                Console.WriteLine("  base data right of PDA: FROM t_Item i{0} WHERE {1}1=1 -> {2}", schemaFrom, right.Replace("\r\n", " "),
+                    Column(SqlHelper.ExecuteDataset(pda.Connection, CommandType.Text, "select i.FNumber from t_Item i " + schemaFrom + " where " + right + " 1=1").Tables[0], 0));
                 right = DataRightChecker.GetItemDataRightSQL(pda, 1, new Dictionary { { "FTableName", "i" }, { "FFieldName", "FItemID" } }, out schemaFrom);
                 Console.WriteLine("  item data right of PDA: FROM t_Item i{0} WHERE {1}", schemaFrom, right);
 
