@@ -309,6 +309,10 @@ namespace SqlServerStandIn
                     if (b != null) v = unicode ? Encoding.Unicode.GetString(b) : TdsWriter.Ansi.GetString(b);
                     break;
                 }
+                case 0x63: // NTEXT: SqlClient sends a statement or parameter list over 4000 characters so
+                    Int(); Bytes(5); p.Type = SqlType.NVarChar;
+                    if ((len = Int()) != -1) v = Encoding.Unicode.GetString(Bytes(len));
+                    break;
                 case 0xA5: // BIGVARBIN
                     p.Type = SqlType.VarBinary;
                     if (UShort() == 0xFFFF) v = (object)Plp() ?? DBNull.Value;
