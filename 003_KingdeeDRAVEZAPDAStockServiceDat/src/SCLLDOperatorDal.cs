@@ -51,7 +51,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
         /// </summary>
         public static DataTable Search_SCLL_SCRWD_WithID(Condition conditions)
         {
-            return BaseOperatorDal.QueryToDataTable(string.Format(SqlRemark.SCLL_SCRWD_Sql_WithID, conditions.FSourBillNo));
+            return StockOperatorDal.Query(SqlRemark.SCLL_SCRWD_Sql_WithID, StockOperatorDal.P("@FBillNo", conditions.FSourBillNo ?? ""));
         }
 
         /// <summary>
@@ -77,7 +77,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
         /// </summary>
         public static DataTable Search_SCLL_OthersInStock_WithID(Condition conditions)
         {
-            return BaseOperatorDal.QueryToDataTable(string.Format(SqlRemark.SCLL_OthersInStock_Sql_WithID, conditions.FSourBillNo));
+            return StockOperatorDal.Query(SqlRemark.SCLL_OthersInStock_Sql_WithID, StockOperatorDal.P("@FBillNo", conditions.FSourBillNo ?? ""));
         }
 
         /// <summary>
@@ -103,7 +103,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
         /// </summary>
         public static DataTable Search_SCLL_WGInStock_WithID(Condition conditions)
         {
-            return BaseOperatorDal.QueryToDataTable(string.Format(SqlRemark.SCLL_WGInStock_Sql_WithID, conditions.FSourBillNo));
+            return StockOperatorDal.Query(SqlRemark.SCLL_WGInStock_Sql_WithID, StockOperatorDal.P("@FBillNo", conditions.FSourBillNo ?? ""));
         }
 
         /// <summary>
@@ -113,8 +113,9 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
         {
             decimal returnData = 0;
             var findWhere = "";
-            findWhere = string.Format(SqlRemark.GetSecQty, itemid, qty, unitid);
-            var dt = BaseOperatorDal.QueryToDataTable(findWhere);
+            findWhere = string.Format(SqlRemark.GetSecQty, "@FItemID", "@FQty", "@FUnitID");
+            var dt = StockOperatorDal.Query(findWhere, StockOperatorDal.P("@FItemID", StockOperatorDal.Num(itemid)), StockOperatorDal.P("@FQty", StockOperatorDal.Num(qty)),
+                StockOperatorDal.P("@FUnitID", StockOperatorDal.Num(unitid)));
             if (dt != null && dt.Rows.Count > 0)
             {
                 returnData = Convert.ToDecimal(dt.Rows[0][0]);
@@ -152,6 +153,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
             double qtySumMust = 0;
 
             StringBuilder sb = new StringBuilder();
+            List<SqlParameter> ps = new List<SqlParameter>();
             sb.Append(SqlRemark.Update_SerialNO_Temp_Sql + "\r\n");
             for (int i = 0; i < con.Count; i++)
             {
@@ -220,6 +222,14 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                     }
                 }
                 #endregion
+                //本行客户端传来的值作参数，名字带行号
+                ps.AddRange(new SqlParameter[] { StockOperatorDal.P("@FQty" + i, StockOperatorDal.Num(FQty)), StockOperatorDal.P("@FItemID" + i, StockOperatorDal.Num(con[i].FItemID)),
+                    StockOperatorDal.P("@FStock" + i, StockOperatorDal.Num(con[i].FStock)), StockOperatorDal.P("@FSCSPID" + i, StockOperatorDal.Num(FSCSPID)),
+                    StockOperatorDal.P("@FAuxPropID" + i, StockOperatorDal.Num(FAuxPropID)), StockOperatorDal.P("@FKFDate" + i, con[i].FKFDate ?? ""),
+                    StockOperatorDal.P("@FPeriodDate" + i, con[i].FPeriodDate ?? ""), StockOperatorDal.P("@FKFPeriod" + i, StockOperatorDal.Num(FKFPeriod)),
+                    StockOperatorDal.P("@FUnitID" + i, StockOperatorDal.Num(con[i].FUnitID)), StockOperatorDal.P("@FBatchNo" + i, con[i].FBatchNo ?? ""),
+                    StockOperatorDal.P("@FBarcode" + i, fBarcode), StockOperatorDal.P("@FCostOBJID" + i, StockOperatorDal.Num(FCostOBJID)), StockOperatorDal.P("@FNote" + i, FNote),
+                    StockOperatorDal.P("@FAuxPrice" + i, StockOperatorDal.Num(FAuxPrice)), StockOperatorDal.P("@FPrice" + i, StockOperatorDal.Num(FPrice)) });
                 #region 下推
                 if (con[i].FSourBillNo != null && con[i].FSourBillNo != string.Empty && !string.IsNullOrEmpty(con[i].FSourTranTypeID))
                 {
@@ -304,38 +314,42 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                     double FxaaQtyMust = 0;
                     double.TryParse(con[i].FQtyMust, out FxaaQtyMust);
                     decimal SecQty = GetSecQty(con[i].FItemID, con[i].FUnitID, FQty);
+                    ps.AddRange(new SqlParameter[] { StockOperatorDal.P("@FSourBillNo" + i, con[i].FSourBillNo), StockOperatorDal.P("@FSourInterID" + i, StockOperatorDal.Num(FEntryID)),
+                        StockOperatorDal.P("@FSourEntryID" + i, StockOperatorDal.Num(con[i].FSourEntryID)), StockOperatorDal.P("@FOrderInterID" + i, StockOperatorDal.Num(FOrderInterID)),
+                        StockOperatorDal.P("@FOrderEntryID" + i, StockOperatorDal.Num(FOrderEntryID)), StockOperatorDal.P("@FOrderBillNo" + i, FOrderBillNo),
+                        StockOperatorDal.P("@FICMOBillNo" + i, FICMOBillNo) });
                     sb.Append(string.Format(
                                                     SqlRemark.Sale_SCLLOut_ICStockBillEntry_Sql + "\r\n"
                                                     , FInterID
                                                     , i + 1
-                                                    , FQty
-                                                    , con[i].FItemID
-                                                    , con[i].FStock
-                                                    , con[i].FSourBillNo
+                                                    , "@FQty" + i
+                                                    , "@FItemID" + i
+                                                    , "@FStock" + i
+                                                    , "@FSourBillNo" + i
                                                     , FSourTranTypeID
-                                                    , FEntryID
-                                                    , con[i].FSourEntryID
-                                                    , FSCSPID
-                                                    , FAuxPropID
-                                                    , con[i].FKFDate
-                                                    , con[i].FPeriodDate
-                                                    , FKFPeriod
-                                                    , con[i].FUnitID
-                                                    , con[i].FBatchNo
-                                                    , FOrderInterID
-                                                    , FOrderEntryID
-                                                    , FOrderBillNo
+                                                    , "@FSourInterID" + i
+                                                    , "@FSourEntryID" + i
+                                                    , "@FSCSPID" + i
+                                                    , "@FAuxPropID" + i
+                                                    , "@FKFDate" + i
+                                                    , "@FPeriodDate" + i
+                                                    , "@FKFPeriod" + i
+                                                    , "@FUnitID" + i
+                                                    , "@FBatchNo" + i
+                                                    , "@FOrderInterID" + i
+                                                    , "@FOrderEntryID" + i
+                                                    , "@FOrderBillNo" + i
                                                     , FICMOInterID
-                                                    , FICMOBillNo
-                                                    , fBarcode
+                                                    , "@FICMOBillNo" + i
+                                                    , "@FBarcode" + i
                                                     , FxaaAuxQtyOri
                                                     , SecQty
                                                     , FxaaQtyMust
                                                     , FEntrySelfD0385
-                                                    , FCostOBJID
-                                                    , FNote
-                                                    , FAuxPrice
-                                                    , FPrice)
+                                                    , "@FCostOBJID" + i
+                                                    , "@FNote" + i
+                                                    , "@FAuxPrice" + i
+                                                    , "@FPrice" + i)
                     );
                 }
                 #endregion
@@ -343,38 +357,40 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                 else
                 {
                     decimal SecQty = GetSecQty(con[i].FItemID, con[i].FUnitID, FQty);
+                    ps.Add(StockOperatorDal.P("@FAuxQtyMust" + i, StockOperatorDal.Num(FAuxQtyMust)));
+                    ps.Add(StockOperatorDal.P("@FQtyMust" + i, StockOperatorDal.Num(con[i].FQtyMust == null ? "0" : con[i].FQtyMust)));
                     sb.Append(string.Format(
                                                     SqlRemark.Sale_SCLLOut_ICStockBillEntry_Sql + "\r\n"
                                                     , FInterID
                                                     , i + 1
-                                                    , FQty
-                                                    , con[i].FItemID
-                                                    , con[i].FStock
-                                                    , ""
+                                                    , "@FQty" + i
+                                                    , "@FItemID" + i
+                                                    , "@FStock" + i
+                                                    , "''"
                                                     , 0
                                                     , 0
                                                     , 0
-                                                    , FSCSPID
-                                                    , FAuxPropID
-                                                    , con[i].FKFDate
-                                                    , con[i].FPeriodDate
-                                                    , FKFPeriod
-                                                    , con[i].FUnitID
-                                                    , con[i].FBatchNo
+                                                    , "@FSCSPID" + i
+                                                    , "@FAuxPropID" + i
+                                                    , "@FKFDate" + i
+                                                    , "@FPeriodDate" + i
+                                                    , "@FKFPeriod" + i
+                                                    , "@FUnitID" + i
+                                                    , "@FBatchNo" + i
                                                     , 0
                                                     , 0
-                                                    , ""
+                                                    , "''"
                                                     , 0
-                                                    , ""
-                                                    , fBarcode
-                                                    , FAuxQtyMust
+                                                    , "''"
+                                                    , "@FBarcode" + i
+                                                    , "@FAuxQtyMust" + i
                                                     , SecQty
-                                                    , con[i].FQtyMust == null ? "0" : con[i].FQtyMust
+                                                    , "@FQtyMust" + i
                                                     , FEntrySelfD0385
-                                                    , FCostOBJID
-                                                    , FNote
-                                                    , FAuxPrice
-                                                    , FPrice)
+                                                    , "@FCostOBJID" + i
+                                                    , "@FNote" + i
+                                                    , "@FAuxPrice" + i
+                                                    , "@FPrice" + i)
                                 );
                 }
                 #endregion
@@ -383,23 +399,26 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                 if (con[i].FPDASN != null && !string.IsNullOrEmpty(con[i].FPDASN) && con[i].FPDASN.Length > 0)
                 {
                     sb.Append(string.Format(SqlRemark.Create_SerialTable_Temp_sql + "\r\n", "#SerialTable" + i));
+                    ps.Add(StockOperatorDal.P("@FDeliveryID" + i, fDeliveryID));
                     string[] snlist = con[i].FPDASN.Split('|');
                     for (int n = 0; n < snlist.Length; n++)
                     {
                         if (!string.IsNullOrEmpty(snlist[n].ToString()))
                         {
+                            //共用语句中带引号的文字位置填 ' + @参数 + '，值走参数
+                            ps.Add(StockOperatorDal.P("@FSerialNum" + i + "_" + n, snlist[n].ToString()));
                             sb.Append(string.Format(SqlRemark.Update_SerialNO_Sql + "\r\n"
                        , 24
-                       , fDeliveryID
+                       , "' + @FDeliveryID" + i + " + '"
                        , FInterID
-                       , con[i].FItemID
-                       , con[i].FStock
-                       , FSCSPID
-                       , snlist[n].ToString()
+                       , "@FItemID" + i
+                       , "@FStock" + i
+                       , "@FSCSPID" + i
+                       , "' + @FSerialNum" + i + "_" + n + " + '"
                        , i + 1
-                       , FAuxPropID
-                       , con[i].FBatchNo
-                       , con[i].FKFDate
+                       , "@FAuxPropID" + i
+                       , "' + @FBatchNo" + i + " + '"
+                       , "' + @FKFDate" + i + " + '"
                        , "#SerialTable" + i
                        , 0
                        , 0
@@ -407,7 +426,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                         }
                     }
                     sb.Append(string.Format(SqlRemark.Update_OutStockSerialNO_SNListID_Sql + "\r\n"
-                      , con[i].FItemID
+                      , "@FItemID" + i
                       , FInterID
                       , i + 1
                       , 24));
@@ -431,23 +450,15 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                                             SqlRemark.Sale_SCLLOut_Sql + "\r\n"
                                             , FInterID
                                             , BillID
-                                            , con001.Fdate
-                                            , con001.FSupplyID
-                                            , con001.FSaleStyle
-                                            , con001.FFManagerID
-                                            , con001.FSManagerID
-                                            , con001.FUserID
-                                            , con001.FMarketingStyle
-                                            , con001.FSettleDate
-                                            , con001.FPurposeID
-                                            , con001.FStock
-                                            , con001.FDeptID
                                             , fTranTypeID
-                                            , con001.FUse
-                                            , FExplanation
-                                            , FROB
                                             )
                        );
+            ps.AddRange(new SqlParameter[] { StockOperatorDal.P("@Fdate", con001.Fdate ?? ""), StockOperatorDal.P("@FSupplyID", con001.FSupplyID ?? ""),
+                StockOperatorDal.P("@FSaleStyle", con001.FSaleStyle ?? ""), StockOperatorDal.P("@FFManagerID", con001.FFManagerID ?? ""),
+                StockOperatorDal.P("@FSManagerID", con001.FSManagerID ?? ""), StockOperatorDal.P("@FUserID", con001.FUserID ?? ""),
+                StockOperatorDal.P("@FMarketingStyle", con001.FMarketingStyle ?? ""), StockOperatorDal.P("@FSettleDate", con001.FSettleDate ?? ""),
+                StockOperatorDal.P("@FPurposeID", con001.FPurposeID ?? ""), StockOperatorDal.P("@FStock", con001.FStock ?? ""), StockOperatorDal.P("@FDeptID", con001.FDeptID ?? ""),
+                StockOperatorDal.P("@FUse", con001.FUse ?? ""), StockOperatorDal.P("@FExplanation", FExplanation), StockOperatorDal.P("@FROB", StockOperatorDal.Num(FROB)) });
             //更新单据上的审核日期在数据库中取
             sb.Append(string.Format(SqlRemark.Sale_UpdateICStockBill_FSettleDate_Sql + "\r\n", FInterID));
             sb.Append(string.Format(SqlRemark.Sale_Update_ICStockBillFUUID_Sql + "\r\n", FInterID));
@@ -507,7 +518,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
             var sql = sb.ToString();
             try
             {
-                BaseOperatorDal.ExecuteSqlWithGoUseTran(sql);
+                StockOperatorDal.ExecuteInTran(StockOperatorDal.Command(sql, ps.ToArray()));
                 if (fTranTypeID == "81")
                 {
                     BaseOperatorDal.ExecuteSQL(string.Format(SqlRemark.Sale_Update_SEOrder_Sql6 + "\r\n", fDeliveryID));
@@ -552,6 +563,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                 "FQty DECIMAL(28,10) NOT NULL DEFAULT(0)," +
                 "FSecQty DECIMAL(28,10) NOT NULL DEFAULT(0) " +
                 " ) ");
+            List<SqlParameter> ps = new List<SqlParameter>();
             //创建临时表
             for (int i = 0; i < conditions.Count; i++)
             {
@@ -560,6 +572,9 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                 string FAuxPropID = conditions[i].FAuxPropID == null ? "0" : conditions[i].FAuxPropID;
                 string fBatchNo = (conditions[i].FBatchNo ?? "").Replace("'", "''");
                 string fKFDate = (conditions[i].FKFDate ?? "").Replace("'", "''");
+                ps.AddRange(new SqlParameter[] { StockOperatorDal.P("@FItemID" + i, StockOperatorDal.Num(conditions[i].FItemID)), StockOperatorDal.P("@FAuxPropID" + i, StockOperatorDal.Num(FAuxPropID)),
+                    StockOperatorDal.P("@FStock" + i, StockOperatorDal.Num(conditions[i].FStock)), StockOperatorDal.P("@FSCSPID" + i, StockOperatorDal.Num(fSCSPID)),
+                    StockOperatorDal.P("@FKFPeriod" + i, StockOperatorDal.Num(fKFPeriod)), StockOperatorDal.P("@FQty" + i, StockOperatorDal.Num(conditions[i].FQty)) });
 
                 sb.Append("INSERT INTO #TempBill\r\n");
                 sb.Append("(FBrNo,FInterID,FEntryID,FTranType,FItemID\r\n");
@@ -568,12 +583,12 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                 sb.Append("VALUES\r\n");
                 sb.Append("(\r\n");
                 sb.Append("'',"
-                    + 1 + "," + i + 1 + "/*FEntryID*/,21," + conditions[i].FItemID + "/*FItemID*/\r\n"
-                    + ",'" + fBatchNo + "',''," + FAuxPropID
-                    + "/*FAuxPropID*/," + conditions[i].FStock + "/*FDCStockID*/," + fSCSPID
+                    + 1 + "," + i + 1 + "/*FEntryID*/,21,@FItemID" + i + "/*FItemID*/\r\n"
+                    + ",'" + fBatchNo + "','',@FAuxPropID" + i
+                    + "/*FAuxPropID*/,@FStock" + i + "/*FDCStockID*/,@FSCSPID" + i
                     + "/*ISNULL(u1.FDCSPID,0)*/\r\n"
-                    + "," + fKFPeriod + ",'" + fKFDate
-                    + "',-1*" + conditions[i].FQty + "/*FQty*/,-1*" + conditions[i].FQty + "/*FSecQty*/)\r\n");
+                    + ",@FKFPeriod" + i + ",'" + fKFDate
+                    + "',-1*@FQty" + i + "/*FQty*/,-1*@FQty" + i + "/*FSecQty*/)\r\n");
             }
             //查询实际库存
             sb.Append(@"
@@ -596,7 +611,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
         DROP TABLE #TempBill
         ");
 
-            var data = BaseOperatorDal.QueryToDataTable(sb.ToString());
+            var data = StockOperatorDal.Query(sb.ToString(), ps.ToArray());
             if (data.Rows.Count > 0)
             {
                 errMsg = "审核失败，以下物料(代码 名称)所属仓库不能为负库存！";

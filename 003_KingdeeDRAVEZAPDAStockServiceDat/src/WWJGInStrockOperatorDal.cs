@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Data.SqlClient;
 using System.Linq;
 using System.Runtime.Serialization;
 using System.Text;
@@ -41,7 +42,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
         }
         public static DataTable Search_WWJGIn_POInstock_WithID(Condition conditions)
         {
-            return QueryToDataTable(string.Format(SqlRemark.Search_WWJGIn_POInstock_WithID_Sql, conditions.FSourBillNo));
+            return StockOperatorDal.Query(SqlRemark.Search_WWJGIn_POInstock_WithID_Sql, StockOperatorDal.P("@FBillNo", conditions.FSourBillNo ?? ""));
         }
         #endregion
 
@@ -62,14 +63,15 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
         }
         public static DataTable Search_WWJGIn_WWDD_WithID(Condition conditions)
         {
-            return QueryToDataTable(string.Format(SqlRemark.WWJGIn_WWDD_WithID_Sql, conditions.FSourBillNo));
+            return StockOperatorDal.Query(SqlRemark.WWJGIn_WWDD_WithID_Sql, StockOperatorDal.P("@FBillNo", conditions.FSourBillNo ?? ""));
         }
         #endregion
 
         private static decimal GetSecQty(string itemid, string unitid, string qty)
         {
             decimal SecQty = 0;
-            DataTable  dt = QueryToDataTable(string.Format(SqlRemark.GetSecQty, itemid, qty, unitid));
+            DataTable  dt = StockOperatorDal.Query(string.Format(SqlRemark.GetSecQty, "@FItemID", "@FQty", "@FUnitID"), StockOperatorDal.P("@FItemID", StockOperatorDal.Num(itemid)),
+                StockOperatorDal.P("@FQty", StockOperatorDal.Num(qty)), StockOperatorDal.P("@FUnitID", StockOperatorDal.Num(unitid)));
             if (dt !=null && dt.Rows.Count > 0)
             {
                 SecQty = Convert.ToDecimal(dt.Rows[0][0]);
@@ -130,6 +132,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
             double FNeedQty_once = 0.00;//需求总数
             double FQty_once = 0.00;//收货总数
             StringBuilder sb = new StringBuilder();
+            List<SqlParameter> ps = new List<SqlParameter>();
             string DynamicSql = string.Empty;
             sb.Append(SqlRemark.Insert_SerialNO_Temp_Sql + "\r\n");
 
@@ -179,6 +182,14 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
 
                 }
                 #endregion
+                //本行客户端传来的值作参数，名字带行号；共用语句中带引号的文字位置填 ' + @参数 + '
+                ps.AddRange(new SqlParameter[] { StockOperatorDal.P("@FQty" + i, StockOperatorDal.Num(con[i].FQty)), StockOperatorDal.P("@FItemID" + i, StockOperatorDal.Num(con[i].FItemID)),
+                    StockOperatorDal.P("@FDCStockID" + i, StockOperatorDal.Num(con[i].FDCStockID)), StockOperatorDal.P("@FDCSPID" + i, StockOperatorDal.Num(FDCSPID)),
+                    StockOperatorDal.P("@FBatchNo" + i, con[i].FBatchNo ?? ""), StockOperatorDal.P("@FAuxPropID" + i, StockOperatorDal.Num(FAuxPropID)),
+                    StockOperatorDal.P("@FKFDate" + i, con[i].FKFDate ?? ""), StockOperatorDal.P("@FPeriodDate" + i, con[i].FPeriodDate ?? ""),
+                    StockOperatorDal.P("@FKFPeriod" + i, StockOperatorDal.Num(FKFPeriod)), StockOperatorDal.P("@FUnitID" + i, StockOperatorDal.Num(con[i].FUnitID)),
+                    StockOperatorDal.P("@FBarcode" + i, FBarcode), StockOperatorDal.P("@FAuxPrice" + i, StockOperatorDal.Num(FAuxPrice)),
+                    StockOperatorDal.P("@FAuxTaxPrice" + i, StockOperatorDal.Num(FAuxTaxPrice)), StockOperatorDal.P("@FNote" + i, FNote), StockOperatorDal.P("@FPrice" + i, StockOperatorDal.Num(FPrice)) });
 
                 #region 有源单的
                 #region 源单计划数量计算
@@ -242,66 +253,69 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                     double nV;
                     double.TryParse(con[i].FAuxQtyMust, out nV);//必须
                     decimal SecQty = GetSecQty(con[i].FItemID, con[i].FUnitID, con[i].FQty);
+                    ps.AddRange(new SqlParameter[] { StockOperatorDal.P("@FSourBillNo" + i, con[i].FSourBillNo), StockOperatorDal.P("@FOrderInterID" + i, StockOperatorDal.Num(FOrderInterID)),
+                        StockOperatorDal.P("@FSourEntryID" + i, StockOperatorDal.Num(con[i].FSourEntryID)), StockOperatorDal.P("@FOrderEntryID" + i, StockOperatorDal.Num(FOrderEntryID)),
+                        StockOperatorDal.P("@FOrderEntryID2" + i, StockOperatorDal.Num(FOrderEntryID2)), StockOperatorDal.P("@FOrderBillNo" + i, FOrderBillNo) });
                     sb.Append(string.Format(SqlRemark.Insert_ICStockBillEntry_Sql + "\r\n",
                                    FInterID,
-                                   con[i].FQty,
-                                   con[i].FItemID,
+                                   "@FQty" + i,
+                                   "@FItemID" + i,
                                    i + 1,
-                                   con[i].FDCStockID,
-                                   con[i].FSourBillNo,
+                                   "@FDCStockID" + i,
+                                   "' + @FSourBillNo" + i + " + '",
                                    FOrderBillType,
-                                   FOrderInterID,
-                                   con[i].FSourEntryID,
-                                   FDCSPID,
-                                   con[i].FBatchNo,
-                                   FAuxPropID,
-                                   con[i].FKFDate,
-                                   con[i].FPeriodDate,
-                                   FKFPeriod,
-                                   con[i].FUnitID,
-                                   FOrderEntryID,
-                                   FOrderEntryID2,
-                                   FOrderBillNo,
-                                   FBarcode,
+                                   "@FOrderInterID" + i,
+                                   "@FSourEntryID" + i,
+                                   "@FDCSPID" + i,
+                                   "' + @FBatchNo" + i + " + '",
+                                   "@FAuxPropID" + i,
+                                   "' + @FKFDate" + i + " + '",
+                                   "' + @FPeriodDate" + i + " + '",
+                                   "@FKFPeriod" + i,
+                                   "@FUnitID" + i,
+                                   "@FOrderEntryID" + i,
+                                   "@FOrderEntryID2" + i,
+                                   "' + @FOrderBillNo" + i + " + '",
+                                   "' + @FBarcode" + i + " + '",
                                    nV,
                                    SecQty,
-                                   FAuxPrice,
-                                   FAuxTaxPrice,
+                                   "@FAuxPrice" + i,
+                                   "@FAuxTaxPrice" + i,
                                    FTaxRate,
-                                   FNote,
-                                   FPrice));
+                                   "' + @FNote" + i + " + '",
+                                   "@FPrice" + i));
                 }
                 else
                 {
                     decimal SecQty = GetSecQty(con[i].FItemID, con[i].FUnitID, con[i].FQty);
                     sb.Append(string.Format(SqlRemark.Insert_ICStockBillEntry_Sql + "\r\n",
                                            FInterID,
-                                           con[i].FQty,
-                                           con[i].FItemID,
+                                           "@FQty" + i,
+                                           "@FItemID" + i,
                                            i + 1,
-                                           con[i].FDCStockID,
+                                           "@FDCStockID" + i,
                                            "",
                                            0,
                                            0,
                                            0,
-                                           FDCSPID,
-                                           con[i].FBatchNo,
-                                           FAuxPropID,
-                                           con[i].FKFDate,
-                                           con[i].FPeriodDate,
-                                           FKFPeriod,
-                                           con[i].FUnitID,
+                                           "@FDCSPID" + i,
+                                           "' + @FBatchNo" + i + " + '",
+                                           "@FAuxPropID" + i,
+                                           "' + @FKFDate" + i + " + '",
+                                           "' + @FPeriodDate" + i + " + '",
+                                           "@FKFPeriod" + i,
+                                           "@FUnitID" + i,
                                            0,
                                            0,
                                            "",
-                                           FBarcode,
-                                           con[i].FQty,
+                                           "' + @FBarcode" + i + " + '",
+                                           "@FQty" + i,
                                            SecQty,
-                                           FAuxPrice,
-                                           FAuxTaxPrice,
+                                           "@FAuxPrice" + i,
+                                           "@FAuxTaxPrice" + i,
                                            FTaxRate,
-                                           FNote,
-                                           FPrice));
+                                           "' + @FNote" + i + " + '",
+                                           "@FPrice" + i));
                 }
                 #endregion
                 #endregion
@@ -325,18 +339,19 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
 
                             #region 插入序列号
 
+                            ps.Add(StockOperatorDal.P("@FSerialNum" + i + "_" + j, sArray[j].ToString()));
                             sb.Append(string.Format(SqlRemark.Insert_SerialNO_Sql + "\r\n",
-                                                    con[i].FItemID,
-                                                    con[i].FDCStockID,
-                                                    FDCSPID,
+                                                    "@FItemID" + i,
+                                                    "@FDCStockID" + i,
+                                                    "@FDCSPID" + i,
                                                     0,
                                                     0,
-                                                    FAuxPropID,
-                                                    con[i].FBatchNo,
-                                                     con[i].FKFDate,
-                                                     FKFPeriod,
+                                                    "@FAuxPropID" + i,
+                                                    "' + @FBatchNo" + i + " + '",
+                                                     "' + @FKFDate" + i + " + '",
+                                                     "@FKFPeriod" + i,
                                                     FInterID,
-                                                    sArray[j].ToString(),
+                                                    "' + @FSerialNum" + i + "_" + j + " + '",
                                                     i + 1,
                                                     5,
                                                     "#SerialTable" + i));
@@ -346,7 +361,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                     }
 
                     sb.Append(string.Format(SqlRemark.Update_InStockSerialNO_SNListID_Sql + "\r\n",
-                                           con[i].FItemID,
+                                           "@FItemID" + i,
                                            FInterID,
                                            i + 1));
 
@@ -373,19 +388,13 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
             #region 单头
             sb.Append(string.Format(SqlRemark.Insert_WWJGInStock_Sql + "\r\n",
                                       0,
-                                      FSupplyID,
-                                      FSettleDate,
-                                      FDate,
                                       FInterID,
                                       FBillID,
-                                      FSManagerID,
-                                      FFManagerID,
-                                      FFetcherID,
-                                      FDeptID,
-                                      FBillTypeID,
-                                      FPurposeID,
-                                      FTranTypeOrder,
-                                      FExplanation));
+                                      FTranTypeOrder));
+            ps.AddRange(new SqlParameter[] { StockOperatorDal.P("@FSupplyID", FSupplyID ?? ""), StockOperatorDal.P("@FSettleDate", FSettleDate ?? ""), StockOperatorDal.P("@FDate", FDate ?? ""),
+                StockOperatorDal.P("@FSManagerID", FSManagerID ?? ""), StockOperatorDal.P("@FFManagerID", FFManagerID ?? ""), StockOperatorDal.P("@FFetcherID", StockOperatorDal.Num(FFetcherID)),
+                StockOperatorDal.P("@FDeptID", FDeptID ?? ""), StockOperatorDal.P("@FBillTypeID", FBillTypeID ?? ""), StockOperatorDal.P("@FPurposeID", FPurposeID ?? ""),
+                StockOperatorDal.P("@FExplanation", FExplanation) });
             #endregion
             //保存时更新库存
             string upStock = QueryToDataTable(SqlRemark.Search_UPSTOCKWHENSAVE_Sql).Rows[0][0].ToString();
@@ -428,7 +437,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
             }
             try
             {
-                ExecuteSqlWithGoUseTran(sb.ToString());
+                StockOperatorDal.ExecuteInTran(StockOperatorDal.Command(sb.ToString(), ps.ToArray()));
             }
             catch (Exception ex)
             {

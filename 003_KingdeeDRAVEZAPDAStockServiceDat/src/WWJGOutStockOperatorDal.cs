@@ -4,6 +4,7 @@ using System.Linq;
 using System.Text;
 using Kingdee.DRAVEZA.PDA.StockService.DataDal.Common;
 using System.Data;
+using System.Data.SqlClient;
 using Kingdee.DRAVEZA.PDA.StockService.DataDal.ConditionJSonEntity;
 using Kingdee.DRAVEZA.Mobile.Helper;
 using Kingdee.DRAVEZA.PDA.Common;
@@ -51,16 +52,16 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
         /// <returns></returns>
         public static DataTable Search_WWJGOut_WWDD_WithID(Condition conditions)
         {
-            string sql = string.Format(SqlRemark.WWJGOut_WWDD_WithID_Sql, conditions.FSourBillNo);
-            return QueryToDataTable(sql);
+            return StockOperatorDal.Query(SqlRemark.WWJGOut_WWDD_WithID_Sql, StockOperatorDal.P("@FBillNo", conditions.FSourBillNo ?? ""));
         }
         #endregion
 
         private static Decimal GetSecQty(string itemid, string unitid, string qty)
         {
             Decimal sesQty = 0;
-            string sql = string.Format(SqlRemark.GetSecQty, itemid, qty, unitid);
-            DataTable dtSecQty = QueryToDataTable(sql);
+            string sql = string.Format(SqlRemark.GetSecQty, "@FItemID", "@FQty", "@FUnitID");
+            DataTable dtSecQty = StockOperatorDal.Query(sql, StockOperatorDal.P("@FItemID", StockOperatorDal.Num(itemid)), StockOperatorDal.P("@FQty", StockOperatorDal.Num(qty)),
+                StockOperatorDal.P("@FUnitID", StockOperatorDal.Num(unitid)));
             if (dtSecQty != null && dtSecQty.Rows.Count > 0)
             {
 
@@ -107,6 +108,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
             string FSourTranTypeID = string.Empty;
             double Fqty = 0, Fqty_total = 0;
             StringBuilder strSql = new StringBuilder();
+            List<SqlParameter> ps = new List<SqlParameter>();
 
             //批量添加出库单明细
             strSql.Append(SqlRemark.Update_SerialNO_Temp_Sql + "\r\n");
@@ -224,34 +226,37 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                     decimal FSecQty = GetSecQty(con[i].FItemID, con[i].FUnitID, con[i].FQty);
 
                     #region 添加出库表
+                    ps.AddRange(new SqlParameter[] { StockOperatorDal.P("@FSourBillNo" + i, con[i].FSourBillNo), StockOperatorDal.P("@FSourInterID" + i, StockOperatorDal.Num(FSourInterId)),
+                        StockOperatorDal.P("@FSourEntryID" + i, StockOperatorDal.Num(con[i].FSourEntryID)), StockOperatorDal.P("@FOrderInterID" + i, StockOperatorDal.Num(FOrderInterID)),
+                        StockOperatorDal.P("@FOrderEntryID" + i, StockOperatorDal.Num(FOrderEntryID)), StockOperatorDal.P("@FOrderBillNo" + i, FOrderBillNo) });
                     strSql.Append(string.Format(SqlRemark.Sale_Insert_ICStockBillEntry_Sql + "\r\n",
                                FInterID,               //FInterID,//新内码
                                i + 1,                  //FEntryID行数
-                               condition.FQty,        //FQty--数量
-                               condition.FItemID,     //物料内码
-                               condition.FStock,      //仓库ID
-                               con[i].FSourBillNo,   //源单单号
+                               "@FQty" + i,        //FQty--数量
+                               "@FItemID" + i,     //物料内码
+                               "@FStock" + i,      //仓库ID
+                               "' + @FSourBillNo" + i + " + '",   //源单单号
                                FSourTranTypeID,       //来源类型
-                               FSourInterId,           //Source InterID--源单InterID
-                               con[i].FSourEntryID,   //Source EntryID
-                               FSCSPID,                //FStockPlaceID (库位) --如果有启用库位管理,就需要有库位
-                               FAuxPropId,                 //FAuxPropID 辅助属性
-                               con[i].FKFDate,        //FKFDate--生产日期
-                               con[i].FPeriodDate,    //FPeriodDate到期日
-                               FKFPeriod,               //FKFPeriod 保质天数
-                               con[i].FUnitID,        //FUnitID --出库表单明细.funitid(单位)
-                               condition.FBatchNo,    //FBatchNo --批次号
-                               FOrderInterID,                     //FOrderInterID
-                               FOrderEntryID,                     //FOrderEntryID
-                               FOrderBillNo,          //FOrderBillNo
-                               Fbarcode,              //Fbarcode
+                               "@FSourInterID" + i,           //Source InterID--源单InterID
+                               "@FSourEntryID" + i,   //Source EntryID
+                               "@FSCSPID" + i,                //FStockPlaceID (库位) --如果有启用库位管理,就需要有库位
+                               "@FAuxPropID" + i,                 //FAuxPropID 辅助属性
+                               "' + @FKFDate" + i + " + '",        //FKFDate--生产日期
+                               "' + @FPeriodDate" + i + " + '",    //FPeriodDate到期日
+                               "@FKFPeriod" + i,               //FKFPeriod 保质天数
+                               "@FUnitID" + i,        //FUnitID --出库表单明细.funitid(单位)
+                               "' + @FBatchNo" + i + " + '",    //FBatchNo --批次号
+                               "@FOrderInterID" + i,                     //FOrderInterID
+                               "@FOrderEntryID" + i,                     //FOrderEntryID
+                               "' + @FOrderBillNo" + i + " + '",          //FOrderBillNo
+                               "' + @FBarcode" + i + " + '",              //Fbarcode
                                fqtymust,             //FAuxQty--数量
                                FSecQty,              //FSecQty
-                               FAuxPrice,             //FAuxPrice
-                               FAuxTaxPrice,          //FAuxTaxPrice
-                               con[i].FNote,          //FNote
+                               "@FAuxPrice" + i,             //FAuxPrice
+                               "@FAuxTaxPrice" + i,          //FAuxTaxPrice
+                               "' + @FNote" + i + " + '",          //FNote
                                FExplanation,          //FExplanation
-                               FPrice                  //FPrice
+                               "@FPrice" + i                  //FPrice
                         ));
                     #endregion
                 }
@@ -264,31 +269,31 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                         strSql.Append(string.Format(SqlRemark.Sale_Insert_ICStockBillEntry_Sql + "\r\n",
                             FInterID,               //FInterID,//新内码
                             i + 1,                  //FEntryID行数
-                            condition.FQty,        //FQty--数量
-                            condition.FItemID,     //物料内码
-                            condition.FStock,      //仓库ID
+                            "@FQty" + i,        //FQty--数量
+                            "@FItemID" + i,     //物料内码
+                            "@FStock" + i,      //仓库ID
                             "",   //源单单号
                             0,       //来源类型
                             0,           //Source InterID
                             0,   //Source EntryID
-                            FSCSPID,                //FStockPlaceID (库位) --如果有启用库位管理,就需要有库位
-                            FAuxPropId,                 //FAuxPropID 辅助属性
-                            con[i].FKFDate,        //FKFDate--生产日期
-                            con[i].FPeriodDate,    //FPeriodDate到期日
-                            FKFPeriod,               //FKFPeriod 保质期
-                            con[i].FUnitID,        //FUnitID --出库表单明细.funitid(单位)
-                            condition.FBatchNo,    //FBatchNo --批次号
+                            "@FSCSPID" + i,                //FStockPlaceID (库位) --如果有启用库位管理,就需要有库位
+                            "@FAuxPropID" + i,                 //FAuxPropID 辅助属性
+                            "' + @FKFDate" + i + " + '",        //FKFDate--生产日期
+                            "' + @FPeriodDate" + i + " + '",    //FPeriodDate到期日
+                            "@FKFPeriod" + i,               //FKFPeriod 保质期
+                            "@FUnitID" + i,        //FUnitID --出库表单明细.funitid(单位)
+                            "' + @FBatchNo" + i + " + '",    //FBatchNo --批次号
                             0,  //FOrderInterID
                             0,               //FOrderEntryID
                             "",          //FOrderBillNo
-                            Fbarcode, //Fbarcode
-                            condition.FQty,             //FAuxQty--数量
+                            "' + @FBarcode" + i + " + '", //Fbarcode
+                            "@FQty" + i,             //FAuxQty--数量
                             FSecQty,              //FSecQty--辅数量
-                            FAuxPrice,             //FAuxPrice
-                            FAuxTaxPrice,          //FAuxTaxPrice
-                            condition.FNote,            //FNote
+                            "@FAuxPrice" + i,             //FAuxPrice
+                            "@FAuxTaxPrice" + i,          //FAuxTaxPrice
+                            "' + @FNote" + i + " + '",            //FNote
                             FExplanation,          //FExplanation
-                            FPrice                  //FPrice
+                            "@FPrice" + i                  //FPrice
                          ));
                         #endregion
                     }
@@ -298,6 +303,15 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                     }
                 }
 
+                //本行客户端传来的值作参数，名字带行号；共用语句中带引号的文字位置填 ' + @参数 + '
+                ps.AddRange(new SqlParameter[] { StockOperatorDal.P("@FQty" + i, StockOperatorDal.Num(condition.FQty)), StockOperatorDal.P("@FItemID" + i, StockOperatorDal.Num(condition.FItemID)),
+                    StockOperatorDal.P("@FStock" + i, StockOperatorDal.Num(condition.FStock)), StockOperatorDal.P("@FSCSPID" + i, StockOperatorDal.Num(FSCSPID)),
+                    StockOperatorDal.P("@FAuxPropID" + i, StockOperatorDal.Num(FAuxPropId)), StockOperatorDal.P("@FKFDate" + i, con[i].FKFDate ?? ""),
+                    StockOperatorDal.P("@FPeriodDate" + i, con[i].FPeriodDate ?? ""), StockOperatorDal.P("@FKFPeriod" + i, StockOperatorDal.Num(FKFPeriod)),
+                    StockOperatorDal.P("@FUnitID" + i, StockOperatorDal.Num(con[i].FUnitID)), StockOperatorDal.P("@FBatchNo" + i, condition.FBatchNo ?? ""), StockOperatorDal.P("@FBarcode" + i, Fbarcode),
+                    StockOperatorDal.P("@FAuxPrice" + i, StockOperatorDal.Num(FAuxPrice)), StockOperatorDal.P("@FAuxTaxPrice" + i, StockOperatorDal.Num(FAuxTaxPrice)),
+                    StockOperatorDal.P("@FNote" + i, con[i].FNote ?? ""), StockOperatorDal.P("@FPrice" + i, StockOperatorDal.Num(FPrice)) });
+
                 #region 保存绑定出库表序列号
 
 
@@ -306,30 +320,32 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                 if (con[i].FPDASN != null && !string.IsNullOrEmpty(con[i].FPDASN) && con[i].FPDASN.Length > 0)
                 {
                     strSql.Append(string.Format(SqlRemark.Create_SerialTable_Temp_sql + "\r\n", "#SerialTable" + i));
+                    ps.Add(StockOperatorDal.P("@FSNSourInterID" + i, FSourInterID));
                     string[] fpdasnli = con[i].FPDASN.Split(new char[] { '|' });
                     for (int k = 0; k < fpdasnli.Length; k++)
                     {
                         if (!string.IsNullOrEmpty(fpdasnli[k].ToString()))
                         {
+                            ps.Add(StockOperatorDal.P("@FSerialNum" + i + "_" + k, fpdasnli[k].ToString()));
                             strSql.Append(string.Format(SqlRemark.Update_SerialNO_Sql + "\r\n",
                                 28,//billtype
-                                FSourInterID,
+                                "' + @FSNSourInterID" + i + " + '",
                                 FInterID,
-                                con[i].FItemID,
-                                con[i].FStock,
-                                FSCSPID,
-                                fpdasnli[k].ToString(),
+                                "@FItemID" + i,
+                                "@FStock" + i,
+                                "@FSCSPID" + i,
+                                "' + @FSerialNum" + i + "_" + k + " + '",
                                 i + 1,
-                                FAuxPropId,
-                                con[i].FBatchNo,
-                                con[i].FKFDate,
+                                "@FAuxPropID" + i,
+                                "' + @FBatchNo" + i + " + '",
+                                "' + @FKFDate" + i + " + '",
                                 "#SerialTable" + i,
                                 0, 0));
                         }
                     }
 
                     strSql.Append(string.Format(SqlRemark.Update_OutStockSerialNO_SNListID_Sql + "\r\n",
-                                con[i].FItemID,
+                                "@FItemID" + i,
                                 FInterID,
                                 i + 1,
                               28));
@@ -354,8 +370,11 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
 
             if (string.IsNullOrEmpty(FSourTranTypeID))
                 FSourTranTypeID = "0";
-            strSql.Append(string.Format(SqlRemark.Sale_InsertWWStockBill_Sql + "\r\n", FInterID, FBillID, cc.Fdate, cc.FSupplyID, cc.FSaleStyle, cc.FFManagerID, cc.FSManagerID,
-                cc.FUserID, cc.FMarketingStyle, cc.FSettleDate, FDeptID, FPurposeID, FSourTranTypeID));
+            strSql.Append(string.Format(SqlRemark.Sale_InsertWWStockBill_Sql + "\r\n", FInterID, FBillID, FSourTranTypeID));
+            ps.AddRange(new SqlParameter[] { StockOperatorDal.P("@Fdate", cc.Fdate ?? ""), StockOperatorDal.P("@FSupplyID", cc.FSupplyID ?? ""), StockOperatorDal.P("@FSaleStyle", cc.FSaleStyle ?? ""),
+                StockOperatorDal.P("@FFManagerID", cc.FFManagerID ?? ""), StockOperatorDal.P("@FSManagerID", cc.FSManagerID ?? ""), StockOperatorDal.P("@FUserID", cc.FUserID ?? ""),
+                StockOperatorDal.P("@FMarketingStyle", cc.FMarketingStyle ?? ""), StockOperatorDal.P("@FSettleDate", cc.FSettleDate ?? ""),
+                StockOperatorDal.P("@FDeptID", StockOperatorDal.Num(FDeptID)), StockOperatorDal.P("@FPurposeID", StockOperatorDal.Num(FPurposeID)) });
 
             //保存出库表FSettleDate
             strSql.Append(string.Format(SqlRemark.Sale_UpdateICStockBill_FSettleDate_Sql + "\r\n", FInterID));
@@ -389,7 +408,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
 
             try
             {
-                ExecuteSqlWithGoUseTran(dataSql);
+                StockOperatorDal.ExecuteInTran(StockOperatorDal.Command(dataSql, ps.ToArray()));
             }
             catch (Exception ex)
             {
@@ -435,6 +454,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                 "FQty DECIMAL(28,10) NOT NULL DEFAULT(0)," +
                 "FSecQty DECIMAL(28,10) NOT NULL DEFAULT(0)" +
                 " ) ");
+            List<SqlParameter> ps = new List<SqlParameter>();
             for (int i = 0; i < conditions.Count; i++)
             {
                 string FSCSPID = conditions[i].FSCSPID == null ? "0" : conditions[i].FSCSPID;
@@ -442,6 +462,9 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                 string FAuxPropId = conditions[i].FAuxPropID == null ? "0" : conditions[i].FAuxPropID;
                 string FBatchNo = conditions[i].FBatchNo == null ? null : conditions[i].FBatchNo.Replace("'", "''");
                 string FKFDate = conditions[i].FKFDate == null ? null : conditions[i].FKFDate.Replace("'", "''");
+                ps.AddRange(new SqlParameter[] { StockOperatorDal.P("@FItemID" + i, StockOperatorDal.Num(conditions[i].FItemID)), StockOperatorDal.P("@FAuxPropID" + i, StockOperatorDal.Num(FAuxPropId)),
+                    StockOperatorDal.P("@FStock" + i, StockOperatorDal.Num(conditions[i].FStock)), StockOperatorDal.P("@FSCSPID" + i, StockOperatorDal.Num(FSCSPID)),
+                    StockOperatorDal.P("@FKFPeriod" + i, StockOperatorDal.Num(FKFPeriod)), StockOperatorDal.P("@FQty" + i, StockOperatorDal.Num(conditions[i].FQty)) });
 
                 strSql.Append("INSERT INTO #TempBill\r\n");
                 strSql.Append("(FBrNo,FInterID,FEntryID,FTranType,FItemID\r\n");
@@ -451,11 +474,11 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                 strSql.Append("(\r\n");
                 strSql.Append("'',");  //FBrNo
                 strSql.Append(1 + ",");      //FInterID
-                strSql.Append(i + "" + 1 + "/*FEntryID*/,21," + conditions[i].FItemID
+                strSql.Append(i + "" + 1 + "/*FEntryID*/,21,@FItemID" + i
                     + "/*FItemID*/\r\n");
                 strSql.Append(",'" + FBatchNo + "'" + ",''"
-                    + "," + FAuxPropId + "/*FAuxPropID*/," + conditions[i].FStock + "/*FDCStockID*/," + FSCSPID + "/*ISNULL(u1.FDCSPID,0)*/\r\n");
-                strSql.Append("," + FKFPeriod + ",'" + FKFDate + "',-1*" + conditions[i].FQty + "/*FQty*/,-1*" + conditions[i].FQty + "/*FSecQty*/)\r\n");
+                    + ",@FAuxPropID" + i + "/*FAuxPropID*/,@FStock" + i + "/*FDCStockID*/,@FSCSPID" + i + "/*ISNULL(u1.FDCSPID,0)*/\r\n");
+                strSql.Append(",@FKFPeriod" + i + ",'" + FKFDate + "',-1*@FQty" + i + "/*FQty*/,-1*@FQty" + i + "/*FSecQty*/)\r\n");
 
             }
             strSql.Append(@"
@@ -475,7 +498,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
         DROP TABLE #TempBill
         
 ");
-            DataTable dt = QueryToDataTable(strSql.ToString());
+            DataTable dt = StockOperatorDal.Query(strSql.ToString(), ps.ToArray());
             if (dt.Rows.Count > 0)
             {
                 errMsg = "审核失败，以下物料(代码 名称)所属仓库不能为负库存！";

@@ -15,11 +15,12 @@ VALUES ('{0}', {4}, '{5}', 2, ISNULL(NULLIF('{3}', ''), CONVERT(varchar(10), GET
  1" + Bill_Zeros;
 
         /// <summary>
-        /// 委外加工入库单表头 {0}分支机构 {1}加工单位 {2}日期 {3}日期 {4}内码 {5}单号 {6}保管 {7}验收 {8}制单 {9}部门 {10}单据类型 {11}用途 {12}源单类型 {13}摘要
+        /// 委外加工入库单表头 {0}分支机构 {1}内码 {2}单号 {3}源单类型；@FSupplyID加工单位 @FSettleDate日期 @FDate日期 @FSManagerID保管 @FFManagerID验收
+        /// @FFetcherID制单 @FDeptID部门 @FBillTypeID单据类型 @FPurposeID用途 @FExplanation摘要
         /// </summary>
         public const string Insert_WWJGInStock_Sql = Bill_Columns + @"
-VALUES ('{0}', {4}, '{5}', 5, ISNULL(NULLIF('{3}', ''), CONVERT(varchar(10), GETDATE(), 120)), NULLIF('{2}', ''), ISNULL(NULLIF('{1}', ''), 0), ISNULL(NULLIF('{9}', ''), 0), 0,
- 0, 0, 0, ISNULL(NULLIF('{6}', ''), 0), ISNULL(NULLIF('{7}', ''), 0), {8}, {8}, 0, ISNULL(NULLIF('{11}', ''), 0), ISNULL(NULLIF('{10}', ''), 0), 0, '', {12}, '{13}',
+VALUES ('{0}', {1}, '{2}', 5, ISNULL(NULLIF(@FDate, ''), CONVERT(varchar(10), GETDATE(), 120)), NULLIF(@FSettleDate, ''), ISNULL(NULLIF(@FSupplyID, ''), 0), ISNULL(NULLIF(@FDeptID, ''), 0), 0,
+ 0, 0, 0, ISNULL(NULLIF(@FSManagerID, ''), 0), ISNULL(NULLIF(@FFManagerID, ''), 0), @FFetcherID, @FFetcherID, 0, ISNULL(NULLIF(@FPurposeID, ''), 0), ISNULL(NULLIF(@FBillTypeID, ''), 0), 0, '', {3}, @FExplanation,
  1" + Bill_Zeros;
 
         /// <summary>
@@ -128,7 +129,7 @@ WHERE o.FCheckerID > 0 AND o.FCancellation = 0 AND o.FStatus < 3 AND e.FAuxQty >
 
         public const string Search_WWJGIn_POInstock_JustID_Sql = @"SELECT DISTINCT o.FBillNo AS FSourBillNo" + WWPOInstock_From + " ORDER BY FSourBillNo";
 
-        public const string Search_WWJGIn_POInstock_WithID_Sql = POInstock_Select + Item_Columns + WWPOInstock_From + " AND o.FBillNo = '{0}' ORDER BY o.FBillNo, e.FEntryID";
+        public const string Search_WWJGIn_POInstock_WithID_Sql = POInstock_Select + Item_Columns + WWPOInstock_From + " AND o.FBillNo = @FBillNo ORDER BY o.FBillNo, e.FEntryID";
 
         /// <summary>
         /// 其他入库：未入库完的收料通知单
@@ -159,7 +160,7 @@ WHERE o.FCheckerID > 0 AND o.FCancellation = 0 AND o.FStatus < 3";
 
         public const string WWJGIn_WWDD_JustID_Sql = @"SELECT DISTINCT o.FBillNo AS FSourBillNo" + WWOrderIn_From + " ORDER BY FSourBillNo";
 
-        public const string WWJGIn_WWDD_WithID_Sql = WWOrder_Select + " e.FAuxQty - e.FAuxCommitQty AS FAuxQty," + Item_Columns + WWOrderIn_From + " AND o.FBillNo = '{0}' ORDER BY o.FBillNo, e.FEntryID";
+        public const string WWJGIn_WWDD_WithID_Sql = WWOrder_Select + " e.FAuxQty - e.FAuxCommitQty AS FAuxQty," + Item_Columns + WWOrderIn_From + " AND o.FBillNo = @FBillNo ORDER BY o.FBillNo, e.FEntryID";
         #endregion
 
         #region 委外加工入库回写

@@ -27,7 +27,7 @@ WHERE m.FCheckerID > 0 AND m.FCancellation = 0 AND m.FStatus IN (1, 2)";
 
         public const string SCLL_SCRWD_Sql_JustID = @"SELECT DISTINCT m.FBillNo AS FSourBillNo" + PPBOMOut_From + " ORDER BY FSourBillNo";
 
-        public const string SCLL_SCRWD_Sql_WithID = PPBOM_Select + " e.FAuxQtyMust - e.FAuxStockQty AS FAuxQty," + Item_Columns + PPBOMOut_From + " AND m.FBillNo = '{0}' ORDER BY m.FBillNo, e.FEntryID";
+        public const string SCLL_SCRWD_Sql_WithID = PPBOM_Select + " e.FAuxQtyMust - e.FAuxStockQty AS FAuxQty," + Item_Columns + PPBOMOut_From + " AND m.FBillNo = @FBillNo ORDER BY m.FBillNo, e.FEntryID";
         #endregion
 
         #region 外购入库单(1)、其他入库单(10)选单
@@ -38,7 +38,7 @@ WHERE m.FCheckerID > 0 AND m.FCancellation = 0 AND m.FStatus IN (1, 2)";
 
         public const string SCLL_WGInStock_Sql_JustID = @"SELECT DISTINCT b.FBillNo AS FSourBillNo" + StockBill_From + "1 ORDER BY FSourBillNo";
 
-        public const string SCLL_WGInStock_Sql_WithID = StockBill_Select + Item_Columns + StockBill_From + "1 AND b.FBillNo = '{0}' ORDER BY b.FBillNo, e.FEntryID";
+        public const string SCLL_WGInStock_Sql_WithID = StockBill_Select + Item_Columns + StockBill_From + "1 AND b.FBillNo = @FBillNo ORDER BY b.FBillNo, e.FEntryID";
 
         /// <summary>
         /// 生产领料、其他出库：未出完的其他入库单
@@ -47,7 +47,7 @@ WHERE m.FCheckerID > 0 AND m.FCancellation = 0 AND m.FStatus IN (1, 2)";
 
         public const string SCLL_OthersInStock_Sql_JustID = @"SELECT DISTINCT b.FBillNo AS FSourBillNo" + StockBill_From + "10 ORDER BY FSourBillNo";
 
-        public const string SCLL_OthersInStock_Sql_WithID = StockBill_Select + Item_Columns + StockBill_From + "10 AND b.FBillNo = '{0}' ORDER BY b.FBillNo, e.FEntryID";
+        public const string SCLL_OthersInStock_Sql_WithID = StockBill_Select + Item_Columns + StockBill_From + "10 AND b.FBillNo = @FBillNo ORDER BY b.FBillNo, e.FEntryID";
         #endregion
 
         #region 生产领料回写
@@ -119,7 +119,7 @@ WHERE EXISTS (SELECT 1 FROM ICStockBillEntry b WHERE b.FInterID = {0} AND b.FSou
 
         public const string WWJGOut_WWDD_JustID_Sql = @"SELECT DISTINCT o.FBillNo AS FSourBillNo" + WWOrderOut_From + " ORDER BY FSourBillNo";
 
-        public const string WWJGOut_WWDD_WithID_Sql = WWOrder_Select + " e.FAuxQty - e.FAuxOutQty AS FAuxQty," + Item_Columns + WWOrderOut_From + " AND o.FBillNo = '{0}' ORDER BY o.FBillNo, e.FEntryID";
+        public const string WWJGOut_WWDD_WithID_Sql = WWOrder_Select + " e.FAuxQty - e.FAuxOutQty AS FAuxQty," + Item_Columns + WWOrderOut_From + " AND o.FBillNo = @FBillNo ORDER BY o.FBillNo, e.FEntryID";
 
         /// <summary>
         /// 委外加工出库单 {0} 回写委外订单分录的发出数量

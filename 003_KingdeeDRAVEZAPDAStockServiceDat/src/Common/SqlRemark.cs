@@ -75,13 +75,14 @@ VALUES ('0', {0}, {1}, {3}, {2}, {2}, {20}, 0, {21}, {14},
 
         /// <summary>
         /// 生产领料单分录 {0}..{18}同出库单分录 {19}生产任务单内码 {20}生产任务单号 {21}条码 {22}应发数量 {23}第二数量
-        /// {24}基本单位应发数量 {25}费用归属 {26}成本对象 {27}备注 {28}单价 {29}基本单位单价
+        /// {24}基本单位应发数量 {25}费用归属 {26}成本对象 {27}备注 {28}单价 {29}基本单位单价；
+        /// 文字 {5}{11}{12}{15}{18}{20}{21}{27} 填参数名(或 '')
         /// </summary>
         public const string Sale_SCLLOut_ICStockBillEntry_Sql = Entry_Columns + @"
 VALUES ('0', {0}, {1}, {3}, {2}, {2}, {22}, {24}, {23}, {14},
- {28}, {28}, 0, {29}, '{15}', '', {10}, '{11}', {13}, '{12}',
- {4}, {9}, {4}, {9}, {6}, {7}, {8}, '{5}', '',
- {16}, {17}, '{18}', {19}, '{20}', '{21}', '{27}', '', '{25}', {26}" + Entry_Zeros;
+ {28}, {28}, 0, {29}, {15}, '', {10}, {11}, {13}, {12},
+ {4}, {9}, {4}, {9}, {6}, {7}, {8}, {5}, '',
+ {16}, {17}, {18}, {19}, {20}, {21}, {27}, '', '{25}', {26}" + Entry_Zeros;
         #endregion
 
         #region 关联数据
@@ -129,22 +130,23 @@ VALUES ('0', {0}, '{1}', 29, ISNULL(NULLIF('{2}', ''), CONVERT(varchar(10), GETD
  1" + Bill_Zeros;
 
         /// <summary>
-        /// 委外加工出库单表头 {0}内码 {1}单号 {2}日期 {3}加工单位 {4}销售方式 {5}发货 {6}保管 {7}制单 {8}业务类型 {9}日期 {10}部门 {11}用途 {12}源单类型
+        /// 委外加工出库单表头 {0}内码 {1}单号 {2}源单类型；@Fdate日期 @FSupplyID加工单位 @FSaleStyle销售方式 @FFManagerID发货 @FSManagerID保管 @FUserID制单
+        /// @FMarketingStyle业务类型 @FSettleDate日期 @FDeptID部门 @FPurposeID用途
         /// </summary>
         public const string Sale_InsertWWStockBill_Sql = Bill_Columns + @"
-VALUES ('0', {0}, '{1}', 28, ISNULL(NULLIF('{2}', ''), CONVERT(varchar(10), GETDATE(), 120)), NULLIF('{9}', ''), ISNULL(NULLIF('{3}', ''), 0), {10}, 0,
- ISNULL(NULLIF('{4}', ''), 0), ISNULL(NULLIF('{8}', ''), 0), 0, ISNULL(NULLIF('{6}', ''), 0), ISNULL(NULLIF('{5}', ''), 0), ISNULL(NULLIF('{7}', ''), 0), 0, 0, {11}, 0, 0, '', {12}, '',
+VALUES ('0', {0}, '{1}', 28, ISNULL(NULLIF(@Fdate, ''), CONVERT(varchar(10), GETDATE(), 120)), NULLIF(@FSettleDate, ''), ISNULL(NULLIF(@FSupplyID, ''), 0), @FDeptID, 0,
+ ISNULL(NULLIF(@FSaleStyle, ''), 0), ISNULL(NULLIF(@FMarketingStyle, ''), 0), 0, ISNULL(NULLIF(@FSManagerID, ''), 0), ISNULL(NULLIF(@FFManagerID, ''), 0), ISNULL(NULLIF(@FUserID, ''), 0), 0, 0, @FPurposeID, 0, 0, '', {2}, '',
  1" + Bill_Zeros;
 
         /// <summary>
-        /// 生产领料单表头 {0}内码 {1}单号 {2}日期 {3}供应商 {4}销售方式 {5}领料 {6}保管 {7}制单 {8}业务类型 {9}日期 {10}用途 {11}仓库
-        /// {12}部门 {13}源单类型 {14}用途说明 {15}摘要 {16}红蓝字
+        /// 生产领料单表头 {0}内码 {1}单号 {2}源单类型；@Fdate日期 @FSupplyID供应商 @FSaleStyle销售方式 @FFManagerID领料 @FSManagerID保管 @FUserID制单
+        /// @FMarketingStyle业务类型 @FSettleDate日期 @FPurposeID用途 @FStock仓库 @FDeptID部门 @FUse用途说明 @FExplanation摘要 @FROB红蓝字
         /// </summary>
         public const string Sale_SCLLOut_Sql = Bill_Columns + @"
-VALUES ('0', {0}, '{1}', 24, ISNULL(NULLIF('{2}', ''), CONVERT(varchar(10), GETDATE(), 120)), NULLIF('{9}', ''), ISNULL(NULLIF('{3}', ''), 0), ISNULL(NULLIF('{12}', ''), 0), 0,
- ISNULL(NULLIF('{4}', ''), 0), ISNULL(NULLIF('{8}', ''), 0), 0, ISNULL(NULLIF('{6}', ''), 0), ISNULL(NULLIF('{5}', ''), 0), ISNULL(NULLIF('{7}', ''), 0), ISNULL(NULLIF('{5}', ''), 0),
- ISNULL(NULLIF('{11}', ''), 0), ISNULL(NULLIF('{10}', ''), 0), 0, 0, '{14}', {13}, '{15}',
- {16}" + Bill_Zeros;
+VALUES ('0', {0}, '{1}', 24, ISNULL(NULLIF(@Fdate, ''), CONVERT(varchar(10), GETDATE(), 120)), NULLIF(@FSettleDate, ''), ISNULL(NULLIF(@FSupplyID, ''), 0), ISNULL(NULLIF(@FDeptID, ''), 0), 0,
+ ISNULL(NULLIF(@FSaleStyle, ''), 0), ISNULL(NULLIF(@FMarketingStyle, ''), 0), 0, ISNULL(NULLIF(@FSManagerID, ''), 0), ISNULL(NULLIF(@FFManagerID, ''), 0), ISNULL(NULLIF(@FUserID, ''), 0), ISNULL(NULLIF(@FFManagerID, ''), 0),
+ ISNULL(NULLIF(@FStock, ''), 0), ISNULL(NULLIF(@FPurposeID, ''), 0), 0, 0, @FUse, {2}, @FExplanation,
+ @FROB" + Bill_Zeros;
 
         /// <summary>
         /// 单据 {0} 的收付款日期为空时取单据日期
