@@ -572,9 +572,11 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                 string FAuxPropID = conditions[i].FAuxPropID == null ? "0" : conditions[i].FAuxPropID;
                 string fBatchNo = (conditions[i].FBatchNo ?? "").Replace("'", "''");
                 string fKFDate = (conditions[i].FKFDate ?? "").Replace("'", "''");
+                //红字领料单(FROB为-1)是退料，库存增加
+                decimal fQty = conditions[0].FROB == "-1" ? -StockOperatorDal.Num(conditions[i].FQty) : StockOperatorDal.Num(conditions[i].FQty);
                 ps.AddRange(new SqlParameter[] { StockOperatorDal.P("@FItemID" + i, StockOperatorDal.Num(conditions[i].FItemID)), StockOperatorDal.P("@FAuxPropID" + i, StockOperatorDal.Num(FAuxPropID)),
                     StockOperatorDal.P("@FStock" + i, StockOperatorDal.Num(conditions[i].FStock)), StockOperatorDal.P("@FSCSPID" + i, StockOperatorDal.Num(fSCSPID)),
-                    StockOperatorDal.P("@FKFPeriod" + i, StockOperatorDal.Num(fKFPeriod)), StockOperatorDal.P("@FQty" + i, StockOperatorDal.Num(conditions[i].FQty)) });
+                    StockOperatorDal.P("@FKFPeriod" + i, StockOperatorDal.Num(fKFPeriod)), StockOperatorDal.P("@FQty" + i, fQty) });
 
                 sb.Append("INSERT INTO #TempBill\r\n");
                 sb.Append("(FBrNo,FInterID,FEntryID,FTranType,FItemID\r\n");
