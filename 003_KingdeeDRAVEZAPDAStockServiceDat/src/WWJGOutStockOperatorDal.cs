@@ -299,7 +299,9 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                     }
                     catch (Exception ex)
                     {
-                        errMsg = ex.ToString();
+                        msg.Msg = errMsg = ex.Message;
+                        msg.IsSucess = false;
+                        return msg;
                     }
                 }
 
