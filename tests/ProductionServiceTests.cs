@@ -82,6 +82,22 @@ namespace Tests
             Assert.Equal(new[] { screws - 8, flour - 12 }, new[] { TestEnv.Inventory(1001, 11, 0), TestEnv.Inventory(1003, 12, 22) });
         }
 
+        /// <summary>An apostrophe as Save sends it (Save turns ' into ").</summary>
+        const string Apos = "\\u0027";
+
+        [Fact]
+        public void ProductionIssueKeepsTextWithApostrophesAndARedBillPutsTheStockBack()
+        {
+            Assert.Empty(LookUp("Get_SCLLOut_SCRWD_WithID", "WORK'13", "FItemID"));
+            decimal screws = TestEnv.Inventory(1001, 11, 0);
+            JsonData msg = Save("SCLL_Delivery", "'FROB':'-1','FExplanation':'Ann" + Apos + "s','FItemID':'1001','FQty':'1000','FUnitID':'101','FStock':'11','FNote':'O" + Apos + "Brien'")["DataJson"]["Data"];
+
+            Assert.True((bool)msg["IsSucess"]);
+            Assert.Equal(new[] { "-1|Ann's|-1000|O'Brien" }, TestEnv.Rows("SELECT b.FROB, b.FExplanation, e.FQty, e.FNote FROM ICStockBill b INNER JOIN ICStockBillEntry e"
+                + " ON e.FInterID = b.FInterID WHERE b.FBillNo = '" + msg["BillID"] + "'", "|"));
+            Assert.Equal(screws + 1000, TestEnv.Inventory(1001, 11, 0));
+        }
+
         [Fact]
         public void OutsourcedInWritesTheBillReceivesTheOrderAndPutsGoodsAndSerialsInStock()
         {
@@ -102,6 +118,17 @@ namespace Tests
             Assert.Equal(new[] { screws + 50, motors + 2 }, new[] { TestEnv.Inventory(1001, 11, 0), TestEnv.Inventory(1002, 12, 21) });
         }
 
+        [Fact]
+        public void OutsourcedInKeepsTextWithApostrophes()
+        {
+            Assert.Empty(LookUp("Get_WWJGIn_WWDD_WithID", "WW'13", "FItemID"));
+            JsonData msg = Save("WWJGInStock", "'FSupplyID':'52','FExplanation':'Ann" + Apos + "s','FItemID':'1002','FQty':'1','FUnitID':'201','FDCStockID':'12','FDCSPID':'21','FPDASN':'SN-O" + Apos + "1','FNote':'O" + Apos + "Brien'")["DataJson"]["Data"];
+
+            Assert.True((bool)msg["IsSucess"]);
+            Assert.Equal(new[] { "Ann's|O'Brien|SN-O'1" }, TestEnv.Rows("SELECT b.FExplanation, e.FNote, s.FSerialNum FROM ICStockBill b INNER JOIN ICStockBillEntry e ON e.FInterID = b.FInterID"
+                + " INNER JOIN ICSerial s ON s.FInterID = b.FInterID WHERE b.FBillNo = '" + msg["BillID"] + "'", "|"));
+        }
+
         const string OutOrder = "'FSourTranTypeID':'1007105','FSourBillNo':'WW000015','FInterID':'1303','FSupplyID':'52','FDeptID':'31',";
 
         [Fact]
@@ -119,6 +146,19 @@ namespace Tests
             Assert.Equal(new[] { "2" }, TestEnv.Rows("SELECT FStatus FROM ICSubContract WHERE FInterID = 1303", "|"));
             Assert.Equal(new[] { "0|28|" + bill }, TestEnv.Rows("SELECT s.FStatus, s.FTranType, b.FBillNo FROM ICSerial s INNER JOIN ICStockBill b ON b.FInterID = s.FInterID WHERE s.FSerialNum = 'SN-1301'", "|"));
             Assert.Equal(new[] { screws - 60, motors - 1 }, new[] { TestEnv.Inventory(1001, 11, 0), TestEnv.Inventory(1002, 12, 21) });
+        }
+
+        [Fact]
+        public void OutsourcedOutKeepsTextWithApostrophesAndRefusesALineItCannotWrite()
+        {
+            Assert.Empty(LookUp("Get_WWJGOut_WWDD_WithID", "WW'13", "FItemID"));
+            JsonData msg = Save("WWJG_Delivery", "'FItemID':'1001','FQty':'1','FUnitID':'101','FStock':'11','FNote':'O" + Apos + "Brien'")["DataJson"]["Data"];
+            Assert.True((bool)msg["IsSucess"]);
+            Assert.Equal(new[] { "O'Brien" }, TestEnv.Rows("SELECT e.FNote FROM ICStockBill b INNER JOIN ICStockBillEntry e ON e.FInterID = b.FInterID WHERE b.FBillNo = '" + msg["BillID"] + "'", "|"));
+
+            string bills = TestEnv.Rows("SELECT COUNT(*) FROM ICStockBill WHERE FTranType = 28", "|")[0];
+            Assert.False((bool)Save("WWJG_Delivery", "'FItemID':'1001','FQty':'1','FStock':'11'")["DataJson"]["Data"]["IsSucess"]);
+            Assert.Equal(bills, TestEnv.Rows("SELECT COUNT(*) FROM ICStockBill WHERE FTranType = 28", "|")[0]);
         }
 
         [Fact]
