@@ -322,9 +322,11 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                     {
                         if (!string.IsNullOrEmpty(ItemSn[j].ToString()))
                         {
+                            //共用语句中带引号的文字位置填 ' + @参数 + '，值走参数
+                            ps.Add(StockOperatorDal.P("@FSerialNum" + i + "_" + j, ItemSn[j].ToString()));
                             SqlBuilder.Append(string.Format(SqlRemark.Update_SerialNO_Sql + "\r\n",
                             41, StockOperatorDal.Id(FARSourID), FInterID, "@FItemID" + i, "@FDCStockID" + i,
-                                            "@FDCSPID" + i, SqlQuote(ItemSn[j].ToString()), (i + 1), "@FAuxPropID" + i, SqlQuote(con[i].FBatchNo), SqlQuote(con[i].FKFDate), "#SerialTable" + i, "@FStock" + i, "@FSCSPID" + i));
+                                            "@FDCSPID" + i, "' + @FSerialNum" + i + "_" + j + " + '", (i + 1), "@FAuxPropID" + i, "' + @FBatchNo" + i + " + '", "' + @FKFDate" + i + " + '", "#SerialTable" + i, "@FStock" + i, "@FSCSPID" + i));
                         }
                     }
                     SqlBuilder.Append(string.Format(SqlRemark.Update_OutStockSerialNO_SNListID_Sql + "\r\n", "@FItemID" + i, FInterID, (i + 1), "41"));

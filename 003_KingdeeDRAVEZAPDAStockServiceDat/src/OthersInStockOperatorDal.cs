@@ -202,7 +202,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                     double FAuxQtyMust = 0;
                     double.TryParse(con[i].FAuxQtyMust, out FAuxQtyMust);
                     decimal FSecCoefficient = GetSecQty(con[i].FItemID, con[i].FUnitID, con[i].FQty);
-                    sbSQL.Append(string.Format(SqlRemark.Insert_ICStockBillEntry_Param_Sql + "\r\n", FInterID, "@FQty" + i, "@FItemID" + i, i + 1, "@FDCStockID" + i, "@FSourBillNo" + i, FSourTranType, "@FSourInterID" + i, "@FSourEntryID" + i, "@FDCSPID" + i, "@FBatchNo" + i, "@FAuxPropID" + i, "@FKFDate" + i, "@FPeriodDate" + i, "@FKFPeriod" + i, "@FUnitID" + i, "@FOrderInterID" + i, "@FOrderEntryID" + i, "@FOrderBillNo" + i, "@FBarcode" + i, FAuxQtyMust, FSecCoefficient, "@FAuxPrice" + i, "@FAuxTaxPrice" + i, FTaxRate, "@FNote" + i, "@FPrice" + i));
+                    sbSQL.Append(string.Format(SqlRemark.Insert_ICStockBillEntry_Sql + "\r\n", FInterID, "@FQty" + i, "@FItemID" + i, i + 1, "@FDCStockID" + i, "@FSourBillNo" + i, FSourTranType, "@FSourInterID" + i, "@FSourEntryID" + i, "@FDCSPID" + i, "@FBatchNo" + i, "@FAuxPropID" + i, "@FKFDate" + i, "@FPeriodDate" + i, "@FKFPeriod" + i, "@FUnitID" + i, "@FOrderInterID" + i, "@FOrderEntryID" + i, "@FOrderBillNo" + i, "@FBarcode" + i, FAuxQtyMust, FSecCoefficient, "@FAuxPrice" + i, "@FAuxTaxPrice" + i, FTaxRate, "@FNote" + i, "@FPrice" + i));
                     ps.AddRange(new SqlParameter[] { StockOperatorDal.P("@FQty" + i, StockOperatorDal.Num(con[i].FQty)), StockOperatorDal.P("@FItemID" + i, StockOperatorDal.Num(con[i].FItemID)), StockOperatorDal.P("@FDCStockID" + i, StockOperatorDal.Num(con[i].FDCStockID)),
                         StockOperatorDal.P("@FSourBillNo" + i, con[i].FSourBillNo), StockOperatorDal.P("@FSourInterID" + i, StockOperatorDal.Num(FSourBillInterID)), StockOperatorDal.P("@FSourEntryID" + i, StockOperatorDal.Num(con[i].FSourEntryID)),
                         StockOperatorDal.P("@FDCSPID" + i, StockOperatorDal.Num(FDCSPID)), StockOperatorDal.P("@FBatchNo" + i, con[i].FBatchNo ?? ""), StockOperatorDal.P("@FAuxPropID" + i, StockOperatorDal.Num(FAuxPropID)),
@@ -216,7 +216,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                     try
                     {
                         decimal FSecCoefficient = GetSecQty(con[i].FItemID, con[i].FUnitID, con[i].FQty);
-                        sbSQL.Append(string.Format(SqlRemark.Insert_ICStockBillEntry_Param_Sql + "\r\n", FInterID, "@FQty" + i, "@FItemID" + i, i + 1, "@FDCStockID" + i, "''", 0, 0, 0, "@FDCSPID" + i, "@FBatchNo" + i, "@FAuxPropID" + i, "@FKFDate" + i, "@FPeriodDate" + i, "@FKFPeriod" + i, "@FUnitID" + i, 0, 0, "''", "@FBarcode" + i, "@FQty" + i, FSecCoefficient, "@FAuxPrice" + i, "@FAuxTaxPrice" + i, FTaxRate, "@FNote" + i, "@FPrice" + i));
+                        sbSQL.Append(string.Format(SqlRemark.Insert_ICStockBillEntry_Sql + "\r\n", FInterID, "@FQty" + i, "@FItemID" + i, i + 1, "@FDCStockID" + i, "''", 0, 0, 0, "@FDCSPID" + i, "@FBatchNo" + i, "@FAuxPropID" + i, "@FKFDate" + i, "@FPeriodDate" + i, "@FKFPeriod" + i, "@FUnitID" + i, 0, 0, "''", "@FBarcode" + i, "@FQty" + i, FSecCoefficient, "@FAuxPrice" + i, "@FAuxTaxPrice" + i, FTaxRate, "@FNote" + i, "@FPrice" + i));
                         ps.AddRange(new SqlParameter[] { StockOperatorDal.P("@FQty" + i, StockOperatorDal.Num(con[i].FQty)), StockOperatorDal.P("@FItemID" + i, StockOperatorDal.Num(con[i].FItemID)), StockOperatorDal.P("@FDCStockID" + i, StockOperatorDal.Num(con[i].FDCStockID)),
                             StockOperatorDal.P("@FDCSPID" + i, StockOperatorDal.Num(FDCSPID)), StockOperatorDal.P("@FBatchNo" + i, con[i].FBatchNo ?? ""), StockOperatorDal.P("@FAuxPropID" + i, StockOperatorDal.Num(FAuxPropID)),
                             StockOperatorDal.P("@FKFDate" + i, con[i].FKFDate ?? ""), StockOperatorDal.P("@FPeriodDate" + i, con[i].FPeriodDate ?? ""), StockOperatorDal.P("@FKFPeriod" + i, StockOperatorDal.Num(FKFPeriod)),
@@ -242,7 +242,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                     {
                         if (!string.IsNullOrEmpty(serialNumbers[j].ToString()))
                         {
-                            sbSQL.Append(string.Format(SqlRemark.Insert_SerialNO_Param_Sql + "\r\n", "@FItemID" + i, "@FDCStockID" + i, "@FDCSPID" + i, 0, 0, "@FAuxPropID" + i, "@FBatchNo" + i, "@FKFDate" + i, "@FKFPeriod" + i, FInterID, "@FSerialNum" + i + "_" + j, i + 1, 10, serialTable));
+                            sbSQL.Append(string.Format(SqlRemark.Insert_SerialNO_Sql + "\r\n", "@FItemID" + i, "@FDCStockID" + i, "@FDCSPID" + i, 0, 0, "@FAuxPropID" + i, "@FBatchNo" + i, "@FKFDate" + i, "@FKFPeriod" + i, FInterID, "@FSerialNum" + i + "_" + j, i + 1, 10, serialTable));
                             ps.Add(StockOperatorDal.P("@FSerialNum" + i + "_" + j, serialNumbers[j]));
                         }
                     }

@@ -393,7 +393,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                     {
                         if (!string.IsNullOrEmpty(Fsn[j].ToString()))
                         {
-                            UnionSql.Append(string.Format(SqlRemark.Insert_SerialNO_Param_Sql + "\r\n"
+                            UnionSql.Append(string.Format(SqlRemark.Insert_SerialNO_Sql + "\r\n"
                              , "@FItemID" + i
                              , "@FDCStockID" + i
                              , "@FDCSPID" + i//货主

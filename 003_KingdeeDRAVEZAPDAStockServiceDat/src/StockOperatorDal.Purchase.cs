@@ -81,6 +81,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
             double SumQty2 = 0.0;
 
             StringBuilder sbSQL = new StringBuilder();
+            List<SqlParameter> ps = new List<SqlParameter>();
             string checkMsg;
             try
             {
@@ -90,14 +91,12 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                     string FDCSPID = con[i].FDCSPID == null ? "0" : OthersOutStockOperatorDal.SqlNumber(con[i].FDCSPID);
                     string FKFPeriod = con[i].FKFPeriod == null ? "0" : OthersOutStockOperatorDal.SqlNumber(con[i].FKFPeriod);
                     string FAuxPropID = con[i].FAuxPropID == null ? "0" : OthersOutStockOperatorDal.SqlNumber(con[i].FAuxPropID);
-                    string FBarcode = con[i].FBarcode == null ? "" : OthersOutStockOperatorDal.SqlText(con[i].FBarcode);
                     string FItemID = OthersOutStockOperatorDal.SqlNumber(con[i].FItemID);
                     string FQty = OthersOutStockOperatorDal.SqlNumber(con[i].FQty);
                     string FDCStockID = OthersOutStockOperatorDal.SqlNumber(con[i].FDCStockID);
                     string FUnitID = OthersOutStockOperatorDal.SqlNumber(con[i].FUnitID);
-                    string FBatchNo = OthersOutStockOperatorDal.SqlText(con[i].FBatchNo);
-                    string FKFDate = OthersOutStockOperatorDal.SqlText(con[i].FKFDate);
-                    string FPeriodDate = OthersOutStockOperatorDal.SqlText(con[i].FPeriodDate);
+                    ps.AddRange(new SqlParameter[] { P("@FBarcode" + i, con[i].FBarcode ?? ""), P("@FBatchNo" + i, con[i].FBatchNo ?? ""), P("@FKFDate" + i, con[i].FKFDate ?? ""),
+                        P("@FPeriodDate" + i, con[i].FPeriodDate ?? ""), P("@FNote" + i, con[i].FNote ?? "") });
                     if (!CheckStockPlaceIsOK(con[i], out checkMsg, true, false))
                     {
                         result.IsSucess = false;
@@ -109,7 +108,6 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                     string FPrice = con[i].FPrice == null ? "0" : OthersOutStockOperatorDal.SqlNumber(con[i].FPrice);
                     string FAuxTaxPrice = con[i].FAuxTaxPrice == null ? "0" : OthersOutStockOperatorDal.SqlNumber(con[i].FAuxTaxPrice);
                     string FTaxRate = "";
-                    string FNote = con[i].FNote == null ? "" : OthersOutStockOperatorDal.SqlText(con[i].FNote);
                     string[] serialNumbers = string.IsNullOrEmpty(con[i].FPDASN) ? new string[0] : con[i].FPDASN.Split('|').Where(sn => sn.Length > 0).ToArray();
                     foreach (string sn in serialNumbers)
                     {
@@ -154,7 +152,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                         string FSourBillInterID = con[i].FInterID == null ? "0" : OthersOutStockOperatorDal.SqlNumber(con[i].FInterID);
                         string FOrderInterID = con[i].FOrderInterID == null ? "0" : OthersOutStockOperatorDal.SqlNumber(con[i].FOrderInterID);
                         string FOrderEntryID = con[i].FOrderEntryID == null ? "0" : OthersOutStockOperatorDal.SqlNumber(con[i].FOrderEntryID);
-                        string FOrderBillNo = con[i].FOrderBillNo == null ? "" : OthersOutStockOperatorDal.SqlText(con[i].FOrderBillNo);
+                        ps.AddRange(new SqlParameter[] { P("@FSourBillNo" + i, con[i].FSourBillNo), P("@FOrderBillNo" + i, con[i].FOrderBillNo ?? "") });
                         double tmpQty = 0;
                         double.TryParse(con[i].FQty, NumberStyles.Float, CultureInfo.InvariantCulture, out tmpQty);
                         SumQty2 += tmpQty;
@@ -162,21 +160,22 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                         double FAuxQtyMust = 0;
                         double.TryParse(con[i].FAuxQtyMust, NumberStyles.Float, CultureInfo.InvariantCulture, out FAuxQtyMust);
                         decimal FSecQty = OthersOutStockOperatorDal.GetSecQty(FItemID, FUnitID, FQty);
-                        sbSQL.Append(string.Format(SqlRemark.Insert_ICStockBillEntry_Sql + "\r\n", FInterID, FQty, FItemID, i + 1, FDCStockID, sourBillNo, SourTranType, FSourBillInterID, OthersOutStockOperatorDal.SqlNumber(con[i].FSourEntryID), FDCSPID, FBatchNo, FAuxPropID, FKFDate, FPeriodDate, FKFPeriod, FUnitID, FOrderInterID, FOrderEntryID, FOrderBillNo, FBarcode, FAuxQtyMust, FSecQty, FAuxPrice, FAuxTaxPrice, FTaxRate, FNote, FPrice));
+                        sbSQL.Append(string.Format(SqlRemark.Insert_ICStockBillEntry_Sql + "\r\n", FInterID, FQty, FItemID, i + 1, FDCStockID, "@FSourBillNo" + i, SourTranType, FSourBillInterID, OthersOutStockOperatorDal.SqlNumber(con[i].FSourEntryID), FDCSPID, "@FBatchNo" + i, FAuxPropID, "@FKFDate" + i, "@FPeriodDate" + i, FKFPeriod, FUnitID, FOrderInterID, FOrderEntryID, "@FOrderBillNo" + i, "@FBarcode" + i, FAuxQtyMust, FSecQty, FAuxPrice, FAuxTaxPrice, FTaxRate, "@FNote" + i, FPrice));
                     }
                     else
                     {
                         decimal FSecQty = OthersOutStockOperatorDal.GetSecQty(FItemID, FUnitID, FQty);
-                        sbSQL.Append(string.Format(SqlRemark.Insert_ICStockBillEntry_Sql + "\r\n", FInterID, FQty, FItemID, i + 1, FDCStockID, "", 0, 0, 0, FDCSPID, FBatchNo, FAuxPropID, FKFDate, FPeriodDate, FKFPeriod, FUnitID, 0, 0, "", FBarcode, FQty, FSecQty, FAuxPrice, FAuxTaxPrice, FTaxRate, FNote, FPrice));
+                        sbSQL.Append(string.Format(SqlRemark.Insert_ICStockBillEntry_Sql + "\r\n", FInterID, FQty, FItemID, i + 1, FDCStockID, "''", 0, 0, 0, FDCSPID, "@FBatchNo" + i, FAuxPropID, "@FKFDate" + i, "@FPeriodDate" + i, FKFPeriod, FUnitID, 0, 0, "''", "@FBarcode" + i, FQty, FSecQty, FAuxPrice, FAuxTaxPrice, FTaxRate, "@FNote" + i, FPrice));
                     }
 
                     if (serialNumbers.Length > 0)
                     {
                         string serialTable = "#SerialTable" + i;
                         sbSQL.Append(string.Format(SqlRemark.Create_SerialTable_Temp_sql + "\r\n", serialTable));
-                        foreach (string sn in serialNumbers)
+                        for (int j = 0; j < serialNumbers.Length; j++)
                         {
-                            sbSQL.Append(string.Format(SqlRemark.Insert_SerialNO_Sql + "\r\n", FItemID, FDCStockID, FDCSPID, 0, 0, FAuxPropID, FBatchNo, FKFDate, FKFPeriod, FInterID, OthersOutStockOperatorDal.SqlText(sn), i + 1, 1, serialTable));
+                            ps.Add(P("@FSerialNum" + i + "_" + j, serialNumbers[j]));
+                            sbSQL.Append(string.Format(SqlRemark.Insert_SerialNO_Sql + "\r\n", FItemID, FDCStockID, FDCSPID, 0, 0, FAuxPropID, "@FBatchNo" + i, "@FKFDate" + i, FKFPeriod, FInterID, "@FSerialNum" + i + "_" + j, i + 1, 1, serialTable));
                         }
                         sbSQL.Append(string.Format(SqlRemark.Update_InStockSerialNO_SNListID_Sql + "\r\n", FItemID, FInterID, i + 1));
                         sbSQL.Append(string.Format(SqlRemark.Drop_SerialTable_Temp_Sql + "\r\n", serialTable));
@@ -198,7 +197,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
 
             DateTime billDate = Date(con[0].Fdate, DateTime.Today);
             List<SqlCommand> steps = new List<SqlCommand>();
-            steps.Add(Command(sbSQL.ToString()));
+            steps.Add(Command(sbSQL.ToString(), ps.ToArray()));
             steps.Add(Command(SqlRemark.Stock_Insert_PurchaseInStock_Sql,
                 P("@FInterID", Id(FInterID)), P("@FBillNo", FBillID), P("@FDate", billDate), P("@FSettleDate", Date(con[0].FSettleDate, billDate)),
                 P("@FSupplyID", Id(con[0].FSupplyID)), P("@FDeptID", Id(con[0].FDeptID)), P("@FPOStyle", Id(con[0].FPOStyle)),

@@ -44,18 +44,9 @@ WHERE i.FItemID = {0}";
         /// <summary>
         /// 入库单分录 {0}内码 {1}数量 {2}物料 {3}行号 {4}仓库 {5}源单号 {6}源单类型 {7}源单内码 {8}源单分录 {9}仓位 {10}批号 {11}辅助属性
         /// {12}生产日期 {13}到期日 {14}保质期 {15}单位 {16}订单内码 {17}订单分录 {18}订单号 {19}条码 {20}应收数量 {21}第二数量
-        /// {22}单价 {23}含税单价 {24}税率 {25}备注 {26}基本单位单价
+        /// {22}单价 {23}含税单价 {24}税率 {25}备注 {26}基本单位单价；文本{5}{10}{12}{13}{18}{19}{25}填参数名(或 '')
         /// </summary>
         public const string Insert_ICStockBillEntry_Sql = Entry_Columns + @"
-VALUES ('0', {0}, {3}, {2}, {1}, {1}, {20}, {20}, {21}, {15},
- {22}, {23}, ISNULL(NULLIF('{24}', ''), 0), {26}, '{10}', '', {11}, '{12}', {14}, '{13}',
- {4}, {9}, 0, 0, {6}, {7}, {8}, '{5}', '',
- {16}, {17}, '{18}', 0, '', '{19}', '{25}', '', '', 0" + Entry_Zeros;
-
-        /// <summary>
-        /// 入库单分录，各{n}同上，文本{5}{10}{12}{13}{18}{19}{25}填参数名
-        /// </summary>
-        public const string Insert_ICStockBillEntry_Param_Sql = Entry_Columns + @"
 VALUES ('0', {0}, {3}, {2}, {1}, {1}, {20}, {20}, {21}, {15},
  {22}, {23}, ISNULL(NULLIF('{24}', ''), 0), {26}, {10}, '', {11}, {12}, {14}, {13},
  {4}, {9}, 0, 0, {6}, {7}, {8}, {5}, '',
@@ -246,22 +237,9 @@ CREATE TABLE {0} (FSerialID INT, FSerialNum NVARCHAR(255))";
 
         /// <summary>
         /// 序列号入库 {0}物料 {1}仓库 {2}仓位 {3}货主 {4}库存状态 {5}辅助属性 {6}批号 {7}生产日期 {8}保质期 {9}单据内码 {10}序列号
-        /// {11}分录 {12}单据类型 {13}行临时表
+        /// {11}分录 {12}单据类型 {13}行临时表；文本{6}{7}{10}填参数名
         /// </summary>
-        public const string Insert_SerialNO_Sql = @"IF EXISTS (SELECT 1 FROM ICSerial WHERE FItemID = {0} AND FSerialNum = '{10}')
- UPDATE ICSerial SET FStatus = 1, FStockID = {1}, FStockPlace = {2}, FOwnerID = {3}, FStockStatus = {4}, FAuxPropID = {5}, FBatchNo = '{6}', FKFDate = '{7}',
-  FKFPeriod = {8}, FInterID = {9}, FEntryID = {11}, FTranType = {12} WHERE FItemID = {0} AND FSerialNum = '{10}'
-ELSE
- INSERT INTO ICSerial (FItemID, FSerialNum, FSerialClassID, FStatus, FStockID, FStockPlace, FOwnerID, FStockStatus, FAuxPropID, FBatchNo, FKFDate, FKFPeriod,
-  FInterID, FEntryID, FTranType, F_S001)
- SELECT FItemID, '{10}', FSerialClassID, 1, {1}, {2}, {3}, {4}, {5}, '{6}', '{7}', {8}, {9}, {11}, {12}, '' FROM t_ICItem WHERE FItemID = {0}
-INSERT INTO {13} (FSerialID, FSerialNum) SELECT FSerialID, FSerialNum FROM ICSerial WHERE FItemID = {0} AND FSerialNum = '{10}'
-INSERT INTO #SerialNO (FItemID, FInterID, FEntryID, FTranType, FSourInterID, FSerialID, FSerialNum) SELECT {0}, {9}, {11}, {12}, 0, FSerialID, FSerialNum FROM {13} WHERE FSerialNum = '{10}'";
-
-        /// <summary>
-        /// 序列号入库，各{n}同上，文本{6}{7}{10}填参数名
-        /// </summary>
-        public const string Insert_SerialNO_Param_Sql = @"IF EXISTS (SELECT 1 FROM ICSerial WHERE FItemID = {0} AND FSerialNum = {10})
+        public const string Insert_SerialNO_Sql = @"IF EXISTS (SELECT 1 FROM ICSerial WHERE FItemID = {0} AND FSerialNum = {10})
  UPDATE ICSerial SET FStatus = 1, FStockID = {1}, FStockPlace = {2}, FOwnerID = {3}, FStockStatus = {4}, FAuxPropID = {5}, FBatchNo = {6}, FKFDate = {7},
   FKFPeriod = {8}, FInterID = {9}, FEntryID = {11}, FTranType = {12} WHERE FItemID = {0} AND FSerialNum = {10}
 ELSE
