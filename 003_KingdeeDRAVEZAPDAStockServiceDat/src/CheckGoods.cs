@@ -22,8 +22,8 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
         /// <returns>获取商品信息</returns>
         public static DataTable GetGoodsInfo(Condition condition)
         {
-            DataTable dtInfo = QueryToDataTable(string.Format(SqlRemark.GetCheckGoodsInfo_Sql,
-                condition.FLogisticsOrder));
+            DataTable dtInfo = StockOperatorDal.Query(SqlRemark.GetCheckGoodsInfo_Sql,
+                StockOperatorDal.P("@FLogisticsOrder", condition.FLogisticsOrder ?? ""));
 
 
             //重新赋值FItemName  ---  变参
@@ -78,7 +78,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
         /// <returns></returns>
         public static DataTable GetDistributionStockList(Condition con)
         {
-            return QueryToDataTable(string.Format(SqlRemark.GetDistributionBill_Stock_Sql,con.FAllocateBrID));
+            return StockOperatorDal.Query(SqlRemark.GetDistributionBill_Stock_Sql, StockOperatorDal.P("@FBrID", StockOperatorDal.Num(con.FAllocateBrID)));
         }
 
         /// <summary>
@@ -90,18 +90,25 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
         {
             NotifyMsg notifyMsg = new NotifyMsg();
             StringBuilder str = new StringBuilder();
+            List<SqlParameter> ps = new List<SqlParameter>();
+            int i = 0;
             foreach (Condition con in cons)
             {
-                string strSql = string.Format(SqlRemark.GetDistributionBill_Submit_Sql,
-                    con.FBillNo, con.FItemName, con.FRequestBrID, con.FRequestStockID,
-                    con.FRequestPlaceID, con.FBarcode, con.FAllocateQty == null ? "0" : con.FAllocateQty,
-                    con.FAllocateBrID, con.FAllocateStockID, con.FAllocatePlaceID, 
-                    con.FAuxPropID, con.FBatchNo, con.FExplanation, con.FNOTE1, con.FAllocateCargoUser);
+                string strSql = string.Format(SqlRemark.GetDistributionBill_Submit_Sql, i);
+                ps.AddRange(new SqlParameter[] { StockOperatorDal.P("@FBillNo" + i, con.FBillNo ?? ""), StockOperatorDal.P("@FItemName" + i, con.FItemName ?? ""),
+                    StockOperatorDal.P("@FRequestBrID" + i, con.FRequestBrID ?? ""), StockOperatorDal.P("@FRequestStockID" + i, con.FRequestStockID ?? ""),
+                    StockOperatorDal.P("@FRequestPlaceID" + i, con.FRequestPlaceID ?? ""), StockOperatorDal.P("@FBarcode" + i, con.FBarcode ?? ""),
+                    StockOperatorDal.P("@FAllocateQty" + i, StockOperatorDal.Num(con.FAllocateQty == null ? "0" : con.FAllocateQty)),
+                    StockOperatorDal.P("@FAllocateBrID" + i, con.FAllocateBrID ?? ""), StockOperatorDal.P("@FAllocateStockID" + i, con.FAllocateStockID ?? ""),
+                    StockOperatorDal.P("@FAllocatePlaceID" + i, con.FAllocatePlaceID ?? ""), StockOperatorDal.P("@FAuxPropID" + i, con.FAuxPropID ?? ""),
+                    StockOperatorDal.P("@FBatchNo" + i, con.FBatchNo ?? ""), StockOperatorDal.P("@FExplanation" + i, con.FExplanation ?? ""),
+                    StockOperatorDal.P("@FNOTE1" + i, con.FNOTE1 ?? ""), StockOperatorDal.P("@FAllocateCargoUser" + i, con.FAllocateCargoUser ?? "") });
                 str.Append(strSql);
+                i++;
             }
             try
             {
-                ExecuteSQL(str.ToString());
+                StockOperatorDal.ExecuteInTran(StockOperatorDal.Command(str.ToString(), ps.ToArray()));
                 notifyMsg.IsSucess = true;
                 notifyMsg.Msg = "添加成功！";
             }
@@ -122,7 +129,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
         public static DataTable Search_CheckOrderSNUsed(List<Condition> conditions)
         {
 
-           return QueryToDataTable(string.Format(SqlRemark.CheckOrderSNUsed_Sql,conditions[0].FPDASN));
+           return StockOperatorDal.Query(SqlRemark.CheckOrderSNUsed_Sql, StockOperatorDal.P("@FSerialNum", conditions[0].FPDASN ?? ""));
         }
 
         /// <summary>
@@ -132,7 +139,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
         /// <param name="condition"></param>
         public static bool ClearPickGoodsStatus(Condition condition)
         {
-            ExecuteSqlWithGoUseTran(string.Format(SqlRemark.ClearPickGoodsStatus_Sql, condition.FLogisticsOrder));
+            StockOperatorDal.ExecuteInTran(StockOperatorDal.Command(SqlRemark.ClearPickGoodsStatus_Sql, StockOperatorDal.P("@FLogisticsOrder", condition.FLogisticsOrder ?? "")));
             return true;
         }        
 
@@ -160,8 +167,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
         /// <returns></returns>
         public static DataTable IsOrderPicked(Condition con)
         {
-            string sql = string.Format(SqlRemark.IsOrderPicked_Sql, con.FLogisticsOrder);
-            return QueryToDataTable(sql);
+            return StockOperatorDal.Query(SqlRemark.IsOrderPicked_Sql, StockOperatorDal.P("@FLogisticsOrder", con.FLogisticsOrder ?? ""));
         }
         /// <summary>
         /// 加载序列化表
@@ -175,13 +181,13 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
             str.Append(SqlRemark.GetSerialNumByItem_Sql);
             if (!string.IsNullOrEmpty(con.FNumber))
             {
-                str.Append(" Where ts.FSerialClassID=1 and t.FNumber='{0}' Order By t.FNumber,ts.FSerialNum");
+                str.Append(" Where ts.FSerialClassID=1 and t.FNumber=@FNumber Order By t.FNumber,ts.FSerialNum");
             }
             else
             {
                 str.Append(" Where ts.FSerialClassID=1 Order By t.FNumber,ts.FSerialNum");
             }
-            return QueryToDataTable(string.Format(SqlRemark.GetSerialNumByItem_Sql,con.FNumber));
+            return StockOperatorDal.Query(str.ToString(), StockOperatorDal.P("@FNumber", con.FNumber));
         }
         /// <summary>
         /// 保存序列号
@@ -196,17 +202,23 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
             if (cons.Count > 0)
             {
                 StringBuilder str = new StringBuilder();
+                List<SqlParameter> ps = new List<SqlParameter>();
                 try
                 {
                     //先清除分录上所有唯一码记录
+                    int i = 0;
                     foreach (Condition cond in cons)
                     {
-                        
-                        str.AppendFormat(SqlRemark.ClearEntrySerial_Sql, cond.FOrderEntryID);
-                        str.AppendFormat(SqlRemark.InsertEntrySerial_Sql, cond.FOrderEntryID,
-                            cond.FSerialNum, cond.FBatchNo, cond.FStock, cond.FStockPlace, cond.FSerialID,cond.FKFDate,cond.FKFPeriod);
+                        str.AppendFormat(SqlRemark.ClearEntrySerial_Sql, "@FDetailID" + i);
+                        str.AppendFormat(SqlRemark.InsertEntrySerial_Sql, i);
+                        ps.AddRange(new SqlParameter[] { StockOperatorDal.P("@FDetailID" + i, StockOperatorDal.Num(cond.FOrderEntryID)),
+                            StockOperatorDal.P("@FSerialNum" + i, cond.FSerialNum ?? ""), StockOperatorDal.P("@FBatchNo" + i, cond.FBatchNo ?? ""),
+                            StockOperatorDal.P("@FStockID" + i, cond.FStock ?? ""), StockOperatorDal.P("@FStockPlace" + i, cond.FStockPlace ?? ""),
+                            StockOperatorDal.P("@FSerialID" + i, cond.FSerialID ?? ""), StockOperatorDal.P("@FKFDate" + i, cond.FKFDate ?? ""),
+                            StockOperatorDal.P("@FKFPeriod" + i, cond.FKFPeriod ?? "") });
+                        i++;
                     }
-                    ExecuteSqlWithGoUseTran(str.ToString());
+                    StockOperatorDal.ExecuteInTran(StockOperatorDal.Command(str.ToString(), ps.ToArray()));
                 }
                 catch (Exception er)
                 {
@@ -223,7 +235,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
         /// <returns></returns>
         public static bool ClearPDASN(Condition condition)
         {
-            ExecuteSqlWithGoUseTran(string.Format(SqlRemark.ClearPDASN_Sql, condition.FLogisticsOrder));
+            StockOperatorDal.ExecuteInTran(StockOperatorDal.Command(SqlRemark.ClearPDASN_Sql, StockOperatorDal.P("@FLogisticsOrder", condition.FLogisticsOrder ?? "")));
             return true;
         }
         /// <summary>
@@ -253,7 +265,8 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                     errMsg = string.Empty;
                     for (int i = 0; i < cons.Count; i++)
                     {
-                        ExecuteSqlWithGoUseTran(string.Format(SqlRemark.UpdatePDASn_Sql, cons[i].FPDASN, ordernum, cons[i].FItemID));
+                        StockOperatorDal.ExecuteInTran(StockOperatorDal.Command(SqlRemark.UpdatePDASn_Sql, StockOperatorDal.P("@FPDASn", cons[i].FPDASN ?? ""),
+                            StockOperatorDal.P("@FLogisticsOrder", ordernum ?? ""), StockOperatorDal.P("@FItemID", StockOperatorDal.Num(cons[i].FItemID))));
                     }
                     return true;
 
@@ -263,7 +276,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
 
                     string ordernum = cons[0].FLogisticsOrder == null ? "" : cons[0].FLogisticsOrder;
                     errMsg = string.Empty;
-                    DataTable dtOrder = QueryToDataTable(string.Format(SqlRemark.IsExistsOrder_Sql, ordernum));
+                    DataTable dtOrder = StockOperatorDal.Query(SqlRemark.IsExistsOrder_Sql, StockOperatorDal.P("@FLogisticsOrder", ordernum));
                     if (dtOrder.Rows.Count <= 0)
                     {
                         errMsg = "不存在此物流单号或者唯一码！";
@@ -286,18 +299,23 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                             string resFromStockPlace = string.Empty;
                             bool isbatchmanager = false;
                             string strRealName = string.Empty;
-                            DataTable dt = QueryToDataTable(string.Format(SqlRemark.GetOrderEntry_Sql, ordernum, strItemID));
+                            DataTable dt = StockOperatorDal.Query(SqlRemark.GetOrderEntry_Sql, StockOperatorDal.P("@FLogisticsOrder", ordernum),
+                                StockOperatorDal.P("@FItemID", StockOperatorDal.Num(strItemID)));
 
                             int res = 3;
                             for (int j = 0; j < vSerialNumlist.Count(); j++)
                             {
                                 strRealName = string.Empty;
+                                resBaseBatchNo = string.Empty;
+                                resBaseStockId = string.Empty;
+                                resBaseStockPlace = string.Empty;
                                 //序列号必须在ICSerail有记录。item+SN
-                                DataTable dt1 = QueryToDataTable(string.Format(@"
+                                DataTable dt1 = StockOperatorDal.Query(@"
 select t1.FBatchNO,t1.FStockID,t1.FStockPlace,t1.FStatus,t2.FName 
 from ICSerial t1 with(nolock) 
 inner join t_ICItemCore t2 with(nolock) on t1.FItemID = t2.FItemID
-where t1.FItemID = {0} and t1.FSerialNum = '{1}'", strItemID, vSerialNumlist[j].Replace("'", "''")));
+where t1.FItemID = @FItemID and t1.FSerialNum = @FSerialNum", StockOperatorDal.P("@FItemID", StockOperatorDal.Num(strItemID)),
+                                    StockOperatorDal.P("@FSerialNum", vSerialNumlist[j]));
                                 if (dt1 != null && dt1.Rows.Count > 0)
                                 {
                                     if (dt1.Rows[0]["FName"] != null)
@@ -416,7 +434,7 @@ where t1.FItemID = {0} and t1.FSerialNum = '{1}'", strItemID, vSerialNumlist[j].
                         }
                     }
 
-                    ExecuteSqlWithGoUseTran(string.Format(SqlRemark.UpdatePickGoodsStatus_Sql, ordernum));
+                    StockOperatorDal.ExecuteInTran(StockOperatorDal.Command(SqlRemark.UpdatePickGoodsStatus_Sql, StockOperatorDal.P("@FLogisticsOrder", ordernum)));
 
                     //保存序列号
                     //先清除分录上的唯一码
@@ -437,14 +455,17 @@ where t1.FItemID = {0} and t1.FSerialNum = '{1}'", strItemID, vSerialNumlist[j].
                                 sqlExe = string.Empty;
                                 string[] vSerialNumlist = con.SerialNumlist.Split('|');
                                 string strSerialNum;
+                                List<SqlParameter> ps = new List<SqlParameter>();
                                 if (vSerialNumlist.Length > 0)
                                 {
                                     string[] serialNumList = con.SerialNumlist.Split('|');
-                                    DataTable dt = QueryToDataTable(string.Format(SqlRemark.GetOrderEntry_Sql, logisticsOrder, itemID));
+                                    DataTable dt = StockOperatorDal.Query(SqlRemark.GetOrderEntry_Sql, StockOperatorDal.P("@FLogisticsOrder", logisticsOrder),
+                                        StockOperatorDal.P("@FItemID", StockOperatorDal.Num(itemID)));
                                     foreach (DataRow row in dt.Rows)
                                     {
                                         sqlExe += string.Format(SqlRemark.ClearEntrySerial_Sql, row["FEntryID"]);
-                                        //一个明细不止一个数量
+                                        //一个明细不止一个数量，本分录的序列号从第 id 个起
+                                        id = currentQuantity;
                                         strSerialNum = "";
                                         for (int i = currentQuantity; i < currentQuantity + Convert.ToInt32(row["FQuantity"]); i++)
                                         {
@@ -463,7 +484,8 @@ where t1.FItemID = {0} and t1.FSerialNum = '{1}'", strItemID, vSerialNumlist[j].
                                         if (strSerialNum != "")
                                         {
                                             strSerialNum = strSerialNum.Replace("|", ",");
-                                            sqlExe += string.Format(SqlRemark.UpdatePDASN_Sql, strSerialNum, row["FID"], row["FEntryID"]);
+                                            sqlExe += string.Format(SqlRemark.UpdatePDASN_Sql, id, row["FID"], row["FEntryID"]);
+                                            ps.Add(StockOperatorDal.P("@FPDASn" + id, strSerialNum));
                                             currentQuantity = currentQuantity + Convert.ToInt32(row["FQuantity"]);
                                         }
 
@@ -473,13 +495,16 @@ where t1.FItemID = {0} and t1.FSerialNum = '{1}'", strItemID, vSerialNumlist[j].
                                             break;
                                         }
                                         //写入明细
-                                        id = 0;
-                                        for (int i = id; i < id + Convert.ToInt32(row["FQuantity"]); i++)
+                                        for (int i = id; i < id + Convert.ToInt32(row["FQuantity"]) && i < serialNumList.Length; i++)
                                         {
-                                            sqlExe += string.Format(SqlRemark.InsertSerialSql, serialNumList[i], i, row["FID"], row["FEntryID"]);
+                                            sqlExe += string.Format(SqlRemark.InsertSerialSql, i, i - id, row["FID"], row["FEntryID"]);
+                                            ps.Add(StockOperatorDal.P("@FSerialNum" + i, serialNumList[i]));
                                         }
                                     }
-                                    ExecuteSqlWithGoUseTran(sqlExe);
+                                    if (sqlExe != "")
+                                    {
+                                        StockOperatorDal.ExecuteInTran(StockOperatorDal.Command(sqlExe, ps.ToArray()));
+                                    }
                                 }
                             }
                         }

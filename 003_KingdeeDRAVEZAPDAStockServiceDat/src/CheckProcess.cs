@@ -3,6 +3,7 @@ using Kingdee.DRAVEZA.PDA.StockService.DataDal.ConditionJSonEntity;
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Data.SqlClient;
 using System.Linq;
 using System.Text;
 
@@ -17,12 +18,14 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
 
         public static DataTable ICInvBackup_InfoByProcessID(Condition condition)
         {
-            return QueryToDataTable(string.Format(SqlRemark.Process_ICInvBackup_Sql, condition.FProcessID, condition.FBarcode));
+            return StockOperatorDal.Query(SqlRemark.Process_ICInvBackup_Sql, StockOperatorDal.P("@FProcessID", condition.FProcessID ?? ""),
+                StockOperatorDal.P("@FBarcode", condition.FBarcode ?? ""));
         }
 
         public static NotifyMsg Up_ICInvBackup(List<Condition> conditions)
         {
             StringBuilder sb = new StringBuilder();
+            List<SqlParameter> ps = new List<SqlParameter>();
             NotifyMsg msg = new NotifyMsg();
             if (conditions == null || conditions.Count == 0)
             {
@@ -31,15 +34,21 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                 return msg;
             }
 
+            int i = 0;
             foreach (Condition item in conditions)
             {
-                sb.Append(string.Format(SqlRemark.up_ICInvBackup_sql, item.FCheckQty, item.FAdjQty, item.FInterID,
-                    item.FStock, item.FItemID, item.FDCSPID, item.FKFDate, item.FKFPeriod, item.FBatchNo, item.FMtoNo, item.FAuxPropID,
-                    item.FUnitID) + "\r\n");
+                sb.Append(string.Format(SqlRemark.up_ICInvBackup_sql, i) + "\r\n");
+                ps.AddRange(new SqlParameter[] { StockOperatorDal.P("@FCheckQty" + i, (decimal)item.FCheckQty), StockOperatorDal.P("@FAdjQty" + i, (decimal)item.FAdjQty),
+                    StockOperatorDal.P("@FInterID" + i, StockOperatorDal.Num(item.FInterID)), StockOperatorDal.P("@FStockID" + i, StockOperatorDal.Num(item.FStock)),
+                    StockOperatorDal.P("@FItemID" + i, StockOperatorDal.Num(item.FItemID)), StockOperatorDal.P("@FStockPlaceID" + i, item.FDCSPID ?? ""),
+                    StockOperatorDal.P("@FKFDate" + i, item.FKFDate ?? ""), StockOperatorDal.P("@FKFPeriod" + i, item.FKFPeriod ?? ""),
+                    StockOperatorDal.P("@FBatchNo" + i, item.FBatchNo ?? ""), StockOperatorDal.P("@FMTONo" + i, item.FMtoNo ?? ""),
+                    StockOperatorDal.P("@FAuxPropID" + i, item.FAuxPropID ?? ""), StockOperatorDal.P("@FUnitID" + i, item.FUnitID ?? "") });
+                i++;
             }
 
             string sqlUpdate = sb.ToString();
-            CheckProcess.ExecuteSqlWithGoUseTran(sqlUpdate);
+            StockOperatorDal.ExecuteInTran(StockOperatorDal.Command(sqlUpdate, ps.ToArray()));
             msg.IsSucess = true;
             return msg;
         }
@@ -52,6 +61,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
             CheckProcess.ExecuteSQL(listColumnName);
             NotifyMsg msg = new NotifyMsg();
             StringBuilder sb = new StringBuilder();
+            List<SqlParameter> ps = new List<SqlParameter>();
             string sqlSp = @" DECLARE @FItemID int    
                                     DECLARE @FAuxPropID INT --辅助属性ID
                                     DECLARE @FUnitID INT  --单位ID
@@ -70,6 +80,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                                     DECLARE @FStoreUnitID INT
                                     DECLARE @FStorekQty DECIMAL    --PDA传过来的盘点数量（系数非0判断过，最终的），用这个
                                   ";
+            int i = 0;
             foreach (Condition con in cons)
             {
                 DataRow[] drsStock = StockOperatorDal.Search_StockInfo().Select(string.Format("FItemID={0}", con.FDCStockID));
@@ -95,7 +106,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                     //检查仓位
                     else
                     {
-                        DataTable tbStockPlace = CheckProcess.QueryToDataTable(string.Format(SqlRemark.StockPlace_SQL, con.FDCStockID));
+                        DataTable tbStockPlace = StockOperatorDal.Query(SqlRemark.StockPlace_SQL, StockOperatorDal.P("@FStockID", StockOperatorDal.Num(con.FDCStockID)));
                         if (tbStockPlace.Select("FSPID=" + con.FDCSPID).Count() == 0)
                         {
                             msg.Msg = "仓位不合法-pda！";
@@ -114,13 +125,19 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                     return msg;
                 }
 
-                string sqlAdd = string.Format(SqlRemark.add_ICInvBackup_sql, con.FItemID, con.FDCStockID, con.FDCSPID, con.FCheckQty, con.FProcessID, aux, con.FKFDate, batchNo,  con.FUnitID);
+                string sqlAdd = string.Format(SqlRemark.add_ICInvBackup_sql, i);
                 sb.Append(sqlAdd);
+                ps.AddRange(new SqlParameter[] { StockOperatorDal.P("@FItemID" + i, StockOperatorDal.Num(con.FItemID)),
+                    StockOperatorDal.P("@FStockID" + i, StockOperatorDal.Num(con.FDCStockID)), StockOperatorDal.P("@FStockPlaceID" + i, con.FDCSPID ?? ""),
+                    StockOperatorDal.P("@FAuxQtyAct" + i, (decimal)con.FCheckQty), StockOperatorDal.P("@FProcessID" + i, con.FProcessID ?? ""),
+                    StockOperatorDal.P("@FAuxPropID" + i, StockOperatorDal.Num(aux)), StockOperatorDal.P("@FKFDate" + i, con.FKFDate ?? ""),
+                    StockOperatorDal.P("@BatchNo" + i, batchNo), StockOperatorDal.P("@FUnitID" + i, StockOperatorDal.Num(con.FUnitID)) });
+                i++;
             }
 
             try
             {
-                CheckProcess.ExecuteSQL(sqlSp + sb.ToString());
+                StockOperatorDal.ExecuteInTran(StockOperatorDal.Command(sqlSp + sb.ToString(), ps.ToArray()));
                 msg.IsSucess = true;
                 msg.Msg = "添加成功！";
             }

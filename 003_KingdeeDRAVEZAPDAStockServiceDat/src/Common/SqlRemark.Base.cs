@@ -37,10 +37,10 @@ LEFT JOIN t_AuxItem ax ON ax.FItemID = e.FAuxPropID";
         public const string Search_ProductionWorkshop_Sql = @"SELECT FItemID, FNumber AS FWorkShopNumber, FName AS FWorkShopName FROM t_Department WHERE FDeleted = 0 AND FDProperty = 1 ORDER BY FNumber";
 
         /// <summary>
-        /// 仓库 {0} 的仓位
+        /// 仓库 @FStockID 的仓位
         /// </summary>
         public const string StockPlace_SQL = @"SELECT p.FSPID, p.FNumber, p.FName FROM t_StockPlace p INNER JOIN t_Stock s ON s.FSPGroupID = p.FSPGroupID
-WHERE s.FItemID = {0} AND p.FDeleted = 0 ORDER BY p.FNumber";
+WHERE s.FItemID = @FStockID AND p.FDeleted = 0 ORDER BY p.FNumber";
         #endregion
 
         #region 类型(辅助资料)

@@ -7,7 +7,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal.Common
     {
         #region 拣货复核
         /// <summary>
-        /// 物流单号 {0} 的订单商品
+        /// 物流单号 @FLogisticsOrder 的订单商品
         /// </summary>
         public const string GetCheckGoodsInfo_Sql = @"SELECT e.FItemID, ISNULL(i.FBarCode, '') AS FBarCode, i.FNumber, i.FName AS FItemName, ISNULL(i.FModel, '') AS FModel,
  i.FIsSnManage, i.FIsSnManage AS FIsPDASnManage, o.FOrderStatus, e.FAuxQty AS FQuantity, o.FLogisticsOrder, ISNULL(e.FBatchNo, '') AS FBatchNo,
@@ -19,95 +19,95 @@ LEFT JOIN t_Stock st ON st.FItemID = e.FStockID
 LEFT JOIN t_StockPlace sp ON sp.FSPID = e.FSPID
 LEFT JOIN t_AuxItem ax ON ax.FItemID = e.FAuxPropID
 LEFT JOIN t_Emp em ON em.FItemID = o.FPickingGoodManID
-WHERE o.FLogisticsOrder = '{0}' AND o.FCancellation = 0
+WHERE o.FLogisticsOrder = @FLogisticsOrder AND o.FCancellation = 0
 ORDER BY e.FEntryID";
 
         /// <summary>
-        /// 物流单号 {0} 的订单是否已拣货、有无退款商品、订单状态
+        /// 物流单号 @FLogisticsOrder 的订单是否已拣货、有无退款商品、订单状态
         /// </summary>
         public const string IsOrderPicked_Sql = @"SELECT o.FPickingGoodsStatus AS FPIckingGoodsStatus,
  (SELECT COUNT(*) FROM SEOrderEntry e WHERE e.FInterID = o.FInterID AND e.FRefundStatus <> 0) AS hasRefundItem, o.FOrderStatus
-FROM SEOrder o WHERE o.FLogisticsOrder = '{0}' AND o.FCancellation = 0";
+FROM SEOrder o WHERE o.FLogisticsOrder = @FLogisticsOrder AND o.FCancellation = 0";
 
         /// <summary>
-        /// 物流单号 {0}：取消拣货，清除分录上的序列号
+        /// 物流单号 @FLogisticsOrder：取消拣货，清除分录上的序列号
         /// </summary>
-        public const string ClearPickGoodsStatus_Sql = @"UPDATE SEOrder SET FPickingGoodsStatus = 0 WHERE FLogisticsOrder = '{0}'
-UPDATE SEOrderEntry SET FPDASn = '' WHERE FInterID IN (SELECT FInterID FROM SEOrder WHERE FLogisticsOrder = '{0}')
-DELETE FROM t_PDAOrderSerial WHERE FInterID IN (SELECT FInterID FROM SEOrder WHERE FLogisticsOrder = '{0}')";
+        public const string ClearPickGoodsStatus_Sql = @"UPDATE SEOrder SET FPickingGoodsStatus = 0 WHERE FLogisticsOrder = @FLogisticsOrder
+UPDATE SEOrderEntry SET FPDASn = '' WHERE FInterID IN (SELECT FInterID FROM SEOrder WHERE FLogisticsOrder = @FLogisticsOrder)
+DELETE FROM t_PDAOrderSerial WHERE FInterID IN (SELECT FInterID FROM SEOrder WHERE FLogisticsOrder = @FLogisticsOrder)";
 
         /// <summary>
-        /// 物流单号 {0}：已拣货
+        /// 物流单号 @FLogisticsOrder：已拣货
         /// </summary>
-        public const string UpdatePickGoodsStatus_Sql = @"UPDATE SEOrder SET FPickingGoodsStatus = 1 WHERE FLogisticsOrder = '{0}'";
+        public const string UpdatePickGoodsStatus_Sql = @"UPDATE SEOrder SET FPickingGoodsStatus = 1 WHERE FLogisticsOrder = @FLogisticsOrder";
 
         /// <summary>
-        /// 物流单号 {0} 的订单
+        /// 物流单号 @FLogisticsOrder 的订单
         /// </summary>
-        public const string IsExistsOrder_Sql = @"SELECT FInterID, FBillNo FROM SEOrder WHERE FLogisticsOrder = '{0}' AND FCancellation = 0";
+        public const string IsExistsOrder_Sql = @"SELECT FInterID, FBillNo FROM SEOrder WHERE FLogisticsOrder = @FLogisticsOrder AND FCancellation = 0";
 
         /// <summary>
-        /// 物流单号 {0} 的订单中物料 {1} 的分录(FID 订单内码，FEntryID 分录唯一号)
+        /// 物流单号 @FLogisticsOrder 的订单中物料 @FItemID 的分录(FID 订单内码，FEntryID 分录唯一号)
         /// </summary>
         public const string GetOrderEntry_Sql = @"SELECT e.FInterID AS FID, e.FDetailID AS FEntryID, ISNULL(e.FBatchNo, '') AS FBatchNo, e.FStockID, e.FSPID AS FStockPlace,
  i.FBatchManager AS fbatchmanager, e.FAuxQty AS FQuantity
 FROM SEOrder o INNER JOIN SEOrderEntry e ON e.FInterID = o.FInterID INNER JOIN t_ICItem i ON i.FItemID = e.FItemID
-WHERE o.FLogisticsOrder = '{0}' AND e.FItemID = {1}
+WHERE o.FLogisticsOrder = @FLogisticsOrder AND e.FItemID = @FItemID
 ORDER BY e.FEntryID";
 
         /// <summary>
-        /// 订单分录 {0} 的序列号清空
+        /// 订单分录 {0}(分录号或参数名) 的序列号清空
         /// </summary>
         public const string ClearEntrySerial_Sql = @"DELETE FROM t_PDAOrderSerial WHERE FDetailID = {0}
 ";
 
         /// <summary>
-        /// 订单分录 {0} 加序列号 {1}：{2}批号 {3}仓库 {4}仓位 {5}序列号内码 {6}生产日期 {7}保质期
+        /// 第 {0} 行：订单分录 @FDetailID 加序列号 @FSerialNum：@FBatchNo批号 @FStockID仓库 @FStockPlace仓位 @FSerialID序列号内码 @FKFDate生产日期 @FKFPeriod保质期
+        /// (参数名后接行号 {0})
         /// </summary>
         public const string InsertEntrySerial_Sql = @"INSERT INTO t_PDAOrderSerial (FInterID, FDetailID, FIndex, FSerialNum, FBatchNo, FStockID, FStockPlace, FSerialID, FKFDate, FKFPeriod)
-SELECT FInterID, FDetailID, (SELECT COUNT(*) FROM t_PDAOrderSerial WHERE FDetailID = {0}), '{1}', '{2}', ISNULL(NULLIF('{3}', ''), 0), ISNULL(NULLIF('{4}', ''), 0),
- ISNULL(NULLIF('{5}', ''), 0), '{6}', ISNULL(NULLIF('{7}', ''), 0)
-FROM SEOrderEntry WHERE FDetailID = {0}
+SELECT FInterID, FDetailID, (SELECT COUNT(*) FROM t_PDAOrderSerial WHERE FDetailID = @FDetailID{0}), @FSerialNum{0}, @FBatchNo{0}, ISNULL(NULLIF(@FStockID{0}, ''), 0), ISNULL(NULLIF(@FStockPlace{0}, ''), 0),
+ ISNULL(NULLIF(@FSerialID{0}, ''), 0), @FKFDate{0}, ISNULL(NULLIF(@FKFPeriod{0}, ''), 0)
+FROM SEOrderEntry WHERE FDetailID = @FDetailID{0}
 ";
 
         /// <summary>
-        /// 订单 {1} 分录 {2} 的序列号串 {0}
+        /// 订单 {1} 分录 {2} 的序列号串 @FPDASn{0}
         /// </summary>
-        public const string UpdatePDASN_Sql = @"UPDATE SEOrderEntry SET FPDASn = '{0}' WHERE FInterID = {1} AND FDetailID = {2}
+        public const string UpdatePDASN_Sql = @"UPDATE SEOrderEntry SET FPDASn = @FPDASn{0} WHERE FInterID = {1} AND FDetailID = {2}
 ";
 
         /// <summary>
-        /// 订单 {2} 分录 {3} 的第 {1} 个序列号 {0}，批号仓库仓位取序列号的
+        /// 订单 {2} 分录 {3} 的第 {1} 个序列号 @FSerialNum{0}，批号仓库仓位取序列号的
         /// </summary>
         public const string InsertSerialSql = @"INSERT INTO t_PDAOrderSerial (FInterID, FDetailID, FIndex, FSerialNum, FBatchNo, FStockID, FStockPlace, FSerialID, FKFDate, FKFPeriod)
-SELECT {2}, {3}, {1}, '{0}', ISNULL(s.FBatchNo, ''), ISNULL(s.FStockID, 0), ISNULL(s.FStockPlace, 0), ISNULL(s.FSerialID, 0), ISNULL(s.FKFDate, ''), ISNULL(s.FKFPeriod, 0)
-FROM SEOrderEntry e LEFT JOIN ICSerial s ON s.FItemID = e.FItemID AND s.FSerialNum = '{0}'
+SELECT {2}, {3}, {1}, @FSerialNum{0}, ISNULL(s.FBatchNo, ''), ISNULL(s.FStockID, 0), ISNULL(s.FStockPlace, 0), ISNULL(s.FSerialID, 0), ISNULL(s.FKFDate, ''), ISNULL(s.FKFPeriod, 0)
+FROM SEOrderEntry e LEFT JOIN ICSerial s ON s.FItemID = e.FItemID AND s.FSerialNum = @FSerialNum{0}
 WHERE e.FInterID = {2} AND e.FDetailID = {3}
 ";
 
         /// <summary>
-        /// 补发：物流单号 {1} 的订单中物料 {2} 的分录序列号串 {0}
+        /// 补发：物流单号 @FLogisticsOrder 的订单中物料 @FItemID 的分录序列号串 @FPDASn
         /// </summary>
-        public const string UpdatePDASn_Sql = @"UPDATE e SET e.FPDASn = '{0}' FROM SEOrderEntry e INNER JOIN SEOrder o ON o.FInterID = e.FInterID
-WHERE o.FLogisticsOrder = '{1}' AND e.FItemID = {2}";
+        public const string UpdatePDASn_Sql = @"UPDATE e SET e.FPDASn = @FPDASn FROM SEOrderEntry e INNER JOIN SEOrder o ON o.FInterID = e.FInterID
+WHERE o.FLogisticsOrder = @FLogisticsOrder AND e.FItemID = @FItemID";
 
         /// <summary>
-        /// 物流单号 {0} 的订单分录序列号串清空
+        /// 物流单号 @FLogisticsOrder 的订单分录序列号串清空
         /// </summary>
-        public const string ClearPDASN_Sql = @"UPDATE SEOrderEntry SET FPDASn = '' WHERE FInterID IN (SELECT FInterID FROM SEOrder WHERE FLogisticsOrder = '{0}')";
+        public const string ClearPDASN_Sql = @"UPDATE SEOrderEntry SET FPDASn = '' WHERE FInterID IN (SELECT FInterID FROM SEOrder WHERE FLogisticsOrder = @FLogisticsOrder)";
 
         /// <summary>
-        /// 序列号 {0} 已用在哪些订单
+        /// 序列号 @FSerialNum 已用在哪些订单
         /// </summary>
         public const string CheckOrderSNUsed_Sql = @"SELECT s.FSerialNum, o.FBillNo, o.FLogisticsOrder FROM t_PDAOrderSerial s INNER JOIN SEOrder o ON o.FInterID = s.FInterID
-WHERE s.FSerialNum = '{0}'";
+WHERE s.FSerialNum = @FSerialNum";
 
         /// <summary>
-        /// 物料代码 {0} (空时全部) 的出入库序列号
+        /// 序列号及其物料，条件和排序由调用方接上
         /// </summary>
         public const string GetSerialNumByItem_Sql = @"SELECT t.FNumber, t.FName, ts.FSerialNum, ts.FStatus, ts.FStockID, ts.FStockPlace, ts.FBatchNo
-FROM ICSerial ts INNER JOIN t_ICItem t ON t.FItemID = ts.FItemID
-WHERE ts.FSerialClassID = 1 AND ('{0}' = '' OR t.FNumber = '{0}') ORDER BY t.FNumber, ts.FSerialNum";
+FROM ICSerial ts INNER JOIN t_ICItem t ON t.FItemID = ts.FItemID";
 
         /// <summary>
         /// 出入库单分录的收发方向(1 接收，2 发出)，没有时加上
@@ -184,23 +184,24 @@ ORDER BY h.FBillNo, e.FIndex";
         public const string GetDistributionBill_Mechanism_Sql = @"SELECT FItemID, FLevel, FNumber, FName FROM t_Department WHERE FDeleted = 0 ORDER BY FNumber";
 
         /// <summary>
-        /// 机构 {0} 的仓库
+        /// 机构 @FBrID 的仓库
         /// </summary>
         public const string GetDistributionBill_Stock_Sql = @"SELECT FItemID, FNumber, FLevel, FName, FDeleted, FShortNumber, FDetail, FIsStockMgr AS FIsPositionsManage1
-FROM t_Stock WHERE FBrID = {0} AND FDeleted = 0 ORDER BY FNumber";
+FROM t_Stock WHERE FBrID = @FBrID AND FDeleted = 0 ORDER BY FNumber";
 
         /// <summary>
-        /// 调拨申请 {0} 中物料({5}条码或代码，{1}名称)、申请机构 {2} 仓库 {3} 仓位 {4}、辅助属性 {10}、批号 {11} 的分录：
-        /// 调出数量 {6}、调出机构 {7} 仓库 {8} 仓位 {9}、摘要 {12}、备注 {13}、配货人 {14}
+        /// 调拨申请 @FBillNo 中物料(@FBarcode条码或代码，@FItemName名称)、申请机构 @FRequestBrID 仓库 @FRequestStockID 仓位 @FRequestPlaceID、
+        /// 辅助属性 @FAuxPropID、批号 @FBatchNo 的分录：调出数量 @FAllocateQty、调出机构 @FAllocateBrID 仓库 @FAllocateStockID 仓位 @FAllocatePlaceID、
+        /// 摘要 @FExplanation、备注 @FNOTE1、配货人 @FAllocateCargoUser (参数名后接行号 {0})
         /// </summary>
-        public const string GetDistributionBill_Submit_Sql = @"UPDATE e SET e.FAllocateQty = {6}, e.FCheckQty = {6}, e.FAllocateAmount = {6} * e.FPrice,
- e.FAllocateStockID = ISNULL(NULLIF('{8}', ''), 0), e.FAllocatePlaceID = ISNULL(NULLIF('{9}', ''), 0), e.FExplanation = '{12}', e.FNOTE1 = '{13}'
+        public const string GetDistributionBill_Submit_Sql = @"UPDATE e SET e.FAllocateQty = @FAllocateQty{0}, e.FCheckQty = @FAllocateQty{0}, e.FAllocateAmount = @FAllocateQty{0} * e.FPrice,
+ e.FAllocateStockID = ISNULL(NULLIF(@FAllocateStockID{0}, ''), 0), e.FAllocatePlaceID = ISNULL(NULLIF(@FAllocatePlaceID{0}, ''), 0), e.FExplanation = @FExplanation{0}, e.FNOTE1 = @FNOTE1{0}
 FROM t_PDADistributionEntry e INNER JOIN t_PDADistribution h ON h.FID = e.FID INNER JOIN t_ICItem i ON i.FItemID = e.FItemID
-WHERE h.FBillNo = '{0}' AND (i.FBarCode = '{5}' OR i.FNumber = '{5}' OR i.FName = '{1}') AND h.FRequestBrID = ISNULL(NULLIF('{2}', ''), 0)
- AND e.FRequestStockID = ISNULL(NULLIF('{3}', ''), 0) AND e.FRequestPlaceID = ISNULL(NULLIF('{4}', ''), 0)
- AND e.FAuxPropID = ISNULL(NULLIF('{10}', ''), 0) AND ISNULL(e.FBatchNo, '') = '{11}'
-UPDATE t_PDADistribution SET FAllocateBrID = ISNULL(NULLIF('{7}', ''), 0), FAllocateCargoUser = ISNULL(NULLIF('{14}', ''), 0), FAllocateCargoDate = GETDATE(), FLastTime = GETDATE()
-WHERE FBillNo = '{0}'
+WHERE h.FBillNo = @FBillNo{0} AND (i.FBarCode = @FBarcode{0} OR i.FNumber = @FBarcode{0} OR i.FName = @FItemName{0}) AND h.FRequestBrID = ISNULL(NULLIF(@FRequestBrID{0}, ''), 0)
+ AND e.FRequestStockID = ISNULL(NULLIF(@FRequestStockID{0}, ''), 0) AND e.FRequestPlaceID = ISNULL(NULLIF(@FRequestPlaceID{0}, ''), 0)
+ AND e.FAuxPropID = ISNULL(NULLIF(@FAuxPropID{0}, ''), 0) AND ISNULL(e.FBatchNo, '') = @FBatchNo{0}
+UPDATE t_PDADistribution SET FAllocateBrID = ISNULL(NULLIF(@FAllocateBrID{0}, ''), 0), FAllocateCargoUser = ISNULL(NULLIF(@FAllocateCargoUser{0}, ''), 0), FAllocateCargoDate = GETDATE(), FLastTime = GETDATE()
+WHERE FBillNo = @FBillNo{0}
 ";
         #endregion
 
@@ -213,20 +214,21 @@ FROM ICStockCheckProcess p LEFT JOIN t_User u ON u.FUserID = p.FUserID
 WHERE p.FClosed = 0 ORDER BY p.FDate DESC";
 
         /// <summary>
-        /// 盘点方案 {0} 中条码或代码为 {1} 的物料的备份库存
+        /// 盘点方案 @FProcessID 中条码或代码为 @FBarcode 的物料的备份库存
         /// </summary>
         public const string Process_ICInvBackup_Sql = @"SELECT b.FID, b.FInterID, b.FItemID, i.FNumber, i.FName, b.FStockID, ISNULL(st.FName, '') AS FStockName, b.FStockPlaceID,
  b.FBatchNo, b.FMTONo, b.FAuxPropID, b.FKFPeriod, b.FKFDate, b.FUnitID, b.FQty, b.FCheckQty, b.FAdjQty
 FROM ICInvBackup b INNER JOIN ICStockCheckProcess p ON p.FID = b.FInterID INNER JOIN t_ICItem i ON i.FItemID = b.FItemID
 LEFT JOIN t_Stock st ON st.FItemID = b.FStockID
-WHERE p.FProcessID = '{0}' AND (i.FBarCode = '{1}' OR i.FNumber = '{1}')";
+WHERE p.FProcessID = @FProcessID AND (i.FBarCode = @FBarcode OR i.FNumber = @FBarcode)";
 
         /// <summary>
-        /// 盘点数 {0}、调整数 {1}：方案 {2} 仓库 {3} 物料 {4} 仓位 {5} 生产日期 {6} 保质期 {7} 批号 {8} 计划跟踪号 {9} 辅助属性 {10}；{11}单位
+        /// 盘点数 @FCheckQty、调整数 @FAdjQty：方案 @FInterID 仓库 @FStockID 物料 @FItemID 仓位 @FStockPlaceID 生产日期 @FKFDate 保质期 @FKFPeriod
+        /// 批号 @FBatchNo 计划跟踪号 @FMTONo 辅助属性 @FAuxPropID；@FUnitID单位 (参数名后接行号 {0})
         /// </summary>
-        public const string up_ICInvBackup_sql = @"UPDATE ICInvBackup SET FCheckQty = {0}, FAdjQty = {1}, FUnitID = ISNULL(NULLIF('{11}', ''), FUnitID)
-WHERE FInterID = {2} AND FStockID = {3} AND FItemID = {4} AND FStockPlaceID = ISNULL(NULLIF('{5}', ''), 0) AND FKFDate = '{6}'
- AND FKFPeriod = ISNULL(NULLIF('{7}', ''), 0) AND FBatchNo = '{8}' AND FMTONo = '{9}' AND FAuxPropID = ISNULL(NULLIF('{10}', ''), 0)";
+        public const string up_ICInvBackup_sql = @"UPDATE ICInvBackup SET FCheckQty = @FCheckQty{0}, FAdjQty = @FAdjQty{0}, FUnitID = ISNULL(NULLIF(@FUnitID{0}, ''), FUnitID)
+WHERE FInterID = @FInterID{0} AND FStockID = @FStockID{0} AND FItemID = @FItemID{0} AND FStockPlaceID = ISNULL(NULLIF(@FStockPlaceID{0}, ''), 0) AND FKFDate = @FKFDate{0}
+ AND FKFPeriod = ISNULL(NULLIF(@FKFPeriod{0}, ''), 0) AND FBatchNo = @FBatchNo{0} AND FMTONo = @FMTONo{0} AND FAuxPropID = ISNULL(NULLIF(@FAuxPropID{0}, ''), 0)";
 
         /// <summary>
         /// 盘点备份表没有PDA盘点数量、单位时加上
@@ -237,19 +239,20 @@ IF NOT EXISTS (SELECT 1 FROM syscolumns WHERE id = OBJECT_ID('ICInvBackup') AND 
  ALTER TABLE ICInvBackup ADD FPDAUnitID INT NULL";
 
         /// <summary>
-        /// 盘点：物料 {0} 仓库 {1} 仓位 {2} 的实存数量 {3} (单位 {8})，方案 {4}，辅助属性 {5}，生产日期 {6}，批号 {7}；
+        /// 盘点：物料 @FItemID 仓库 @FStockID 仓位 @FStockPlaceID 的实存数量 @FAuxQtyAct (单位 @FUnitID)，方案 @FProcessID，辅助属性 @FAuxPropID，
+        /// 生产日期 @FKFDate，批号 @BatchNo (各参数名后接行号 {0})；
         /// 换算成基本单位记为盘点数量，没有备份行的加一行(账存为0)。变量由调用方声明。
         /// </summary>
         public const string add_ICInvBackup_sql = @"
-SET @FItemID = {0}
-SET @FStockID = {1}
-SET @FStockPlaceID = ISNULL(NULLIF('{2}', ''), 0)
-SET @FAuxQtyAct = {3}
-SET @FProcessID = '{4}'
-SET @FAuxPropID = {5}
-SET @FKFDate = '{6}'
-SET @BatchNo = '{7}'
-SET @FUnitID = {8}
+SET @FItemID = @FItemID{0}
+SET @FStockID = @FStockID{0}
+SET @FStockPlaceID = ISNULL(NULLIF(@FStockPlaceID{0}, ''), 0)
+SET @FAuxQtyAct = @FAuxQtyAct{0}
+SET @FProcessID = @FProcessID{0}
+SET @FAuxPropID = @FAuxPropID{0}
+SET @FKFDate = @FKFDate{0}
+SET @BatchNo = @BatchNo{0}
+SET @FUnitID = @FUnitID{0}
 SET @FInterID = (SELECT FID FROM ICStockCheckProcess WHERE FProcessID = @FProcessID)
 SET @FKFPeriod = (SELECT ISNULL(FKFPeriod, 0) FROM t_ICItem WHERE FItemID = @FItemID)
 SET @FStoreUnitID = (SELECT ISNULL(FStoreUnitID, FUnitID) FROM t_ICItem WHERE FItemID = @FItemID)
