@@ -32,6 +32,11 @@ namespace Tests
             Assert.Equal("0|2|2|2|2|201", TestEnv.Rows(backup + "1002 AND FStockID = 14", "|")[0]);
             Assert.Equal("250|0", TestEnv.Rows("SELECT FQty, FCheckQty FROM ICInvBackup WHERE FID = 6502", "|")[0]);
 
+            // a batch number with an apostrophe
+            TestEnv.Has(Call("Add_ICInvBackup", "{\"UserID\":\"16395\",\"Data\":[{\"FItemID\":\"1002\",\"FDCStockID\":\"14\",\"FCheckQty\":1.0,\"FProcessID\":\"PD2026065\",\"FUnitID\":\"201\",\"FBatchNo\":\"O'B-01\"}]}"),
+                "\"IsSucess\":true");
+            Assert.Equal("0|1|1", TestEnv.Rows("SELECT FQty, FCheckQty, FPDACheckQty FROM ICInvBackup WHERE FInterID = 6501 AND FBatchNo = 'O''B-01'", "|")[0]);
+
             // a stock that does not exist
             TestEnv.Has(Call("Add_ICInvBackup", "{\"UserID\":\"16395\",\"Data\":[{\"FItemID\":\"1001\",\"FDCStockID\":\"99\",\"FCheckQty\":1.0,\"FProcessID\":\"PD2026065\",\"FUnitID\":\"101\"}]}"),
                 "\"IsSucess\":false", "\"Msg\":" + TestEnv.EncJson("该仓库不存在！"));
@@ -42,6 +47,8 @@ namespace Tests
         {
             const string order = "{\"Data\":{\"FLogisticsOrder\":\"SF6500000001\"}}";
             TestEnv.Has(Call("IsOrderPicked", order), "\"FPIckingGoodsStatus\":false", "\"hasRefundItem\":0");
+            TestEnv.Has(Call("IsOrderPicked", "{\"Data\":{\"FLogisticsOrder\":\"SF65'01\"}}"), "\"Data\":[]");
+            TestEnv.Has(Call("GetGoodsInfo", "{\"Data\":{\"FLogisticsOrder\":\"SF65'01\"}}"), "\"Data\":[]");
             TestEnv.Has(Call("GetGoodsInfo", order), "\"FItemID\":1002", "\"FItemName\":" + TestEnv.EncJson("电机"), "\"FIsSnManage\":true", "\"FQuantity\":2.",
                 "\"FSTockName\":" + TestEnv.EncJson("门店仓"), "\"FItemID\":1001", "\"FQuantity\":3.", "\"FSiteOrderID\":" + TestEnv.EncJson("JD20260065"), "\"FPickingGoodManName\":" + TestEnv.EncJson("李四"));
 
@@ -65,6 +72,27 @@ namespace Tests
             // SN-0001 lies in the finished-goods stock, the order line ships from the store
             string reply = Call("SubmitCheckGoods", "{\"UserID\":\"16395\",\"Data\":[{\"FLogisticsOrder\":\"SF6500000001\",\"FItemID\":\"1002\",\"SerialNumlist\":\"SN-0001|SN-6502\"}]}");
             TestEnv.Has(reply, "\"Data\":false", "\"ErrMsg\":" + TestEnv.EncJson("商品电机，序列号SN-0001的仓库与订单分录上的不一致！"));
+
+            // SN-6599 has no serial record, after one that has
+            reply = Call("SubmitCheckGoods", "{\"UserID\":\"16395\",\"Data\":[{\"FLogisticsOrder\":\"SF6500000001\",\"FItemID\":\"1002\",\"SerialNumlist\":\"SN-6501|SN-6599\"}]}");
+            TestEnv.Has(reply, "\"Data\":false", "\"ErrMsg\":" + TestEnv.EncJson("商品，序列号SN-6599的仓库与订单分录上的不一致！"));
+        }
+
+        [Fact]
+        public void SerialNumbersGoToTheOrderLinesOfTheirItemInTurn()
+        {
+            // one motor on line 65021, two on line 65022; a serial number with an apostrophe
+            TestEnv.Has(Call("SubmitCheckGoods", "{\"UserID\":\"16395\",\"Data\":[{\"FLogisticsOrder\":\"SF6500000002\",\"FItemID\":\"1002\",\"SerialNumlist\":\"SN-6511|SN-6512|SN-65'13\"}]}"),
+                "\"Data\":true");
+            Assert.Equal(new[] { "65021|0|SN-6511", "65022|0|SN-6512", "65022|1|SN-65'13" },
+                TestEnv.Rows("SELECT FDetailID, FIndex, FSerialNum FROM t_PDAOrderSerial WHERE FInterID = 6502 ORDER BY FDetailID, FIndex", "|"));
+            const string sn = "SELECT FPDASn FROM SEOrderEntry WHERE FInterID = 6502 ORDER BY FDetailID";
+            Assert.Equal(new[] { "SN-6511", "SN-6512,SN-65'13" }, TestEnv.Rows(sn, "|"));
+
+            // a reissue (rule 14) writes the serial numbers as sent on the item's lines
+            TestEnv.Has(Call("SubmitCheckGoods", "{\"UserID\":\"16395\",\"Data\":[{\"IsSupplement\":14,\"FLogisticsOrder\":\"SF6500000002\",\"FItemID\":\"1002\",\"FPDASN\":\"SN-65'13\"}]}"),
+                "\"Data\":true");
+            Assert.Equal(new[] { "SN-65'13", "SN-65'13" }, TestEnv.Rows(sn, "|"));
         }
 
         [Fact]
@@ -90,6 +118,11 @@ namespace Tests
             Assert.Equal("5|5|15|11|0|配货", TestEnv.Rows(entry + "6501", "|")[0]);
             Assert.Equal("3|3|225|12|22|配货", TestEnv.Rows(entry + "6502", "|")[0]);
             Assert.Equal("32|41|1", TestEnv.Rows("SELECT FAllocateBrID, FAllocateCargoUser, CASE WHEN FAllocateCargoDate IS NULL THEN 0 ELSE 1 END FROM t_PDADistribution WHERE FID = 6501", "|")[0]);
+
+            // a note with an apostrophe
+            TestEnv.Has(Call("GetDistributionSubmit", "{\"UserID\":\"16395\",\"Data\":[" + string.Format(line, "6900000000011", "5", "11", "0", "").Replace("\"FNOTE1\":\"\"", "\"FNOTE1\":\"O'Brien\"") + "]}"),
+                "\"IsSucess\":true");
+            Assert.Equal("5|O'Brien", TestEnv.Rows("SELECT FAllocateQty, FNOTE1 FROM t_PDADistributionEntry WHERE FEntryID = 6501", "|")[0]);
         }
     }
 }
