@@ -24,6 +24,20 @@ namespace Tests
             {
                 Assert.Equal(16395, ds.UserID);
                 Assert.Equal(ConnectionState.Open, ds.Connection.State);
+                ds.Close();
+                ds.Open();
+                Assert.Equal(ConnectionState.Open, ds.Connection.State);
+            }
+            // an Open that failed (the only pooled connection busy) connects when tried again
+            using (CDataSource ds = new CDataSource("ConnectString={" + TestEnv.AcctCnnStr + "Max Pool Size=1;Connect Timeout=1}"))
+            {
+                using (var busy = new System.Data.SqlClient.SqlConnection(ds.ConStr))
+                {
+                    busy.Open();
+                    Assert.Throws<KDExceptionDatabase>(() => ds.Open());
+                }
+                ds.Open();
+                Assert.Equal(ConnectionState.Open, ds.Connection.State);
             }
             Assert.Throws<KDExceptionValidate>(() => new BaseAccess().LoginBkg("GL", "", "", "NO_SUCH_ACCT", "PDA", ""));
         }
@@ -49,6 +63,18 @@ namespace Tests
                 string second = CodeRule.GetNewBillID(ds);
                 Assert.StartsWith("PDA", first);
                 Assert.Equal(int.Parse(first.Substring(3)) + 1, int.Parse(second.Substring(3)));
+                // several numbers at once follow one another
+                Dictionary numbers = new Dictionary();
+                CodeRule.GetNewBillID(ds, new Dictionary { { "FBillType", 1007101 }, { "FDate", DateTime.Now }, { "MoreBillID", true }, { "BillNumber", 2 } }, false, ref numbers);
+                Assert.Equal(int.Parse(((string)numbers[1]).Substring(3)) + 1, int.Parse(((string)numbers[2]).Substring(3)));
+                // a number already on a bill is passed over, the rule's other segments kept
+                string month = "PK" + DateTime.Now.ToString("yyyyMM");
+                foreach (var type in new[] { new { ID = 1007102, Taken = month + "0001", Next = month + "0002" }, new { ID = 1007103, Taken = "IN0001-A", Next = "IN0002-A" } })
+                {
+                    SqlHelper.ExecuteNonQuery(ds.Connection, CommandType.Text, "insert into ICStockBill (FInterID, FBillNo) values (@ID, @No)",
+                        new System.Data.SqlClient.SqlParameter("@ID", type.ID), new System.Data.SqlClient.SqlParameter("@No", type.Taken));
+                    Assert.Equal(type.Next, CodeRule.GetNewBillID(ds, new Dictionary { { "FBillType", type.ID }, { "FDate", DateTime.Now } }, true));
+                }
             }
         }
 
@@ -81,6 +107,19 @@ namespace Tests
                 Assert.Equal("1122", seen.Rows[0][0]);
                 from = "";
                 Assert.Equal("", DataAccess.GetCheckAcctBaseRight(guest, guest.UserID, 1, ref from));
+                // Clerk has no access UUID: no account is held back
+                Assert.Equal("", DataAccess.GetCheckAcctBaseRight(pda, 16397, 1, ref from));
+                // the item access table is joined once
+                where = DataAccess.GetBaseTableNewRightCheck(pda, pda.UserID, 1, "t_Item", "FItemID", ref from, 0, "i");
+                Assert.DoesNotContain("t_AccessItem2", from + where);
+                // a schema on the checked table itself is a condition on its alias
+                Vector checks = new Vector();
+                checks.Add(new Dictionary { { "FBaseClassTypeID", 3000001 }, { "FSrcTableName", "t_Item" }, { "FSrcTableNameAs", "i" }, { "FTableName", "i" }, { "FFieldName", "FItemID" } });
+                Assert.Equal("i.FItemClassID=1 AND\r\n", DataRightChecker.GetBaseDataRightSQL(pda, 1, checks, out from));
+                Assert.Equal("", from);
+                // without any item schema every item is seen
+                where = DataRightChecker.GetItemDataRightSQL(guest, 1, new Dictionary { { "FTableName", "i" }, { "FFieldName", "FItemID" } }, out from);
+                Assert.Equal(4, SqlHelper.ExecuteDataset(guest.Connection, CommandType.Text, "select i.FNumber from t_Item i " + from + " where " + where).Tables[0].Rows.Count);
             }
         }
 
@@ -108,6 +147,9 @@ namespace Tests
                 DateTime start = DateTime.MinValue, end = DateTime.MinValue;
                 Period.GetPeriodStartEnd(ds, 2, 2026, ref start, ref end);
                 Assert.Equal(new DateTime(2026, 2, 28), end);
+                // a year past the table takes the nearest stored year's dates moved into it
+                Period.GetPeriodStartEnd(ds, 2, 2028, ref start, ref end);
+                Assert.Equal(new DateTime(2028, 2, 1), start);
                 Assert.Equal(new DateTime(2027, 1, 1), Period.GetPeriodDate(ds, 2026, 13));
             }
         }
@@ -123,6 +165,9 @@ namespace Tests
                 Assert.True(Security.AccessCheck(pda, 100, 0, 0x200000, false, "test"));
                 Assert.False(Security.AccessCheck(guest, 100, 0, 0x200000, false, "test"));
                 Assert.False(Security.AccessCheck(pda, 100, 0, 0x400000, false, "test"));
+                // a deny row outweighs a grant of all standard rights
+                Assert.False(Security.AccessCheck(pda, 101, 0, 0x400000, false, "test"));
+                Assert.True(Security.AccessCheck(pda, 101, 0, 0x200000, false, "test"));
                 KDExceptionPrompt e = Assert.Throws<KDExceptionPrompt>(() => Security.AccessCheck(guest, 100, 0, 0x200000, "test"));
                 Assert.Contains("物料", e.Message);
             }

@@ -98,6 +98,8 @@ namespace Tests
             JsonData one = TestEnv.Data("Get_DiaoBoDan_WGInStock_WithID", "{\"Data\":{\"FSourBillNo\":\"WIN140001\"}}");
             Assert.Equal("1:14105/1 1003 4|1:14105/2 6401 1", Lines(one, "WIN140001"));
             Assert.Equal(2, one.Count);
+            Assert.Equal(0, TestEnv.Data("Get_DiaoBoDan_SCRWD_WithID", "{\"Data\":{\"FSourBillNo\":\"O'Brien\"}}").Count);
+            Assert.Equal(0, TestEnv.Data("Get_DiaoBoDan_WGInStock_WithID", "{\"Data\":{\"FSourBillNo\":\"O'Brien\"}}").Count);
         }
 
         [Fact]
@@ -128,6 +130,15 @@ namespace Tests
                 + "'FUnitID':'302','FDCStockID':'12','FDCSPID':'22','FBatchNo':'B2026-02','FKFDate':'2026-02-01','FKFPeriod':'365','FAuxQtyMust':'10','FAuxPrice':'75',"
                 + "'FOrderInterID':'101','FOrderEntryID':'2','FOrderBillNo':'POORD000001','FDeptID':'32','Fdate':'2026-02-01'}]}", "PDA其它入库操作", "");
             Assert.Equal(new[] { qty + 25, auxQty + 1 }, new[] { TestEnv.Num("SELECT FStockQty" + notice), TestEnv.Num("SELECT FAuxStockQty" + notice) });
+
+            // a free line whose batch, note, serial and explanation hold an apostrophe is saved as sent; a free line without unit is refused
+            id = Save("OthersInStock", "{'UserID':'16394','Data':[{'FItemID':'6401','FQty':'1','FUnitID':'201','FDCStockID':'12','FDCSPID':'21','FBatchNo':'B14-O\\u00271','FKFDate':'',"
+                + "'FNote':'O\\u0027Brien','FExplanation':'O\\u0027Brien','FPDASN':'SN-O\\u00276401'}]}", "PDA其它入库操作", "");
+            Assert.Equal("O'Brien 6401 1 B14-O'1 O'Brien", Bill(id, "b.FExplanation, e.FItemID, e.FQty, e.FBatchNo, e.FNote"));
+            Assert.Equal("1 12 21 " + id + " 10", Serial("SN-O''6401"));
+            JsonData refused = TestEnv.Data("OthersInStock", "{\"UserID\":\"16394\",\"Data\":[{\"FItemID\":\"1003\",\"FQty\":\"1\",\"FDCStockID\":\"12\",\"FDCSPID\":\"22\",\"FBatchNo\":\"B14-01\",\"FKFDate\":\"2026-02-01\"}]}");
+            Assert.False((bool)refused["IsSucess"]);
+            Assert.Null(refused["BillID"]);
         }
 
         [Fact]
@@ -157,15 +168,24 @@ namespace Tests
                 + "WHERE o.FInterID = 14303 ORDER BY e.FEntryID"));
             Assert.Equal(new[] { before[0] - 25, before[1] + 25, before[2] - 1, before[3] + 1 }, new[] { TestEnv.Inventory(1003, 12, 22), TestEnv.Inventory(1003, 12, 21), TestEnv.Inventory(6401, 12, 21), TestEnv.Inventory(6401, 14, 0) });
             Assert.Equal("1 14 0 " + id + " 41", Serial("SN-6403"));
+
+            // an explanation and a note with an apostrophe
+            id = Save("DiaoBoDan", "{'UserID':'16394','Data':[{'FItemID':'1003','FQty':'1','FUnitID':'302','FStock':'12','FSCSPID':'22','FDCStockID':'12','FDCSPID':'21',"
+                + "'FBatchNo':'B14-01','FKFDate':'2026-02-01','FKFPeriod':'365','FRefType':'16601','Fdate':'2026-03-03','FNote':'box of O\\u0027Brien','FExplanation':'for O\\u0027Brien'}]}", "PDA出库操作", "OK!");
+            Assert.Equal("for O'Brien box of O'Brien 25", Bill(id, "b.FExplanation, e.FNote, e.FQty"));
         }
 
         [Fact]
-        public void OtherOutRefusesMoreThanAStockWithoutNegativeStockHolds()
+        public void OtherOutRefusesMoreThanAStockWithoutNegativeStockHoldsOrALineWithoutUnit()
         {
             string refused = "审核失败，以下物料(代码 名称)所属仓库不能为负库存！\r\nA.001 螺丝";
             JsonData data = TestEnv.Data("Others_Delivery", "{\"UserID\":\"16394\",\"Data\":[{\"FItemID\":\"1001\",\"FQty\":\"99999\",\"FUnitID\":\"101\",\"FStock\":\"11\",\"FSCSPID\":\"0\",\"FBatchNo\":\"\",\"FKFDate\":\"\"}]}");
             Assert.False((bool)data["IsSucess"]);
             Assert.Equal(TestEnv.Enc(refused), (string)data["Msg"]);
+            Assert.Null(data["BillID"]);
+
+            data = TestEnv.Data("Others_Delivery", "{\"UserID\":\"16394\",\"Data\":[{\"FItemID\":\"1003\",\"FQty\":\"1\",\"FStock\":\"12\",\"FSCSPID\":\"22\",\"FBatchNo\":\"B14-01\",\"FKFDate\":\"2026-02-01\"}]}");
+            Assert.False((bool)data["IsSucess"]);
             Assert.Null(data["BillID"]);
         }
     }

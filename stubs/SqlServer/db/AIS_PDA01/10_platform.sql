@@ -7,6 +7,8 @@ INSERT INTO t_User (FUserID, FName, FSID, FAuthRight, FAccessUUID, FDataVokeType
  (16394, 'Administrator', NULL, 7, 0, 0),
  (16395, 'PDA', NULL, 6, 1, 128),
  (16396, 'Guest', NULL, 3, 2, 128)
+-- Clerk: a disabled user that has no access UUID yet but a data-type right on accounts
+INSERT INTO t_User (FUserID, FName, FSID, FAuthRight, FAccessUUID, FDataVokeType, FForbidden) VALUES (16397, 'Clerk', NULL, 6, 0, 128, 1)
 
 CREATE TABLE t_Group (FUserID int, FGroupID int)
 INSERT INTO t_Group (FUserID, FGroupID) VALUES (16394, 1)
@@ -50,16 +52,20 @@ INSERT INTO t_Identity (FName, FNext, FStep) VALUES ('t_Item', 5, 1)
 CREATE TABLE IcMaxNum (FTableName varchar(80), FMaxNum int)
 INSERT INTO IcMaxNum (FTableName, FMaxNum) VALUES ('t_Item', 4)
 
--- Bill numbers of 001's CodeRule: type 1007101 (prefix and sequence) and 1007102 (prefix, month, and a
--- sequence counted per month in t_BillCodeBy); both checked against ICStockBill.FBillNo.
+-- Bill numbers of 001's CodeRule: type 1007101 (prefix and sequence), 1007102 (prefix, month, and a
+-- sequence counted per month in t_BillCodeBy) and 1007103 (prefix, sequence, suffix); all checked
+-- against ICStockBill.FBillNo.
 INSERT INTO t_BillCodeRule (FBillTypeID, FBillType, FProjectID, FProjectVal, FFormatIndex, FClassIndex, FLength, FAddChar, FReChar, FIsBy) VALUES
  ('1007101', '1007101', 1, 'PDA', 0, 1, 3, '', '', 0),
  ('1007101', '1007101', 3, '1', 0, 2, 6, '', '', 0),
  ('1007102', '1007102', 1, 'PK', 0, 1, 2, '', '', 0),
  ('1007102', '1007102', 2, 'yyyymm', 0, 2, 6, '', '', 1),
- ('1007102', '1007102', 3, '1', 0, 3, 4, '', '', 0)
-INSERT INTO ICBillNo (FBillID, FCurNo, FDesc) VALUES (1007101, 1, 'PDA+000001'), (1007102, 1, 'PK+Date+0001')
-INSERT INTO ICTransactionType (FID, FHeadTable, FTemplateID) VALUES (1007101, 'ICStockBill', 1), (1007102, 'ICStockBill', 1)
+ ('1007102', '1007102', 3, '1', 0, 3, 4, '', '', 0),
+ ('1007103', '1007103', 1, 'IN', 0, 1, 2, '', '', 0),
+ ('1007103', '1007103', 3, '1', 0, 2, 4, '', '', 0),
+ ('1007103', '1007103', 1, '-A', 0, 3, 2, '', '', 0)
+INSERT INTO ICBillNo (FBillID, FCurNo, FDesc) VALUES (1007101, 1, 'PDA+000001'), (1007102, 1, 'PK+Date+0001'), (1007103, 1, 'IN+0001+-A')
+INSERT INTO ICTransactionType (FID, FHeadTable, FTemplateID) VALUES (1007101, 'ICStockBill', 1), (1007102, 'ICStockBill', 1), (1007103, 'ICStockBill', 1)
 INSERT INTO ICClassType (FID, FBillTypeID, FPrimaryKey) VALUES (3000001, 0, 'FItemID')
 
 CREATE TABLE T_PeriodDate (FYear int, FPeriod int, FStartDate datetime, FEndDate datetime)
@@ -81,6 +87,8 @@ CREATE TABLE t_MsgList (FID uniqueidentifier, FUserID int, FChecked int, FMesSta
 
 CREATE TABLE t_AccessControl (FUserID int, FObjectType int, FObjectID int, FAccessType int, FAccessMask int)
 INSERT INTO t_AccessControl (FUserID, FObjectType, FObjectID, FAccessType, FAccessMask) VALUES (16395, 100, 0, 1, 2097152)
+-- object type 101: PDA is denied write data but granted all standard rights
+INSERT INTO t_AccessControl (FUserID, FObjectType, FObjectID, FAccessType, FAccessMask) VALUES (16395, 101, 0, 0, 4194304), (16395, 101, 0, 1, 8323072)
 
 CREATE TABLE t_ObjectType (FObjectType int, FObjectID int, FName nvarchar(80), FName_cht nvarchar(80), FName_en nvarchar(80))
 INSERT INTO t_ObjectType (FObjectType, FObjectID, FName, FName_cht, FName_en) VALUES (100, 0, '物料', '物料', 'Item')
@@ -98,7 +106,7 @@ INSERT INTO t_AccessRowData (FUsed, FType, FClassID, FFromTable, FAccessTable, F
  (1, 1, 0, 't_Item', 't_AccessItem', '4194304', 'FDataAccessDelete')
 
 CREATE TABLE t_DataTypeRight (FUserID int, FType int, FClassID int, FAccess int)
-INSERT INTO t_DataTypeRight (FUserID, FType, FClassID, FAccess) VALUES (-1, 1, 1052, 0), (16395, 1, 1052, 0), (16396, 1, 1052, 16)
+INSERT INTO t_DataTypeRight (FUserID, FType, FClassID, FAccess) VALUES (-1, 1, 1052, 0), (16395, 1, 1052, 0), (16396, 1, 1052, 16), (16397, 1, 1052, 0)
 
 CREATE TABLE t_AccessAccount (FItemID int, FParentIDX int, FDataAccessView varbinary(7200), FDataAccessEdit varbinary(7200), FDataAccessDelete varbinary(7200))
 
