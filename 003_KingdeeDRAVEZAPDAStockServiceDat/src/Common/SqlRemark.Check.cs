@@ -62,7 +62,7 @@ ORDER BY e.FEntryID";
 ";
 
         /// <summary>
-        /// 第 {0} 行：订单分录 @FDetailID 加序列号 @FSerialNum：@FBatchNo批号 @FStockID仓库 @FStockPlace仓位 @FSerialID序列号内码 @FKFDate生产日期 @FKFPeriod保质期
+        /// 订单分录 @FDetailID 加序列号 @FSerialNum：@FBatchNo批号 @FStockID仓库 @FStockPlace仓位 @FSerialID序列号内码 @FKFDate生产日期 @FKFPeriod保质期
         /// (参数名后接行号 {0})
         /// </summary>
         public const string InsertEntrySerial_Sql = @"INSERT INTO t_PDAOrderSerial (FInterID, FDetailID, FIndex, FSerialNum, FBatchNo, FStockID, FStockPlace, FSerialID, FKFDate, FKFPeriod)
