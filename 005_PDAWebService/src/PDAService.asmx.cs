@@ -24,9 +24,9 @@ namespace PDAWebService
     [System.ComponentModel.ToolboxItem(false)]
     public class PDAService : System.Web.Services.WebService
     {
-        static string msg = "";  //  返回的JSon格式
-        static string errMsg = "";// 执行方法的返回的错误信息
-        static string method = "";//方法名称
+        string msg = "";  //  返回的JSon格式
+        string errMsg = "";// 执行方法的返回的错误信息
+        string method = "";//方法名称
 
         private JsonData json;
         //单个条件
