@@ -1,6 +1,11 @@
 using System;
 using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
 using System.Text.RegularExpressions;
+using System.Xml.Linq;
 using Xunit;
 
 namespace Tests
@@ -59,6 +64,25 @@ namespace Tests
         {
             Assert.Equal("true", TestEnv.Post("Get_AcctCnnStr", "result", Acct));
             Assert.Equal("false", TestEnv.Post("Get_AcctCnnStr", "result", "AIS_PDA01"));
+            // another PDA choosing another account set leaves this one on its own
+            Assert.Equal("true", PostFrom("127.0.0.2", "Get_AcctCnnStr", "{\"AccountDB\":\"AIS_PDA02\"}"));
+            Assert.Contains("\"FIsStockMgr\"", TestEnv.Post("Get_StockInfo"));
+        }
+
+        /// <summary>TestEnv.Post from another address, as a second PDA.</summary>
+        static string PostFrom(string address, string method, string result)
+        {
+            var url = new Uri(TestEnv.Url + "/" + method);
+            string body = "result=" + Uri.EscapeDataString(result);
+            using (var client = new TcpClient(new IPEndPoint(IPAddress.Parse(address), 0)))
+            {
+                client.Connect(url.Host, url.Port);
+                byte[] request = Encoding.UTF8.GetBytes("POST " + url.AbsolutePath + " HTTP/1.0\r\nHost: " + url.Authority
+                    + "\r\nContent-Type: application/x-www-form-urlencoded\r\nContent-Length: " + Encoding.UTF8.GetByteCount(body) + "\r\n\r\n" + body);
+                client.GetStream().Write(request, 0, request.Length);
+                string reply = new StreamReader(client.GetStream(), Encoding.UTF8).ReadToEnd();
+                return XDocument.Parse(reply.Substring(reply.IndexOf("\r\n\r\n") + 4)).Root.Value;
+            }
         }
     }
 }

@@ -15,7 +15,13 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
     public class BaseOperatorDal
     {
 
-        public static string Con { get; set; }
+        [ThreadStatic]
+        private static string cnnString;
+
+        /// <summary>
+        /// 账套连接串：每个线程(服务里即每个请求)各一份
+        /// </summary>
+        public static string Con { get { return cnnString; } set { cnnString = value; } }
 
 
         protected static DataTable QueryToDataTable(string sql)

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Data;
@@ -27,6 +28,7 @@ namespace PDAWebService
         string msg = "";  //  返回的JSon格式
         string errMsg = "";// 执行方法的返回的错误信息
         string method = "";//方法名称
+        static ConcurrentDictionary<string, string> cnnStrs = new ConcurrentDictionary<string, string>();//各PDA(按请求地址)选定的账套连接串
 
         private JsonData json;
         //单个条件
@@ -35,6 +37,16 @@ namespace PDAWebService
         private List<Condition> listCondition;
 
         private NotifyMsg notifyMsg;
+
+        /// <summary>
+        /// 每个请求用发出它的PDA所选账套的连接串
+        /// </summary>
+        public PDAService()
+        {
+            string cnnString;
+            cnnStrs.TryGetValue(Context.Request.UserHostAddress, out cnnString);
+            BaseOperatorDal.Con = cnnString;
+        }
 
         #region 连通性测试 +作用:连通性测试 +返回值:-1:失败,1:成功
         /// <summary>
@@ -123,7 +135,7 @@ namespace PDAWebService
             json = JsonMapper.ToObject(result);
             string cnnString = UEHelper.GetAcctCnnStr(json["AccountDB"].ToString());
 
-            BaseOperatorDal.Con = cnnString;
+            BaseOperatorDal.Con = cnnStrs[Context.Request.UserHostAddress] = cnnString;
 
             List<UserEntity> useEntityList = new List<UserEntity>();
 
@@ -143,7 +155,7 @@ namespace PDAWebService
             json = JsonMapper.ToObject(result);
 
             string cnnString = UEHelper.GetAcctCnnStr(json["AccountDB"].ToString());
-            BaseOperatorDal.Con = cnnString;
+            BaseOperatorDal.Con = cnnStrs[Context.Request.UserHostAddress] = cnnString;
 
             condition = new Condition();
             condition.FUserID = json["UserID"].ToString();
@@ -157,7 +169,7 @@ namespace PDAWebService
         }
 
         /// <summary>
-        /// 获取账套连接信息，将全局变量给重新赋值 +返回值:
+        /// 获取账套连接信息，为发出请求的PDA(按请求地址)重新赋值 +返回值:
         /// </summary>
         /// <param name="result"></param>
         /// <returns></returns>
@@ -169,7 +181,7 @@ namespace PDAWebService
                 json = JsonMapper.ToObject(result);
 
                 string cnnString = UEHelper.GetAcctCnnStr(json["AccountDB"].ToString());
-                BaseOperatorDal.Con = cnnString;
+                BaseOperatorDal.Con = cnnStrs[Context.Request.UserHostAddress] = cnnString;
                 return true;
             }
             catch
