@@ -133,7 +133,7 @@ namespace PDAWebService
             {
                 entity = new model.ItemInfo();
                 entity.FItemID = Convert.ToInt32(dr["FItemID"].ToString());
-                entity.FSPID = Convert.ToInt32(dr["FSPID"].ToString());
+                entity.FSPID = dr["FSPID"] == DBNull.Value ? 0 : Convert.ToInt32(dr["FSPID"].ToString());
                 entity.FNumber = Encrypt(dr["FNumber"].ToString(), key);
                 entity.FShortNumber = Encrypt(dr["FShortNumber"].ToString(), key);
                 entity.FFullName = Encrypt(dr["FFullName"].ToString(), key);
