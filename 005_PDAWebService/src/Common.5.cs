@@ -217,7 +217,7 @@ namespace PDAWebService
                             .GetProperty(column.ColumnName);
                             if (pi != null && pi.CanWrite && columnvalue != null && !Convert.IsDBNull(columnvalue))
                             {
-                                 pi.SetValue(model,columnvalue, null);
+                                 pi.SetValue(model, Convert.ChangeType(columnvalue, Nullable.GetUnderlyingType(pi.PropertyType) ?? pi.PropertyType), null);
                             }
                         }
                         list.Add(model);
