@@ -63,7 +63,11 @@ namespace Tests
         public void BillNumbersTakenAtOnceDiffer()
         {
             string[] numbers = new string[8];
-            Parallel.For(0, numbers.Length, i => numbers[i] = BaseOperatorDal.GetNewBillID(new Dictionary { { "FBillType", "1005457" }, { "FDate", DateTime.Now } }, true));
+            Parallel.For(0, numbers.Length, i =>
+            {
+                BaseOperatorDal.Con = TestEnv.AcctCnnStr;   // as each request of the service sets its own
+                numbers[i] = BaseOperatorDal.GetNewBillID(new Dictionary { { "FBillType", "1005457" }, { "FDate", DateTime.Now } }, true);
+            });
             Assert.Equal(numbers.Length, numbers.Distinct().Count());
         }
 
