@@ -328,15 +328,11 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                         , "@FNote" + i
                         , "@FPrice" + i
                         , "@FAuxPrice" + i));
-                    ps.AddRange(new SqlParameter[] { StockOperatorDal.P("@FQty" + i, StockOperatorDal.Num(con[i].FQty)), StockOperatorDal.P("@FItemID" + i, StockOperatorDal.Num(con[i].FItemID)),
-                        StockOperatorDal.P("@FDCStockID" + i, StockOperatorDal.Num(con[i].FDCStockID)), StockOperatorDal.P("@FSourBillNo" + i, con[i].FSourBillNo),
+                    ps.AddRange(new SqlParameter[] { StockOperatorDal.P("@FSourBillNo" + i, con[i].FSourBillNo),
                         StockOperatorDal.P("@FSourInterID" + i, StockOperatorDal.Num(FEntryID)), StockOperatorDal.P("@FSourEntryID" + i, StockOperatorDal.Num(con[i].FSourEntryID)),
-                        StockOperatorDal.P("@FDCSPID" + i, StockOperatorDal.Num(FDCSPID)), StockOperatorDal.P("@FBatchNo" + i, con[i].FBatchNo ?? ""), StockOperatorDal.P("@FAuxPropID" + i, StockOperatorDal.Num(FAuxPropID)),
-                        StockOperatorDal.P("@FKFDate" + i, con[i].FKFDate ?? ""), StockOperatorDal.P("@FPeriodDate" + i, con[i].FPeriodDate ?? ""), StockOperatorDal.P("@FKFPeriod" + i, StockOperatorDal.Num(FKFPeriod)),
-                        StockOperatorDal.P("@FUnitID" + i, StockOperatorDal.Num(con[i].FUnitID)), StockOperatorDal.P("@FOrderInterID" + i, StockOperatorDal.Num(FOrderInterID)),
+                        StockOperatorDal.P("@FOrderInterID" + i, StockOperatorDal.Num(FOrderInterID)),
                         StockOperatorDal.P("@FOrderEntryID" + i, StockOperatorDal.Num(FOrderEntryID)), StockOperatorDal.P("@FOrderBillNo" + i, FOrderBillNo),
-                        StockOperatorDal.P("@FICMOInterID" + i, StockOperatorDal.Num(FICMOInterID)), StockOperatorDal.P("@FICMOBillNo" + i, FICMOBillNo), StockOperatorDal.P("@FBarcode" + i, FCBarCode),
-                        StockOperatorDal.P("@FNote" + i, Fmemo), StockOperatorDal.P("@FPrice" + i, StockOperatorDal.Num(Fprice)), StockOperatorDal.P("@FAuxPrice" + i, StockOperatorDal.Num(FAuxPrice)) });
+                        StockOperatorDal.P("@FICMOInterID" + i, StockOperatorDal.Num(FICMOInterID)), StockOperatorDal.P("@FICMOBillNo" + i, FICMOBillNo) });
                     #endregion
                 }
                 else //没有源单 表示没有执行计划和执行订单 FSL是直接剩余
@@ -370,14 +366,15 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                         , "@FNote" + i
                         , "@FPrice" + i
                         , "@FAuxPrice" + i));
-                    ps.AddRange(new SqlParameter[] { StockOperatorDal.P("@FQty" + i, StockOperatorDal.Num(con[i].FQty)), StockOperatorDal.P("@FItemID" + i, StockOperatorDal.Num(con[i].FItemID)),
-                        StockOperatorDal.P("@FDCStockID" + i, StockOperatorDal.Num(con[i].FDCStockID)), StockOperatorDal.P("@FDCSPID" + i, StockOperatorDal.Num(FDCSPID)),
-                        StockOperatorDal.P("@FBatchNo" + i, con[i].FBatchNo ?? ""), StockOperatorDal.P("@FAuxPropID" + i, StockOperatorDal.Num(FAuxPropID)),
-                        StockOperatorDal.P("@FKFDate" + i, con[i].FKFDate ?? ""), StockOperatorDal.P("@FPeriodDate" + i, con[i].FPeriodDate ?? ""), StockOperatorDal.P("@FKFPeriod" + i, StockOperatorDal.Num(FKFPeriod)),
-                        StockOperatorDal.P("@FUnitID" + i, StockOperatorDal.Num(con[i].FUnitID)), StockOperatorDal.P("@FBarcode" + i, FCBarCode),
-                        StockOperatorDal.P("@FNote" + i, Fmemo), StockOperatorDal.P("@FPrice" + i, StockOperatorDal.Num(Fprice)), StockOperatorDal.P("@FAuxPrice" + i, StockOperatorDal.Num(FAuxPrice)) });
                     #endregion
                 }
+                //两种分录共用的本行值作参数，名字带行号
+                ps.AddRange(new SqlParameter[] { StockOperatorDal.P("@FQty" + i, StockOperatorDal.Num(con[i].FQty)), StockOperatorDal.P("@FItemID" + i, StockOperatorDal.Num(con[i].FItemID)),
+                    StockOperatorDal.P("@FDCStockID" + i, StockOperatorDal.Num(con[i].FDCStockID)), StockOperatorDal.P("@FDCSPID" + i, StockOperatorDal.Num(FDCSPID)),
+                    StockOperatorDal.P("@FBatchNo" + i, con[i].FBatchNo ?? ""), StockOperatorDal.P("@FAuxPropID" + i, StockOperatorDal.Num(FAuxPropID)),
+                    StockOperatorDal.P("@FKFDate" + i, con[i].FKFDate ?? ""), StockOperatorDal.P("@FPeriodDate" + i, con[i].FPeriodDate ?? ""), StockOperatorDal.P("@FKFPeriod" + i, StockOperatorDal.Num(FKFPeriod)),
+                    StockOperatorDal.P("@FUnitID" + i, StockOperatorDal.Num(con[i].FUnitID)), StockOperatorDal.P("@FBarcode" + i, FCBarCode),
+                    StockOperatorDal.P("@FNote" + i, Fmemo), StockOperatorDal.P("@FPrice" + i, StockOperatorDal.Num(Fprice)), StockOperatorDal.P("@FAuxPrice" + i, StockOperatorDal.Num(FAuxPrice)) });
 
                 //序列号管理
                 #region 序列号管理 最好能够与标准保持一致 
