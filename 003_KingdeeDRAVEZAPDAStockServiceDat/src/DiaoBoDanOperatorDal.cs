@@ -97,8 +97,8 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
         private static decimal GetSecQty(string itemid, string unitid, string qty)
         {
             decimal result = 0;
-            DataTable dt = StockOperatorDal.Query(string.Format(SqlRemark.GetSecQty, "@FItemID", "@FQty", "@FUnitID"), StockOperatorDal.P("@FItemID", StockOperatorDal.Id(itemid)),
-                StockOperatorDal.P("@FQty", StockOperatorDal.Num(qty)), StockOperatorDal.P("@FUnitID", StockOperatorDal.Id(unitid)));
+            DataTable dt = StockOperatorDal.Query(string.Format(SqlRemark.GetSecQty, "@FItemID", "@FQty", "@FUnitID"), StockOperatorDal.P("@FItemID", StockOperatorDal.Num(itemid)),
+                StockOperatorDal.P("@FQty", StockOperatorDal.Num(qty)), StockOperatorDal.P("@FUnitID", StockOperatorDal.Num(unitid)));
             if (dt != null && dt.Rows.Count > 0)
             {
                 result = Convert.ToDecimal(dt.Rows[0][0]);
@@ -200,11 +200,11 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                 }
 
                 //本行客户端传来的值作参数 @名称+行号
-                ps.AddRange(new SqlParameter[] { StockOperatorDal.P("@FQty" + i, StockOperatorDal.Num(MasterCon.FQty)), StockOperatorDal.P("@FItemID" + i, StockOperatorDal.Id(MasterCon.FItemID)),
-                    StockOperatorDal.P("@FStock" + i, StockOperatorDal.Id(MasterCon.FStock)), StockOperatorDal.P("@FDCSPID" + i, StockOperatorDal.Id(FDCSPID)), StockOperatorDal.P("@FAuxPropID" + i, StockOperatorDal.Id(FAuxPropID)),
-                    StockOperatorDal.P("@FKFDate" + i, con[i].FKFDate ?? ""), StockOperatorDal.P("@FPeriodDate" + i, con[i].FPeriodDate ?? ""), StockOperatorDal.P("@FKFPeriod" + i, StockOperatorDal.Id(FKFPeriod)),
-                    StockOperatorDal.P("@FUnitID" + i, StockOperatorDal.Id(con[i].FUnitID)), StockOperatorDal.P("@FBatchNo" + i, MasterCon.FBatchNo ?? ""), StockOperatorDal.P("@FDCStockID" + i, StockOperatorDal.Id(MasterCon.FDCStockID)),
-                    StockOperatorDal.P("@FSCSPID" + i, StockOperatorDal.Id(FSCSPID)), StockOperatorDal.P("@FBarcode" + i, FBarcode), StockOperatorDal.P("@FNote" + i, FNote),
+                ps.AddRange(new SqlParameter[] { StockOperatorDal.P("@FQty" + i, StockOperatorDal.Num(MasterCon.FQty)), StockOperatorDal.P("@FItemID" + i, StockOperatorDal.Num(MasterCon.FItemID)),
+                    StockOperatorDal.P("@FStock" + i, StockOperatorDal.Num(MasterCon.FStock)), StockOperatorDal.P("@FDCSPID" + i, StockOperatorDal.Num(FDCSPID)), StockOperatorDal.P("@FAuxPropID" + i, StockOperatorDal.Num(FAuxPropID)),
+                    StockOperatorDal.P("@FKFDate" + i, con[i].FKFDate ?? ""), StockOperatorDal.P("@FPeriodDate" + i, con[i].FPeriodDate ?? ""), StockOperatorDal.P("@FKFPeriod" + i, StockOperatorDal.Num(FKFPeriod)),
+                    StockOperatorDal.P("@FUnitID" + i, StockOperatorDal.Num(con[i].FUnitID)), StockOperatorDal.P("@FBatchNo" + i, MasterCon.FBatchNo ?? ""), StockOperatorDal.P("@FDCStockID" + i, StockOperatorDal.Num(MasterCon.FDCStockID)),
+                    StockOperatorDal.P("@FSCSPID" + i, StockOperatorDal.Num(FSCSPID)), StockOperatorDal.P("@FBarcode" + i, FBarcode), StockOperatorDal.P("@FNote" + i, FNote),
                     StockOperatorDal.P("@FAuxPrice" + i, StockOperatorDal.Num(FAuxPrice)), StockOperatorDal.P("@FPrice" + i, StockOperatorDal.Num(FPrice)) });
 
                 #region 更改成可以任意转下推条件
@@ -266,10 +266,10 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                     double.TryParse(con[i].FQty,out tempqty);
                     QtyMaster += tempqty;
                     decimal FsecQty = GetSecQty(con[i].FItemID, con[i].FUnitID, con[i].FQty);
-                    ps.AddRange(new SqlParameter[] { StockOperatorDal.P("@FSourBillNo" + i, con[i].FSourBillNo), StockOperatorDal.P("@FSourTranType" + i, StockOperatorDal.Id(FARHeadRefType)),
-                        StockOperatorDal.P("@FSourInterId" + i, StockOperatorDal.Id(FARHeadID)), StockOperatorDal.P("@FSourEntryID" + i, StockOperatorDal.Id(con[i].FSourEntryID)),
-                        StockOperatorDal.P("@FOrderInterID" + i, StockOperatorDal.Id(FKQHeadRefType)), StockOperatorDal.P("@FOrderEntryID" + i, StockOperatorDal.Id(FKQHeadID)),
-                        StockOperatorDal.P("@FOrderBillNo" + i, FKQSourRefType), StockOperatorDal.P("@FICMOInterID" + i, StockOperatorDal.Id(FICMOInterID)), StockOperatorDal.P("@FICMOBillNo" + i, FICMOBillNo) });
+                    ps.AddRange(new SqlParameter[] { StockOperatorDal.P("@FSourBillNo" + i, con[i].FSourBillNo), StockOperatorDal.P("@FSourTranType" + i, StockOperatorDal.Num(FARHeadRefType)),
+                        StockOperatorDal.P("@FSourInterId" + i, StockOperatorDal.Num(FARHeadID)), StockOperatorDal.P("@FSourEntryID" + i, StockOperatorDal.Num(con[i].FSourEntryID)),
+                        StockOperatorDal.P("@FOrderInterID" + i, StockOperatorDal.Num(FKQHeadRefType)), StockOperatorDal.P("@FOrderEntryID" + i, StockOperatorDal.Num(FKQHeadID)),
+                        StockOperatorDal.P("@FOrderBillNo" + i, FKQSourRefType), StockOperatorDal.P("@FICMOInterID" + i, StockOperatorDal.Num(FICMOInterID)), StockOperatorDal.P("@FICMOBillNo" + i, FICMOBillNo) });
                     SqlBuilder.Append(string.Format(SqlRemark.DiaoBoDan_Insert_ICStockBillEntry_Sql + "\r\n",
                     FInterID, (i + 1), "@FQty" + i, "@FItemID" + i, "@FStock" + i, //原单据数量
                     "@FSourBillNo" + i, "@FSourTranType" + i, "@FSourInterId" + i, "@FSourEntryID" + i,
@@ -325,7 +325,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                             //共用语句中带引号的文字位置填 ' + @参数 + '，值走参数
                             ps.Add(StockOperatorDal.P("@FSerialNum" + i + "_" + j, ItemSn[j].ToString()));
                             SqlBuilder.Append(string.Format(SqlRemark.Update_SerialNO_Sql + "\r\n",
-                            41, StockOperatorDal.Id(FARSourID), FInterID, "@FItemID" + i, "@FDCStockID" + i,
+                            41, StockOperatorDal.Num(FARSourID), FInterID, "@FItemID" + i, "@FDCStockID" + i,
                                             "@FDCSPID" + i, "' + @FSerialNum" + i + "_" + j + " + '", (i + 1), "@FAuxPropID" + i, "' + @FBatchNo" + i + " + '", "' + @FKFDate" + i + " + '", "#SerialTable" + i, "@FStock" + i, "@FSCSPID" + i));
                         }
                     }
@@ -354,7 +354,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
             SqlBuilder.Append(string.Format(SqlRemark.DiaoBoDan_UpdateBillRelateData_Sql + "\r\n", FInterID));
 
             ps.AddRange(new SqlParameter[] { StockOperatorDal.P("@Fdate", condition.Fdate ?? ""), StockOperatorDal.P("@FDeptID", FDeptID), StockOperatorDal.P("@FSaleStyle", FSaleStyle),
-                StockOperatorDal.P("@FFManagerID", condition.FFManagerID ?? ""), StockOperatorDal.P("@FSManagerID", condition.FSManagerID ?? ""), StockOperatorDal.P("@FBillerID", StockOperatorDal.Id(condition.FUserID)),
+                StockOperatorDal.P("@FFManagerID", condition.FFManagerID ?? ""), StockOperatorDal.P("@FSManagerID", condition.FSManagerID ?? ""), StockOperatorDal.P("@FBillerID", StockOperatorDal.Num(condition.FUserID)),
                 StockOperatorDal.P("@FMarketingStyle", FMarketingStyle), StockOperatorDal.P("@FSettleDate", FSettleDate), StockOperatorDal.P("@FSelTranType", FARSourRefType),
                 StockOperatorDal.P("@FRefType", FRefType ?? ""), StockOperatorDal.P("@FEmpID", FEmpID), StockOperatorDal.P("@FExplanation", FExplanation) });
             SqlBuilder.Append(string.Format(SqlRemark.DiaoBoDan_InsertICStockBill_Sql + "\r\n",
@@ -475,9 +475,9 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                 sbSQL.Append(
                     ",@FKFPeriod" + i + ",@FKFDate" + i + ","
                     + "-1*@FQty" + i + "/*FQty*/" + ",-1*@FQty" + i + "/*FSecQty*/)\r\n");
-                ps.AddRange(new SqlParameter[] { StockOperatorDal.P("@FItemID" + i, StockOperatorDal.Id(conditions[i].FItemID)), StockOperatorDal.P("@FBatchNo" + i, conditions[i].FBatchNo ?? ""),
-                    StockOperatorDal.P("@FAuxPropID" + i, StockOperatorDal.Id(FAuxPropID)), StockOperatorDal.P("@FStock" + i, StockOperatorDal.Id(conditions[i].FStock)), StockOperatorDal.P("@FSCSPID" + i, StockOperatorDal.Id(FSCSPID)),
-                    StockOperatorDal.P("@FKFPeriod" + i, StockOperatorDal.Id(FKFPeriod)), StockOperatorDal.P("@FKFDate" + i, conditions[i].FKFDate ?? ""), StockOperatorDal.P("@FQty" + i, StockOperatorDal.Num(conditions[i].FQty)) });
+                ps.AddRange(new SqlParameter[] { StockOperatorDal.P("@FItemID" + i, StockOperatorDal.Num(conditions[i].FItemID)), StockOperatorDal.P("@FBatchNo" + i, conditions[i].FBatchNo ?? ""),
+                    StockOperatorDal.P("@FAuxPropID" + i, StockOperatorDal.Num(FAuxPropID)), StockOperatorDal.P("@FStock" + i, StockOperatorDal.Num(conditions[i].FStock)), StockOperatorDal.P("@FSCSPID" + i, StockOperatorDal.Num(FSCSPID)),
+                    StockOperatorDal.P("@FKFPeriod" + i, StockOperatorDal.Num(FKFPeriod)), StockOperatorDal.P("@FKFDate" + i, conditions[i].FKFDate ?? ""), StockOperatorDal.P("@FQty" + i, StockOperatorDal.Num(conditions[i].FQty)) });
 
             }
 
