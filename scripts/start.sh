@@ -14,9 +14,9 @@ bash scripts/stop.sh
 bash scripts/registry.sh
 [ -n "${PDA_NO_BUILD:-}" ] || dotnet build PDA.slnx -nologo -v q -clp:ErrorsOnly
 mkdir -p "$ROOT/bin" "$ROOT/ini" "$SITE/bin" "$RUN/log" "$RUN/nginx-tmp"
-cp 004_PDAServer/bin/Debug/net48/PDAServer.exe "$ROOT/bin/"
-cp 005_PDAWebService/bin/Debug/net48/*.dll 005_PDAWebService/bin/Debug/net48/*.exe "$SITE/bin/"
-cp 005_PDAWebService/PDAService.asmx 005_PDAWebService/web.config "$SITE/" 2>/dev/null || true
+cp PDAServer/bin/Debug/net48/PDAServer.exe "$ROOT/bin/"
+cp PDAWebService/bin/Debug/net48/*.dll PDAWebService/bin/Debug/net48/*.exe "$SITE/bin/"
+cp PDAWebService/PDAService.asmx PDAWebService/web.config "$SITE/" 2>/dev/null || true
 
 wait_port() { for _ in $(seq 1 150); do (echo >"/dev/tcp/127.0.0.1/$1") 2>/dev/null && return 0; sleep 0.2; done; echo "port $1 did not open" >&2; return 1; }
 start() { # name, command...: runs in the background, logs to .run/log/name.log, pid in .run/name.pid
