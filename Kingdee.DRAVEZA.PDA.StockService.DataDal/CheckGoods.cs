@@ -92,22 +92,22 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
             StringBuilder str = new StringBuilder();
             List<SqlParameter> ps = new List<SqlParameter>();
             int i = 0;
-            foreach (Condition con in cons)
-            {
-                string strSql = string.Format(SqlRemark.GetDistributionBill_Submit_Sql, i);
-                ps.AddRange(new SqlParameter[] { StockOperatorDal.P("@FBillNo" + i, con.FBillNo ?? ""), StockOperatorDal.P("@FItemName" + i, con.FItemName ?? ""),
-                    StockOperatorDal.P("@FRequestBrID" + i, con.FRequestBrID ?? ""), StockOperatorDal.P("@FRequestStockID" + i, con.FRequestStockID ?? ""),
-                    StockOperatorDal.P("@FRequestPlaceID" + i, con.FRequestPlaceID ?? ""), StockOperatorDal.P("@FBarcode" + i, con.FBarcode ?? ""),
-                    StockOperatorDal.P("@FAllocateQty" + i, StockOperatorDal.Num(con.FAllocateQty == null ? "0" : con.FAllocateQty)),
-                    StockOperatorDal.P("@FAllocateBrID" + i, con.FAllocateBrID ?? ""), StockOperatorDal.P("@FAllocateStockID" + i, con.FAllocateStockID ?? ""),
-                    StockOperatorDal.P("@FAllocatePlaceID" + i, con.FAllocatePlaceID ?? ""), StockOperatorDal.P("@FAuxPropID" + i, con.FAuxPropID ?? ""),
-                    StockOperatorDal.P("@FBatchNo" + i, con.FBatchNo ?? ""), StockOperatorDal.P("@FExplanation" + i, con.FExplanation ?? ""),
-                    StockOperatorDal.P("@FNOTE1" + i, con.FNOTE1 ?? ""), StockOperatorDal.P("@FAllocateCargoUser" + i, con.FAllocateCargoUser ?? "") });
-                str.Append(strSql);
-                i++;
-            }
             try
             {
+                foreach (Condition con in cons)
+                {
+                    string strSql = string.Format(SqlRemark.GetDistributionBill_Submit_Sql, i);
+                    ps.AddRange(new SqlParameter[] { StockOperatorDal.P("@FBillNo" + i, con.FBillNo ?? ""), StockOperatorDal.P("@FItemName" + i, con.FItemName ?? ""),
+                        StockOperatorDal.P("@FRequestBrID" + i, con.FRequestBrID ?? ""), StockOperatorDal.P("@FRequestStockID" + i, con.FRequestStockID ?? ""),
+                        StockOperatorDal.P("@FRequestPlaceID" + i, con.FRequestPlaceID ?? ""), StockOperatorDal.P("@FBarcode" + i, con.FBarcode ?? ""),
+                        StockOperatorDal.P("@FAllocateQty" + i, StockOperatorDal.Num(con.FAllocateQty == null ? "0" : con.FAllocateQty)),
+                        StockOperatorDal.P("@FAllocateBrID" + i, con.FAllocateBrID ?? ""), StockOperatorDal.P("@FAllocateStockID" + i, con.FAllocateStockID ?? ""),
+                        StockOperatorDal.P("@FAllocatePlaceID" + i, con.FAllocatePlaceID ?? ""), StockOperatorDal.P("@FAuxPropID" + i, con.FAuxPropID ?? ""),
+                        StockOperatorDal.P("@FBatchNo" + i, con.FBatchNo ?? ""), StockOperatorDal.P("@FExplanation" + i, con.FExplanation ?? ""),
+                        StockOperatorDal.P("@FNOTE1" + i, con.FNOTE1 ?? ""), StockOperatorDal.P("@FAllocateCargoUser" + i, con.FAllocateCargoUser ?? "") });
+                    str.Append(strSql);
+                    i++;
+                }
                 StockOperatorDal.ExecuteInTran(StockOperatorDal.Command(str.ToString(), ps.ToArray()));
                 notifyMsg.IsSucess = true;
                 notifyMsg.Msg = "添加成功！";

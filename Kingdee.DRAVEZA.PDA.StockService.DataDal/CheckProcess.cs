@@ -81,62 +81,62 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                                     DECLARE @FStorekQty DECIMAL    --PDA传过来的盘点数量（系数非0判断过，最终的），用这个
                                   ";
             int i = 0;
-            foreach (Condition con in cons)
+            try
             {
-                DataRow[] drsStock = StockOperatorDal.Search_StockInfo().Select(string.Format("FItemID={0}", con.FDCStockID));
-                string aux = con.FAuxPropID == null ? "0" : con.FAuxPropID;
-                string batchNo = con.FBatchNo == null ? "" : con.FBatchNo;
+                foreach (Condition con in cons)
+                {
+                    DataRow[] drsStock = StockOperatorDal.Search_StockInfo().Select(string.Format("FItemID={0}", con.FDCStockID));
+                    string aux = con.FAuxPropID == null ? "0" : con.FAuxPropID;
+                    string batchNo = con.FBatchNo == null ? "" : con.FBatchNo;
 
-                if (drsStock.Count() == 0)
-                {
-                    msg.Msg = "该仓库不存在！";
-                    msg.IsSucess = false;
-                    return msg;
-                }
-                if (Boolean.Parse(drsStock.First()["FIsStockMgr"].ToString()) == true)//如果是仓位管理
-                {
-                    #region 当PDA没有传递仓位的时候
-                    if (con.FDCSPID == null || con.FDCSPID == "0")
+                    if (drsStock.Count() == 0)
                     {
-                        msg.Msg = "请选择仓位-pda！";
+                        msg.Msg = "该仓库不存在！";
                         msg.IsSucess = false;
                         return msg;
                     }
-                    #endregion
-                    //检查仓位
-                    else
+                    if (Boolean.Parse(drsStock.First()["FIsStockMgr"].ToString()) == true)//如果是仓位管理
                     {
-                        DataTable tbStockPlace = StockOperatorDal.Query(SqlRemark.StockPlace_SQL, StockOperatorDal.P("@FStockID", StockOperatorDal.Num(con.FDCStockID)));
-                        if (tbStockPlace.Select("FSPID=" + con.FDCSPID).Count() == 0)
+                        #region 当PDA没有传递仓位的时候
+                        if (con.FDCSPID == null || con.FDCSPID == "0")
                         {
-                            msg.Msg = "仓位不合法-pda！";
+                            msg.Msg = "请选择仓位-pda！";
                             msg.IsSucess = false;
                             return msg;
                         }
+                        #endregion
+                        //检查仓位
+                        else
+                        {
+                            DataTable tbStockPlace = StockOperatorDal.Query(SqlRemark.StockPlace_SQL, StockOperatorDal.P("@FStockID", StockOperatorDal.Num(con.FDCStockID)));
+                            if (tbStockPlace.Select("FSPID=" + con.FDCSPID).Count() == 0)
+                            {
+                                msg.Msg = "仓位不合法-pda！";
+                                msg.IsSucess = false;
+                                return msg;
+                            }
+                        }
                     }
-                }
-                //检查数量
-                string Msg = string.Empty;
-                msg.IsSucess = StockOperatorDal.CheckStockPlaceIsOK(con,
-                    out Msg, true, false);
-                msg.Msg = Msg;
-                if (msg.IsSucess == false)
-                {
-                    return msg;
+                    //检查数量
+                    string Msg = string.Empty;
+                    msg.IsSucess = StockOperatorDal.CheckStockPlaceIsOK(con,
+                        out Msg, true, false);
+                    msg.Msg = Msg;
+                    if (msg.IsSucess == false)
+                    {
+                        return msg;
+                    }
+
+                    string sqlAdd = string.Format(SqlRemark.add_ICInvBackup_sql, i);
+                    sb.Append(sqlAdd);
+                    ps.AddRange(new SqlParameter[] { StockOperatorDal.P("@FItemID" + i, StockOperatorDal.Num(con.FItemID)),
+                        StockOperatorDal.P("@FStockID" + i, StockOperatorDal.Num(con.FDCStockID)), StockOperatorDal.P("@FStockPlaceID" + i, con.FDCSPID ?? ""),
+                        StockOperatorDal.P("@FAuxQtyAct" + i, (decimal)con.FCheckQty), StockOperatorDal.P("@FProcessID" + i, con.FProcessID ?? ""),
+                        StockOperatorDal.P("@FAuxPropID" + i, StockOperatorDal.Num(aux)), StockOperatorDal.P("@FKFDate" + i, con.FKFDate ?? ""),
+                        StockOperatorDal.P("@BatchNo" + i, batchNo), StockOperatorDal.P("@FUnitID" + i, StockOperatorDal.Num(con.FUnitID)) });
+                    i++;
                 }
 
-                string sqlAdd = string.Format(SqlRemark.add_ICInvBackup_sql, i);
-                sb.Append(sqlAdd);
-                ps.AddRange(new SqlParameter[] { StockOperatorDal.P("@FItemID" + i, StockOperatorDal.Num(con.FItemID)),
-                    StockOperatorDal.P("@FStockID" + i, StockOperatorDal.Num(con.FDCStockID)), StockOperatorDal.P("@FStockPlaceID" + i, con.FDCSPID ?? ""),
-                    StockOperatorDal.P("@FAuxQtyAct" + i, (decimal)con.FCheckQty), StockOperatorDal.P("@FProcessID" + i, con.FProcessID ?? ""),
-                    StockOperatorDal.P("@FAuxPropID" + i, StockOperatorDal.Num(aux)), StockOperatorDal.P("@FKFDate" + i, con.FKFDate ?? ""),
-                    StockOperatorDal.P("@BatchNo" + i, batchNo), StockOperatorDal.P("@FUnitID" + i, StockOperatorDal.Num(con.FUnitID)) });
-                i++;
-            }
-
-            try
-            {
                 StockOperatorDal.ExecuteInTran(StockOperatorDal.Command(sqlSp + sb.ToString(), ps.ToArray()));
                 msg.IsSucess = true;
                 msg.Msg = "添加成功！";

@@ -118,308 +118,319 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
             string FUpStockWhenSave = BaseOperatorDal.QueryToDataTable(SqlRemark.Search_UPSTOCKWHENSAVE_Sql).Rows[0][0].ToString();
 
             //如果需要加负库存控制 --判断调拨是否存在负库存
-            if (FUpStockWhenSave == "1" && !CheckedICInventoryAction(con, out errMsg))
-            {
-                result.IsSucess = false;
-                result.Msg = errMsg;
-                return result;
-            }
-
-            Dictionary Dict = new Dictionary();
-            Dict.Add("FBillType", "41");
-            Dict.Add("FDate", System.DateTime.Now);
-            string FBillNo = BaseOperatorDal.GetNewBillID(Dict, true, "");
-
-            // 获取FInterID
-            string FInterID = string.Empty;
-            string FSourID = "0";
-            DataTable dtFInterID = BaseOperatorDal.QueryToDataTable(SqlRemark.FNewInterID);
-            FInterID = dtFInterID.Rows[0][0].ToString();
-
-            string FARSourID = string.Empty;
-            string FARSourRefType = string.Empty;
-            double QtyMaster = 0;
-            string FExplanation = con[0].FExplanation == null ? "" : con[0].FExplanation;
-
-            StringBuilder SqlBuilder = new StringBuilder();
-            List<SqlParameter> ps = new List<SqlParameter>();
-            SqlBuilder.Append(SqlRemark.Update_SerialNO_Temp_Sql + "\r\n");
-
-            #region 循环生成调拨单明细
-
-            for (int i = 0; i < con.Count; i++)
-            {
-                string FDCSPID = con[i].FDCSPID == null ? "0" : con[i].FDCSPID;  //表头调出仓位ID
-                string FSCSPID = con[i].FSCSPID == null ? "0" : con[i].FSCSPID;  //表头调入仓位ID
-                string FAuxPropID = con[i].FAuxPropID == null ? "0" : con[i].FAuxPropID;	//辅助属性
-                string FKFPeriod = con[i].FKFPeriod == null ? "0" : con[i].FKFPeriod;
-                string FBarcode = con[i].FBarcode == null ? "" : con[i].FBarcode;//条码编号
-                string FNote = con[i].FNote == null ? "" : con[i].FNote;//明细备注
-                string FPrice = con[i].FPrice == null ? "0" : con[i].FPrice;//单价
-                string FAuxPrice = con[i].FAuxPrice == null ? "0" : con[i].FAuxPrice;
-
-                ConditionJSonEntity.Condition MasterCon = con[i];
-                result.IsSucess = StockOperatorDal.CheckStockPlaceIsOK(MasterCon, out errMsg, true, true);
-                result.Msg = errMsg;
-                if (!result.IsSucess)
-                {
-                    return result;
-                }
-
-                if (con[i].FPDASN != null && !String.IsNullOrEmpty(con[i].FPDASN) && con[i].FPDASN.Length != 0)
-                {
-                    string[] ItemSn = con[i].FPDASN.Split('|');
-                    string FStockID = con[i].FStock == null ? "0" : con[i].FStock;
-                    string cnfswhid = con[i].FSCSPID == null ? "0" : con[i].FSCSPID;
-                    for (int j = 0; j < ItemSn.Length; j++)
-                    {
-                        DataTable dtItem4SN = null;
-                        if (!string.IsNullOrEmpty(ItemSn[j].ToString()))
-                        {
-                            //调出仓库
-                            dtItem4SN = StockOperatorDal.Search_ItemStockSerial(con[i].FItemID, FStockID, cnfswhid, ItemSn[j].ToString(), FAuxPropID,
-                                con[i].FBatchNo, con[i].FKFDate);
-                            if (dtItem4SN != null && dtItem4SN.Rows.Count == 0)
-                            {
-                                result.Msg = string.Format("该序列号{0}未入库或不可用。", ItemSn[j].ToString());
-                                result.IsSucess = false;
-                                return result;
-                            }
-
-                            //序列号状态
-                            dtItem4SN = StockOperatorDal.Search_ItemStockSnStatus(con[i].FItemID, FStockID, cnfswhid, ItemSn[j].ToString(), FAuxPropID,
-                                con[i].FBatchNo, con[i].FKFDate);
-                            if (dtItem4SN != null && dtItem4SN.Rows.Count == 0)
-                            {
-                                result.Msg = string.Format("该序列号{0}未审核！", ItemSn[j].ToString());
-                                result.IsSucess = false;
-                                return result;
-                            }
-                        }
-                    }
-                }
-
-                //本行客户端传来的值作参数 @名称+行号
-                ps.AddRange(new SqlParameter[] { StockOperatorDal.P("@FQty" + i, StockOperatorDal.Num(MasterCon.FQty)), StockOperatorDal.P("@FItemID" + i, StockOperatorDal.Num(MasterCon.FItemID)),
-                    StockOperatorDal.P("@FStock" + i, StockOperatorDal.Num(MasterCon.FStock)), StockOperatorDal.P("@FDCSPID" + i, StockOperatorDal.Num(FDCSPID)), StockOperatorDal.P("@FAuxPropID" + i, StockOperatorDal.Num(FAuxPropID)),
-                    StockOperatorDal.P("@FKFDate" + i, con[i].FKFDate ?? ""), StockOperatorDal.P("@FPeriodDate" + i, con[i].FPeriodDate ?? ""), StockOperatorDal.P("@FKFPeriod" + i, StockOperatorDal.Num(FKFPeriod)),
-                    StockOperatorDal.P("@FUnitID" + i, StockOperatorDal.Num(con[i].FUnitID)), StockOperatorDal.P("@FBatchNo" + i, MasterCon.FBatchNo ?? ""), StockOperatorDal.P("@FDCStockID" + i, StockOperatorDal.Num(MasterCon.FDCStockID)),
-                    StockOperatorDal.P("@FSCSPID" + i, StockOperatorDal.Num(FSCSPID)), StockOperatorDal.P("@FBarcode" + i, FBarcode), StockOperatorDal.P("@FNote" + i, FNote),
-                    StockOperatorDal.P("@FAuxPrice" + i, StockOperatorDal.Num(FAuxPrice)), StockOperatorDal.P("@FPrice" + i, StockOperatorDal.Num(FPrice)) });
-
-                #region 更改成可以任意转下推条件
-
-                if (con[i].FSourBillNo != null && con[i].FSourBillNo != string.Empty && !String.IsNullOrEmpty(con[i].FSourTranTypeID))
-                {
-                    string SourType = con[i].FSourTranTypeID;
-                    //返工通知单
-                    try
-                    {
-                        DataTable dtFormalSrr = null;
-                        if (SourType == "83")
-                        {
-                            dtFormalSrr = Search_DiaoBoDan_FFTZ();
-                        }
-                        else if (SourType == "82")//退货通知单
-                        {
-                            dtFormalSrr = Search_DiaoBoDan_THTZ();
-                        }
-                        else if (SourType == "1007105")//委外订单
-                        {
-                            dtFormalSrr = Search_DiaoBoDan_WWDD();
-                        }
-                        DataRow[] drsFormal = dtFormalSrr.Select("FSourBillNo='" + SqlQuote(con[i].FSourBillNo) + "' And FItemID=" + con[i].FItemID + " And FSourEntryID=" + con[i].FSourEntryID);
-                        if (drsFormal.Count() > 0)
-                        {
-                            foreach (DataRow dr in drsFormal)
-                            {
-                                FSourID = dr["FInterID"].ToString();
-                            }
-                        }
-                        if (SourType == "83")
-                        {
-                            SqlBuilder.Append(string.Format(SqlRemark.DiaoBoDan_Update_FHTZInStock_Sql5 + "\r\n", "@FQty" + i, FSourID, "@FItemID" + i, "@FSourEntryID" + i));
-                        }
-                        else if (SourType == "82")
-                        {
-                            SqlBuilder.Append(string.Format(SqlRemark.DiaoBoDan_Update_FHTZInStock_Sql5 + "\r\n", "@FQty" + i, FSourID, "@FItemID" + i, "@FSourEntryID" + i));
-                        }
-                        else if (SourType == "1007105")
-                        {
-                            SqlBuilder.Append(string.Format(SqlRemark.DiaoBoDan_Update_WWInStock_Sql3 + "\r\n", "@FQty" + i, FSourID, "@FItemID" + i, "@FSourEntryID" + i));
-                        }
-                    }
-                    catch
-                    {
-                    }
-                    string FARHeadRefType =
-                        FARSourRefType = con[i].FSourTranTypeID;
-                    string FARHeadID =
-                        FARSourID = con[i].FInterID == null ? "0" : con[i].FInterID;
-                    string FKQHeadRefType = con[i].FOrderInterID == null ? "0" : con[i].FOrderInterID;
-                    string FKQHeadID = con[i].FOrderEntryID == null ? "0" : con[i].FOrderEntryID;
-                    string FKQSourRefType = con[i].FOrderBillNo == null ? "" : con[i].FOrderBillNo;
-                    string FICMOInterID = con[i].FICMOInterID == null ? "0" : con[i].FICMOInterID;
-                    string FICMOBillNo = con[i].FICMOBillNo == null ? "" : con[i].FICMOBillNo;
-                    //复制的源单表体ID作为新单据的源单ID
-                    double tempqty = 0; ;
-                    double.TryParse(con[i].FQty,out tempqty);
-                    QtyMaster += tempqty;
-                    decimal FsecQty = GetSecQty(con[i].FItemID, con[i].FUnitID, con[i].FQty);
-                    ps.AddRange(new SqlParameter[] { StockOperatorDal.P("@FSourBillNo" + i, con[i].FSourBillNo), StockOperatorDal.P("@FSourTranType" + i, StockOperatorDal.Num(FARHeadRefType)),
-                        StockOperatorDal.P("@FSourInterId" + i, StockOperatorDal.Num(FARHeadID)), StockOperatorDal.P("@FSourEntryID" + i, StockOperatorDal.Num(con[i].FSourEntryID)),
-                        StockOperatorDal.P("@FOrderInterID" + i, StockOperatorDal.Num(FKQHeadRefType)), StockOperatorDal.P("@FOrderEntryID" + i, StockOperatorDal.Num(FKQHeadID)),
-                        StockOperatorDal.P("@FOrderBillNo" + i, FKQSourRefType), StockOperatorDal.P("@FICMOInterID" + i, StockOperatorDal.Num(FICMOInterID)), StockOperatorDal.P("@FICMOBillNo" + i, FICMOBillNo) });
-                    SqlBuilder.Append(string.Format(SqlRemark.DiaoBoDan_Insert_ICStockBillEntry_Sql + "\r\n",
-                    FInterID, (i + 1), "@FQty" + i, "@FItemID" + i, "@FStock" + i, //原单据数量
-                    "@FSourBillNo" + i, "@FSourTranType" + i, "@FSourInterId" + i, "@FSourEntryID" + i,
-                    "@FDCSPID" + i, //调出仓位
-                    "@FAuxPropID" + i,//辅助属性
-                    "@FKFDate" + i, "@FPeriodDate" + i, "@FKFPeriod" + i,
-                    "@FUnitID" + i,
-                    "@FBatchNo" + i, //批号
-                    "@FOrderInterID" + i,
-                    "@FOrderEntryID" + i,
-                    "@FOrderBillNo" + i,
-                    "@FDCStockID" + i, //调出仓库
-                    "@FICMOInterID" + i,
-                    "@FICMOBillNo" + i,
-                    "@FSCSPID" + i, //调入仓位
-                    "@FBarcode" + i,
-                    FsecQty,//副单位数量
-                    "@FNote" + i, "@FAuxPrice" + i, "@FPrice" + i));
-                }
-                else//新增走这里
-                {
-                    decimal FsecQty = GetSecQty(con[i].FItemID, con[i].FUnitID, con[i].FQty);
-                    SqlBuilder.Append(string.Format(SqlRemark.DiaoBoDan_Insert_ICStockBillEntry_Sql + "\r\n",
-                    FInterID, (i + 1), "@FQty" + i, "@FItemID" + i, "@FStock" + i, //原单据数量
-                    "''", 0, 0, 0,
-                    "@FDCSPID" + i, //调出仓位
-                    "@FAuxPropID" + i,//辅助属性
-                    "@FKFDate" + i, "@FPeriodDate" + i, "@FKFPeriod" + i,
-                    "@FUnitID" + i,
-                    "@FBatchNo" + i,//批号
-                    0, 0, "''", "@FDCStockID" + i, //调出仓库
-                    0, "''",
-                    "@FSCSPID" + i, //调入仓位
-                    "@FBarcode" + i,
-                    FsecQty,//副单位数量
-                    "@FNote" + i, "@FAuxPrice" + i, "@FPrice" + i));
-                }
-
-                #endregion
-
-                #region 把产生的序列号号码处理以下 通过循环的方式生成序列号 包括所有序列号为空的行数
-
-                if (con[i].FPDASN != null && !string.IsNullOrEmpty(con[i].FPDASN) && con[i].FPDASN.Length != 0)
-                {
-                    SqlBuilder.Append(string.Format(SqlRemark.Create_SerialTable_Temp_sql + "\r\n", "#SerialTable" + i));
-
-                    string[] ItemSn = con[i].FPDASN.Split('|');
-
-                    for (int j = 0; j < ItemSn.Length; j++)
-                    {
-                        if (!string.IsNullOrEmpty(ItemSn[j].ToString()))
-                        {
-                            //共用语句中带引号的文字位置填 ' + @参数 + '，值走参数
-                            ps.Add(StockOperatorDal.P("@FSerialNum" + i + "_" + j, ItemSn[j].ToString()));
-                            SqlBuilder.Append(string.Format(SqlRemark.Update_SerialNO_Sql + "\r\n",
-                            41, StockOperatorDal.Num(FARSourID), FInterID, "@FItemID" + i, "@FDCStockID" + i,
-                                            "@FDCSPID" + i, "' + @FSerialNum" + i + "_" + j + " + '", (i + 1), "@FAuxPropID" + i, "' + @FBatchNo" + i + " + '", "' + @FKFDate" + i + " + '", "#SerialTable" + i, "@FStock" + i, "@FSCSPID" + i));
-                        }
-                    }
-                    SqlBuilder.Append(string.Format(SqlRemark.Update_OutStockSerialNO_SNListID_Sql + "\r\n", "@FItemID" + i, FInterID, (i + 1), "41"));
-                    SqlBuilder.Append(string.Format(SqlRemark.Drop_SerialTable_Temp_Sql + "\r\n", "#SerialTable" + i));
-                }
-
-                #endregion
-            }
-
-            #endregion
-
-            #region 单头右边信息
-
-            ConditionJSonEntity.Condition condition = con[0];
-            string FSaleStyle = condition.FSaleStyle == null ? "0" : condition.FSaleStyle;
-            string FMarketingStyle = condition.FMarketingStyle == null ? "0" : condition.FMarketingStyle;
-            string FSettleDate = condition.FSettleDate == null ? "0" : condition.FSettleDate;
-            string FDeptID = condition.FDeptID == null ? "0" : condition.FDeptID;
-
-            string FEmpID = condition.FEmpID == null ? "0" : condition.FEmpID;
-            string FRefType = string.Empty;
-            FRefType = condition.FRefType;
-
-            //用于修改下推单据的关联列
-            SqlBuilder.Append(string.Format(SqlRemark.DiaoBoDan_UpdateBillRelateData_Sql + "\r\n", FInterID));
-
-            ps.AddRange(new SqlParameter[] { StockOperatorDal.P("@Fdate", condition.Fdate ?? ""), StockOperatorDal.P("@FDeptID", FDeptID), StockOperatorDal.P("@FSaleStyle", FSaleStyle),
-                StockOperatorDal.P("@FFManagerID", condition.FFManagerID ?? ""), StockOperatorDal.P("@FSManagerID", condition.FSManagerID ?? ""), StockOperatorDal.P("@FBillerID", StockOperatorDal.Num(condition.FUserID)),
-                StockOperatorDal.P("@FMarketingStyle", FMarketingStyle), StockOperatorDal.P("@FSettleDate", FSettleDate), StockOperatorDal.P("@FSelTranType", FARSourRefType),
-                StockOperatorDal.P("@FRefType", FRefType ?? ""), StockOperatorDal.P("@FEmpID", FEmpID), StockOperatorDal.P("@FExplanation", FExplanation) });
-            SqlBuilder.Append(string.Format(SqlRemark.DiaoBoDan_InsertICStockBill_Sql + "\r\n",
-                                            FInterID, FBillNo, "@Fdate",
-                                            "@FDeptID", "@FSaleStyle", "@FFManagerID", "@FSManagerID",
-                                            "@FBillerID", "@FMarketingStyle",
-                                            "@FSettleDate", "@FSelTranType", "@FRefType", "@FEmpID", "@FExplanation"));
-
-            //更新结算日期
-            SqlBuilder.Append(string.Format(SqlRemark.Sale_UpdateICStockBill_FSettleDate_Sql + "\r\n", FInterID));
-            SqlBuilder.Append(string.Format(SqlRemark.Sale_Update_ICStockBillFUUID_Sql + "\r\n", FInterID));//更新表头的关联UUID
-
-            //更新生产任务单入库数量
-            if (FARSourID != string.Empty && !string.IsNullOrEmpty(FARSourRefType))
-            {
-                if (FARSourRefType == "85")//生产任务单
-                {
-                    SqlBuilder.Append(string.Format(SqlRemark.DiaoBoDan_Update_SCRWInStock_Sql1 + "\r\n", FInterID));
-                }
-                else if (FARSourRefType == "83")//返工通知单
-                {
-                    SqlBuilder.Append(string.Format(SqlRemark.DiaoBoDan_Update_FHTZInStock_Sql1 + "\r\n", FInterID));//修改单头
-                    SqlBuilder.Append(string.Format(SqlRemark.DiaoBoDan_Update_FHTZInStock_Sql2 + "\r\n", FInterID));
-                    SqlBuilder.Append(string.Format(SqlRemark.DiaoBoDan_Update_FHTZInStock_Sql3 + "\r\n", FInterID));
-                    SqlBuilder.Append(string.Format(SqlRemark.DiaoBoDan_Update_FHTZInStock_Sql4 + "\r\n", FInterID));
-                }
-                else if (FARSourRefType == "82")//退货通知单
-                {
-                    SqlBuilder.Append(string.Format(SqlRemark.DiaoBoDan_Update_FHTZInStock_Sql1 + "\r\n", FInterID));//修改单头
-                    SqlBuilder.Append(string.Format(SqlRemark.DiaoBoDan_Update_FHTZInStock_Sql2 + "\r\n", FInterID));
-                    SqlBuilder.Append(string.Format(SqlRemark.DiaoBoDan_Update_FHTZInStock_Sql3 + "\r\n", FInterID));
-                    SqlBuilder.Append(string.Format(SqlRemark.DiaoBoDan_Update_FHTZInStock_Sql4 + "\r\n", FInterID));
-                }
-                else if (FARSourRefType == "1")//委外入库单
-                {
-                    SqlBuilder.Append(string.Format(SqlRemark.DiaoBoDan_Update_WGInStock_Sql1 + "\r\n", FInterID));
-                }
-                else if (FARSourRefType == "1007105")//委外订单
-                {
-                    SqlBuilder.Append(string.Format(SqlRemark.DiaoBoDan_Update_WWInStock_Sql1 + "\r\n", FInterID));
-                    SqlBuilder.Append(string.Format(SqlRemark.DiaoBoDan_Update_WWInStock_Sql2 + "\r\n", FInterID));
-                }
-                else
-                {
-                    errMsg = result.Msg = "暂不支持该源单类型!";
-                    result.IsSucess = false;
-                    return result;
-                }
-            }
-            #endregion
-
-            #region 是否允许负库存并组织审核单据
-
-            if (FUpStockWhenSave == "1")
-            {
-                SqlBuilder.Append(string.Format(SqlRemark.Sale_UpdateDiaoBoDan_ICInventory_Sql + "\r\n", FInterID));
-            }
-            #endregion
-
-            #region 执行
-
-            string DiaoBoDan_UpdateIcStockBill_Table = SqlBuilder.ToString();
             try
             {
+                if (FUpStockWhenSave == "1" && !CheckedICInventoryAction(con, out errMsg))
+                {
+                    result.IsSucess = false;
+                    result.Msg = errMsg;
+                    return result;
+                }
+
+                Dictionary Dict = new Dictionary();
+                Dict.Add("FBillType", "41");
+                Dict.Add("FDate", System.DateTime.Now);
+                string FBillNo = BaseOperatorDal.GetNewBillID(Dict, true, "");
+
+                // 获取FInterID
+                string FInterID = string.Empty;
+                string FSourID = "0";
+                DataTable dtFInterID = BaseOperatorDal.QueryToDataTable(SqlRemark.FNewInterID);
+                FInterID = dtFInterID.Rows[0][0].ToString();
+
+                string FARSourID = string.Empty;
+                string FARSourRefType = string.Empty;
+                double QtyMaster = 0;
+                string FExplanation = con[0].FExplanation == null ? "" : con[0].FExplanation;
+
+                StringBuilder SqlBuilder = new StringBuilder();
+                List<SqlParameter> ps = new List<SqlParameter>();
+                SqlBuilder.Append(SqlRemark.Update_SerialNO_Temp_Sql + "\r\n");
+
+                #region 循环生成调拨单明细
+
+                for (int i = 0; i < con.Count; i++)
+                {
+                    string FDCSPID = con[i].FDCSPID == null ? "0" : con[i].FDCSPID;  //表头调出仓位ID
+                    string FSCSPID = con[i].FSCSPID == null ? "0" : con[i].FSCSPID;  //表头调入仓位ID
+                    string FAuxPropID = con[i].FAuxPropID == null ? "0" : con[i].FAuxPropID;	//辅助属性
+                    string FKFPeriod = con[i].FKFPeriod == null ? "0" : con[i].FKFPeriod;
+                    string FBarcode = con[i].FBarcode == null ? "" : con[i].FBarcode;//条码编号
+                    string FNote = con[i].FNote == null ? "" : con[i].FNote;//明细备注
+                    string FPrice = con[i].FPrice == null ? "0" : con[i].FPrice;//单价
+                    string FAuxPrice = con[i].FAuxPrice == null ? "0" : con[i].FAuxPrice;
+
+                    ConditionJSonEntity.Condition MasterCon = con[i];
+                    result.IsSucess = StockOperatorDal.CheckStockPlaceIsOK(MasterCon, out errMsg, true, true);
+                    result.Msg = errMsg;
+                    if (!result.IsSucess)
+                    {
+                        return result;
+                    }
+
+                    if (con[i].FPDASN != null && !String.IsNullOrEmpty(con[i].FPDASN) && con[i].FPDASN.Length != 0)
+                    {
+                        string[] ItemSn = con[i].FPDASN.Split('|');
+                        string FStockID = con[i].FStock == null ? "0" : con[i].FStock;
+                        string cnfswhid = con[i].FSCSPID == null ? "0" : con[i].FSCSPID;
+                        for (int j = 0; j < ItemSn.Length; j++)
+                        {
+                            DataTable dtItem4SN = null;
+                            if (!string.IsNullOrEmpty(ItemSn[j].ToString()))
+                            {
+                                //调出仓库
+                                dtItem4SN = StockOperatorDal.Search_ItemStockSerial(con[i].FItemID, FStockID, cnfswhid, ItemSn[j].ToString(), FAuxPropID,
+                                    con[i].FBatchNo, con[i].FKFDate);
+                                if (dtItem4SN != null && dtItem4SN.Rows.Count == 0)
+                                {
+                                    result.Msg = string.Format("该序列号{0}未入库或不可用。", ItemSn[j].ToString());
+                                    result.IsSucess = false;
+                                    return result;
+                                }
+
+                                //序列号状态
+                                dtItem4SN = StockOperatorDal.Search_ItemStockSnStatus(con[i].FItemID, FStockID, cnfswhid, ItemSn[j].ToString(), FAuxPropID,
+                                    con[i].FBatchNo, con[i].FKFDate);
+                                if (dtItem4SN != null && dtItem4SN.Rows.Count == 0)
+                                {
+                                    result.Msg = string.Format("该序列号{0}未审核！", ItemSn[j].ToString());
+                                    result.IsSucess = false;
+                                    return result;
+                                }
+                            }
+                        }
+                    }
+
+                    //本行客户端传来的值作参数 @名称+行号
+                    ps.AddRange(new SqlParameter[] { StockOperatorDal.P("@FQty" + i, StockOperatorDal.Num(MasterCon.FQty)), StockOperatorDal.P("@FItemID" + i, StockOperatorDal.Num(MasterCon.FItemID)),
+                        StockOperatorDal.P("@FStock" + i, StockOperatorDal.Num(MasterCon.FStock)), StockOperatorDal.P("@FDCSPID" + i, StockOperatorDal.Num(FDCSPID)), StockOperatorDal.P("@FAuxPropID" + i, StockOperatorDal.Num(FAuxPropID)),
+                        StockOperatorDal.P("@FKFDate" + i, con[i].FKFDate ?? ""), StockOperatorDal.P("@FPeriodDate" + i, con[i].FPeriodDate ?? ""), StockOperatorDal.P("@FKFPeriod" + i, StockOperatorDal.Num(FKFPeriod)),
+                        StockOperatorDal.P("@FUnitID" + i, StockOperatorDal.Num(con[i].FUnitID)), StockOperatorDal.P("@FBatchNo" + i, MasterCon.FBatchNo ?? ""), StockOperatorDal.P("@FDCStockID" + i, StockOperatorDal.Num(MasterCon.FDCStockID)),
+                        StockOperatorDal.P("@FSCSPID" + i, StockOperatorDal.Num(FSCSPID)), StockOperatorDal.P("@FBarcode" + i, FBarcode), StockOperatorDal.P("@FNote" + i, FNote),
+                        StockOperatorDal.P("@FAuxPrice" + i, StockOperatorDal.Num(FAuxPrice)), StockOperatorDal.P("@FPrice" + i, StockOperatorDal.Num(FPrice)) });
+
+                    #region 更改成可以任意转下推条件
+
+                    if (con[i].FSourBillNo != null && con[i].FSourBillNo != string.Empty && !String.IsNullOrEmpty(con[i].FSourTranTypeID))
+                    {
+                        string SourType = con[i].FSourTranTypeID;
+                        //返工通知单
+                        try
+                        {
+                            DataTable dtFormalSrr = null;
+                            if (SourType == "83")
+                            {
+                                dtFormalSrr = Search_DiaoBoDan_FFTZ();
+                            }
+                            else if (SourType == "82")//退货通知单
+                            {
+                                dtFormalSrr = Search_DiaoBoDan_THTZ();
+                            }
+                            else if (SourType == "1007105")//委外订单
+                            {
+                                dtFormalSrr = Search_DiaoBoDan_WWDD();
+                            }
+                            DataRow[] drsFormal = dtFormalSrr.Select("FSourBillNo='" + SqlQuote(con[i].FSourBillNo) + "' And FItemID=" + con[i].FItemID + " And FSourEntryID=" + con[i].FSourEntryID);
+                            if (drsFormal.Count() > 0)
+                            {
+                                foreach (DataRow dr in drsFormal)
+                                {
+                                    FSourID = dr["FInterID"].ToString();
+                                }
+                            }
+                            if (SourType == "83")
+                            {
+                                SqlBuilder.Append(string.Format(SqlRemark.DiaoBoDan_Update_FHTZInStock_Sql5 + "\r\n", "@FQty" + i, FSourID, "@FItemID" + i, "@FSourEntryID" + i));
+                            }
+                            else if (SourType == "82")
+                            {
+                                SqlBuilder.Append(string.Format(SqlRemark.DiaoBoDan_Update_FHTZInStock_Sql5 + "\r\n", "@FQty" + i, FSourID, "@FItemID" + i, "@FSourEntryID" + i));
+                            }
+                            else if (SourType == "1007105")
+                            {
+                                SqlBuilder.Append(string.Format(SqlRemark.DiaoBoDan_Update_WWInStock_Sql3 + "\r\n", "@FQty" + i, FSourID, "@FItemID" + i, "@FSourEntryID" + i));
+                            }
+                        }
+                        catch
+                        {
+                        }
+                        string FARHeadRefType =
+                            FARSourRefType = con[i].FSourTranTypeID;
+                        string FARHeadID =
+                            FARSourID = con[i].FInterID == null ? "0" : con[i].FInterID;
+                        string FKQHeadRefType = con[i].FOrderInterID == null ? "0" : con[i].FOrderInterID;
+                        string FKQHeadID = con[i].FOrderEntryID == null ? "0" : con[i].FOrderEntryID;
+                        string FKQSourRefType = con[i].FOrderBillNo == null ? "" : con[i].FOrderBillNo;
+                        string FICMOInterID = con[i].FICMOInterID == null ? "0" : con[i].FICMOInterID;
+                        string FICMOBillNo = con[i].FICMOBillNo == null ? "" : con[i].FICMOBillNo;
+                        //复制的源单表体ID作为新单据的源单ID
+                        double tempqty = 0; ;
+                        double.TryParse(con[i].FQty,out tempqty);
+                        QtyMaster += tempqty;
+                        decimal FsecQty = GetSecQty(con[i].FItemID, con[i].FUnitID, con[i].FQty);
+                        ps.AddRange(new SqlParameter[] { StockOperatorDal.P("@FSourBillNo" + i, con[i].FSourBillNo), StockOperatorDal.P("@FSourTranType" + i, StockOperatorDal.Num(FARHeadRefType)),
+                            StockOperatorDal.P("@FSourInterId" + i, StockOperatorDal.Num(FARHeadID)), StockOperatorDal.P("@FSourEntryID" + i, StockOperatorDal.Num(con[i].FSourEntryID)),
+                            StockOperatorDal.P("@FOrderInterID" + i, StockOperatorDal.Num(FKQHeadRefType)), StockOperatorDal.P("@FOrderEntryID" + i, StockOperatorDal.Num(FKQHeadID)),
+                            StockOperatorDal.P("@FOrderBillNo" + i, FKQSourRefType), StockOperatorDal.P("@FICMOInterID" + i, StockOperatorDal.Num(FICMOInterID)), StockOperatorDal.P("@FICMOBillNo" + i, FICMOBillNo) });
+                        SqlBuilder.Append(string.Format(SqlRemark.DiaoBoDan_Insert_ICStockBillEntry_Sql + "\r\n",
+                        FInterID, (i + 1), "@FQty" + i, "@FItemID" + i, "@FStock" + i, //原单据数量
+                        "@FSourBillNo" + i, "@FSourTranType" + i, "@FSourInterId" + i, "@FSourEntryID" + i,
+                        "@FDCSPID" + i, //调出仓位
+                        "@FAuxPropID" + i,//辅助属性
+                        "@FKFDate" + i, "@FPeriodDate" + i, "@FKFPeriod" + i,
+                        "@FUnitID" + i,
+                        "@FBatchNo" + i, //批号
+                        "@FOrderInterID" + i,
+                        "@FOrderEntryID" + i,
+                        "@FOrderBillNo" + i,
+                        "@FDCStockID" + i, //调出仓库
+                        "@FICMOInterID" + i,
+                        "@FICMOBillNo" + i,
+                        "@FSCSPID" + i, //调入仓位
+                        "@FBarcode" + i,
+                        FsecQty,//副单位数量
+                        "@FNote" + i, "@FAuxPrice" + i, "@FPrice" + i));
+                    }
+                    else//新增走这里
+                    {
+                        decimal FsecQty = GetSecQty(con[i].FItemID, con[i].FUnitID, con[i].FQty);
+                        SqlBuilder.Append(string.Format(SqlRemark.DiaoBoDan_Insert_ICStockBillEntry_Sql + "\r\n",
+                        FInterID, (i + 1), "@FQty" + i, "@FItemID" + i, "@FStock" + i, //原单据数量
+                        "''", 0, 0, 0,
+                        "@FDCSPID" + i, //调出仓位
+                        "@FAuxPropID" + i,//辅助属性
+                        "@FKFDate" + i, "@FPeriodDate" + i, "@FKFPeriod" + i,
+                        "@FUnitID" + i,
+                        "@FBatchNo" + i,//批号
+                        0, 0, "''", "@FDCStockID" + i, //调出仓库
+                        0, "''",
+                        "@FSCSPID" + i, //调入仓位
+                        "@FBarcode" + i,
+                        FsecQty,//副单位数量
+                        "@FNote" + i, "@FAuxPrice" + i, "@FPrice" + i));
+                    }
+
+                    #endregion
+
+                    #region 把产生的序列号号码处理以下 通过循环的方式生成序列号 包括所有序列号为空的行数
+
+                    if (con[i].FPDASN != null && !string.IsNullOrEmpty(con[i].FPDASN) && con[i].FPDASN.Length != 0)
+                    {
+                        SqlBuilder.Append(string.Format(SqlRemark.Create_SerialTable_Temp_sql + "\r\n", "#SerialTable" + i));
+
+                        string[] ItemSn = con[i].FPDASN.Split('|');
+
+                        for (int j = 0; j < ItemSn.Length; j++)
+                        {
+                            if (!string.IsNullOrEmpty(ItemSn[j].ToString()))
+                            {
+                                //共用语句中带引号的文字位置填 ' + @参数 + '，值走参数
+                                ps.Add(StockOperatorDal.P("@FSerialNum" + i + "_" + j, ItemSn[j].ToString()));
+                                SqlBuilder.Append(string.Format(SqlRemark.Update_SerialNO_Sql + "\r\n",
+                                41, StockOperatorDal.Id(FARSourID), FInterID, "@FItemID" + i, "@FDCStockID" + i,
+                                                "@FDCSPID" + i, "' + @FSerialNum" + i + "_" + j + " + '", (i + 1), "@FAuxPropID" + i, "' + @FBatchNo" + i + " + '", "' + @FKFDate" + i + " + '", "#SerialTable" + i, "@FStock" + i, "@FSCSPID" + i));
+                            }
+                        }
+                        SqlBuilder.Append(string.Format(SqlRemark.Update_OutStockSerialNO_SNListID_Sql + "\r\n", "@FItemID" + i, FInterID, (i + 1), "41"));
+                        SqlBuilder.Append(string.Format(SqlRemark.Drop_SerialTable_Temp_Sql + "\r\n", "#SerialTable" + i));
+                    }
+
+                    #endregion
+                }
+
+                #endregion
+
+                #region 单头右边信息
+
+                ConditionJSonEntity.Condition condition = con[0];
+                string FSaleStyle = condition.FSaleStyle == null ? "0" : condition.FSaleStyle;
+                string FMarketingStyle = condition.FMarketingStyle == null ? "0" : condition.FMarketingStyle;
+                string FSettleDate = condition.FSettleDate == null ? "0" : condition.FSettleDate;
+                string FDeptID = condition.FDeptID == null ? "0" : condition.FDeptID;
+
+                string FEmpID = condition.FEmpID == null ? "0" : condition.FEmpID;
+                string FRefType = string.Empty;
+                FRefType = condition.FRefType;
+
+                //用于修改下推单据的关联列
+                SqlBuilder.Append(string.Format(SqlRemark.DiaoBoDan_UpdateBillRelateData_Sql + "\r\n", FInterID));
+
+                ps.AddRange(new SqlParameter[] { StockOperatorDal.P("@Fdate", condition.Fdate ?? ""), StockOperatorDal.P("@FDeptID", FDeptID), StockOperatorDal.P("@FSaleStyle", FSaleStyle),
+                    StockOperatorDal.P("@FFManagerID", condition.FFManagerID ?? ""), StockOperatorDal.P("@FSManagerID", condition.FSManagerID ?? ""), StockOperatorDal.P("@FBillerID", StockOperatorDal.Num(condition.FUserID)),
+                    StockOperatorDal.P("@FMarketingStyle", FMarketingStyle), StockOperatorDal.P("@FSettleDate", FSettleDate), StockOperatorDal.P("@FSelTranType", FARSourRefType),
+                    StockOperatorDal.P("@FRefType", FRefType ?? ""), StockOperatorDal.P("@FEmpID", FEmpID), StockOperatorDal.P("@FExplanation", FExplanation) });
+                SqlBuilder.Append(string.Format(SqlRemark.DiaoBoDan_InsertICStockBill_Sql + "\r\n",
+                                                FInterID, FBillNo, "@Fdate",
+                                                "@FDeptID", "@FSaleStyle", "@FFManagerID", "@FSManagerID",
+                                                "@FBillerID", "@FMarketingStyle",
+                                                "@FSettleDate", "@FSelTranType", "@FRefType", "@FEmpID", "@FExplanation"));
+
+                //更新结算日期
+                SqlBuilder.Append(string.Format(SqlRemark.Sale_UpdateICStockBill_FSettleDate_Sql + "\r\n", FInterID));
+                SqlBuilder.Append(string.Format(SqlRemark.Sale_Update_ICStockBillFUUID_Sql + "\r\n", FInterID));//更新表头的关联UUID
+
+                //更新生产任务单入库数量
+                if (FARSourID != string.Empty && !string.IsNullOrEmpty(FARSourRefType))
+                {
+                    if (FARSourRefType == "85")//生产任务单
+                    {
+                        SqlBuilder.Append(string.Format(SqlRemark.DiaoBoDan_Update_SCRWInStock_Sql1 + "\r\n", FInterID));
+                    }
+                    else if (FARSourRefType == "83")//返工通知单
+                    {
+                        SqlBuilder.Append(string.Format(SqlRemark.DiaoBoDan_Update_FHTZInStock_Sql1 + "\r\n", FInterID));//修改单头
+                        SqlBuilder.Append(string.Format(SqlRemark.DiaoBoDan_Update_FHTZInStock_Sql2 + "\r\n", FInterID));
+                        SqlBuilder.Append(string.Format(SqlRemark.DiaoBoDan_Update_FHTZInStock_Sql3 + "\r\n", FInterID));
+                        SqlBuilder.Append(string.Format(SqlRemark.DiaoBoDan_Update_FHTZInStock_Sql4 + "\r\n", FInterID));
+                    }
+                    else if (FARSourRefType == "82")//退货通知单
+                    {
+                        SqlBuilder.Append(string.Format(SqlRemark.DiaoBoDan_Update_FHTZInStock_Sql1 + "\r\n", FInterID));//修改单头
+                        SqlBuilder.Append(string.Format(SqlRemark.DiaoBoDan_Update_FHTZInStock_Sql2 + "\r\n", FInterID));
+                        SqlBuilder.Append(string.Format(SqlRemark.DiaoBoDan_Update_FHTZInStock_Sql3 + "\r\n", FInterID));
+                        SqlBuilder.Append(string.Format(SqlRemark.DiaoBoDan_Update_FHTZInStock_Sql4 + "\r\n", FInterID));
+                    }
+                    else if (FARSourRefType == "1")//委外入库单
+                    {
+                        SqlBuilder.Append(string.Format(SqlRemark.DiaoBoDan_Update_WGInStock_Sql1 + "\r\n", FInterID));
+                    }
+                    else if (FARSourRefType == "1007105")//委外订单
+                    {
+                        SqlBuilder.Append(string.Format(SqlRemark.DiaoBoDan_Update_WWInStock_Sql1 + "\r\n", FInterID));
+                        SqlBuilder.Append(string.Format(SqlRemark.DiaoBoDan_Update_WWInStock_Sql2 + "\r\n", FInterID));
+                    }
+                    else
+                    {
+                        errMsg = result.Msg = "暂不支持该源单类型!";
+                        result.IsSucess = false;
+                        return result;
+                    }
+                }
+                #endregion
+
+                #region 是否允许负库存并组织审核单据
+
+                if (FUpStockWhenSave == "1")
+                {
+                    SqlBuilder.Append(string.Format(SqlRemark.Sale_UpdateDiaoBoDan_ICInventory_Sql + "\r\n", FInterID));
+                }
+                #endregion
+
+                #region 执行
+
+                string DiaoBoDan_UpdateIcStockBill_Table = SqlBuilder.ToString();
                 StockOperatorDal.ExecuteInTran(StockOperatorDal.Command(DiaoBoDan_UpdateIcStockBill_Table, ps.ToArray()));
+                errMsg = "OK!";
+
+                //写出库操作日志，可以优化写到sql语句中提升性能
+                string strFMessage = string.Concat("PDA出库操作：FBillID:", FBillNo, "FInterID:", FInterID);
+                LogHelper.WriteLog(App.PDA, (con.Count > 0 ? con[0].FUserID : "-1"), strFMessage, BaseOperatorDal.Con);
+
+                result.IsSucess = true;
+                result.BillID = FBillNo;
+                result.Msg = strFMessage;
+                return result;
+                #endregion
             }
             catch (Exception ex)
             {
@@ -428,17 +439,6 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                 result.IsSucess = false;
                 return result;
             }
-            errMsg = "OK!";
-
-            //写出库操作日志，可以优化写到sql语句中提升性能
-            string strFMessage = string.Concat("PDA出库操作：FBillID:", FBillNo, "FInterID:", FInterID);
-            LogHelper.WriteLog(App.PDA, (con.Count > 0 ? con[0].FUserID : "-1"), strFMessage, BaseOperatorDal.Con);
-
-            result.IsSucess = true;
-            result.BillID = FBillNo;
-            result.Msg = strFMessage;
-            return result;
-            #endregion
         }
 
         private static bool CheckedICInventoryAction(List<ConditionJSonEntity.Condition> conditions, out string errMsg)

@@ -127,402 +127,409 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
         {
             NotifyMsg msg = new NotifyMsg();
             string objUpstock = BaseOperatorDal.QueryToDataTable(SqlRemark.Search_UPSTOCKWHENSAVE_Sql).Rows[0][0].ToString();
-            if (objUpstock == "1")
+            try
             {
-                if (!CheckedICInventoryAction(con, out errMsg))
+                if (objUpstock == "1")
                 {
-                    msg.IsSucess = false;
+                    if (!CheckedICInventoryAction(con, out errMsg))
+                    {
+                        msg.IsSucess = false;
+                        msg.Msg = errMsg;
+                        return msg;
+                    }
+                }
+
+
+                Dictionary dic = new Dictionary();
+                dic.Add("FBillType", "24");
+                dic.Add("FDate", DateTime.Now);
+                var BillID = BaseOperatorDal.GetNewBillID(dic, true);
+                string FInterID = string.Empty;
+                string FTranTypeID = "0", FExplanation = con[0].FExplanation == null ? "" : con[0].FExplanation, FROB = con[0].FROB == null ? "1" : con[0].FROB;
+                DataTable dt = BaseOperatorDal.QueryToDataTable(SqlRemark.FNewInterID);
+                FInterID = dt.Rows[0][0].ToString();
+                string fDeliveryID = string.Empty;
+                //源单类型
+                string fTranTypeID = string.Empty;
+                double qtySum = 0;
+                double qtySumMust = 0;
+
+                StringBuilder sb = new StringBuilder();
+                List<SqlParameter> ps = new List<SqlParameter>();
+                sb.Append(SqlRemark.Update_SerialNO_Temp_Sql + "\r\n");
+                for (int i = 0; i < con.Count; i++)
+                {
+                    string FSCSPID = con[i].FSCSPID == null ? "0" : con[i].FSCSPID;
+                    string FAuxPropID = con[i].FAuxPropID == null ? "0" : con[i].FAuxPropID;
+                    string FKFPeriod = con[i].FKFPeriod == null ? "0" : con[i].FKFPeriod;
+                    string FPurposeID = con[i].FPurposeID == null ? "0" : con[i].FPurposeID;
+                    //费用归属
+                    string fBarcode = con[i].FBarcode == null ? "" : con[i].FBarcode;
+                    string FEntrySelfD0385 = "";
+                    string FCostOBJID = con[i].FCostOBJID == null ? "0" : con[i].FCostOBJID;
+                    string FNote = con[i].FNote == null ? "" : con[i].FNote;
+                    string FAuxPrice = con[i].FAuxPrice == null ? "0" : con[i].FAuxPrice;
+                    string FPrice = con[i].FPrice == null ? "0" : con[i].FPrice;
+                    string FQty = con[i].FQty == null ? "0" : con[i].FQty;
+                    string FAuxQtyMust = con[i].FAuxQtyMust == null ? "0" : con[i].FAuxQtyMust;
+                    #region 负数出库单
+                    if (FROB == "-1")
+                    {
+                        if (FQty != "0")
+                        {
+                            FQty = "-" + FQty;
+                        }
+                        if (FAuxQtyMust != "0")
+                        {
+                            FAuxQtyMust = "-" + FAuxQtyMust;
+                        }
+                    }
+                    #endregion
+                    #region 相关校验
+                    Condition conTemp = con[i];
+                    msg.IsSucess = StockOperatorDal.CheckStockPlaceIsOK(conTemp, out errMsg, false, true);
                     msg.Msg = errMsg;
-                    return msg;
-                }
-            }
-
-
-            Dictionary dic = new Dictionary();
-            dic.Add("FBillType", "24");
-            dic.Add("FDate", DateTime.Now);
-            var BillID = BaseOperatorDal.GetNewBillID(dic, true);
-            string FInterID = string.Empty;
-            string FTranTypeID = "0", FExplanation = con[0].FExplanation == null ? "" : con[0].FExplanation, FROB = con[0].FROB == null ? "1" : con[0].FROB;
-            DataTable dt = BaseOperatorDal.QueryToDataTable(SqlRemark.FNewInterID);
-            FInterID = dt.Rows[0][0].ToString();
-            string fDeliveryID = string.Empty;
-            //源单类型
-            string fTranTypeID = string.Empty;
-            double qtySum = 0;
-            double qtySumMust = 0;
-
-            StringBuilder sb = new StringBuilder();
-            List<SqlParameter> ps = new List<SqlParameter>();
-            sb.Append(SqlRemark.Update_SerialNO_Temp_Sql + "\r\n");
-            for (int i = 0; i < con.Count; i++)
-            {
-                string FSCSPID = con[i].FSCSPID == null ? "0" : con[i].FSCSPID;
-                string FAuxPropID = con[i].FAuxPropID == null ? "0" : con[i].FAuxPropID;
-                string FKFPeriod = con[i].FKFPeriod == null ? "0" : con[i].FKFPeriod;
-                string FPurposeID = con[i].FPurposeID == null ? "0" : con[i].FPurposeID;
-                //费用归属
-                string fBarcode = con[i].FBarcode == null ? "" : con[i].FBarcode;
-                string FEntrySelfD0385 = "";
-                string FCostOBJID = con[i].FCostOBJID == null ? "0" : con[i].FCostOBJID;
-                string FNote = con[i].FNote == null ? "" : con[i].FNote;
-                string FAuxPrice = con[i].FAuxPrice == null ? "0" : con[i].FAuxPrice;
-                string FPrice = con[i].FPrice == null ? "0" : con[i].FPrice;
-                string FQty = con[i].FQty == null ? "0" : con[i].FQty;
-                string FAuxQtyMust = con[i].FAuxQtyMust == null ? "0" : con[i].FAuxQtyMust;
-                #region 负数出库单
-                if (FROB == "-1")
-                {
-                    if (FQty != "0")
+                    if (!msg.IsSucess)
                     {
-                        FQty = "-" + FQty;
+                        return msg;
                     }
-                    if (FAuxQtyMust != "0")
+                    #endregion
+                    #region 序列号校验
+                    if (con[i].FPDASN != null && !string.IsNullOrEmpty(con[i].FPDASN) && con[i].FPDASN.Length > 0)
                     {
-                        FAuxQtyMust = "-" + FAuxQtyMust;
-                    }
-                }
-                #endregion
-                #region 相关校验
-                Condition conTemp = con[i];
-                msg.IsSucess = StockOperatorDal.CheckStockPlaceIsOK(conTemp, out errMsg, false, true);
-                msg.Msg = errMsg;
-                if (!msg.IsSucess)
-                {
-                    return msg;
-                }
-                #endregion
-                #region 序列号校验
-                if (con[i].FPDASN != null && !string.IsNullOrEmpty(con[i].FPDASN) && con[i].FPDASN.Length > 0)
-                {
-                    string[] snlist = con[i].FPDASN.Split('|');
-                    DataTable dt1 = null;
-                    for (int n = 0; n < snlist.Length; n++)
-                    {
-                        if (!string.IsNullOrEmpty(snlist[n].ToString()))
+                        string[] snlist = con[i].FPDASN.Split('|');
+                        DataTable dt1 = null;
+                        for (int n = 0; n < snlist.Length; n++)
                         {
-                            string strFStockID = con[i].FStock == null ? "0" : con[i].FStock;
-                            string strFSCSPID = con[i].FSCSPID == null ? "0" : con[i].FSCSPID;
-                            dt1 = StockOperatorDal.Search_ItemStockSerial(con[i].FItemID, strFStockID, strFSCSPID, snlist[n].ToString(), FAuxPropID, con[i].FBatchNo, con[i].FKFDate);
-                            if (dt1 != null && dt1.Rows.Count == 0)
+                            if (!string.IsNullOrEmpty(snlist[n].ToString()))
                             {
-                                msg.Msg = string.Format("该序列号{0}未入库或不可用。", snlist[n].ToString());
-                                msg.IsSucess = false;
-                                return msg;
-                            }
+                                string strFStockID = con[i].FStock == null ? "0" : con[i].FStock;
+                                string strFSCSPID = con[i].FSCSPID == null ? "0" : con[i].FSCSPID;
+                                dt1 = StockOperatorDal.Search_ItemStockSerial(con[i].FItemID, strFStockID, strFSCSPID, snlist[n].ToString(), FAuxPropID, con[i].FBatchNo, con[i].FKFDate);
+                                if (dt1 != null && dt1.Rows.Count == 0)
+                                {
+                                    msg.Msg = string.Format("该序列号{0}未入库或不可用。", snlist[n].ToString());
+                                    msg.IsSucess = false;
+                                    return msg;
+                                }
 
-                            dt1 = StockOperatorDal.Search_ItemStockSnStatus(con[i].FItemID, strFStockID, strFSCSPID, snlist[n].ToString(), FAuxPropID, con[i].FBatchNo, con[i].FKFDate);
-                            if (dt1 != null && dt1.Rows.Count == 0)
-                            {
-                                msg.Msg = string.Format("该序列号{0}未审核！", snlist[n].ToString());
-                                msg.IsSucess = false;
-                                return msg;
+                                dt1 = StockOperatorDal.Search_ItemStockSnStatus(con[i].FItemID, strFStockID, strFSCSPID, snlist[n].ToString(), FAuxPropID, con[i].FBatchNo, con[i].FKFDate);
+                                if (dt1 != null && dt1.Rows.Count == 0)
+                                {
+                                    msg.Msg = string.Format("该序列号{0}未审核！", snlist[n].ToString());
+                                    msg.IsSucess = false;
+                                    return msg;
+                                }
                             }
                         }
                     }
-                }
-                #endregion
-                //本行客户端传来的值作参数，名字带行号
-                ps.AddRange(new SqlParameter[] { StockOperatorDal.P("@FQty" + i, StockOperatorDal.Num(FQty)), StockOperatorDal.P("@FItemID" + i, StockOperatorDal.Num(con[i].FItemID)),
-                    StockOperatorDal.P("@FStock" + i, StockOperatorDal.Num(con[i].FStock)), StockOperatorDal.P("@FSCSPID" + i, StockOperatorDal.Num(FSCSPID)),
-                    StockOperatorDal.P("@FAuxPropID" + i, StockOperatorDal.Num(FAuxPropID)), StockOperatorDal.P("@FKFDate" + i, con[i].FKFDate ?? ""),
-                    StockOperatorDal.P("@FPeriodDate" + i, con[i].FPeriodDate ?? ""), StockOperatorDal.P("@FKFPeriod" + i, StockOperatorDal.Num(FKFPeriod)),
-                    StockOperatorDal.P("@FUnitID" + i, StockOperatorDal.Num(con[i].FUnitID)), StockOperatorDal.P("@FBatchNo" + i, con[i].FBatchNo ?? ""),
-                    StockOperatorDal.P("@FBarcode" + i, fBarcode), StockOperatorDal.P("@FCostOBJID" + i, StockOperatorDal.Num(FCostOBJID)), StockOperatorDal.P("@FNote" + i, FNote),
-                    StockOperatorDal.P("@FAuxPrice" + i, StockOperatorDal.Num(FAuxPrice)), StockOperatorDal.P("@FPrice" + i, StockOperatorDal.Num(FPrice)) });
-                #region 下推
-                if (con[i].FSourBillNo != null && con[i].FSourBillNo != string.Empty && !string.IsNullOrEmpty(con[i].FSourTranTypeID))
-                {
-                    string sourTranType = con[i].FSourTranTypeID;
-                    DataTable orderInfo = null;
-                    if (sourTranType == "85")
+                    #endregion
+                    //本行客户端传来的值作参数，名字带行号
+                    ps.AddRange(new SqlParameter[] { StockOperatorDal.P("@FQty" + i, StockOperatorDal.Num(FQty)), StockOperatorDal.P("@FItemID" + i, StockOperatorDal.Num(con[i].FItemID)),
+                        StockOperatorDal.P("@FStock" + i, StockOperatorDal.Num(con[i].FStock)), StockOperatorDal.P("@FSCSPID" + i, StockOperatorDal.Num(FSCSPID)),
+                        StockOperatorDal.P("@FAuxPropID" + i, StockOperatorDal.Num(FAuxPropID)), StockOperatorDal.P("@FKFDate" + i, con[i].FKFDate ?? ""),
+                        StockOperatorDal.P("@FPeriodDate" + i, con[i].FPeriodDate ?? ""), StockOperatorDal.P("@FKFPeriod" + i, StockOperatorDal.Num(FKFPeriod)),
+                        StockOperatorDal.P("@FUnitID" + i, StockOperatorDal.Num(con[i].FUnitID)), StockOperatorDal.P("@FBatchNo" + i, con[i].FBatchNo ?? ""),
+                        StockOperatorDal.P("@FBarcode" + i, fBarcode), StockOperatorDal.P("@FCostOBJID" + i, StockOperatorDal.Num(FCostOBJID)), StockOperatorDal.P("@FNote" + i, FNote),
+                        StockOperatorDal.P("@FAuxPrice" + i, StockOperatorDal.Num(FAuxPrice)), StockOperatorDal.P("@FPrice" + i, StockOperatorDal.Num(FPrice)) });
+                    #region 下推
+                    if (con[i].FSourBillNo != null && con[i].FSourBillNo != string.Empty && !string.IsNullOrEmpty(con[i].FSourTranTypeID))
                     {
-                        orderInfo = Search_SCLL_SCRWD();
-                    }
-                    else if (sourTranType == "10")
-                    {
-                        orderInfo = Search_SCLL_OthersInStock();
-                    }
-                    else if (sourTranType == "1")
-                    {
-                        orderInfo = Search_SCLL_WGInStock();
-                    }
-                    else
-                    {
-                        msg.Msg = errMsg = "源单信息有误或者暂不支持该类型!";
-                        msg.IsSucess = false;
-                        return msg;
-                    }
-                    DataRow[] orderRows = orderInfo.Select("FSourBillNo='" + con[i].FSourBillNo + "' And FItemID=" + con[i].FItemID + " And FSourEntryID=" + con[i].FSourEntryID);
-                    if (orderInfo.Rows.Count == 0 || orderRows.Count() == 0)
-                    {
-                        msg.Msg = errMsg = "订单信息未找到!";
-                        msg.IsSucess = false;
-                        return msg;
-                    }
-                    string FICMOInterID = con[i].FICMOInterID == null ? "0" : con[i].FICMOInterID;
-                    string FICMOBillNo = con[i].FICMOBillNo == null ? "" : con[i].FICMOBillNo;
-                    try
-                    {
-                        foreach (DataRow row in orderRows)
-                        {
-                            FTranTypeID = row["FInterID"].ToString();
-                            FICMOInterID = row["FICMOInterID"].ToString();
-                            FICMOBillNo = row["FICMOBillNo"].ToString();
-                        }
+                        string sourTranType = con[i].FSourTranTypeID;
+                        DataTable orderInfo = null;
                         if (sourTranType == "85")
                         {
-                            sb.Append(string.Format(SqlRemark.Sale_SCLLOut_SCRWUpdate_Sql4 + "\r\n", FTranTypeID));
+                            orderInfo = Search_SCLL_SCRWD();
                         }
-                    }
-                    catch
-                    {
-                    }
-
-                    Func<double> SumQty = () =>
-                    {
+                        else if (sourTranType == "10")
+                        {
+                            orderInfo = Search_SCLL_OthersInStock();
+                        }
+                        else if (sourTranType == "1")
+                        {
+                            orderInfo = Search_SCLL_WGInStock();
+                        }
+                        else
+                        {
+                            msg.Msg = errMsg = "源单信息有误或者暂不支持该类型!";
+                            msg.IsSucess = false;
+                            return msg;
+                        }
+                        DataRow[] orderRows = orderInfo.Select("FSourBillNo='" + con[i].FSourBillNo + "' And FItemID=" + con[i].FItemID + " And FSourEntryID=" + con[i].FSourEntryID);
+                        if (orderInfo.Rows.Count == 0 || orderRows.Count() == 0)
+                        {
+                            msg.Msg = errMsg = "订单信息未找到!";
+                            msg.IsSucess = false;
+                            return msg;
+                        }
+                        string FICMOInterID = con[i].FICMOInterID == null ? "0" : con[i].FICMOInterID;
+                        string FICMOBillNo = con[i].FICMOBillNo == null ? "" : con[i].FICMOBillNo;
                         try
                         {
-                            string sum = orderInfo.Select("FSourBillNo='" + con[i].FSourBillNo + "'").CopyToDataTable().Compute("sum(FAuxQty)", "").ToString();
-                            double GetSum = 0;
-                            double.TryParse(sum, out GetSum);
-                            return GetSum;
+                            foreach (DataRow row in orderRows)
+                            {
+                                FTranTypeID = row["FInterID"].ToString();
+                                FICMOInterID = row["FICMOInterID"].ToString();
+                                FICMOBillNo = row["FICMOBillNo"].ToString();
+                            }
+                            if (sourTranType == "85")
+                            {
+                                sb.Append(string.Format(SqlRemark.Sale_SCLLOut_SCRWUpdate_Sql4 + "\r\n", FTranTypeID));
+                            }
                         }
                         catch
                         {
-                            return 0;
                         }
-                    };
 
-                    if (qtySumMust == 0)
-                    {
-                        qtySumMust = SumQty();
-                    }
-                    var FSourTranTypeID = fTranTypeID = orderInfo.Rows[0]["FSourTranTypeID"].ToString();
-
-                    var FEntryID = con[i].FInterID == null ? "0" : con[i].FInterID;
-                    var FOrderInterID = con[i].FOrderInterID == null ? "0" : con[i].FOrderInterID;
-                    var FOrderEntryID = con[i].FOrderEntryID == null ? "0" : con[i].FOrderEntryID;
-                    var FOrderBillNo = con[i].FOrderBillNo == null ? "0" : con[i].FOrderBillNo;
-
-                    double FxxQty = 0;
-                    double.TryParse(FQty, out FxxQty);
-                    qtySum += FxxQty;
-                    fDeliveryID = FEntryID;
-                    double FxaaAuxQtyOri = 0;
-                    double.TryParse(FAuxQtyMust, out FxaaAuxQtyOri);
-                    double FxaaQtyMust = 0;
-                    double.TryParse(con[i].FQtyMust, out FxaaQtyMust);
-                    decimal SecQty = GetSecQty(con[i].FItemID, con[i].FUnitID, FQty);
-                    ps.AddRange(new SqlParameter[] { StockOperatorDal.P("@FSourBillNo" + i, con[i].FSourBillNo), StockOperatorDal.P("@FSourInterID" + i, StockOperatorDal.Num(FEntryID)),
-                        StockOperatorDal.P("@FSourEntryID" + i, StockOperatorDal.Num(con[i].FSourEntryID)), StockOperatorDal.P("@FOrderInterID" + i, StockOperatorDal.Num(FOrderInterID)),
-                        StockOperatorDal.P("@FOrderEntryID" + i, StockOperatorDal.Num(FOrderEntryID)), StockOperatorDal.P("@FOrderBillNo" + i, FOrderBillNo),
-                        StockOperatorDal.P("@FICMOBillNo" + i, FICMOBillNo) });
-                    sb.Append(string.Format(
-                                                    SqlRemark.Sale_SCLLOut_ICStockBillEntry_Sql + "\r\n"
-                                                    , FInterID
-                                                    , i + 1
-                                                    , "@FQty" + i
-                                                    , "@FItemID" + i
-                                                    , "@FStock" + i
-                                                    , "@FSourBillNo" + i
-                                                    , FSourTranTypeID
-                                                    , "@FSourInterID" + i
-                                                    , "@FSourEntryID" + i
-                                                    , "@FSCSPID" + i
-                                                    , "@FAuxPropID" + i
-                                                    , "@FKFDate" + i
-                                                    , "@FPeriodDate" + i
-                                                    , "@FKFPeriod" + i
-                                                    , "@FUnitID" + i
-                                                    , "@FBatchNo" + i
-                                                    , "@FOrderInterID" + i
-                                                    , "@FOrderEntryID" + i
-                                                    , "@FOrderBillNo" + i
-                                                    , FICMOInterID
-                                                    , "@FICMOBillNo" + i
-                                                    , "@FBarcode" + i
-                                                    , FxaaAuxQtyOri
-                                                    , SecQty
-                                                    , FxaaQtyMust
-                                                    , FEntrySelfD0385
-                                                    , "@FCostOBJID" + i
-                                                    , "@FNote" + i
-                                                    , "@FAuxPrice" + i
-                                                    , "@FPrice" + i)
-                    );
-                }
-                #endregion
-                #region 不存在源单情况处理
-                else
-                {
-                    decimal SecQty = GetSecQty(con[i].FItemID, con[i].FUnitID, FQty);
-                    ps.Add(StockOperatorDal.P("@FAuxQtyMust" + i, StockOperatorDal.Num(FAuxQtyMust)));
-                    ps.Add(StockOperatorDal.P("@FQtyMust" + i, StockOperatorDal.Num(con[i].FQtyMust == null ? "0" : con[i].FQtyMust)));
-                    sb.Append(string.Format(
-                                                    SqlRemark.Sale_SCLLOut_ICStockBillEntry_Sql + "\r\n"
-                                                    , FInterID
-                                                    , i + 1
-                                                    , "@FQty" + i
-                                                    , "@FItemID" + i
-                                                    , "@FStock" + i
-                                                    , "''"
-                                                    , 0
-                                                    , 0
-                                                    , 0
-                                                    , "@FSCSPID" + i
-                                                    , "@FAuxPropID" + i
-                                                    , "@FKFDate" + i
-                                                    , "@FPeriodDate" + i
-                                                    , "@FKFPeriod" + i
-                                                    , "@FUnitID" + i
-                                                    , "@FBatchNo" + i
-                                                    , 0
-                                                    , 0
-                                                    , "''"
-                                                    , 0
-                                                    , "''"
-                                                    , "@FBarcode" + i
-                                                    , "@FAuxQtyMust" + i
-                                                    , SecQty
-                                                    , "@FQtyMust" + i
-                                                    , FEntrySelfD0385
-                                                    , "@FCostOBJID" + i
-                                                    , "@FNote" + i
-                                                    , "@FAuxPrice" + i
-                                                    , "@FPrice" + i)
-                                );
-                }
-                #endregion
-
-                #region 序列号处理
-                if (con[i].FPDASN != null && !string.IsNullOrEmpty(con[i].FPDASN) && con[i].FPDASN.Length > 0)
-                {
-                    sb.Append(string.Format(SqlRemark.Create_SerialTable_Temp_sql + "\r\n", "#SerialTable" + i));
-                    ps.Add(StockOperatorDal.P("@FDeliveryID" + i, fDeliveryID));
-                    string[] snlist = con[i].FPDASN.Split('|');
-                    for (int n = 0; n < snlist.Length; n++)
-                    {
-                        if (!string.IsNullOrEmpty(snlist[n].ToString()))
+                        Func<double> SumQty = () =>
                         {
-                            //共用语句中带引号的文字位置填 ' + @参数 + '，值走参数
-                            ps.Add(StockOperatorDal.P("@FSerialNum" + i + "_" + n, snlist[n].ToString()));
-                            sb.Append(string.Format(SqlRemark.Update_SerialNO_Sql + "\r\n"
-                       , 24
-                       , "' + @FDeliveryID" + i + " + '"
-                       , FInterID
-                       , "@FItemID" + i
-                       , "@FStock" + i
-                       , "@FSCSPID" + i
-                       , "' + @FSerialNum" + i + "_" + n + " + '"
-                       , i + 1
-                       , "@FAuxPropID" + i
-                       , "' + @FBatchNo" + i + " + '"
-                       , "' + @FKFDate" + i + " + '"
-                       , "#SerialTable" + i
-                       , 0
-                       , 0
-                       ));
-                        }
-                    }
-                    sb.Append(string.Format(SqlRemark.Update_OutStockSerialNO_SNListID_Sql + "\r\n"
-                      , "@FItemID" + i
-                      , FInterID
-                      , i + 1
-                      , 24));
+                            try
+                            {
+                                string sum = orderInfo.Select("FSourBillNo='" + con[i].FSourBillNo + "'").CopyToDataTable().Compute("sum(FAuxQty)", "").ToString();
+                                double GetSum = 0;
+                                double.TryParse(sum, out GetSum);
+                                return GetSum;
+                            }
+                            catch
+                            {
+                                return 0;
+                            }
+                        };
 
-                    sb.Append(string.Format(SqlRemark.Drop_SerialTable_Temp_Sql + "\r\n", "#SerialTable" + i));
+                        if (qtySumMust == 0)
+                        {
+                            qtySumMust = SumQty();
+                        }
+                        var FSourTranTypeID = fTranTypeID = orderInfo.Rows[0]["FSourTranTypeID"].ToString();
+
+                        var FEntryID = con[i].FInterID == null ? "0" : con[i].FInterID;
+                        var FOrderInterID = con[i].FOrderInterID == null ? "0" : con[i].FOrderInterID;
+                        var FOrderEntryID = con[i].FOrderEntryID == null ? "0" : con[i].FOrderEntryID;
+                        var FOrderBillNo = con[i].FOrderBillNo == null ? "0" : con[i].FOrderBillNo;
+
+                        double FxxQty = 0;
+                        double.TryParse(FQty, out FxxQty);
+                        qtySum += FxxQty;
+                        fDeliveryID = FEntryID;
+                        double FxaaAuxQtyOri = 0;
+                        double.TryParse(FAuxQtyMust, out FxaaAuxQtyOri);
+                        double FxaaQtyMust = 0;
+                        double.TryParse(con[i].FQtyMust, out FxaaQtyMust);
+                        decimal SecQty = GetSecQty(con[i].FItemID, con[i].FUnitID, FQty);
+                        ps.AddRange(new SqlParameter[] { StockOperatorDal.P("@FSourBillNo" + i, con[i].FSourBillNo), StockOperatorDal.P("@FSourInterID" + i, StockOperatorDal.Num(FEntryID)),
+                            StockOperatorDal.P("@FSourEntryID" + i, StockOperatorDal.Num(con[i].FSourEntryID)), StockOperatorDal.P("@FOrderInterID" + i, StockOperatorDal.Num(FOrderInterID)),
+                            StockOperatorDal.P("@FOrderEntryID" + i, StockOperatorDal.Num(FOrderEntryID)), StockOperatorDal.P("@FOrderBillNo" + i, FOrderBillNo),
+                            StockOperatorDal.P("@FICMOBillNo" + i, FICMOBillNo) });
+                        sb.Append(string.Format(
+                                                        SqlRemark.Sale_SCLLOut_ICStockBillEntry_Sql + "\r\n"
+                                                        , FInterID
+                                                        , i + 1
+                                                        , "@FQty" + i
+                                                        , "@FItemID" + i
+                                                        , "@FStock" + i
+                                                        , "@FSourBillNo" + i
+                                                        , FSourTranTypeID
+                                                        , "@FSourInterID" + i
+                                                        , "@FSourEntryID" + i
+                                                        , "@FSCSPID" + i
+                                                        , "@FAuxPropID" + i
+                                                        , "@FKFDate" + i
+                                                        , "@FPeriodDate" + i
+                                                        , "@FKFPeriod" + i
+                                                        , "@FUnitID" + i
+                                                        , "@FBatchNo" + i
+                                                        , "@FOrderInterID" + i
+                                                        , "@FOrderEntryID" + i
+                                                        , "@FOrderBillNo" + i
+                                                        , FICMOInterID
+                                                        , "@FICMOBillNo" + i
+                                                        , "@FBarcode" + i
+                                                        , FxaaAuxQtyOri
+                                                        , SecQty
+                                                        , FxaaQtyMust
+                                                        , FEntrySelfD0385
+                                                        , "@FCostOBJID" + i
+                                                        , "@FNote" + i
+                                                        , "@FAuxPrice" + i
+                                                        , "@FPrice" + i)
+                        );
+                    }
+                    #endregion
+                    #region 不存在源单情况处理
+                    else
+                    {
+                        decimal SecQty = GetSecQty(con[i].FItemID, con[i].FUnitID, FQty);
+                        ps.Add(StockOperatorDal.P("@FAuxQtyMust" + i, StockOperatorDal.Num(FAuxQtyMust)));
+                        ps.Add(StockOperatorDal.P("@FQtyMust" + i, StockOperatorDal.Num(con[i].FQtyMust == null ? "0" : con[i].FQtyMust)));
+                        sb.Append(string.Format(
+                                                        SqlRemark.Sale_SCLLOut_ICStockBillEntry_Sql + "\r\n"
+                                                        , FInterID
+                                                        , i + 1
+                                                        , "@FQty" + i
+                                                        , "@FItemID" + i
+                                                        , "@FStock" + i
+                                                        , "''"
+                                                        , 0
+                                                        , 0
+                                                        , 0
+                                                        , "@FSCSPID" + i
+                                                        , "@FAuxPropID" + i
+                                                        , "@FKFDate" + i
+                                                        , "@FPeriodDate" + i
+                                                        , "@FKFPeriod" + i
+                                                        , "@FUnitID" + i
+                                                        , "@FBatchNo" + i
+                                                        , 0
+                                                        , 0
+                                                        , "''"
+                                                        , 0
+                                                        , "''"
+                                                        , "@FBarcode" + i
+                                                        , "@FAuxQtyMust" + i
+                                                        , SecQty
+                                                        , "@FQtyMust" + i
+                                                        , FEntrySelfD0385
+                                                        , "@FCostOBJID" + i
+                                                        , "@FNote" + i
+                                                        , "@FAuxPrice" + i
+                                                        , "@FPrice" + i)
+                                    );
+                    }
+                    #endregion
+
+                    #region 序列号处理
+                    if (con[i].FPDASN != null && !string.IsNullOrEmpty(con[i].FPDASN) && con[i].FPDASN.Length > 0)
+                    {
+                        sb.Append(string.Format(SqlRemark.Create_SerialTable_Temp_sql + "\r\n", "#SerialTable" + i));
+                        ps.Add(StockOperatorDal.P("@FDeliveryID" + i, fDeliveryID));
+                        string[] snlist = con[i].FPDASN.Split('|');
+                        for (int n = 0; n < snlist.Length; n++)
+                        {
+                            if (!string.IsNullOrEmpty(snlist[n].ToString()))
+                            {
+                                //共用语句中带引号的文字位置填 ' + @参数 + '，值走参数
+                                ps.Add(StockOperatorDal.P("@FSerialNum" + i + "_" + n, snlist[n].ToString()));
+                                sb.Append(string.Format(SqlRemark.Update_SerialNO_Sql + "\r\n"
+                           , 24
+                           , "' + @FDeliveryID" + i + " + '"
+                           , FInterID
+                           , "@FItemID" + i
+                           , "@FStock" + i
+                           , "@FSCSPID" + i
+                           , "' + @FSerialNum" + i + "_" + n + " + '"
+                           , i + 1
+                           , "@FAuxPropID" + i
+                           , "' + @FBatchNo" + i + " + '"
+                           , "' + @FKFDate" + i + " + '"
+                           , "#SerialTable" + i
+                           , 0
+                           , 0
+                           ));
+                            }
+                        }
+                        sb.Append(string.Format(SqlRemark.Update_OutStockSerialNO_SNListID_Sql + "\r\n"
+                          , "@FItemID" + i
+                          , FInterID
+                          , i + 1
+                          , 24));
+
+                        sb.Append(string.Format(SqlRemark.Drop_SerialTable_Temp_Sql + "\r\n", "#SerialTable" + i));
+                    }
+                    #endregion
+                }
+
+                #region 添加其他表数据
+                Condition con001 = con[0];
+                sb.Append(string.Format(SqlRemark.Sale_UpdateBillRelateData_Sql + "\r\n", FInterID));
+                #region 更新 ICStockBill 表
+
+                if (string.IsNullOrEmpty(fTranTypeID))
+                {
+                    fTranTypeID = "0";
+                }
+
+                sb.Append(string.Format(
+                                                SqlRemark.Sale_SCLLOut_Sql + "\r\n"
+                                                , FInterID
+                                                , BillID
+                                                , fTranTypeID
+                                                )
+                           );
+                ps.AddRange(new SqlParameter[] { StockOperatorDal.P("@Fdate", con001.Fdate ?? ""), StockOperatorDal.P("@FSupplyID", con001.FSupplyID ?? ""),
+                    StockOperatorDal.P("@FSaleStyle", con001.FSaleStyle ?? ""), StockOperatorDal.P("@FFManagerID", con001.FFManagerID ?? ""),
+                    StockOperatorDal.P("@FSManagerID", con001.FSManagerID ?? ""), StockOperatorDal.P("@FUserID", con001.FUserID ?? ""),
+                    StockOperatorDal.P("@FMarketingStyle", con001.FMarketingStyle ?? ""), StockOperatorDal.P("@FSettleDate", con001.FSettleDate ?? ""),
+                    StockOperatorDal.P("@FPurposeID", con001.FPurposeID ?? ""), StockOperatorDal.P("@FStock", con001.FStock ?? ""), StockOperatorDal.P("@FDeptID", con001.FDeptID ?? ""),
+                    StockOperatorDal.P("@FUse", con001.FUse ?? ""), StockOperatorDal.P("@FExplanation", FExplanation), StockOperatorDal.P("@FROB", StockOperatorDal.Num(FROB)) });
+                //更新单据上的审核日期在数据库中取
+                sb.Append(string.Format(SqlRemark.Sale_UpdateICStockBill_FSettleDate_Sql + "\r\n", FInterID));
+                sb.Append(string.Format(SqlRemark.Sale_Update_ICStockBillFUUID_Sql + "\r\n", FInterID));
+
+                #endregion
+                #region 出库日志更新
+                if (fDeliveryID != string.Empty && !string.IsNullOrEmpty(fTranTypeID))
+                {
+                    if (fTranTypeID == "83")
+                    {
+                        sb.Append(string.Format(SqlRemark.Sale_Update_SEOutStock_Sql1 + "\r\n", FInterID));
+                        sb.Append(string.Format(SqlRemark.Sale_Update_SEOutStock_Sql2 + "\r\n", FInterID));
+                        sb.Append(string.Format(SqlRemark.Sale_Update_SEOutStock_Sql3 + "\r\n", FInterID));
+                        sb.Append(string.Format(SqlRemark.Sale_Update_SEOutStock_Sql4 + "\r\n", FInterID));
+                    } //销售订单
+                    else if (fTranTypeID == "81")
+                    {
+                        sb.Append(string.Format(SqlRemark.Sale_Update_SEOrder_Sql1 + "\r\n", FInterID));
+                        sb.Append(string.Format(SqlRemark.Sale_Update_SEOrder_Sql2 + "\r\n", fDeliveryID));
+                        sb.Append(string.Format(SqlRemark.Sale_Update_SEOrder_Sql3 + "\r\n", FInterID));
+                        sb.Append(string.Format(SqlRemark.Sale_Update_SEOrder_Sql4 + "\r\n", FInterID));
+                    }//生产入库单
+                    else if (fTranTypeID == "2")
+                    {
+                        sb.Append(string.Format(SqlRemark.Sale_Update_Product_ICStockBill_Sql1 + "\r\n", FInterID));
+                        sb.Append(string.Format(SqlRemark.Sale_Update_Product_ICStockBill_Sql2 + "\r\n", FInterID));
+                        sb.Append(string.Format(SqlRemark.Sale_Update_Product_ICStockBill_Sql3 + "\r\n", FInterID));
+                        sb.Append(string.Format(SqlRemark.Sale_Update_Product_ICStockBill_Sql4 + "\r\n", FInterID));
+                        sb.Append(string.Format(SqlRemark.Sale_Update_Product_ICStockBill_Sql5 + "\r\n", FInterID));
+                    }
+                    else if (fTranTypeID == "85")//其他生产生产作业单
+                    {
+                        sb.Append(string.Format(SqlRemark.Sale_SCLLOut_SCRWUpdate_Sql + "\r\n", FInterID));
+                        sb.Append(string.Format(SqlRemark.Sale_SCLLOut_SCRWUpdate_Sql1 + "\r\n", FInterID));
+                    }
+                    else if (fTranTypeID == "1")//外购入库
+                    {
+                        sb.Append(string.Format(SqlRemark.Sale_SCLLOut_WGRKUpdate_Sql1 + "\r\n", FInterID));
+                        sb.Append(string.Format(SqlRemark.Sale_SCLLOut_WGRKUpdate_Sql2 + "\r\n", FInterID));
+                        sb.Append(string.Format(SqlRemark.Sale_SCLLOut_WGRKUpdate_Sql3 + "\r\n", FInterID));
+                    }
+                    else if (fTranTypeID == "10")//其他入库单
+                    {
+                        sb.Append(string.Format(SqlRemark.Sale_SCLLOut_QTRKUpdate_Sql1 + "\r\n", FInterID));
+                        sb.Append(string.Format(SqlRemark.Sale_SCLLOut_QTRKUpdate_Sql2 + "\r\n", FInterID));
+                        sb.Append(string.Format(SqlRemark.Sale_SCLLOut_QTRKUpdate_Sql3 + "\r\n", FInterID));
+                        sb.Append(string.Format(SqlRemark.Sale_SCLLOut_QTRKUpdate_Sql4 + "\r\n", FInterID));
+                    }
                 }
                 #endregion
-            }
-
-            #region 添加其他表数据
-            Condition con001 = con[0];
-            sb.Append(string.Format(SqlRemark.Sale_UpdateBillRelateData_Sql + "\r\n", FInterID));
-            #region 更新 ICStockBill 表
-
-            if (string.IsNullOrEmpty(fTranTypeID))
-            {
-                fTranTypeID = "0";
-            }
-
-            sb.Append(string.Format(
-                                            SqlRemark.Sale_SCLLOut_Sql + "\r\n"
-                                            , FInterID
-                                            , BillID
-                                            , fTranTypeID
-                                            )
-                       );
-            ps.AddRange(new SqlParameter[] { StockOperatorDal.P("@Fdate", con001.Fdate ?? ""), StockOperatorDal.P("@FSupplyID", con001.FSupplyID ?? ""),
-                StockOperatorDal.P("@FSaleStyle", con001.FSaleStyle ?? ""), StockOperatorDal.P("@FFManagerID", con001.FFManagerID ?? ""),
-                StockOperatorDal.P("@FSManagerID", con001.FSManagerID ?? ""), StockOperatorDal.P("@FUserID", con001.FUserID ?? ""),
-                StockOperatorDal.P("@FMarketingStyle", con001.FMarketingStyle ?? ""), StockOperatorDal.P("@FSettleDate", con001.FSettleDate ?? ""),
-                StockOperatorDal.P("@FPurposeID", con001.FPurposeID ?? ""), StockOperatorDal.P("@FStock", con001.FStock ?? ""), StockOperatorDal.P("@FDeptID", con001.FDeptID ?? ""),
-                StockOperatorDal.P("@FUse", con001.FUse ?? ""), StockOperatorDal.P("@FExplanation", FExplanation), StockOperatorDal.P("@FROB", StockOperatorDal.Num(FROB)) });
-            //更新单据上的审核日期在数据库中取
-            sb.Append(string.Format(SqlRemark.Sale_UpdateICStockBill_FSettleDate_Sql + "\r\n", FInterID));
-            sb.Append(string.Format(SqlRemark.Sale_Update_ICStockBillFUUID_Sql + "\r\n", FInterID));
-
-            #endregion
-            #region 出库日志更新
-            if (fDeliveryID != string.Empty && !string.IsNullOrEmpty(fTranTypeID))
-            {
-                if (fTranTypeID == "83")
+                if (objUpstock == "1")
                 {
-                    sb.Append(string.Format(SqlRemark.Sale_Update_SEOutStock_Sql1 + "\r\n", FInterID));
-                    sb.Append(string.Format(SqlRemark.Sale_Update_SEOutStock_Sql2 + "\r\n", FInterID));
-                    sb.Append(string.Format(SqlRemark.Sale_Update_SEOutStock_Sql3 + "\r\n", FInterID));
-                    sb.Append(string.Format(SqlRemark.Sale_Update_SEOutStock_Sql4 + "\r\n", FInterID));
-                } //销售订单
-                else if (fTranTypeID == "81")
-                {
-                    sb.Append(string.Format(SqlRemark.Sale_Update_SEOrder_Sql1 + "\r\n", FInterID));
-                    sb.Append(string.Format(SqlRemark.Sale_Update_SEOrder_Sql2 + "\r\n", fDeliveryID));
-                    sb.Append(string.Format(SqlRemark.Sale_Update_SEOrder_Sql3 + "\r\n", FInterID));
-                    sb.Append(string.Format(SqlRemark.Sale_Update_SEOrder_Sql4 + "\r\n", FInterID));
-                }//生产入库单
-                else if (fTranTypeID == "2")
-                {
-                    sb.Append(string.Format(SqlRemark.Sale_Update_Product_ICStockBill_Sql1 + "\r\n", FInterID));
-                    sb.Append(string.Format(SqlRemark.Sale_Update_Product_ICStockBill_Sql2 + "\r\n", FInterID));
-                    sb.Append(string.Format(SqlRemark.Sale_Update_Product_ICStockBill_Sql3 + "\r\n", FInterID));
-                    sb.Append(string.Format(SqlRemark.Sale_Update_Product_ICStockBill_Sql4 + "\r\n", FInterID));
-                    sb.Append(string.Format(SqlRemark.Sale_Update_Product_ICStockBill_Sql5 + "\r\n", FInterID));
+                    sb.Append(string.Format(SqlRemark.SCLL_Update_ICInventory_Sql + "\r\n", FInterID));
                 }
-                else if (fTranTypeID == "85")//其他生产生产作业单
-                {
-                    sb.Append(string.Format(SqlRemark.Sale_SCLLOut_SCRWUpdate_Sql + "\r\n", FInterID));
-                    sb.Append(string.Format(SqlRemark.Sale_SCLLOut_SCRWUpdate_Sql1 + "\r\n", FInterID));
-                }
-                else if (fTranTypeID == "1")//外购入库
-                {
-                    sb.Append(string.Format(SqlRemark.Sale_SCLLOut_WGRKUpdate_Sql1 + "\r\n", FInterID));
-                    sb.Append(string.Format(SqlRemark.Sale_SCLLOut_WGRKUpdate_Sql2 + "\r\n", FInterID));
-                    sb.Append(string.Format(SqlRemark.Sale_SCLLOut_WGRKUpdate_Sql3 + "\r\n", FInterID));
-                }
-                else if (fTranTypeID == "10")//其他入库单
-                {
-                    sb.Append(string.Format(SqlRemark.Sale_SCLLOut_QTRKUpdate_Sql1 + "\r\n", FInterID));
-                    sb.Append(string.Format(SqlRemark.Sale_SCLLOut_QTRKUpdate_Sql2 + "\r\n", FInterID));
-                    sb.Append(string.Format(SqlRemark.Sale_SCLLOut_QTRKUpdate_Sql3 + "\r\n", FInterID));
-                    sb.Append(string.Format(SqlRemark.Sale_SCLLOut_QTRKUpdate_Sql4 + "\r\n", FInterID));
-                }
-            }
-            #endregion
-            if (objUpstock == "1")
-            {
-                sb.Append(string.Format(SqlRemark.SCLL_Update_ICInventory_Sql + "\r\n", FInterID));
-            }
-            #endregion
+                #endregion
 
-            var sql = sb.ToString();
-            try
-            {
+                var sql = sb.ToString();
                 StockOperatorDal.ExecuteInTran(StockOperatorDal.Command(sql, ps.ToArray()));
                 if (fTranTypeID == "81")
                 {
                     BaseOperatorDal.ExecuteSQL(string.Format(SqlRemark.Sale_Update_SEOrder_Sql6 + "\r\n", fDeliveryID));
                 }
+                errMsg = "OK!";
+                string message = "PDA出库操作：FBillID:" + BillID + "FInterID:" + FInterID;
+                LogHelper.WriteLog(App.PDAMobile, (con.Count > 0 ? con[0].FUserID : "-1"), message, BaseOperatorDal.Con);
+                msg.IsSucess = true;
+                msg.BillID = BillID;
+                msg.Msg = message;
+                return msg;
             }
             catch (Exception ex)
             {
@@ -530,13 +537,6 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                 msg.IsSucess = false;
                 return msg;
             }
-            errMsg = "OK!";
-            string message = "PDA出库操作：FBillID:" + BillID + "FInterID:" + FInterID;
-            LogHelper.WriteLog(App.PDAMobile, (con.Count > 0 ? con[0].FUserID : "-1"), message, BaseOperatorDal.Con);
-            msg.IsSucess = true;
-            msg.BillID = BillID;
-            msg.Msg = message;
-            return msg;
         }
         #region 检查是否允许负库存
         /// <summary>

@@ -40,6 +40,11 @@ namespace Tests
             // a stock that does not exist
             TestEnv.Has(Call("Add_ICInvBackup", "{\"UserID\":\"16395\",\"Data\":[{\"FItemID\":\"1001\",\"FDCStockID\":\"99\",\"FCheckQty\":1.0,\"FProcessID\":\"PD2026065\",\"FUnitID\":\"101\"}]}"),
                 "\"IsSucess\":false", "\"Msg\":" + TestEnv.EncJson("该仓库不存在！"));
+
+            // a unit that is no number: the failure reply, nothing written
+            TestEnv.Has(Call("Add_ICInvBackup", "{\"UserID\":\"16395\",\"Data\":[{\"FItemID\":\"1002\",\"FDCStockID\":\"14\",\"FCheckQty\":7.0,\"FProcessID\":\"PD2026065\",\"FUnitID\":\"u201\"}]}"),
+                "\"IsSucess\":false");
+            Assert.Equal("0|2|2|2|2|201", TestEnv.Rows(backup + "1002 AND FStockID = 14 AND FBatchNo = ''", "|")[0]);
         }
 
         [Fact]
@@ -122,6 +127,11 @@ namespace Tests
             // a note with an apostrophe
             TestEnv.Has(Call("GetDistributionSubmit", "{\"UserID\":\"16395\",\"Data\":[" + string.Format(line, "6900000000011", "5", "11", "0", "").Replace("\"FNOTE1\":\"\"", "\"FNOTE1\":\"O'Brien\"") + "]}"),
                 "\"IsSucess\":true");
+            Assert.Equal("5|O'Brien", TestEnv.Rows("SELECT FAllocateQty, FNOTE1 FROM t_PDADistributionEntry WHERE FEntryID = 6501", "|")[0]);
+
+            // a quantity that is no number: the failure reply, nothing written
+            TestEnv.Has(Call("GetDistributionSubmit", "{\"UserID\":\"16395\",\"Data\":[" + string.Format(line, "6900000000011", "x3", "11", "0", "").Replace("\"FNOTE1\":\"\"", "\"FNOTE1\":\"bad\"") + "]}"),
+                "\"IsSucess\":false");
             Assert.Equal("5|O'Brien", TestEnv.Rows("SELECT FAllocateQty, FNOTE1 FROM t_PDADistributionEntry WHERE FEntryID = 6501", "|")[0]);
         }
     }

@@ -131,7 +131,7 @@ namespace Tests
                 + "'FOrderInterID':'101','FOrderEntryID':'2','FOrderBillNo':'POORD000001','FDeptID':'32','Fdate':'2026-02-01'}]}", "PDA其它入库操作", "");
             Assert.Equal(new[] { qty + 25, auxQty + 1 }, new[] { TestEnv.Num("SELECT FStockQty" + notice), TestEnv.Num("SELECT FAuxStockQty" + notice) });
 
-            // a free line whose batch, note, serial and explanation hold an apostrophe is saved as sent; a free line without unit is refused
+            // a free line whose batch, note, serial and explanation hold an apostrophe is saved as sent; a free line without unit and a line with a quantity that is no number are refused
             id = Save("OthersInStock", "{'UserID':'16394','Data':[{'FItemID':'6401','FQty':'1','FUnitID':'201','FDCStockID':'12','FDCSPID':'21','FBatchNo':'B14-O\\u00271','FKFDate':'',"
                 + "'FNote':'O\\u0027Brien','FExplanation':'O\\u0027Brien','FPDASN':'SN-O\\u00276401'}]}", "PDA其它入库操作", "");
             Assert.Equal("O'Brien 6401 1 B14-O'1 O'Brien", Bill(id, "b.FExplanation, e.FItemID, e.FQty, e.FBatchNo, e.FNote"));
@@ -139,6 +139,8 @@ namespace Tests
             JsonData refused = TestEnv.Data("OthersInStock", "{\"UserID\":\"16394\",\"Data\":[{\"FItemID\":\"1003\",\"FQty\":\"1\",\"FDCStockID\":\"12\",\"FDCSPID\":\"22\",\"FBatchNo\":\"B14-01\",\"FKFDate\":\"2026-02-01\"}]}");
             Assert.False((bool)refused["IsSucess"]);
             Assert.Null(refused["BillID"]);
+            TestEnv.RefusesANonNumber("OthersInStock", 10, "{'UserID':'16394','Data':[{'FSourTranTypeID':'29','FSourBillNo':'QOUT140002','FInterID':'14102','FSourEntryID':'1','FItemID':'1003',"
+                + "'FQty':'x1','FUnitID':'302','FDCStockID':'12','FDCSPID':'22'}]}");
         }
 
         [Fact]
@@ -168,6 +170,12 @@ namespace Tests
                 + "WHERE o.FInterID = 14303 ORDER BY e.FEntryID"));
             Assert.Equal(new[] { before[0] - 25, before[1] + 25, before[2] - 1, before[3] + 1 }, new[] { TestEnv.Inventory(1003, 12, 22), TestEnv.Inventory(1003, 12, 21), TestEnv.Inventory(6401, 12, 21), TestEnv.Inventory(6401, 14, 0) });
             Assert.Equal("1 14 0 " + id + " 41", Serial("SN-6403"));
+
+            // a line without a source bill takes its serial number back; a quantity that is no number is refused
+            id = Save("DiaoBoDan", "{'UserID':'16394','Data':[{'FItemID':'6401','FQty':'1','FUnitID':'201','FStock':'14','FSCSPID':'0','FDCStockID':'12','FDCSPID':'21',"
+                + "'FPDASN':'SN-6403','FRefType':'16602','Fdate':'2026-03-05','FExplanation':'no source'}]}", "PDA出库操作", "OK!");
+            Assert.Equal("1 12 21 " + id + " 41", Serial("SN-6403"));
+            TestEnv.RefusesANonNumber("DiaoBoDan", 41, "{'UserID':'16394','Data':[{'FItemID':'1003','FQty':'x1','FUnitID':'302','FStock':'12','FSCSPID':'22','FDCStockID':'12','FDCSPID':'21'}]}");
 
             // an explanation and a note with an apostrophe
             id = Save("DiaoBoDan", "{'UserID':'16394','Data':[{'FItemID':'1003','FQty':'1','FUnitID':'302','FStock':'12','FSCSPID':'22','FDCStockID':'12','FDCSPID':'21',"

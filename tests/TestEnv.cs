@@ -112,6 +112,17 @@ namespace Tests
             return Convert.ToDecimal(Scalar(sql));
         }
 
+        /// <summary>A save of data (' for ") with a value that is no number: the method's failure reply, and no bill of the type written.</summary>
+        public static void RefusesANonNumber(string method, int tranType, string json)
+        {
+            string bills = "SELECT COUNT(*) FROM ICStockBill WHERE FTranType = " + tranType;
+            decimal before = Num(bills);
+            JsonData data = Data(method, json.Replace('\'', '"'));
+            Assert.False((bool)data["IsSucess"]);
+            Assert.Null(data["BillID"]);
+            Assert.Equal(before, Num(bills));
+        }
+
         /// <summary>The stock of an item in a stock and place, in base units.</summary>
         public static decimal Inventory(int item, int stock, int place)
         {
