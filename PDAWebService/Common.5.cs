@@ -2,9 +2,6 @@ using System;
 using System.Collections.Generic;
 using PDAWebService.model;
 using System.Data;
-using PDAWebService.util;
-
-namespace PDAWebService.util { }
 
 namespace PDAWebService
 {
