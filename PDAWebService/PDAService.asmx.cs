@@ -660,7 +660,6 @@ namespace PDAWebService
         {
             json = JsonMapper.ToObject(result);
             string jsonStr = json["Data"].ToJson();
-            listCondition = new List<Condition>();
             listCondition = JsonMapper.ToObject<List<Condition>>(jsonStr);
 
             //获取用户Code
@@ -784,8 +783,6 @@ namespace PDAWebService
         {
             json = JsonMapper.ToObject(result);
             string jsonStr = json["Data"].ToJson();
-            listCondition = new List<Condition>();
-
             listCondition = JsonMapper.ToObject<List<Condition>>(jsonStr);
 
             foreach (Condition c in listCondition)
@@ -918,7 +915,6 @@ namespace PDAWebService
         public string ProductInStock(string result)
         {
             json = JsonMapper.ToObject(result);
-            listCondition = new List<Condition>();
             listCondition = JsonMapper.ToObject<List<Condition>>(json["Data"].ToJson());
 
             foreach (Condition c in listCondition)
@@ -1035,7 +1031,6 @@ namespace PDAWebService
         public string SCLL_Delivery(string result)
         {
             json = JsonMapper.ToObject(result);
-            listCondition = new List<Condition>();
             listCondition = JsonMapper.ToObject<List<Condition>>(json["Data"].ToJson());
 
             foreach (Condition c in listCondition)
@@ -1170,7 +1165,6 @@ namespace PDAWebService
         public string WWJGInStock(string result)
         {
             json = JsonMapper.ToObject(result);
-            listCondition = new List<Condition>();
             listCondition = JsonMapper.ToObject<List<Condition>>(json["Data"].ToJson());
 
             foreach (Condition c in listCondition)
@@ -1255,7 +1249,6 @@ namespace PDAWebService
         public string WWJG_Delivery(string result)
         {
             json = JsonMapper.ToObject(result);
-            listCondition = new List<Condition>();
             listCondition = JsonMapper.ToObject<List<Condition>>(json["Data"].ToJson());
 
             foreach (Condition c in listCondition)
@@ -1322,7 +1315,6 @@ namespace PDAWebService
         public string OthersInStock(string result)
         {
             json = JsonMapper.ToObject(result);
-            listCondition = new List<Condition>();
             listCondition = JsonMapper.ToObject<List<Condition>>(json["Data"].ToJson());
 
             foreach (Condition c in listCondition)
@@ -1451,7 +1443,6 @@ namespace PDAWebService
         public string Others_Delivery(string result)
         {
             json = JsonMapper.ToObject(result);
-            listCondition = new List<Condition>();
             listCondition = JsonMapper.ToObject<List<Condition>>(json["Data"].ToJson());
 
             foreach (Condition c in listCondition)
@@ -1620,7 +1611,6 @@ namespace PDAWebService
         public string DiaoBoDan(string result)
         {
             json = JsonMapper.ToObject(result);
-            listCondition = new List<Condition>();
             listCondition = JsonMapper.ToObject<List<Condition>>(json["Data"].ToJson());
 
             foreach (Condition c in listCondition)
@@ -1661,7 +1651,6 @@ namespace PDAWebService
         public string Add_ICInvBackup(string result)
         {
             json = JsonMapper.ToObject(result);
-            listCondition = new List<Condition>();
             listCondition = JsonMapper.ToObject<List<Condition>>(json["Data"].ToJson());
 
             foreach (Condition c in listCondition)
@@ -1747,7 +1736,6 @@ namespace PDAWebService
             try
             {
                 json = JsonMapper.ToObject(result);
-                listCondition = new List<Condition>();
                 listCondition = JsonMapper.ToObject<List<Condition>>(json["Data"].ToJson());
 
                 foreach (Condition c in listCondition)
@@ -1818,7 +1806,6 @@ namespace PDAWebService
         public string PDASnDel(string result)
         {
             json = JsonMapper.ToObject(result);
-            listCondition = new List<Condition>();
             listCondition = JsonMapper.ToObject<List<Condition>>(json["Data"].ToJson());
             bool flag = Sales_DeliveryOperator.DeletePDASNBySN(listCondition);
             msg = Common.Merge(flag, "", method);
@@ -1835,7 +1822,6 @@ namespace PDAWebService
         public string PDARepair_In(string result)
         {
             json = JsonMapper.ToObject(result);
-            listCondition = new List<Condition>();
             listCondition = JsonMapper.ToObject<List<Condition>>(json["Data"].ToJson());
             bool flag = Sales_DeliveryOperator.PDARepair_In(listCondition, ref errMsg);
             msg = Common.Merge(flag, errMsg, method);
@@ -1853,7 +1839,6 @@ namespace PDAWebService
         public string PDARepair_Out(string result)
         {
             json = JsonMapper.ToObject(result);
-            listCondition = new List<Condition>();
             listCondition = JsonMapper.ToObject<List<Condition>>(json["Data"].ToJson());
             bool flag = Sales_DeliveryOperator.PDARepair_Out(listCondition, ref errMsg);
             msg = Common.Merge(flag, errMsg, method);
@@ -2132,8 +2117,6 @@ namespace PDAWebService
             json = JsonMapper.ToObject(result);
 
             string jsonStr = json["Data"].ToJson();
-            listCondition = new List<Condition>();
-
             listCondition = JsonMapper.ToObject<List<Condition>>(jsonStr);
             foreach (Condition c in listCondition)
             {
@@ -2160,8 +2143,6 @@ namespace PDAWebService
             json = JsonMapper.ToObject(result);
 
             string jsonStr = json["Data"].ToJson();
-            listCondition = new List<Condition>();
-
             listCondition = JsonMapper.ToObject<List<Condition>>(jsonStr);
             foreach (Condition c in listCondition)
             {
@@ -2372,7 +2353,6 @@ namespace PDAWebService
         public string GetDistributionSubmit(string result)
         {
             json = JsonMapper.ToObject(result);
-            listCondition = new List<Condition>();
             listCondition = JsonMapper.ToObject<List<Condition>>(json["Data"].ToJson());
 
             foreach (Condition c in listCondition)
