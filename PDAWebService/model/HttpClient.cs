@@ -39,9 +39,6 @@ namespace PDAWebService.model
                 WebResponse webResponse = httpRequest.GetResponse();
 
                 HttpWebResponse httpResponse = webResponse as HttpWebResponse;
-                int resultcode = Convert.ToInt32(httpResponse.StatusCode);
-
-                httpResponse = webResponse as HttpWebResponse;
 
                 Stream responseStream = httpResponse.GetResponseStream();
                 StreamReader sr = new StreamReader(responseStream, System.Text.Encoding.UTF8);
@@ -54,7 +51,7 @@ namespace PDAWebService.model
             }
             catch (WebException e)
             {
-                result = e.Message.ToString().Replace("The remote server returned an error: (500) Internal Server Error.", "服务器错误，无法连接服务器");
+                result = e.Message.Replace("The remote server returned an error: (500) Internal Server Error.", "服务器错误，无法连接服务器");
             }
             catch (Exception e)
             {
@@ -196,10 +193,10 @@ namespace PDAWebService.model
             String hexStr = string.Empty;
             for (int i = 0; i < bytes.Length; i++)
             {
-                hexStr = hexStr + digital.Substring(((0x0F & (bytes[i] >> 4)) >> 0), 1) + digital[bytes[i] & 0x0F];
+                hexStr = hexStr + digital.Substring(0x0F & (bytes[i] >> 4), 1) + digital[bytes[i] & 0x0F];
             }
 
-            return hexStr.ToString();
+            return hexStr;
         }
 
         #endregion
