@@ -20,13 +20,11 @@ namespace PDAServer
         {
             try
             {
-                AppDomain curAppDomain = AppDomain.CurrentDomain;
                 // For a base directory C:\App\bin\, this yields C:\App\; at a drive root Parent is
                 // null, the access throws, and the catch returns empty.
-                string path = new DirectoryInfo(curAppDomain.BaseDirectory).Parent.FullName + "\\";
-                return path;
+                return new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory).Parent.FullName + "\\";
             }
-            catch (Exception e)
+            catch (Exception)
             {
                 return "";
             }
