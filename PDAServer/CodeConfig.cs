@@ -80,14 +80,13 @@ namespace PDAServer
         public static void Save()
         {
             string path = AppPath() + @"ini\CodeConfig.txt";
-            string c = string.Empty;
             // A null property is written as nothing after '=', so a later Load reads it back as an
             // empty string.
-            c = "data0=" + data0 + Environment.NewLine + @"data1=" + data1;
+            string content = "data0=" + data0 + Environment.NewLine + "data1=" + data1;
             // FileMode.Create truncates an existing file, but the ini folder must already exist.
             FileStream Fs = new FileStream(path, FileMode.Create, FileAccess.Write, FileShare.ReadWrite);
             StreamWriter Sw = new StreamWriter(Fs);
-            Sw.Write(c);
+            Sw.Write(content);
             Sw.Close();
             Fs.Close();
         }
