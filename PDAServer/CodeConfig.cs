@@ -41,8 +41,8 @@ namespace PDAServer
             // A missing file returns false and leaves both properties unchanged.
             if (File.Exists(file))
             {
-                FileStream sr = new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
-                StreamReader reader = new StreamReader(sr);
+                FileStream stream = new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
+                StreamReader reader = new StreamReader(stream);
 
 
 
@@ -53,16 +53,16 @@ namespace PDAServer
 
                     // Splitting at the first '=' only, "data0=a=b" stores "a=b"; lines without '='
                     // are skipped, and a repeated key keeps its last value.
-                    string[] str = line.Split(new char[] { '=' }, 2);
-                    if (str.Length > 1)
+                    string[] parts = line.Split(new char[] { '=' }, 2);
+                    if (parts.Length > 1)
                     {
-                        switch (str[0])
+                        switch (parts[0])
                         {
                             case "data0":
-                                data0 = str[1];
+                                data0 = parts[1];
                                 break;
                             case "data1":
-                                data1 = str[1];
+                                data1 = parts[1];
                                 break;
                             default:
                                 break;
@@ -70,7 +70,7 @@ namespace PDAServer
                     }
                 }
                 reader.Close();
-                sr.Close();
+                stream.Close();
                 return true;
             }
             return false;
@@ -84,11 +84,11 @@ namespace PDAServer
             // empty string.
             string content = "data0=" + data0 + Environment.NewLine + "data1=" + data1;
             // FileMode.Create truncates an existing file, but the ini folder must already exist.
-            FileStream Fs = new FileStream(path, FileMode.Create, FileAccess.Write, FileShare.ReadWrite);
-            StreamWriter Sw = new StreamWriter(Fs);
-            Sw.Write(content);
-            Sw.Close();
-            Fs.Close();
+            FileStream stream = new FileStream(path, FileMode.Create, FileAccess.Write, FileShare.ReadWrite);
+            StreamWriter writer = new StreamWriter(stream);
+            writer.Write(content);
+            writer.Close();
+            stream.Close();
         }
     }
 }
