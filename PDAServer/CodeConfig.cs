@@ -44,9 +44,6 @@ namespace PDAServer
                 FileStream stream = new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
                 StreamReader reader = new StreamReader(stream);
 
-
-
-
                 while (reader.Peek() != -1)
                 {
                     string line = reader.ReadLine();
