@@ -20,13 +20,11 @@ namespace PDAServer
         {
             try
             {
-                AppDomain curAppDomain = AppDomain.CurrentDomain;
                 // For a base directory C:\App\bin\, this yields C:\App\; at a drive root Parent is
                 // null, the access throws, and the catch returns empty.
-                string path = new DirectoryInfo(curAppDomain.BaseDirectory).Parent.FullName + "\\";
-                return path;
+                return new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory).Parent.FullName + "\\";
             }
-            catch (Exception e)
+            catch (Exception)
             {
                 return "";
             }
@@ -43,11 +41,8 @@ namespace PDAServer
             // A missing file returns false and leaves both properties unchanged.
             if (File.Exists(file))
             {
-                FileStream sr = new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
-                StreamReader reader = new StreamReader(sr);
-
-
-
+                FileStream stream = new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
+                StreamReader reader = new StreamReader(stream);
 
                 while (reader.Peek() != -1)
                 {
@@ -55,16 +50,16 @@ namespace PDAServer
 
                     // Splitting at the first '=' only, "data0=a=b" stores "a=b"; lines without '='
                     // are skipped, and a repeated key keeps its last value.
-                    string[] str = line.Split(new char[] { '=' }, 2);
-                    if (str.Length > 1)
+                    string[] parts = line.Split(new char[] { '=' }, 2);
+                    if (parts.Length > 1)
                     {
-                        switch (str[0])
+                        switch (parts[0])
                         {
                             case "data0":
-                                data0 = str[1];
+                                data0 = parts[1];
                                 break;
                             case "data1":
-                                data1 = str[1];
+                                data1 = parts[1];
                                 break;
                             default:
                                 break;
@@ -72,7 +67,7 @@ namespace PDAServer
                     }
                 }
                 reader.Close();
-                sr.Close();
+                stream.Close();
                 return true;
             }
             return false;
@@ -82,16 +77,15 @@ namespace PDAServer
         public static void Save()
         {
             string path = AppPath() + @"ini\CodeConfig.txt";
-            string c = string.Empty;
             // A null property is written as nothing after '=', so a later Load reads it back as an
             // empty string.
-            c = "data0=" + data0 + Environment.NewLine + @"data1=" + data1;
+            string content = "data0=" + data0 + Environment.NewLine + "data1=" + data1;
             // FileMode.Create truncates an existing file, but the ini folder must already exist.
-            FileStream Fs = new FileStream(path, FileMode.Create, FileAccess.Write, FileShare.ReadWrite);
-            StreamWriter Sw = new StreamWriter(Fs);
-            Sw.Write(c);
-            Sw.Close();
-            Fs.Close();
+            FileStream stream = new FileStream(path, FileMode.Create, FileAccess.Write, FileShare.ReadWrite);
+            StreamWriter writer = new StreamWriter(stream);
+            writer.Write(content);
+            writer.Close();
+            stream.Close();
         }
     }
 }
