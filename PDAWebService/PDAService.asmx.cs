@@ -18,7 +18,7 @@ using LitJson;
 namespace PDAWebService
 {
     /// <summary>
-    /// PDAService2 的摘要说明
+    /// PDAService 的摘要说明
     /// </summary>
     [WebService(Namespace = "http://tempuri.org/")]
     [WebServiceBinding(ConformsTo = WsiProfiles.BasicProfile1_1)]
@@ -111,8 +111,7 @@ namespace PDAWebService
         {
             try
             {
-                List<AcctEntity> accEntityList = new List<AcctEntity>();
-                accEntityList = Common.GetAccStr(UEHelper.GetAcctsDataTable(out errMsg));
+                List<AcctEntity> accEntityList = Common.GetAccStr(UEHelper.GetAcctsDataTable(out errMsg));
                 msg = Common.Merge(accEntityList, errMsg, method);
                 return msg;
             }
@@ -137,9 +136,7 @@ namespace PDAWebService
 
             BaseOperatorDal.Con = cnnStrs[Context.Request.UserHostAddress] = cnnString;
 
-            List<UserEntity> useEntityList = new List<UserEntity>();
-
-            useEntityList = Common.GetUserStr(BaseOperatorDal.GetUsers());
+            List<UserEntity> useEntityList = Common.GetUserStr(BaseOperatorDal.GetUsers());
             msg = Common.Merge(useEntityList, "", method);
             return msg;
         }
@@ -161,9 +158,7 @@ namespace PDAWebService
             condition.FUserID = json["UserID"].ToString();
             condition.FPwd = json["PassWord"].ToString();
 
-            Dictionary<string, object> map = new Dictionary<string, object>();
-
-            map = BaseOperatorDal.ValidateUser(condition);
+            Dictionary<string, object> map = BaseOperatorDal.ValidateUser(condition);
             msg = Common.Merge(map, "", method);
             return msg;
         }
