@@ -61,8 +61,7 @@ namespace Kingdee.K3.DataAccess
 				Dictionary dictionary = null;
 				Vector vector = new Vector();
 				Dictionary dictionary2 = new Dictionary();
-				bool flag = blnIsBaseRign;
-				if (flag)
+				if (blnIsBaseRign)
 				{
 					dictionary2["Table"] = "t_Account";
 				}
@@ -74,8 +73,7 @@ namespace Kingdee.K3.DataAccess
 				dictionary = DataAccess.GetRowAccessInfo2(DataSource, iUserID, vector);
 				vector = new Vector();
 				dictionary2 = new Dictionary();
-				bool flag2 = ((Dictionary)dictionary["AccessInfo"]).LookUp("t_Account");
-				if (flag2)
+				if (((Dictionary)dictionary["AccessInfo"]).LookUp("t_Account"))
 				{
 					dictionary2["DataTable"] = "t_Account";
 					dictionary2["DataTableAs"] = sAcctTableAS;
@@ -83,11 +81,9 @@ namespace Kingdee.K3.DataAccess
 					vector.Add(dictionary2);
 				}
 				Dictionary dictionary3 = new Dictionary();
-				int num = iSQLType;
-				int num2 = num;
-				if (num2 != 1)
+				if (iSQLType != 1)
 				{
-					if (num2 == 2)
+					if (iSQLType == 2)
 					{
 						dictionary3 = DataAccess.GetAccessDataSQL2(vector, dictionary);
 					}
@@ -97,11 +93,9 @@ namespace Kingdee.K3.DataAccess
 					dictionary3 = DataAccess.GetAccessDataSQL(vector, dictionary);
 				}
 				sSQLFROM = (string)dictionary3["From"];
-				bool flag3 = !blnViewDisable;
-				if (flag3)
+				if (!blnViewDisable)
 				{
-					bool flag4 = ((string)dictionary3["Where"]).Length > 0;
-					if (flag4)
+					if (((string)dictionary3["Where"]).Length > 0)
 					{
 						result = ((string)dictionary3["Where"]).ToString() + " AND " + sAcctTableAS.ToString() + ".FDelete=0 ";
 					}
@@ -148,23 +142,20 @@ namespace Kingdee.K3.DataAccess
 			}
 			else
 			{
-				bool flag = sBaseTableAS.Length == 0;
-				if (flag)
+				if (sBaseTableAS.Length == 0)
 				{
 					sBaseTableAS = sBaseTable;
 				}
 				Dictionary dictionary = null;
 				Vector vector = new Vector();
 				Dictionary dictionary2 = new Dictionary();
-				bool flag2 = iItemClassID > 0;
-				if (flag2)
+				if (iItemClassID > 0)
 				{
 					dictionary2["ItemClassID"] = iItemClassID;
 				}
 				else
 				{
-					bool flag3 = dctMultiClass != null;
-					if (flag3)
+					if (dctMultiClass != null)
 					{
 						dictionary2["MultiClass"] = dctMultiClass;
 					}
@@ -177,17 +168,14 @@ namespace Kingdee.K3.DataAccess
 				dictionary = DataAccess.GetRowAccessInfo2(DataSource, iUserID, vector);
 				vector = new Vector();
 				dictionary2 = new Dictionary();
-				bool flag4 = sBaseTable.ToLower() == "t_item";
-				if (flag4)
+				if (sBaseTable.ToLower() == "t_item")
 				{
 					dictionary["Group"] = sBaseTableAS.ToString() + ".FDetail=0";
 				}
 				Dictionary dictionary3 = new Dictionary();
-				bool flag5 = dictionary.Count > 0;
-				if (flag5)
+				if (dictionary.Count > 0)
 				{
-					bool flag6 = dctMultiClass == null || dctMultiClass.Count == 0;
-					if (flag6)
+					if (dctMultiClass == null || dctMultiClass.Count == 0)
 					{
 						dictionary2["DataTable"] = sBaseTable;
 						dictionary2["DataTableAs"] = sBaseTableAS;
@@ -201,11 +189,9 @@ namespace Kingdee.K3.DataAccess
 						dictionary2["DataCol"] = sJoinField;
 						vector.Add(dictionary2);
 					}
-					int num = iSQLType;
-					int num2 = num;
-					if (num2 != 1)
+					if (iSQLType != 1)
 					{
-						if (num2 == 2)
+						if (iSQLType == 2)
 						{
 							dictionary3 = DataAccess.GetAccessDataSQL2(vector, dictionary);
 						}
@@ -246,32 +232,27 @@ namespace Kingdee.K3.DataAccess
 			int num = 0;
 			string text = "Select FValue from t_SystemProfile where FCategory='BOS' and FKey='AccessDataUsed'";
 			DataTable dataTable = SqlHelper.ExecuteDataset(DataSource.Connection, CommandType.Text, text).Tables[0];
-			bool flag2 = dataTable.Rows.Count == 0;
 			bool result;
-			if (flag2)
+			if (dataTable.Rows.Count == 0)
 			{
 				result = false;
 			}
 			else
 			{
-				bool flag3 = Convert.ToInt32(dataTable.Rows[0]["FValue"]) <= 0;
-				if (flag3)
+				if (Convert.ToInt32(dataTable.Rows[0]["FValue"]) <= 0)
 				{
 					result = false;
 				}
 				else
 				{
-					bool flag4 = iUserID > DataAccess.MNULLID;
-					if (flag4)
+					if (iUserID > DataAccess.MNULLID)
 					{
-						bool flag5 = Security.IsAdministrator(DataSource);
-						if (flag5)
+						if (Security.IsAdministrator(DataSource))
 						{
 							result = false;
 							return result;
 						}
-						bool flag6 = iUserID > 0 && iFType == 4;
-						if (flag6)
+						if (iUserID > 0 && iFType == 4)
 						{
 							text = string.Concat(new object[]
 							{
@@ -284,8 +265,7 @@ namespace Kingdee.K3.DataAccess
 							dataTable = SqlHelper.ExecuteDataset(DataSource.Connection, CommandType.Text, text).Tables[0];
 							foreach (DataRow dataRow in dataTable.Rows)
 							{
-								bool flag7 = (Convert.ToInt32(dataRow["FDataVokeType"]) & 128) == 0;
-								if (flag7)
+								if ((Convert.ToInt32(dataRow["FDataVokeType"]) & 128) == 0)
 								{
 									result = false;
 									return result;
@@ -293,8 +273,7 @@ namespace Kingdee.K3.DataAccess
 							}
 							text = "Select 1 from t_DataTypeRight t1 where t1.FType in(1,3)";
 							dataTable = SqlHelper.ExecuteDataset(DataSource.Connection, CommandType.Text, text).Tables[0];
-							bool flag8 = dataTable.Rows.Count == 0;
-							if (flag8)
+							if (dataTable.Rows.Count == 0)
 							{
 								result = false;
 								return result;
@@ -303,32 +282,26 @@ namespace Kingdee.K3.DataAccess
 							return result;
 						}
 					}
-					bool flag9 = iFType != DataAccess.MNULLID && iFClassID != DataAccess.MNULLID && iUserID != DataAccess.MNULLID;
-					if (flag9)
+					if (iFType != DataAccess.MNULLID && iFClassID != DataAccess.MNULLID && iUserID != DataAccess.MNULLID)
 					{
-						bool flag10 = iFType == 4;
-						if (flag10)
+						if (iFType == 4)
 						{
 							result = false;
 							return result;
 						}
-						bool flag11 = iFClassID == -1;
-						if (flag11)
+						if (iFClassID == -1)
 						{
 							result = false;
 							return result;
 						}
-						bool flag12 = iFType == 3 && iFClassID == 2001;
-						if (flag12)
+						if (iFType == 3 && iFClassID == 2001)
 						{
 							result = false;
 							return result;
 						}
-						bool flag13 = flag && iFType != 0 && iFClassID >= 0 && iUserID > 1;
-						if (flag13)
+						if (flag && iFType != 0 && iFClassID >= 0 && iUserID > 1)
 						{
-							bool flag14 = iFClassID != 0;
-							if (flag14)
+							if (iFClassID != 0)
 							{
 								text = string.Concat(new object[]
 								{
@@ -366,16 +339,13 @@ namespace Kingdee.K3.DataAccess
 								});
 							}
 							dataTable = SqlHelper.ExecuteDataset(DataSource.Connection, CommandType.Text, text).Tables[0];
-							bool flag15 = iFClassID == 0;
-							if (flag15)
+							if (iFClassID == 0)
 							{
 								flag = false;
-								bool flag16 = dataTable.Rows.Count > 0;
-								if (flag16)
+								if (dataTable.Rows.Count > 0)
 								{
 									DataRow[] array = dataTable.Select("FUserSum=" + num.ToString());
-									bool flag17 = array.Length != 0;
-									if (flag17)
+									if (array.Length != 0)
 									{
 										result = true;
 										return result;
@@ -384,15 +354,13 @@ namespace Kingdee.K3.DataAccess
 							}
 							else
 							{
-								bool flag18 = dataTable.Rows.Count == 0;
-								if (flag18)
+								if (dataTable.Rows.Count == 0)
 								{
 									result = false;
 									return result;
 								}
 								DataRow[] array = dataTable.Select("FUserID=" + iUserID);
-								bool flag19 = array.Length == 0;
-								if (flag19)
+								if (array.Length == 0)
 								{
 									result = false;
 									return result;
@@ -410,13 +378,11 @@ namespace Kingdee.K3.DataAccess
 					}
 					else
 					{
-						bool flag20 = iFType == DataAccess.MNULLID && iFClassID == DataAccess.MNULLID && iUserID != DataAccess.MNULLID;
-						if (flag20)
+						if (iFType == DataAccess.MNULLID && iFClassID == DataAccess.MNULLID && iUserID != DataAccess.MNULLID)
 						{
 							text = "select count(*) as FResult From t_datatyperight where fuserid=" + iUserID.ToString();
 							dataTable = SqlHelper.ExecuteDataset(DataSource.Connection, CommandType.Text, text).Tables[0];
-							bool flag21 = dataTable.Rows.Count > 0 && dataTable.Rows[0]["FResult"].ToString() == "0";
-							if (flag21)
+							if (dataTable.Rows.Count > 0 && dataTable.Rows[0]["FResult"].ToString() == "0")
 							{
 								flag = false;
 							}
@@ -433,8 +399,7 @@ namespace Kingdee.K3.DataAccess
 			Dictionary result;
 			try
 			{
-				bool flag = Security.IsAdministrator(dataSource, iUserID);
-				if (flag)
+				if (Security.IsAdministrator(dataSource, iUserID))
 				{
 					result = new Dictionary();
 				}
@@ -444,8 +409,7 @@ namespace Kingdee.K3.DataAccess
 					string text = "";
 					text = "Select top 1 t1.FUserID,t1.FAccessUUID from t_User t1 where t1.FUserID = " + iUserID.ToString() + " and t1.FAccessUUID > 0 \r\n Union \r\n Select t2.FUserID,t2.FAccessUUID from t_Group t1 left join t_User t2 on \r\n t1.FGroupID=t2.FUserID where t1.FGroupID <> 0 and t1.FUserID = " + iUserID.ToString() + " and t2.FAccessUUID > 0";
 					DataTable dataTable = SqlHelper.ExecuteDataset(dataSource.Connection, CommandType.Text, text).Tables[0];
-					bool flag2 = dataTable.Rows.Count == 0;
-					if (flag2)
+					if (dataTable.Rows.Count == 0)
 					{
 						result = dictionary;
 					}
@@ -492,16 +456,14 @@ namespace Kingdee.K3.DataAccess
 				Dictionary accessInfo = null;
 				bool bMultiClass = false;
 				int num = 0;
-				bool flag = dctPara != null;
-				if (flag)
+				if (dctPara != null)
 				{
 					num = (int)dctPara.GetValue("AccessType", 0);
 				}
 				string text = "";
 				text = "Select top 1 t1.FUserID,t1.FAccessUUID from t_User t1 where t1.FUserID=" + iUserID.ToString() + " and t1.FAccessUUID>0\r\n Union \r\n Select t2.FUserID,t2.FAccessUUID from t_Group t1 left join t_User t2 on \r\n t1.FGroupID=t2.FUserID where t1.FGroupID<>0 and t1.FUserID=" + iUserID.ToString() + " and t2.FAccessUUID>0";
 				DataTable dataTable = SqlHelper.ExecuteDataset(DataSource.Connection, CommandType.Text, text).Tables[0];
-				bool flag2 = dataTable.Rows.Count == 0;
-				if (flag2)
+				if (dataTable.Rows.Count == 0)
 				{
 					dictionary["AccessInfo"] = new Dictionary();
 					return dictionary;
@@ -520,22 +482,19 @@ namespace Kingdee.K3.DataAccess
 				for (int i = 1; i <= vctItemInfo.Count; i++)
 				{
 					dictionary3 = (Dictionary)vctItemInfo[i];
-					bool flag3 = dictionary3.LookUp("Table");
-					if (flag3)
+					if (dictionary3.LookUp("Table"))
 					{
 						text2 = text2 + "'" + Convert.ToString(dictionary3["Table"]).Replace("'", "''") + "',";
 					}
 					else
 					{
-						bool flag4 = dictionary3.LookUp("ItemClassID");
-						if (flag4)
+						if (dictionary3.LookUp("ItemClassID"))
 						{
 							text3 = text3 + dictionary3["ItemClassID"] + ",";
 						}
 						else
 						{
-							bool flag5 = dictionary3.LookUp("MultiClass");
-							if (flag5)
+							if (dictionary3.LookUp("MultiClass"))
 							{
 								bMultiClass = true;
 							}
@@ -585,8 +544,7 @@ namespace Kingdee.K3.DataAccess
 						string lastTable = "";
 						foreach (DataRow dataRow2 in dataTable.Rows)
 						{
-							bool flag7 = (string)dataRow2["FTable"] != lastTable;
-							if (flag7)
+							if ((string)dataRow2["FTable"] != lastTable)
 							{
 								lastTable = dataRow2["FTable"].ToString();
 								dictionary2 = new Dictionary();
@@ -603,25 +561,21 @@ namespace Kingdee.K3.DataAccess
 						}
 					}
 				}
-				bool flag8 = bMultiClass;
-				if (flag8)
+				if (bMultiClass)
 				{
 					dictionary3 = new Dictionary();
 					for (int i = 1; i <= vctItemInfo.Count; i++)
 					{
 						dictionary3 = (Dictionary)vctItemInfo[i];
-						bool flag9 = !dictionary3.LookUp("MultiClass");
-						if (!flag9)
+						if (dictionary3.LookUp("MultiClass"))
 						{
 							Dictionary dictionary4 = (Dictionary)dictionary3["MultiClass"];
 							text3 = Convert.ToString(dictionary4["AccessTable"]);
 							text = " SELECT 1 FROM dbo.sysobjects WHERE id = object_id(N'[dbo].[" + text3 + "]') AND OBJECTPROPERTY(id, N'IsUserTable') = 1 ";
 							dataTable = SqlHelper.ExecuteDataset(DataSource.Connection, CommandType.Text, text).Tables[0];
-							bool flag10 = dataTable.Rows.Count > 0;
-							if (flag10)
+							if (dataTable.Rows.Count > 0)
 							{
-								bool flag11 = accessInfo == null;
-								if (flag11)
+								if (accessInfo == null)
 								{
 									accessInfo = new Dictionary();
 								}
@@ -633,11 +587,9 @@ namespace Kingdee.K3.DataAccess
 							}
 							else
 							{
-								bool flag12 = DataAccess.GetMultiClassTableInfo(DataSource, iUserID, dictionary4);
-								if (flag12)
+								if (DataAccess.GetMultiClassTableInfo(DataSource, iUserID, dictionary4))
 								{
-									bool flag13 = accessInfo == null;
-									if (flag13)
+									if (accessInfo == null)
 									{
 										accessInfo = new Dictionary();
 									}
@@ -666,8 +618,7 @@ namespace Kingdee.K3.DataAccess
 			Dictionary dictionary = new Dictionary();
 			dictionary["From"] = "";
 			dictionary["Where"] = "";
-			bool flag = dctDataAccess != null && dctDataAccess.LookUp("AccessInfo");
-			if (flag)
+			if (dctDataAccess != null && dctDataAccess.LookUp("AccessInfo"))
 			{
 				dictionary["From"] = DataAccess.GetAccessDataFrom(vctTableInfo, dctDataAccess, 1);
 				dictionary["Where"] = DataAccess.GetAccessDataWhere(vctTableInfo, dctDataAccess, 1);
@@ -680,8 +631,7 @@ namespace Kingdee.K3.DataAccess
 			Dictionary dictionary = new Dictionary();
 			dictionary["From"] = "";
 			dictionary["Where"] = "";
-			bool flag = dctDataAccess != null && dctDataAccess.LookUp("AccessInfo");
-			if (flag)
+			if (dctDataAccess != null && dctDataAccess.LookUp("AccessInfo"))
 			{
 				dictionary["From"] = DataAccess.GetAccessDataFrom(vctTableInfo, dctDataAccess, 2);
 				dictionary["Where"] = DataAccess.GetAccessDataWhere(vctTableInfo, dctDataAccess, 2);
@@ -699,33 +649,28 @@ namespace Kingdee.K3.DataAccess
 				string text2 = Convert.ToString(dictionary2["DataTable"]);
 				string text3;
 				string text4;
-				bool flag = dictionary2.LookUp("BillTableAs");
-				if (flag)
+				if (dictionary2.LookUp("BillTableAs"))
 				{
 					text3 = Convert.ToString(dictionary2["BillTableAs"]);
 					text4 = Convert.ToString(dictionary2["BillCol"]);
 				}
 				else
 				{
-					bool flag2 = dictionary2.LookUp("DataTableAs");
-					if (!flag2)
+					if (!dictionary2.LookUp("DataTableAs"))
 					{
 						throw new Exception("Cannot Find a Valid Table");
 					}
 					text3 = Convert.ToString(dictionary2["DataTableAs"]);
 					text4 = Convert.ToString(dictionary2["DataCol"]);
 				}
-				bool flag3 = dictionary.LookUp(text2);
-				if (flag3)
+				if (dictionary.LookUp(text2))
 				{
 					string text5 = (string)((Dictionary)dictionary[text2])["AccessTable"];
 					string text6 = text5.ToString() + i.ToString();
 					((Dictionary)vctTableInfo[i])["AccessTableAs"] = text6;
-					int num = iType;
-					int num2 = num;
-					if (num2 != 1)
+					if (iType != 1)
 					{
-						if (num2 != 0)
+						if (iType != 0)
 						{
 							text = string.Concat(new string[]
 							{
@@ -761,8 +706,7 @@ namespace Kingdee.K3.DataAccess
 					}
 				}
 			}
-			bool flag4 = text.Length > 3;
-			if (flag4)
+			if (text.Length > 3)
 			{
 				text = text.Substring(0, text.Length - 3);
 			}
@@ -783,23 +727,20 @@ namespace Kingdee.K3.DataAccess
 			{
 				dictionary3 = (Dictionary)vctTableInfo[i];
 				string text3 = dictionary3["DataTable"].ToString();
-				bool flag = dictionary.LookUp(text3);
-				if (flag)
+				if (dictionary.LookUp(text3))
 				{
 					string text4 = dictionary3["AccessTableAs"].ToString();
 					int num2 = Convert.ToInt32(dictionary3.GetValue("AccessType", 0));
 					string text5;
 					if (num2 > 0)
 					{
-						bool flag2 = (num2 & 2) != 0;
-						if (flag2)
+						if ((num2 & 2) != 0)
 						{
 							text5 = ((Dictionary)dictionary[text3])["4194304"].ToString();
 						}
 						else
 						{
-							bool flag3 = num2 != 0;
-							if (flag3)
+							if (num2 != 0)
 							{
 								text5 = ((Dictionary)dictionary[text3])["65536"].ToString();
 							}
@@ -815,16 +756,14 @@ namespace Kingdee.K3.DataAccess
 					}
 					string text6;
 					string text7;
-					bool flag4 = dictionary3.LookUp("BillTableAs");
-					if (flag4)
+					if (dictionary3.LookUp("BillTableAs"))
 					{
 						text6 = dictionary3["BillTableAs"].ToString();
 						text7 = dictionary3["BillCol"].ToString();
 					}
 					else
 					{
-						bool flag5 = dictionary3.LookUp("DataTableAs");
-						if (!flag5)
+						if (!dictionary3.LookUp("DataTableAs"))
 						{
 							throw new Exception("Cannot Find a Valid Table");
 						}
@@ -855,12 +794,11 @@ namespace Kingdee.K3.DataAccess
 					while (num5 < array.Length - 1)
 					{
 						int num6 = Convert.ToInt32(dictionary2[array[num5]]);
-						int num4 = iType;
-						if (num4 != 1)
+						if (iType != 1)
 						{
-							if (num4 != 2)
+							if (iType != 2)
 							{
-								if (num4 != 3)
+								if (iType != 3)
 								{
 									throw new Exception("lType is InValid");
 								}
@@ -919,13 +857,11 @@ namespace Kingdee.K3.DataAccess
 						text7,
 						",0)=0)"
 					});
-					bool flag6 = text3.ToUpper().Equals("T_ITEM");
-					if (flag6)
+					if (text3.ToUpper().Equals("T_ITEM"))
 					{
 						text2 = text2 + " OR ISNULL(" + text4 + ".FITEMID,0)=0 ";
 					}
-					bool flag7 = num2 > 0 && (num2 & 256) != 0 && (num2 & 16) != 0;
-					if (flag7)
+					if (num2 > 0 && (num2 & 256) != 0 && (num2 & 16) != 0)
 					{
 						text2 = " Not (" + text2 + ")";
 					}
@@ -933,13 +869,11 @@ namespace Kingdee.K3.DataAccess
 					text2 = "";
 				}
 			}
-			bool flag8 = text.Length > 3;
-			if (flag8)
+			if (text.Length > 3)
 			{
 				text = text.Substring(0, text.Length - 8);
 			}
-			bool flag9 = dctDataAccess.LookUp("Group") && ((string)dctDataAccess["Group"]).Length > 0 && text.Length > 0;
-			if (flag9)
+			if (dctDataAccess.LookUp("Group") && ((string)dctDataAccess["Group"]).Length > 0 && text.Length > 0)
 			{
 				text = "(" + text.ToString() + " or " + dctDataAccess["Group"].ToString() + ") ";
 			}
@@ -958,8 +892,7 @@ namespace Kingdee.K3.DataAccess
 			stringBuilder.AppendLine(",MAX(t0.FFromTable) FTable,MAX(t0.FAccessTable) FAccessTable,MAX(t0.FAccessType) FAccessType");
 			stringBuilder.AppendLine(" FROM ");
 			stringBuilder.AppendLine("(   SELECT FUsed,FType,FClassID,FAccessTable,FAccessType,FAccessColName,");
-			bool flag = bChangeDefine;
-			if (flag)
+			if (bChangeDefine)
 			{
 				stringBuilder.AppendLine("     (CASE WHEN FFromTable='t_itemdefine' then 't_item_'+CAST(FClassID AS varchar(10)) ELSE FFromTable END ) AS ");
 			}
@@ -978,8 +911,7 @@ namespace Kingdee.K3.DataAccess
 			stringBuilder.AppendLine(",MAX(t0.FFromTable) FTable,MAX(t0.FAccessTable) FAccessTable,MAX(t0.FAccessType) FAccessType");
 			stringBuilder.AppendLine("FROM ");
 			stringBuilder.AppendLine("(   SELECT FUsed,FType,FClassID,FAccessTable,FAccessType,FAccessColName,");
-			bool flag2 = bChangeDefine;
-			if (flag2)
+			if (bChangeDefine)
 			{
 				stringBuilder.AppendLine("     (CASE WHEN FFromTable='t_itemdefine' THEN 't_item_'+cast(FClassID AS varchar(10)) ELSE FFromTable END ) AS ");
 			}
@@ -998,8 +930,7 @@ namespace Kingdee.K3.DataAccess
 			dictionary = new Dictionary();
 			foreach (DataRow dataRow in dataTable.Rows)
 			{
-				bool flag3 = (string)dataRow["FTable"] != text2;
-				if (flag3)
+				if ((string)dataRow["FTable"] != text2)
 				{
 					text2 = (string)dataRow["FTable"];
 					Dictionary dictionary2 = new Dictionary();
@@ -1024,8 +955,7 @@ namespace Kingdee.K3.DataAccess
 			stringBuilder.AppendLine(",max(t0.FFromTable) FTable,max(t0.FAccessTable) FAccessTable,max(t0.FAccessType) FAccessType");
 			stringBuilder.AppendLine("from ");
 			stringBuilder.AppendLine("(   Select FUsed,FType,FClassID,FAccessTable,FAccessType,FAccessColName,");
-			bool flag = bChangeDefine;
-			if (flag)
+			if (bChangeDefine)
 			{
 				stringBuilder.AppendLine("     (case when FFromTable='t_itemdefine' then 't_item_'+cast(FClassID as varchar(10)) else FFromTable end ) as ");
 			}
@@ -1049,8 +979,7 @@ namespace Kingdee.K3.DataAccess
 			stringBuilder = null;
 			foreach (DataRow dataRow in dataTable.Rows)
 			{
-				bool flag2 = (string)dataRow["FTable"] != text;
-				if (flag2)
+				if ((string)dataRow["FTable"] != text)
 				{
 					text = (string)dataRow["FTable"];
 					Dictionary dictionary2 = new Dictionary();
@@ -1077,21 +1006,18 @@ namespace Kingdee.K3.DataAccess
 			{
 				text = text.ToString() + text3.ToString() + ",";
 			}
-			bool flag = text.Length > 0;
-			if (flag)
+			if (text.Length > 0)
 			{
 				text = " IN (" + text.Substring(0, text.Length - 1) + ")";
 			}
 			text2 = "Select FType,FClassID,FFromTable as FTable,FAccessTable,FAccessType,FAccessColName from t_AccessRowData \r\n where FUsed&1<>0 and FType=1 and FAccessType=1 ";
-			bool flag2 = text.Length > 0;
-			if (flag2)
+			if (text.Length > 0)
 			{
 				text2 = text2 + " and (FClassID " + text.ToString() + ") ";
 			}
 			DataTable dataTable = SqlHelper.ExecuteDataset(DataSource.Connection, CommandType.Text, text2).Tables[0];
-			bool flag3 = dataTable.Rows.Count == 0;
 			bool result;
-			if (flag3)
+			if (dataTable.Rows.Count == 0)
 			{
 				result = false;
 			}
@@ -1105,12 +1031,10 @@ namespace Kingdee.K3.DataAccess
 				{
 					int num2 = (int)dataRow["FType"];
 					int num3 = (int)dataRow["FClassID"];
-					bool flag4 = dictionary.LookUp((string)dataRow["FAccessTable"]);
-					if (!flag4)
+					if (!dictionary.LookUp((string)dataRow["FAccessTable"]))
 					{
 						num++;
-						bool flag5 = num > 1;
-						if (flag5)
+						if (num > 1)
 						{
 							text = string.Concat(new string[]
 							{
@@ -1128,8 +1052,7 @@ namespace Kingdee.K3.DataAccess
 						dictionary[dataRow["FAccessTable"]] = true;
 					}
 				}
-				bool flag6 = num > 0;
-				if (flag6)
+				if (num > 0)
 				{
 					SqlHelper.ExecuteNonQuery(DataSource.Connection, CommandType.Text, text);
 					text2 = "Delete t1 from " + text4.ToString() + " t1 left join t_itemdetailv t2 on t1.fitemid=t2.fitemid where t2.FItemID=0 or t2.fitemid is null";
@@ -1151,8 +1074,7 @@ namespace Kingdee.K3.DataAccess
 			try
 			{
 				DataTable dataTable = SqlHelper.ExecuteDataset(DataSource.Connection, CommandType.Text, text).Tables[0];
-				bool flag = dataTable.Rows.Count == 0;
-				if (flag)
+				if (dataTable.Rows.Count == 0)
 				{
 					throw new Exception(ResManager.LoadKDString("参数不存在!", "007004049196", DataSource.Language, SubSystemType.BOS, new object[0]));
 				}
@@ -1188,15 +1110,13 @@ namespace Kingdee.K3.DataAccess
 		public static void CreateData(CDataSource DataSource, int lUserID, int lFType, int lItemClassID, int lItemID, bool bDetail, Dictionary dctItemInfo)
 		{
 			Dictionary dictionary = new Dictionary();
-			bool flag = lUserID <= 0;
-			if (flag)
+			if (lUserID <= 0)
 			{
 				lUserID = DataSource.UserID;
 			}
 			string text = "";
 			int num;
-			bool flag2 = lFType == 3 && (lItemClassID == 150 || lItemClassID == 1502);
-			if (flag2)
+			if (lFType == 3 && (lItemClassID == 150 || lItemClassID == 1502))
 			{
 				num = Convert.ToInt32(dctItemInfo["FParentID"]);
 			}
@@ -1207,8 +1127,7 @@ namespace Kingdee.K3.DataAccess
 			string text2 = "";
 			text = "Select FAccessType,FAccessColName,FAccessTable,FUsed  from t_AccessRowData where FType=" + lFType + " and FClassID=" + lItemClassID;
 			DataTable dataTable = SqlHelper.ExecuteDataset(DataSource.Connection, CommandType.Text, text).Tables[0];
-			bool flag3 = dataTable.Rows.Count > 0;
-			if (flag3)
+			if (dataTable.Rows.Count > 0)
 			{
 				DataRow dataRow = dataTable.Rows[0];
 				text2 = dataRow["FAccessTable"].ToString();
@@ -1217,22 +1136,19 @@ namespace Kingdee.K3.DataAccess
 				{
 					string text3 = dataRow2["FAccessType"].ToString();
 					dictionary[text3] = dataRow2["FAccessColName"].ToString();
-					bool flag4 = Convert.ToInt32(text3) == 1;
-					if (flag4)
+					if (Convert.ToInt32(text3) == 1)
 					{
 						dataRow2["FAccessColName"].ToString();
 					}
 					else
 					{
-						bool flag5 = Convert.ToInt32(text3) == 4194304;
-						if (flag5)
+						if (Convert.ToInt32(text3) == 4194304)
 						{
 							dataRow2["FAccessColName"].ToString();
 						}
 						else
 						{
-							bool flag6 = Convert.ToInt32(text3) == 65536;
-							if (flag6)
+							if (Convert.ToInt32(text3) == 65536)
 							{
 								dataRow2["FAccessColName"].ToString();
 							}
@@ -1240,21 +1156,18 @@ namespace Kingdee.K3.DataAccess
 					}
 				}
 			}
-			bool flag7 = text2.Length == 0;
-			if (!flag7)
+			if (text2.Length != 0)
 			{
 				text = "Select top 1 FValue from t_SystemProfile where FCategory='BOS' and FKey='AccessDataNumber'";
 				dataTable = SqlHelper.ExecuteDataset(DataSource.Connection, CommandType.Text, text).Tables[0];
-				bool flag8 = dataTable.Rows.Count == 0;
-				if (flag8)
+				if (dataTable.Rows.Count == 0)
 				{
 					throw new Exception("还没有设置新的数据验权的最大二进制位数");
 				}
 				int num2 = Convert.ToInt32(dataTable.Rows[0]["FValue"]);
 				text = " Select * from t_DataTypeRight where FType=" + lFType.ToString() + "  and FClassID=" + lItemClassID.ToString();
 				dataTable = SqlHelper.ExecuteDataset(DataSource.Connection, CommandType.Text, text).Tables[0];
-				bool flag9 = dataTable.Rows.Count == 0;
-				if (flag9)
+				if (dataTable.Rows.Count == 0)
 				{
 					string strVar = "convert(varbinary(7200),REPLICATE(char(255)," + num2 + "))";
 					text = string.Concat(new string[]
@@ -1288,8 +1201,7 @@ namespace Kingdee.K3.DataAccess
 				{
 					text = "select top 1 FValue from t_systemprofile where fkey='MaxAccessUUID'";
 					object value = SqlHelper.ExecuteScalar(DataSource.Connection, CommandType.Text, text);
-					bool flag10 = Convert.ToInt32(value) >= num2 * 8;
-					if (flag10)
+					if (Convert.ToInt32(value) >= num2 * 8)
 					{
 						throw new Exception("当前账套启用了数据授权，并且用户数达到数据权限支持最大用户数，不允许新增基础资料，请执行扩展用户数操作。");
 					}
@@ -1318,18 +1230,15 @@ namespace Kingdee.K3.DataAccess
 					SqlHelper.ExecuteNonQuery(DataSource.Connection, CommandType.Text, text);
 					text = "";
 					DataAccess.CreateDetailRight(DataSource, lUserID, lFType, lItemClassID, lItemID, num, num2, text2);
-					bool flag11 = lFType != 3 || lItemClassID != 150;
-					if (!flag11)
+					if (lFType == 3 && lItemClassID == 150)
 					{
 						text = "Select 1 from t_Item where FItemClassID=11 ";
 						dataTable = SqlHelper.ExecuteDataset(DataSource.Connection, CommandType.Text, text).Tables[0];
-						bool flag12 = dataTable.Rows.Count == 0;
-						if (!flag12)
+						if (dataTable.Rows.Count != 0)
 						{
 							text = "Select FItemID,FParentID from t_Item where FItemClassID=11 \r\n and FNumber in (Select FNumber from t_gr_Framework where FFrameworkID=" + lItemID + ")";
 							dataTable = SqlHelper.ExecuteDataset(DataSource.Connection, CommandType.Text, text).Tables[0];
-							bool flag13 = dataTable.Rows.Count == 0;
-							if (flag13)
+							if (dataTable.Rows.Count == 0)
 							{
 								throw new Exception("Can not Find Item from t_Item !");
 							}
@@ -1367,8 +1276,7 @@ namespace Kingdee.K3.DataAccess
 			text += " where t2.FAccessUUID>0 and (t1.FAccess & 16<>0 \r\n";
 			text += "or t1.FAccess & 8<>0 \r\n";
 			text += "or t1.FAccess is NULL \r\n";
-			bool flag = lParentID != 0;
-			if (flag)
+			if (lParentID != 0)
 			{
 				text += "or t1.FAccess & 4<>0 \r\n";
 			}
@@ -1380,14 +1288,12 @@ namespace Kingdee.K3.DataAccess
 				int num = Convert.ToInt32(dataRow["FByteNum"]);
 				int num2 = Convert.ToInt32(dataRow["FBitNo"]);
 				string text2 = "t1.FDataAccessView=\r\n";
-				bool flag2 = num > 1;
-				if (flag2)
+				if (num > 1)
 				{
 					text2 = text2 + "SubString(t1.FDataAccessView,1," + num + "-1)+\r\n";
 				}
 				text2 += "Convert(binary(1),\r\n";
-				bool flag3 = lParentID > 0 && dataRow["FAccess"] != DBNull.Value && (Convert.ToInt32(dataRow["FAccess"]) & 4) > 0;
-				if (flag3)
+				if (lParentID > 0 && dataRow["FAccess"] != DBNull.Value && (Convert.ToInt32(dataRow["FAccess"]) & 4) > 0)
 				{
 					text2 = text2 + "             (SubString(t1.FDataAccessView," + num + ",1)&~" + num2 + ")|\r\n";
 					text2 = text2 + "             (Substring(t2.FDataAccessView," + num + ",1)&" + num2 + ")\r\n";
@@ -1397,8 +1303,7 @@ namespace Kingdee.K3.DataAccess
 					text2 = text2 + "             SubString(t1.FDataAccessView," + num + ",1) | " + num2 + "\r\n";
 				}
 				text2 += "        )\r\n";
-				bool flag4 = num < lMaxByteNum;
-				if (flag4)
+				if (num < lMaxByteNum)
 				{
 					text2 = string.Concat(new object[]
 					{
@@ -1413,8 +1318,7 @@ namespace Kingdee.K3.DataAccess
 					});
 				}
 				text2 = "update t1 set " + text2 + "," + text2.Replace("FDataAccessView", "FDataAccessEdit") + "," + text2.Replace("FDataAccessView", "FDataAccessDelete");
-				bool flag5 = lParentID > 0 && dataRow["FAccess"] != DBNull.Value && (Convert.ToInt32(dataRow["FAccess"]) & 4) > 0;
-				if (flag5)
+				if (lParentID > 0 && dataRow["FAccess"] != DBNull.Value && (Convert.ToInt32(dataRow["FAccess"]) & 4) > 0)
 				{
 					text = text + text2 + " from " + sAccessTable + " t1 inner join " + sAccessTable + " t2 on t1.FParentIDX=t2.FItemID\r\n";
 					text = string.Concat(new object[]
@@ -1429,8 +1333,7 @@ namespace Kingdee.K3.DataAccess
 				}
 				else
 				{
-					bool flag6 = lParentID > 0;
-					if (flag6)
+					if (lParentID > 0)
 					{
 						text = string.Concat(new string[]
 						{
@@ -1450,15 +1353,13 @@ namespace Kingdee.K3.DataAccess
 						text = text + text2 + " from " + sAccessTable + " t1 Where FItemID=" + lItemID.ToString() + "\r\n";
 					}
 				}
-				bool flag7 = text.Length > 3500;
-				if (flag7)
+				if (text.Length > 3500)
 				{
 					SqlHelper.ExecuteNonQuery(DataSource.Connection, CommandType.Text, text);
 					text = "";
 				}
 			}
-			bool flag8 = text.Length > 0;
-			if (flag8)
+			if (text.Length > 0)
 			{
 				SqlHelper.ExecuteNonQuery(DataSource.Connection, CommandType.Text, text);
 			}
