@@ -228,8 +228,8 @@ namespace Kingdee.K3.DataAccess
 
 		public static bool IsUsed(CDataSource DataSource, int iUserID, int iFType, int iFClassID)
 		{
-			bool flag = true;
-			int num = 0;
+			bool bUsed = true;
+			int iUserSum = 0;
 			string text = "Select FValue from t_SystemProfile where FCategory='BOS' and FKey='AccessDataUsed'";
 			DataTable dataTable = SqlHelper.ExecuteDataset(DataSource.Connection, CommandType.Text, text).Tables[0];
 			bool result;
@@ -299,7 +299,7 @@ namespace Kingdee.K3.DataAccess
 							result = false;
 							return result;
 						}
-						if (flag && iFType != 0 && iFClassID >= 0 && iUserID > 1)
+						if (bUsed && iFType != 0 && iFClassID >= 0 && iUserID > 1)
 						{
 							if (iFClassID != 0)
 							{
@@ -324,7 +324,7 @@ namespace Kingdee.K3.DataAccess
 							{
 								text = "Select count(*) as FGroupSum from t_Group where FGroupID>0 and FUserID=" + iUserID.ToString();
 								dataTable = SqlHelper.ExecuteDataset(DataSource.Connection, CommandType.Text, text).Tables[0];
-								num = 1 + (int)dataTable.Rows[0]["FGroupSum"];
+								iUserSum = 1 + (int)dataTable.Rows[0]["FGroupSum"];
 								text = string.Concat(new object[]
 								{
 									"Select FClassID,Count(FUserID) as FUserSum from (\r\n Select t1.FUserID,t1.FAccess,t1.FClassID from t_DataTypeRight t1 \r\n where t1.FAccess&16=0 and t1.FType=",
@@ -341,10 +341,10 @@ namespace Kingdee.K3.DataAccess
 							dataTable = SqlHelper.ExecuteDataset(DataSource.Connection, CommandType.Text, text).Tables[0];
 							if (iFClassID == 0)
 							{
-								flag = false;
+								bUsed = false;
 								if (dataTable.Rows.Count > 0)
 								{
-									DataRow[] array = dataTable.Select("FUserSum=" + num.ToString());
+									DataRow[] array = dataTable.Select("FUserSum=" + iUserSum.ToString());
 									if (array.Length != 0)
 									{
 										result = true;
@@ -384,11 +384,11 @@ namespace Kingdee.K3.DataAccess
 							dataTable = SqlHelper.ExecuteDataset(DataSource.Connection, CommandType.Text, text).Tables[0];
 							if (dataTable.Rows.Count > 0 && dataTable.Rows[0]["FResult"].ToString() == "0")
 							{
-								flag = false;
+								bUsed = false;
 							}
 						}
 					}
-					result = flag;
+					result = bUsed;
 				}
 			}
 			return result;
