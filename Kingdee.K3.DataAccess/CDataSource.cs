@@ -75,7 +75,7 @@ namespace Kingdee.K3.DataAccess
                 throw new KDExceptionDatabase(
                     "000352",
                     e.Source,
-                     ResManager.LoadKDString("数据库访问异常，请联系管理员，检查是否连接关闭！", "007004015857", Language, (SubSystemType)14, new object[0]));
+                     ResManager.LoadKDString("数据库访问异常，请联系管理员，检查是否连接关闭！", "007004015857", Language, SubSystemType.BOS, new object[0]));
             }
 
         }
@@ -150,7 +150,7 @@ namespace Kingdee.K3.DataAccess
                 throw new KDExceptionDatabase(
                     "000352",
                     e.Source,
-                     ResManager.LoadKDString("数据库访问异常，请联系管理员，检查是否连接关闭！", "007004015857", Language, (SubSystemType)14, new object[0]));
+                     ResManager.LoadKDString("数据库访问异常，请联系管理员，检查是否连接关闭！", "007004015857", Language, SubSystemType.BOS, new object[0]));
             }
         }
 
@@ -174,7 +174,7 @@ namespace Kingdee.K3.DataAccess
                 throw new KDExceptionDatabase(
                     "000353",
                     e.Source,
-                     ResManager.LoadKDString("数据库访问异常，请联系管理员，检查是否连接关闭！", "007004015857", Language, (SubSystemType)14, new object[0]));
+                     ResManager.LoadKDString("数据库访问异常，请联系管理员，检查是否连接关闭！", "007004015857", Language, SubSystemType.BOS, new object[0]));
             }
         }
     }

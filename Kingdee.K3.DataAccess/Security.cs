@@ -223,7 +223,7 @@ namespace Kingdee.K3.DataAccess
                 {
                     if (bRaiseError)
                     {
-                        sAccess = ResManager.LoadKDString("没有业务操作权限", "007004015873", DataSource.Language, (SubSystemType)14, new object[0]);
+                        sAccess = ResManager.LoadKDString("没有业务操作权限", "007004015873", DataSource.Language, SubSystemType.BOS, new object[0]);
                         throw new Exception(sAccess);
                     }
                     else
@@ -336,7 +336,7 @@ namespace Kingdee.K3.DataAccess
                 // Throws with code 000354, filling slot 0 with the object name and slot 1 with the
                 // access name. For example, ObjectType 5 and DesiredAccess 0x200000 with no name
                 // rows give "5" and "2097152".
-                throw new KDExceptionPrompt("000354", string.Format(ResManager.LoadKDString("没有{0}的{1}权限！", "007004049205", DataSource.Language, (SubSystemType)14, new object[0]), sObjectName, sAccess)); 
+                throw new KDExceptionPrompt("000354", string.Format(ResManager.LoadKDString("没有{0}的{1}权限！", "007004049205", DataSource.Language, SubSystemType.BOS, new object[0]), sObjectName, sAccess)); 
 
             }
             return Result;
@@ -363,7 +363,7 @@ namespace Kingdee.K3.DataAccess
             {
                 // A user ID with no t_User row always throws, even when the caller only wants a
                 // bool.
-                throw new Exception(ResManager.LoadKDString("用户不存在！", "007004015877", DataSource.Language, (SubSystemType)14, new object[0]));
+                throw new Exception(ResManager.LoadKDString("用户不存在！", "007004015877", DataSource.Language, SubSystemType.BOS, new object[0]));
             }
             // Passes if any bit is shared. For example, FAuthRight 6 with AuthType 4 gives 4 and
             // passes; FAuthRight 3 gives 0 and fails.
