@@ -114,7 +114,6 @@ namespace Kingdee.K3.DataAccess
 		public static int GetPeriodCount(CDataSource DataSource,int iYear)
 		{
 			int iCount;
-			int lcid = DataSource.Language;
 
 			try
 			{
@@ -148,7 +147,6 @@ namespace Kingdee.K3.DataAccess
 		public static void GetPeriodStartEnd(CDataSource DataSource,int iPeriod,int iYear,ref System.DateTime dateStartDate,ref System.DateTime dateEndDate)
 		{
 			int iBaseYear=0;
-			int lcid = DataSource.Language;
 
 			try
 			{
@@ -215,7 +213,6 @@ namespace Kingdee.K3.DataAccess
 		{
 			int iYear = 0;
 			int iBaseYear;
-			int lcid = DataSource.Language;
 
 			string strDate = dDate.ToString("yyyy-MM-dd");
 			try
@@ -343,7 +340,6 @@ namespace Kingdee.K3.DataAccess
 			int iLastPeriod = 12;
 			int iMaxAdjustPeriod;
 
-			int lcid = DataSource.Language;
 
 			string strDate = dDate.ToString("yyyy-MM-dd");
 			try
