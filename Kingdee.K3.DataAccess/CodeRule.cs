@@ -69,8 +69,7 @@ namespace Kingdee.K3.DataAccess
 
                 SqlParameter paramaters = new SqlParameter("@FBillTypeID", vBillType);
                 paramaters.SqlDbType = SqlDbType.VarChar;
-                DataTable vDT = new DataTable();
-                vDT = SqlHelper.ExecuteDataset(vDataSource.Connection, CommandType.Text, vStr.ToString(), paramaters).Tables[0];
+                DataTable vDT = SqlHelper.ExecuteDataset(vDataSource.Connection, CommandType.Text, vStr.ToString(), paramaters).Tables[0];
 
                 BillCodeBy billBy = null;
 

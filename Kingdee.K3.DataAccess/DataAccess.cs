@@ -406,8 +406,7 @@ namespace Kingdee.K3.DataAccess
 				else
 				{
 					Dictionary dictionary = new Dictionary();
-					string text = "";
-					text = "Select top 1 t1.FUserID,t1.FAccessUUID from t_User t1 where t1.FUserID = " + iUserID.ToString() + " and t1.FAccessUUID > 0 \r\n Union \r\n Select t2.FUserID,t2.FAccessUUID from t_Group t1 left join t_User t2 on \r\n t1.FGroupID=t2.FUserID where t1.FGroupID <> 0 and t1.FUserID = " + iUserID.ToString() + " and t2.FAccessUUID > 0";
+					string text = "Select top 1 t1.FUserID,t1.FAccessUUID from t_User t1 where t1.FUserID = " + iUserID.ToString() + " and t1.FAccessUUID > 0 \r\n Union \r\n Select t2.FUserID,t2.FAccessUUID from t_Group t1 left join t_User t2 on \r\n t1.FGroupID=t2.FUserID where t1.FGroupID <> 0 and t1.FUserID = " + iUserID.ToString() + " and t2.FAccessUUID > 0";
 					DataTable dataTable = SqlHelper.ExecuteDataset(dataSource.Connection, CommandType.Text, text).Tables[0];
 					if (dataTable.Rows.Count == 0)
 					{
@@ -460,8 +459,7 @@ namespace Kingdee.K3.DataAccess
 				{
 					num = (int)dctPara.GetValue("AccessType", 0);
 				}
-				string text = "";
-				text = "Select top 1 t1.FUserID,t1.FAccessUUID from t_User t1 where t1.FUserID=" + iUserID.ToString() + " and t1.FAccessUUID>0\r\n Union \r\n Select t2.FUserID,t2.FAccessUUID from t_Group t1 left join t_User t2 on \r\n t1.FGroupID=t2.FUserID where t1.FGroupID<>0 and t1.FUserID=" + iUserID.ToString() + " and t2.FAccessUUID>0";
+				string text = "Select top 1 t1.FUserID,t1.FAccessUUID from t_User t1 where t1.FUserID=" + iUserID.ToString() + " and t1.FAccessUUID>0\r\n Union \r\n Select t2.FUserID,t2.FAccessUUID from t_Group t1 left join t_User t2 on \r\n t1.FGroupID=t2.FUserID where t1.FGroupID<>0 and t1.FUserID=" + iUserID.ToString() + " and t2.FAccessUUID>0";
 				DataTable dataTable = SqlHelper.ExecuteDataset(DataSource.Connection, CommandType.Text, text).Tables[0];
 				if (dataTable.Rows.Count == 0)
 				{
@@ -1205,8 +1203,7 @@ namespace Kingdee.K3.DataAccess
 					{
 						throw new Exception("当前账套启用了数据授权，并且用户数达到数据权限支持最大用户数，不允许新增基础资料，请执行扩展用户数操作。");
 					}
-					string text3 = "";
-					text3 = "convert(varbinary(7200),REPLICATE(char(0),7200))";
+					string text3 = "convert(varbinary(7200),REPLICATE(char(0),7200))";
 					text = string.Concat(new string[]
 					{
 						" IF not exists(Select * from ",
