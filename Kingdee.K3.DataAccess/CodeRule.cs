@@ -1008,11 +1008,9 @@ namespace Kingdee.K3.DataAccess
         private static void ExecuteWritelog(CDataSource DataSource, string FFunctionID, string FStatement, string Description,
             string sMachineName, string sIPAddress)
         {
-            K3ConnectString vK3ConnectString = DataSource as K3ConnectString;
-
             //新日志记录
             BaseLog vBaseLog = new Kingdee.K3.FIG.Fileservice.BaseLog();
-            vBaseLog.Writelog(vK3ConnectString, FFunctionID, FStatement, Description, sMachineName, sIPAddress);
+            vBaseLog.Writelog(DataSource, FFunctionID, FStatement, Description, sMachineName, sIPAddress);
         }
     }
 
