@@ -1088,8 +1088,8 @@ namespace Kingdee.K3.DataAccess
 		public static string GetFilterString(string sTableAlias, string sColName, int iAccessUUID, int iMaxNum)
 		{
 			string result = "";
-			int num = iAccessUUID / 8 + 1;
-			int num2 = (int)Math.Pow(2.0, (double)(7 - (iAccessUUID + 7) % 8));
+			int iByteNum = iAccessUUID / 8 + 1;
+			int iBitMask = (int)Math.Pow(2.0, 7 - (iAccessUUID + 7) % 8);
 			result = string.Concat(new object[]
 			{
 				"Substring(",
@@ -1097,9 +1097,9 @@ namespace Kingdee.K3.DataAccess
 				".",
 				sColName.ToString(),
 				",",
-				num,
+				iByteNum,
 				",1) & ",
-				num2,
+				iBitMask,
 				"<>0"
 			});
 			return result;
@@ -1113,14 +1113,14 @@ namespace Kingdee.K3.DataAccess
 				lUserID = DataSource.UserID;
 			}
 			string text = "";
-			int num;
+			int lParentID;
 			if (lFType == 3 && (lItemClassID == 150 || lItemClassID == 1502))
 			{
-				num = Convert.ToInt32(dctItemInfo["FParentID"]);
+				lParentID = Convert.ToInt32(dctItemInfo["FParentID"]);
 			}
 			else
 			{
-				num = Convert.ToInt32(dctItemInfo["ParentID"]);
+				lParentID = Convert.ToInt32(dctItemInfo["ParentID"]);
 			}
 			string text2 = "";
 			text = "Select FAccessType,FAccessColName,FAccessTable,FUsed  from t_AccessRowData where FType=" + lFType + " and FClassID=" + lItemClassID;
@@ -1162,12 +1162,12 @@ namespace Kingdee.K3.DataAccess
 				{
 					throw new Exception("还没有设置新的数据验权的最大二进制位数");
 				}
-				int num2 = Convert.ToInt32(dataTable.Rows[0]["FValue"]);
+				int lMaxByteNum = Convert.ToInt32(dataTable.Rows[0]["FValue"]);
 				text = " Select * from t_DataTypeRight where FType=" + lFType.ToString() + "  and FClassID=" + lItemClassID.ToString();
 				dataTable = SqlHelper.ExecuteDataset(DataSource.Connection, CommandType.Text, text).Tables[0];
 				if (dataTable.Rows.Count == 0)
 				{
-					string strVar = "convert(varbinary(7200),REPLICATE(char(255)," + num2 + "))";
+					string strVar = "convert(varbinary(7200),REPLICATE(char(255)," + lMaxByteNum + "))";
 					text = string.Concat(new string[]
 					{
 						"Delete from ",
@@ -1184,7 +1184,7 @@ namespace Kingdee.K3.DataAccess
 						"\r\n Values(",
 						lItemID.ToString(),
 						",",
-						num.ToString(),
+						lParentID.ToString(),
 						",",
 						strVar,
 						",",
@@ -1199,7 +1199,7 @@ namespace Kingdee.K3.DataAccess
 				{
 					text = "select top 1 FValue from t_systemprofile where fkey='MaxAccessUUID'";
 					object value = SqlHelper.ExecuteScalar(DataSource.Connection, CommandType.Text, text);
-					if (Convert.ToInt32(value) >= num2 * 8)
+					if (Convert.ToInt32(value) >= lMaxByteNum * 8)
 					{
 						throw new Exception("当前账套启用了数据授权，并且用户数达到数据权限支持最大用户数，不允许新增基础资料，请执行扩展用户数操作。");
 					}
@@ -1215,7 +1215,7 @@ namespace Kingdee.K3.DataAccess
 						"(FItemID,FParentIDX,FDataAccessView,FDataAccessEdit,FDataAccessDelete)\r\n Values(",
 						lItemID.ToString(),
 						",",
-						num.ToString(),
+						lParentID.ToString(),
 						",",
 						text3,
 						",",
@@ -1226,7 +1226,7 @@ namespace Kingdee.K3.DataAccess
 					});
 					SqlHelper.ExecuteNonQuery(DataSource.Connection, CommandType.Text, text);
 					text = "";
-					DataAccess.CreateDetailRight(DataSource, lUserID, lFType, lItemClassID, lItemID, num, num2, text2);
+					DataAccess.CreateDetailRight(DataSource, lUserID, lFType, lItemClassID, lItemID, lParentID, lMaxByteNum, text2);
 					if (lFType == 3 && lItemClassID == 150)
 					{
 						text = "Select 1 from t_Item where FItemClassID=11 ";
@@ -1282,35 +1282,35 @@ namespace Kingdee.K3.DataAccess
 			text = "";
 			foreach (DataRow dataRow in dataTable.Rows)
 			{
-				int num = Convert.ToInt32(dataRow["FByteNum"]);
-				int num2 = Convert.ToInt32(dataRow["FBitNo"]);
+				int iByteNum = Convert.ToInt32(dataRow["FByteNum"]);
+				int iBitMask = Convert.ToInt32(dataRow["FBitNo"]);
 				string text2 = "t1.FDataAccessView=\r\n";
-				if (num > 1)
+				if (iByteNum > 1)
 				{
-					text2 = text2 + "SubString(t1.FDataAccessView,1," + num + "-1)+\r\n";
+					text2 = text2 + "SubString(t1.FDataAccessView,1," + iByteNum + "-1)+\r\n";
 				}
 				text2 += "Convert(binary(1),\r\n";
 				if (lParentID > 0 && dataRow["FAccess"] != DBNull.Value && (Convert.ToInt32(dataRow["FAccess"]) & 4) > 0)
 				{
-					text2 = text2 + "             (SubString(t1.FDataAccessView," + num + ",1)&~" + num2 + ")|\r\n";
-					text2 = text2 + "             (Substring(t2.FDataAccessView," + num + ",1)&" + num2 + ")\r\n";
+					text2 = text2 + "             (SubString(t1.FDataAccessView," + iByteNum + ",1)&~" + iBitMask + ")|\r\n";
+					text2 = text2 + "             (Substring(t2.FDataAccessView," + iByteNum + ",1)&" + iBitMask + ")\r\n";
 				}
 				else
 				{
-					text2 = text2 + "             SubString(t1.FDataAccessView," + num + ",1) | " + num2 + "\r\n";
+					text2 = text2 + "             SubString(t1.FDataAccessView," + iByteNum + ",1) | " + iBitMask + "\r\n";
 				}
 				text2 += "        )\r\n";
-				if (num < lMaxByteNum)
+				if (iByteNum < lMaxByteNum)
 				{
 					text2 = string.Concat(new object[]
 					{
 						text2,
 						"+SubString(t1.FDataAccessView,",
-						num,
+						iByteNum,
 						"+1,",
 						lMaxByteNum,
 						"-",
-						num,
+						iByteNum,
 						")\r\n"
 					});
 				}
