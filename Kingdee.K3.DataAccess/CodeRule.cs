@@ -69,8 +69,7 @@ namespace Kingdee.K3.DataAccess
 
                 SqlParameter paramaters = new SqlParameter("@FBillTypeID", vBillType);
                 paramaters.SqlDbType = SqlDbType.VarChar;
-                DataTable vDT = new DataTable();
-                vDT = SqlHelper.ExecuteDataset(vDataSource.Connection, CommandType.Text, vStr.ToString(), paramaters).Tables[0];
+                DataTable vDT = SqlHelper.ExecuteDataset(vDataSource.Connection, CommandType.Text, vStr.ToString(), paramaters).Tables[0];
 
                 BillCodeBy billBy = null;
 
@@ -1009,11 +1008,9 @@ namespace Kingdee.K3.DataAccess
         private static void ExecuteWritelog(CDataSource DataSource, string FFunctionID, string FStatement, string Description,
             string sMachineName, string sIPAddress)
         {
-            K3ConnectString vK3ConnectString = DataSource as K3ConnectString;
-
             //新日志记录
             BaseLog vBaseLog = new Kingdee.K3.FIG.Fileservice.BaseLog();
-            vBaseLog.Writelog(vK3ConnectString, FFunctionID, FStatement, Description, sMachineName, sIPAddress);
+            vBaseLog.Writelog(DataSource, FFunctionID, FStatement, Description, sMachineName, sIPAddress);
         }
     }
 
