@@ -1,4 +1,2 @@
 // Namespaces the files import but take no member from.
 namespace Kingdee.DRAVEZA.PDA.StockService.DataDal.DbUtils { internal static class NamespaceMarker { } }
-namespace Kingdee.DRAVEZA.PDA.StockService.DataDal.DTO { internal static class NamespaceMarker { } }
-namespace Kingdee.DRAVEZA.PDA.Common { internal static class NamespaceMarker { } }

@@ -9,7 +9,6 @@ using Kingdee.K3;
 using Kingdee.DRAVEZA.Mobile.Helper;
 using Kingdee.DRAVEZA.PDA.StockService.DataDal.ConditionJSonEntity;
 using Kingdee.DRAVEZA.PDA.StockService.DataDal.Common;
-using Kingdee.DRAVEZA.PDA.StockService.DataDal.DTO;
 
 #endregion
 

@@ -7,7 +7,6 @@ using System.Data;
 using System.Data.SqlClient;
 using Kingdee.DRAVEZA.PDA.StockService.DataDal.ConditionJSonEntity;
 using Kingdee.DRAVEZA.Mobile.Helper;
-using Kingdee.DRAVEZA.PDA.Common;
 
 namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
 {
