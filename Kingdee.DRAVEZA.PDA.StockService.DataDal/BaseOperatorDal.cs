@@ -7,7 +7,6 @@ using System.Data;
 using System.Data.SqlClient;
 using Kingdee.DRAVEZA.PDA.StockService.DataDal.Common;
 using Kingdee.DRAVEZA.PDA.StockService.DataDal.ConditionJSonEntity;
-using System.Collections;
 using Kingdee.K3;
 
 namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
@@ -128,46 +127,46 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
         /// <returns></returns>
         protected static Object GetSID(string password)
         {
-            string string_1 = string.Empty;
+            string sid = string.Empty;
             try
             {
                 string jieMi = "<SID_SALT>";
                 string jieMiPwd = jieMi + password;
                 byte[] passbyte = System.Text.Encoding.Unicode.GetBytes(jieMiPwd);
 
-                string_1 = BinaryToString(passbyte);
+                sid = BinaryToString(passbyte);
             }
             catch (Exception ex)
             {
 
                 throw ex;
             }
-            return string_1;
+            return sid;
         }
         protected static string BinaryToString(byte[] sourceByteArray)
         {
             List<byte> byteArray = new List<byte>();
             string str;
             int i;
-            int int_0 = 0;
-            int int_1 = 1;
+            int bits = 0;
+            int scale = 1;
             for (i = 0; i < sourceByteArray.Count<byte>(); i++)
             {
-                int_0 = int_0 * 256 + sourceByteArray[i];
-                int_1 *= 256;
-                while (int_1 >= 64)
+                bits = bits * 256 + sourceByteArray[i];
+                scale *= 256;
+                while (scale >= 64)
                 {
-                    int_1 /= 64;
-                    byteArray.Add(Convert.ToByte((int)(int_0 / int_1 + 32)));
-                    byteArray.Add(Convert.ToByte((int)0));
-                    int_0 %= int_1;
+                    scale /= 64;
+                    byteArray.Add(Convert.ToByte(bits / scale + 32));
+                    byteArray.Add(Convert.ToByte(0));
+                    bits %= scale;
                 }
             }
-            if (int_1 > 1)
+            if (scale > 1)
             {
-                int_0 *= 64;
-                byteArray.Add(Convert.ToByte((int)(int_0 / int_1 + 32)));
-                byteArray.Add(Convert.ToByte((int)0));
+                bits *= 64;
+                byteArray.Add(Convert.ToByte(bits / scale + 32));
+                byteArray.Add(Convert.ToByte(0));
             }
             str = Encoding.Unicode.GetString(byteArray.ToArray());
             return str;
@@ -257,13 +256,13 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                         case 100: // PROJECTID_EVAL:
                             continue;
                         case 1: // PROJECTID_CONST:
-                            ((Hashtable)di)[i] = "001" + record["fprojectval"].ToString();
+                            di[i] = "001" + record["fprojectval"].ToString();
                             break;
                         case 2: // PROJECTID_DATE:
 
-                            if (((Hashtable)vDict)["FDate"].ToString() == "")//为了兼容之前导出单据的代码所做的修改
+                            if (vDict["FDate"].ToString() == "")//为了兼容之前导出单据的代码所做的修改
                             {
-                                ((Hashtable)di)[i] = "002" + record["frechar"].ToString();
+                                di[i] = "002" + record["frechar"].ToString();
                                 break;
                             }
                             //为其它按日期产生单号的决定所做解决方案处理
@@ -298,11 +297,11 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                             {
                                 System.Globalization.DateTimeFormatInfo usDtfi = new System.Globalization.DateTimeFormatInfo();
                                 usDtfi.ShortDatePattern = "yyyy/MM/dd";
-                                ((Hashtable)di)[i] = "002" + Convert.ToDateTime(vDict.GetValue("FDate", DateTime.Now)).ToString(projVal, usDtfi);
+                                di[i] = "002" + Convert.ToDateTime(vDict.GetValue("FDate", DateTime.Now)).ToString(projVal, usDtfi);
                             }
                             else
                             {
-                                ((Hashtable)di)[i] = "002" + record["frechar"].ToString();
+                                di[i] = "002" + record["frechar"].ToString();
                             }
 
                             break;
@@ -321,23 +320,23 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                             {
                                 if (blnUpdateMaxNo)
                                 {
-                                    ((Hashtable)di)[i] = "003" + "|" + string.Format(strTemp, Convert.ToInt32(record["fprojectval"])) + "|";
+                                    di[i] = "003" + "|" + string.Format(strTemp, Convert.ToInt32(record["fprojectval"])) + "|";
                                 }
                                 else
                                 {
-                                    ((Hashtable)di)[i] = "003" + string.Format(strTemp, Convert.ToInt32(record["fprojectval"]));
+                                    di[i] = "003" + string.Format(strTemp, Convert.ToInt32(record["fprojectval"]));
                                 }
                             }
                             else
                             {
-                                ((Hashtable)di)[i] = "003" + "$$$";
+                                di[i] = "003" + "$$$";
                             }
 
 
                             break;
                         default:
                             strParameter = string.Format("{0:000}", Convert.ToInt32(record["fprojectid"]));
-                            ((Hashtable)di)[i] = strParameter + GetItemVal(sqlHelper, Convert.ToInt32(vDict.GetValue(record["FProjectVal"], 0)), record["FTable"].ToString(), record["FieldName"].ToString(), Convert.ToInt32(record["FLength"]), record["FAddChar"].ToString(), record["FReChar"].ToString());
+                            di[i] = strParameter + GetItemVal(sqlHelper, Convert.ToInt32(vDict.GetValue(record["FProjectVal"], 0)), record["FTable"].ToString(), record["FieldName"].ToString(), Convert.ToInt32(record["FLength"]), record["FAddChar"].ToString(), record["FReChar"].ToString());
                             break;
                     }
                     i = i + 1;
@@ -345,32 +344,32 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
 
                 //判断条码流水号
                 sql = string.Format(@"SELECT FBillTypeID ,  FProjectID ,  FProjectVal ,  FClassIndex  
-                       FROM t_billcoderule  WHERE FBillTypeID = '{0}'  AND FIsBy = 1", ((Hashtable)vDict)["FBillType"]);
+                       FROM t_billcoderule  WHERE FBillTypeID = '{0}'  AND FIsBy = 1", vDict["FBillType"]);
                 tmpRecord = sqlHelper.QueryToDataTable(sql);
                 if (tmpRecord != null && tmpRecord.Rows.Count > 0)
                 {
 
                     foreach (DataRow row in tmpRecord.Rows)
                     {
-                        ((Hashtable)diParam)["BillTypeID"] = row["FBillTypeID"];
-                        ((Hashtable)diParam)["ProjectID"] = row["FProjectID"];
-                        ((Hashtable)diParam)["ProjectVal"] = row["FProjectVal"];
-                        ((Hashtable)diParam)["ClassIndex"] = row["FClassIndex"];
-                        ((Hashtable)diParam)["strTemp"] = strTemp;
-                        ((Hashtable)diParam)["CurSeq"] = iSeqNo;
+                        diParam["BillTypeID"] = row["FBillTypeID"];
+                        diParam["ProjectID"] = row["FProjectID"];
+                        diParam["ProjectVal"] = row["FProjectVal"];
+                        diParam["ClassIndex"] = row["FClassIndex"];
+                        diParam["strTemp"] = strTemp;
+                        diParam["CurSeq"] = iSeqNo;
 
-                        ((Hashtable)diParam)["IsBy"] = true;
+                        diParam["IsBy"] = true;
                     }
                 }
                 else
                 {
-                    ((Hashtable)diParam)["IsBy"] = false;
+                    diParam["IsBy"] = false;
                 }
 
                 //检验 
                 strFlag = "";
 
-                if (Convert.ToBoolean(((Hashtable)diParam)["IsBy"]))
+                if (Convert.ToBoolean(diParam["IsBy"]))
                 {
                     blnIndBillCode = false;
                     sql = "SELECT FValue FROM t_systemprofile WHERE FCategory='IC' AND FKey='IndustryBillCodeOnlyBySeqNo'";
@@ -397,32 +396,32 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
 
                     if (blnIndBillCode) // 编号规则中不含流水号模式
                         blnIsBy = true;
-                    else if (Convert.ToInt32(((Hashtable)vDict)["FBillType"]) > 1000000)
+                    else if (Convert.ToInt32(vDict["FBillType"]) > 1000000)
                         blnIsBy = true;
 
                     i = 1;
 
-                    for (; i <= ((Hashtable)di).Count; i++)
+                    for (; i <= di.Count; i++)
                     {
                         if (blnIsBy)
                         {
                             if (iBy == i && Convert.ToInt32(diParam.GetValue("ClassIndex", 0)) == i)
                             {
 
-                                strFlag += ((Hashtable)di)[i].ToString().Substring(3, ((Hashtable)di)[i].ToString().Length - 3);
+                                strFlag += di[i].ToString().Substring(3, di[i].ToString().Length - 3);
                             }
                         }
-                        else if (((Hashtable)di)[i].ToString().Substring(0, 3) != "003")
+                        else if (di[i].ToString().Substring(0, 3) != "003")
                         {
-                            strFlag += ((Hashtable)di)[i].ToString().Substring(3, ((Hashtable)di)[i].ToString().Length - 3);
+                            strFlag += di[i].ToString().Substring(3, di[i].ToString().Length - 3);
                         }
                     }
 
-                    ((Hashtable)diParam)["FormatChar"] = strFlag;
+                    diParam["FormatChar"] = strFlag;
                     sql = string.Format(@"
                                 select FBillTypeID,FFormatChar,FProjectVal,FNumMax from t_billcodeby
                                 where FBillTypeID = '{0}' AND FFormatChar='{1}'
-                                ", ((Hashtable)vDict)["FBillType"], strFlag);
+                                ", vDict["FBillType"], strFlag);
 
                     tmpRecord = sqlHelper.QueryToDataTable(sql);
                     if (tmpRecord != null && tmpRecord.Rows.Count > 0)
@@ -439,7 +438,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                     }
                     else
                     {
-                        ((Hashtable)diParam)["IsInsert"] = true;
+                        diParam["IsInsert"] = true;
                         if (blnUpdateMaxNo)
                         {
                             strSeqNo = "|" + string.Format(strTemp, iSeqNo) + "|";
@@ -455,46 +454,46 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                 curBillID = "";
                 FormatChar = "";
                 i = 1;
-                for (; i <= ((Hashtable)di).Count; i++)
+                for (; i <= di.Count; i++)
                 {
-                    if (((Hashtable)di)[i].ToString().Substring(0, 3) == "003")
+                    if (di[i].ToString().Substring(0, 3) == "003")
                     {
 
                         //批量生成参数
                         if (!Convert.ToBoolean(vDict.GetValue("MoreBillID", false)))
                         {
                             if (strSeqNo.Length != 0)
-                                ((Hashtable)di)[i] = "003" + strSeqNo;
+                                di[i] = "003" + strSeqNo;
                         }
                         else
                         {
-                            ((Hashtable)di)[i] = "003" + "$$$";
+                            di[i] = "003" + "$$$";
                         }
                     }
                     else
                     {
-                        FormatChar += ((Hashtable)di)[i].ToString().Substring(3, ((Hashtable)di)[i].ToString().Length - 3);
+                        FormatChar += di[i].ToString().Substring(3, di[i].ToString().Length - 3);
                     }
 
-                    curBillID = curBillID + ((Hashtable)di)[i].ToString().Substring(3, ((Hashtable)di)[i].ToString().Length - 3);
+                    curBillID = curBillID + di[i].ToString().Substring(3, di[i].ToString().Length - 3);
                 }
 
-                ((Hashtable)diParam)["Rule"] = di;
+                diParam["Rule"] = di;
 
                 //批量生成参数
                 if (!Convert.ToBoolean(vDict.GetValue("MoreBillID", false)))
                 {
                     if (blnUpdateMaxNo)
                     {
-                        ((Hashtable)diParam)["Interface"] = false;
-                        curBillID = UpdateSeqNo(((Hashtable)vDict)["FBillType"].ToString(), curBillID, iSeqNo, strTemp, diParam);
+                        diParam["Interface"] = false;
+                        curBillID = UpdateSeqNo(vDict["FBillType"].ToString(), curBillID, iSeqNo, strTemp, diParam);
                     }
                     curBillID = curBillID.Length > 255 ? curBillID.Substring(0, 255) : curBillID;
                 }
                 else
                 {
                     long i1 = 0;
-                    i1 = Convert.ToInt32(((Hashtable)vDict)["BillNumber"]);
+                    i1 = Convert.ToInt32(vDict["BillNumber"]);
                     curBillID = curBillID.Replace("|", "");
                     Dictionary BillIDs = new Dictionary();//BatchGenerateBillID调用
                     long j;
@@ -507,7 +506,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                     {
                         Dictionary vDictUpdate = new Dictionary();
                         vDictUpdate["NewCurNo"] = (i1 + iSeqNo);
-                        vDictUpdate["BillTypeID"] = ((Hashtable)vDict)["FBillType"];
+                        vDictUpdate["BillTypeID"] = vDict["FBillType"];
                         UpdateCurNo(vDictUpdate);
                     }
 
@@ -532,7 +531,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                                             FLength = case when FLength <= IsNull(Len({1}) ,0) then IsNull(Len({1}),0)
                                                         else FLength end Where FID = @TmpID 
                     Update ICBillNo Set FCurNo ={1} where fbillid ={0} 
-                ", ((Hashtable)vDictUpdate)["BillTypeID"], ((Hashtable)vDictUpdate)["NewCurNo"]);
+                ", vDictUpdate["BillTypeID"], vDictUpdate["NewCurNo"]);
 
                 ExecuteSqlWithGoUseTran(strSql);
                 return true;
@@ -593,12 +592,12 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                     if (Convert.ToBoolean(vDict.GetValue("IsInsert", false)))
                     {
                         strSql += string.Format(@" insert into t_billcodeby(FBillTypeID,FFormatChar,FProjectVal,FNumMax) values ( '{0}','{1}','{2}',{3}) "
-                            , ((Hashtable)vDict)["BillTypeID"], ((Hashtable)vDict)["FormatChar"], ((Hashtable)vDict)["ProjectVal"], vSeqNo + 1);
+                            , vDict["BillTypeID"], vDict["FormatChar"], vDict["ProjectVal"], vSeqNo + 1);
                     }
                     else
                     {
                         strSql += string.Format(@" Update t_billcodeby set FNumMax=FNumMax+1,@FSeqNo=FNumMax where FBillTypeID = '{0}' and FFormatChar='{1}' "
-                            , ((Hashtable)vDict)["BillTypeID"], ((Hashtable)vDict)["FormatChar"]);
+                            , vDict["BillTypeID"], vDict["FormatChar"]);
                     }
 
                 }
