@@ -172,14 +172,13 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                     {
                         string[] ItemSn = con[i].FPDASN.Split('|');
                         string FStockID = con[i].FStock == null ? "0" : con[i].FStock;
-                        string cnfswhid = con[i].FSCSPID == null ? "0" : con[i].FSCSPID;
                         for (int j = 0; j < ItemSn.Length; j++)
                         {
                             DataTable dtItem4SN = null;
                             if (!string.IsNullOrEmpty(ItemSn[j].ToString()))
                             {
                                 //调出仓库
-                                dtItem4SN = StockOperatorDal.Search_ItemStockSerial(con[i].FItemID, FStockID, cnfswhid, ItemSn[j].ToString(), FAuxPropID,
+                                dtItem4SN = StockOperatorDal.Search_ItemStockSerial(con[i].FItemID, FStockID, FSCSPID, ItemSn[j].ToString(), FAuxPropID,
                                     con[i].FBatchNo, con[i].FKFDate);
                                 if (dtItem4SN != null && dtItem4SN.Rows.Count == 0)
                                 {
@@ -189,7 +188,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                                 }
 
                                 //序列号状态
-                                dtItem4SN = StockOperatorDal.Search_ItemStockSnStatus(con[i].FItemID, FStockID, cnfswhid, ItemSn[j].ToString(), FAuxPropID,
+                                dtItem4SN = StockOperatorDal.Search_ItemStockSnStatus(con[i].FItemID, FStockID, FSCSPID, ItemSn[j].ToString(), FAuxPropID,
                                     con[i].FBatchNo, con[i].FKFDate);
                                 if (dtItem4SN != null && dtItem4SN.Rows.Count == 0)
                                 {
@@ -217,20 +216,20 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                         //返工通知单
                         try
                         {
-                            DataTable dtFormalSrr = null;
+                            DataTable orderInfo = null;
                             if (SourType == "83")
                             {
-                                dtFormalSrr = Search_DiaoBoDan_FFTZ();
+                                orderInfo = Search_DiaoBoDan_FFTZ();
                             }
                             else if (SourType == "82")//退货通知单
                             {
-                                dtFormalSrr = Search_DiaoBoDan_THTZ();
+                                orderInfo = Search_DiaoBoDan_THTZ();
                             }
                             else if (SourType == "1007105")//委外订单
                             {
-                                dtFormalSrr = Search_DiaoBoDan_WWDD();
+                                orderInfo = Search_DiaoBoDan_WWDD();
                             }
-                            DataRow[] drsFormal = dtFormalSrr.Select("FSourBillNo='" + SqlQuote(con[i].FSourBillNo) + "' And FItemID=" + con[i].FItemID + " And FSourEntryID=" + con[i].FSourEntryID);
+                            DataRow[] drsFormal = orderInfo.Select("FSourBillNo='" + SqlQuote(con[i].FSourBillNo) + "' And FItemID=" + con[i].FItemID + " And FSourEntryID=" + con[i].FSourEntryID);
                             if (drsFormal.Count() > 0)
                             {
                                 foreach (DataRow dr in drsFormal)
@@ -254,13 +253,13 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                         catch
                         {
                         }
-                        string FARHeadRefType =
+                        string FSourTranType =
                             FARSourRefType = con[i].FSourTranTypeID;
-                        string FARHeadID =
+                        string FSourInterId =
                             FARSourID = con[i].FInterID == null ? "0" : con[i].FInterID;
-                        string FKQHeadRefType = con[i].FOrderInterID == null ? "0" : con[i].FOrderInterID;
-                        string FKQHeadID = con[i].FOrderEntryID == null ? "0" : con[i].FOrderEntryID;
-                        string FKQSourRefType = con[i].FOrderBillNo == null ? "" : con[i].FOrderBillNo;
+                        string FOrderInterID = con[i].FOrderInterID == null ? "0" : con[i].FOrderInterID;
+                        string FOrderEntryID = con[i].FOrderEntryID == null ? "0" : con[i].FOrderEntryID;
+                        string FOrderBillNo = con[i].FOrderBillNo == null ? "" : con[i].FOrderBillNo;
                         string FICMOInterID = con[i].FICMOInterID == null ? "0" : con[i].FICMOInterID;
                         string FICMOBillNo = con[i].FICMOBillNo == null ? "" : con[i].FICMOBillNo;
                         //复制的源单表体ID作为新单据的源单ID
@@ -268,10 +267,10 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                         double.TryParse(con[i].FQty,out tempqty);
                         QtyMaster += tempqty;
                         decimal FsecQty = GetSecQty(con[i].FItemID, con[i].FUnitID, con[i].FQty);
-                        ps.AddRange(new SqlParameter[] { StockOperatorDal.P("@FSourBillNo" + i, con[i].FSourBillNo), StockOperatorDal.P("@FSourTranType" + i, StockOperatorDal.Num(FARHeadRefType)),
-                            StockOperatorDal.P("@FSourInterId" + i, StockOperatorDal.Num(FARHeadID)), StockOperatorDal.P("@FSourEntryID" + i, StockOperatorDal.Num(con[i].FSourEntryID)),
-                            StockOperatorDal.P("@FOrderInterID" + i, StockOperatorDal.Num(FKQHeadRefType)), StockOperatorDal.P("@FOrderEntryID" + i, StockOperatorDal.Num(FKQHeadID)),
-                            StockOperatorDal.P("@FOrderBillNo" + i, FKQSourRefType), StockOperatorDal.P("@FICMOInterID" + i, StockOperatorDal.Num(FICMOInterID)), StockOperatorDal.P("@FICMOBillNo" + i, FICMOBillNo) });
+                        ps.AddRange(new SqlParameter[] { StockOperatorDal.P("@FSourBillNo" + i, con[i].FSourBillNo), StockOperatorDal.P("@FSourTranType" + i, StockOperatorDal.Num(FSourTranType)),
+                            StockOperatorDal.P("@FSourInterId" + i, StockOperatorDal.Num(FSourInterId)), StockOperatorDal.P("@FSourEntryID" + i, StockOperatorDal.Num(con[i].FSourEntryID)),
+                            StockOperatorDal.P("@FOrderInterID" + i, StockOperatorDal.Num(FOrderInterID)), StockOperatorDal.P("@FOrderEntryID" + i, StockOperatorDal.Num(FOrderEntryID)),
+                            StockOperatorDal.P("@FOrderBillNo" + i, FOrderBillNo), StockOperatorDal.P("@FICMOInterID" + i, StockOperatorDal.Num(FICMOInterID)), StockOperatorDal.P("@FICMOBillNo" + i, FICMOBillNo) });
                         SqlBuilder.Append(string.Format(SqlRemark.DiaoBoDan_Insert_ICStockBillEntry_Sql + "\r\n",
                         FInterID, (i + 1), "@FQty" + i, "@FItemID" + i, "@FStock" + i, //原单据数量
                         "@FSourBillNo" + i, "@FSourTranType" + i, "@FSourInterId" + i, "@FSourEntryID" + i,
