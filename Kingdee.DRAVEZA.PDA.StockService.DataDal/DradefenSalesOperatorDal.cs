@@ -35,23 +35,23 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                 DataTable dtInterid = QueryToDataTable(SqlRemark.FNewInterID);
                 newInterid = dtInterid.Rows[0][0].ToString();
                 DradefenSales condition = conditions[i];
-                string Fsku = "0";
+                string stockID = "0";
                 string StockNumber = condition.FStockNumber == null ? "0" : condition.FStockNumber;
                 string sql = String.Format(@"select  FItemID  FROM  t_Stock  where FNumber='{0}'", EscapeSql(StockNumber));
-                DataTable dtFsku = QueryToDataTable(sql);
-                if (dtFsku != null && dtFsku.Rows.Count > 0)
+                DataTable dtStock = QueryToDataTable(sql);
+                if (dtStock != null && dtStock.Rows.Count > 0)
                 {
-                    Fsku = dtFsku.Rows[0]["FItemID"].ToString();
+                    stockID = dtStock.Rows[0]["FItemID"].ToString();
                 }
 
                 string FItemID = condition.FItemID == null ? "0" : condition.FItemID;
                 string FUnitID = "0";
 
                 sql = String.Format(@"select FSaleUnitID,FUnitID  FROM  t_ICItem  where FItemID ='{0}'", EscapeSql(FItemID));
-                DataTable dssale = QueryToDataTable(sql);
-                if (dssale != null && dssale.Rows.Count > 0)
+                DataTable dtItemUnit = QueryToDataTable(sql);
+                if (dtItemUnit != null && dtItemUnit.Rows.Count > 0)
                 {
-                    FUnitID = dssale.Rows[0]["FSaleUnitID"].ToString();
+                    FUnitID = dtItemUnit.Rows[0]["FSaleUnitID"].ToString();
                 }
 
                 string FPrice = condition.FPrice == null ? "0" : condition.FPrice;
@@ -81,7 +81,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                                       And FItemID='{4}' ", newInterid, EscapeSql(conditions[i].FSourceBillNo), EscapeSql(condition.FStockNumber), dateStamp, EscapeSql(FItemID));
                     ExecuteSQL(sql);
                 }
-                else if (Fsku == "0" || FItemID == "0")
+                else if (stockID == "0" || FItemID == "0")
                 {
                     sql = String.Format(@" UPDATE t_PDASalesLog
 	                                  SET ErrMsg='店铺仓库或者物料不存在！'
@@ -95,15 +95,15 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                 else
                 {
                     int itemIdValue = Convert.ToInt32(FItemID, CultureInfo.InvariantCulture);
-                    sb.Append(string.Format(SqlRemark.Dradefen_Sales_Deivery_Sql + "\r\n", newInterid, i+1, calQty, itemIdValue, Fsku,
+                    sb.Append(string.Format(SqlRemark.Dradefen_Sales_Deivery_Sql + "\r\n", newInterid, i+1, calQty, itemIdValue, stockID,
                         EscapeSql(conditions[i].FSourceBillNo), 0,0,0,0,
                         0, null, null, null, FUnitID, null,
                         0, 0, "", "@FPrice"));
 
-                    DradefenSales hansinsertbill = conditions[0];//获取表头
+                    DradefenSales billHead = conditions[0];//获取表头
 
                     sb.Append(string.Format(SqlRemark.Sale_UpdateBillRelateData_Sql + "\r\n", newInterid));
-                    sb.Append(string.Format(SqlRemark.Sale_InsertICStockBill_Sql+"\r\n", newInterid, BillID, EscapeSql(hansinsertbill.FDateTime), 0, "0", 0, 0, 0,0, EscapeSql(hansinsertbill.FDateTime)));
+                    sb.Append(string.Format(SqlRemark.Sale_InsertICStockBill_Sql+"\r\n", newInterid, BillID, EscapeSql(billHead.FDateTime), 0, "0", 0, 0, 0,0, EscapeSql(billHead.FDateTime)));
                     //FBOR
                     if (FBOR == "-1")
                     {
@@ -211,15 +211,15 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
 @" CREATE TABLE #TempBill  (FID INT IDENTITY (1,1),FBrNo VARCHAR(10) NOT NULL DEFAULT(''),   FInterID INT NOT NULL DEFAULT(0),   FEntryID INT NOT NULL DEFAULT(0),   FTranType INT NOT NULL DEFAULT(0),   FItemID INT NOT NULL DEFAULT(0),   FQty DECIMAL(28,10) NOT NULL DEFAULT(0),   FSecQty DECIMAL(28,10) NOT NULL DEFAULT(0),   FStockID INT NOT NULL DEFAULT(0)  )  ");
             for (int i = 0; i < conditions.Count; i++)
             {
-                string Fsku ="0";
-                string sqlchsku = String.Format(@"select  FItemID  FROM  t_Stock  where FNumber='{0}'", EscapeSql(conditions[i].FStockNumber));
-                DataTable dtFsku = QueryToDataTable(sqlchsku);
-                if (dtFsku != null && dtFsku.Rows.Count > 0)
+                string stockID ="0";
+                string stockSql = String.Format(@"select  FItemID  FROM  t_Stock  where FNumber='{0}'", EscapeSql(conditions[i].FStockNumber));
+                DataTable dtStock = QueryToDataTable(stockSql);
+                if (dtStock != null && dtStock.Rows.Count > 0)
                 {
-                    Fsku = dtFsku.Rows[0]["FItemID"].ToString();
+                    stockID = dtStock.Rows[0]["FItemID"].ToString();
                 }
                 string FItemID = conditions[i].FItemID == null ? "0" : conditions[i].FItemID;
-                if (Fsku == "0" || FItemID == "0")
+                if (stockID == "0" || FItemID == "0")
                 {
                     string sql = String.Format(@" UPDATE t_PDASalesLog
 	                                  SET ErrMsg='店铺仓库或者商品不存在！'
@@ -240,7 +240,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                 sb.Append("VALUES\r\n");
                 sb.Append("(\r\n");
                 sb.Append("'',"+1+",");
-                sb.Append(i +"1"+"/*FEntryID*/,21," + itemIdValue + "/*FItemID*/,"+Fsku+"\r\n");
+                sb.Append(i +"1"+"/*FEntryID*/,21," + itemIdValue + "/*FItemID*/,"+stockID+"\r\n");
                 sb.Append(",-1*"+qtyValue+"/*FQty*/,-1*"+qtyValue+ "/*FSecQty*/)\r\n");
 
             }
