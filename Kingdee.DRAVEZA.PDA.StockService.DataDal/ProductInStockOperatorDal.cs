@@ -140,8 +140,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
             {
                 FBatchNo = "";
             }
-            string FName = con[0].FUserID;
-            if (string.IsNullOrEmpty(FName))
+            if (string.IsNullOrEmpty(FUserID))
             {
                 msg.Msg = "用户ID未找到";
                 msg.IsSucess = false;
@@ -150,8 +149,8 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
 
             //生产入库与其他操作略有不同 在保存时就需要完成更新库存、序列号等操作，所以保存需要用事务，防止在批量保存时数据异常
 
-            DataTable dtxx = QueryToDataTable(SqlRemark.FNewInterID);
-            FInterID= dtxx.Rows[0][0].ToString();
+            DataTable dtInterID = QueryToDataTable(SqlRemark.FNewInterID);
+            FInterID= dtInterID.Rows[0][0].ToString();
 
             string FSourTranTypeID = string.Empty;  //源单类型
             string FSourInterID = string.Empty;     //源单ID
@@ -160,7 +159,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
 
             StringBuilder UnionSql = new StringBuilder();
             List<SqlParameter> ps = new List<SqlParameter>();
-            string serialNOSql=string.Empty;
+            string checkMsg=string.Empty;
             //存放序列号 初始化存序列号和条码对照表的临时表
             UnionSql.Append(SqlRemark.Insert_SerialNO_Temp_Sql + "\r\n");
             try
@@ -184,8 +183,8 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                     string FAuxPrice = con[i].FAuxPrice == null ? "0" : con[i].FAuxPrice;
                     #endregion
                     //检查仓位 
-                    msg.IsSucess = StockOperatorDal.CheckStockPlaceIsOK(con[i], out serialNOSql, true, false);
-                    msg.Msg = serialNOSql;
+                    msg.IsSucess = StockOperatorDal.CheckStockPlaceIsOK(con[i], out checkMsg, true, false);
+                    msg.Msg = checkMsg;
                     if (!msg.IsSucess)
                     {
                         return msg;
@@ -280,7 +279,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
 
                    
                         FSourTranTypeID = orderInfo.Rows[0]["FSourTranTypeID"].ToString();
-                        string FEntryID = con[i].FInterID == null ? "0" : con[i].FInterID;
+                        string FSourBillInterID = con[i].FInterID == null ? "0" : con[i].FInterID;
                         string FOrderInterID = con[i].FOrderInterID == null ? "0" : con[i].FOrderInterID;
                         string FOrderEntryID = con[i].FOrderEntryID == null ? "0" : con[i].FOrderEntryID;
                         string FOrderBillNo = con[i].FOrderBillNo == null ? "" : con[i].FOrderBillNo;
@@ -291,7 +290,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                         double.TryParse(con[i].FQty, out doubleQty);
                         //累加每次入库数量
                         DocsEntryQty += doubleQty;//订单入库数量计算
-                        FSourInterID = FEntryID;
+                        FSourInterID = FSourBillInterID;
                         #endregion
 
                         #region 该物料辅单具体数量至少为多少  计算2 辅助数量至少为多少
@@ -331,7 +330,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                             , "@FPrice" + i
                             , "@FAuxPrice" + i));
                         ps.AddRange(new SqlParameter[] { StockOperatorDal.P("@FSourBillNo" + i, con[i].FSourBillNo),
-                            StockOperatorDal.P("@FSourInterID" + i, StockOperatorDal.Num(FEntryID)), StockOperatorDal.P("@FSourEntryID" + i, StockOperatorDal.Num(con[i].FSourEntryID)),
+                            StockOperatorDal.P("@FSourInterID" + i, StockOperatorDal.Num(FSourBillInterID)), StockOperatorDal.P("@FSourEntryID" + i, StockOperatorDal.Num(con[i].FSourEntryID)),
                             StockOperatorDal.P("@FOrderInterID" + i, StockOperatorDal.Num(FOrderInterID)),
                             StockOperatorDal.P("@FOrderEntryID" + i, StockOperatorDal.Num(FOrderEntryID)), StockOperatorDal.P("@FOrderBillNo" + i, FOrderBillNo),
                             StockOperatorDal.P("@FICMOInterID" + i, StockOperatorDal.Num(FICMOInterID)), StockOperatorDal.P("@FICMOBillNo" + i, FICMOBillNo) });
@@ -501,7 +500,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
             }
             //成功
             string Desc = "PDA入库操作：FBillID:" + FBillID + "FInterID:" + FInterID;
-            LogHelper.WriteLog(App.PDA, FName, Desc, BaseOperatorDal.Con);
+            LogHelper.WriteLog(App.PDA, FUserID, Desc, BaseOperatorDal.Con);
             msg.IsSucess = true;
             msg.BillID = FBillID;
             msg.Msg = Desc;
