@@ -90,7 +90,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
 
             for (int i = 0; i < con.Count; i++)
             {
-                string fsourceInterID = con[i].FSCSPID == null ? "0" : SqlNumber(con[i].FSCSPID);
+                string fSCSPID = con[i].FSCSPID == null ? "0" : SqlNumber(con[i].FSCSPID);
 
                 string fKFPeriod = con[i].FKFPeriod == null ? "0" : SqlNumber(con[i].FKFPeriod);
                 string fAuxpropid = con[i].FAuxPropID == null ? "0" : SqlNumber(con[i].FAuxPropID);
@@ -203,22 +203,22 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                     }
 
                     fSourceTranTypeID = orderInfo.Rows[0]["FSourTranTypeID"].ToString();
-                    string fSourceQtyInterID = con[i].FInterID == null ? "0" : SqlNumber(con[i].FInterID);
-                    string fSourceQtyOrderInterID = con[i].FOrderInterID == null ? "0" : SqlNumber(con[i].FOrderInterID);
-                    string fSourceQtyOrderEntryID = con[i].FOrderEntryID == null ? "0" : SqlNumber(con[i].FOrderEntryID);
-                    string fSourceQtyOrderNo = con[i].FOrderBillNo == null ? "" : SqlText(con[i].FOrderBillNo);
+                    string fSourceBillInterID = con[i].FInterID == null ? "0" : SqlNumber(con[i].FInterID);
+                    string fOrderInterID = con[i].FOrderInterID == null ? "0" : SqlNumber(con[i].FOrderInterID);
+                    string fOrderEntryID = con[i].FOrderEntryID == null ? "0" : SqlNumber(con[i].FOrderEntryID);
+                    string fOrderBillNo = con[i].FOrderBillNo == null ? "" : SqlText(con[i].FOrderBillNo);
 
                     double qtyTemp = 0;
                     double.TryParse(con[i].FQty, out qtyTemp);
                     fBillQty += qtyTemp;
-                    fSourceInterID = fSourceQtyInterID;
+                    fSourceInterID = fSourceBillInterID;
                     double fSourceAuQtyMust = 0;
                     double.TryParse(con[i].FAuxQtyMust, out fSourceAuQtyMust);
                     decimal fSourceSecQty = GetSecQty(con[i].FItemID, con[i].FUnitID, con[i].FQty);
 
                     fBillEntrySql.Append(string.Format(SqlRemark.Sale_Insert_ICStockBillEntry_Sql + "\r\n",fInterID, i + 1, fQty,fItemID, fStock, SqlText(con[i].FSourBillNo),fSourceTranTypeID,
-                        fSourceQtyInterID, SqlNumber(con[i].FSourEntryID), fsourceInterID, fAuxpropid, fKFDate, fPeriodDate, fKFPeriod, fUnitID, fBatchNo, fSourceQtyOrderInterID, fSourceQtyOrderEntryID,
-                        fSourceQtyOrderNo, fBarCode, fSourceAuQtyMust, fSourceSecQty, fAuxPrice,
+                        fSourceBillInterID, SqlNumber(con[i].FSourEntryID), fSCSPID, fAuxpropid, fKFDate, fPeriodDate, fKFPeriod, fUnitID, fBatchNo, fOrderInterID, fOrderEntryID,
+                        fOrderBillNo, fBarCode, fSourceAuQtyMust, fSourceSecQty, fAuxPrice,
                         fTaxPrice, fNote, fDCStockLocID, fPrice));
                 }
                 else
@@ -227,7 +227,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                     {
                         decimal fSecQty = GetSecQty(con[i].FItemID, con[i].FUnitID, con[i].FQty);
                         fBillEntrySql.Append(string.Format(SqlRemark.Sale_Insert_ICStockBillEntry_Sql + "\r\n", fInterID, i + 1, fQty,
-                            fItemID, fStock, "", 0, 0, 0, fsourceInterID, fAuxpropid, fKFDate, fPeriodDate,
+                            fItemID, fStock, "", 0, 0, 0, fSCSPID, fAuxpropid, fKFDate, fPeriodDate,
                             fKFPeriod, fUnitID, fBatchNo, 0, 0, "", fBarCode, fQty, fSecQty,
                             fAuxPrice, fTaxPrice, fNote, fDCStockLocID, fPrice));//自由上架
                     }
@@ -246,7 +246,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                     {
                         if (!string.IsNullOrEmpty(sn[j].ToString()))
                         {
-                            fBillEntrySql.Append(string.Format(SqlRemark.Update_SerialNO_Sql + "\r\n", 29, fSourceInterID, fInterID, fItemID, fStock, fsourceInterID, SqlText(sn[j].ToString()), i + 1, fAuxpropid, fBatchNo, fKFDate, "#SerialTable" + i, 0, 0));
+                            fBillEntrySql.Append(string.Format(SqlRemark.Update_SerialNO_Sql + "\r\n", 29, fSourceInterID, fInterID, fItemID, fStock, fSCSPID, SqlText(sn[j].ToString()), i + 1, fAuxpropid, fBatchNo, fKFDate, "#SerialTable" + i, 0, 0));
                         }
                     }
                     fBillEntrySql.Append(string.Format(SqlRemark.Update_OutStockSerialNO_SNListID_Sql + "\r\n", fItemID, fInterID, i + 1, 29));
@@ -353,7 +353,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
             " ");
             for (int i = 0; i < conditions.Count; i++)
             {
-                string fsourceInterID = conditions[i].FSCSPID == null ? "0" : SqlNumber(conditions[i].FSCSPID);
+                string fSCSPID = conditions[i].FSCSPID == null ? "0" : SqlNumber(conditions[i].FSCSPID);
                 string fKFPeriod = conditions[i].FKFPeriod == null ? "0" : SqlNumber(conditions[i].FKFPeriod);
                 string fAuxpropid = conditions[i].FAuxPropID == null ? "0" : SqlNumber(conditions[i].FAuxPropID);
                 sb.Append("INSERT INTO #TempBill\r\n");
@@ -363,7 +363,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                 sb.Append("VALUES\r\n");
                 sb.Append("(\r\n");
                 sb.Append("'',"+1+","+i+""+1+"/*FEntryID*/,"+"21"+","+SqlNumber(conditions[i].FItemID)+"/*FItemID*/\r\n");
-                sb.Append(",'"+SqlText(conditions[i].FBatchNo)+"',''," + fAuxpropid + "/*FAuxPropID*/,"+SqlNumber(conditions[i].FStock)+"/*FDCStockID*/," + fsourceInterID+ "/*ISNULL(u1.FDCSPID,0)*/\r\n");
+                sb.Append(",'"+SqlText(conditions[i].FBatchNo)+"',''," + fAuxpropid + "/*FAuxPropID*/,"+SqlNumber(conditions[i].FStock)+"/*FDCStockID*/," + fSCSPID+ "/*ISNULL(u1.FDCSPID,0)*/\r\n");
                 sb.Append("," + fKFPeriod + ",'" + SqlText(conditions[i].FKFDate) + "',-1*" + SqlNumber(conditions[i].FQty) + "/*FQty*/,-1*" + SqlNumber(conditions[i].FQty) + "/*FSecQty*/)\r\n");
             }
             sb.Append( @"
