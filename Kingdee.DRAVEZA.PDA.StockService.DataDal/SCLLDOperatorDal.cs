@@ -302,21 +302,21 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                         }
                         var FSourTranTypeID = fTranTypeID = orderInfo.Rows[0]["FSourTranTypeID"].ToString();
 
-                        var FEntryID = con[i].FInterID == null ? "0" : con[i].FInterID;
+                        var FSourBillInterID = con[i].FInterID == null ? "0" : con[i].FInterID;
                         var FOrderInterID = con[i].FOrderInterID == null ? "0" : con[i].FOrderInterID;
                         var FOrderEntryID = con[i].FOrderEntryID == null ? "0" : con[i].FOrderEntryID;
                         var FOrderBillNo = con[i].FOrderBillNo == null ? "0" : con[i].FOrderBillNo;
 
-                        double FxxQty = 0;
-                        double.TryParse(FQty, out FxxQty);
-                        qtySum += FxxQty;
-                        fDeliveryID = FEntryID;
-                        double FxaaAuxQtyOri = 0;
-                        double.TryParse(FAuxQtyMust, out FxaaAuxQtyOri);
-                        double FxaaQtyMust = 0;
-                        double.TryParse(con[i].FQtyMust, out FxaaQtyMust);
+                        double lineQty = 0;
+                        double.TryParse(FQty, out lineQty);
+                        qtySum += lineQty;
+                        fDeliveryID = FSourBillInterID;
+                        double auxQtyMust = 0;
+                        double.TryParse(FAuxQtyMust, out auxQtyMust);
+                        double qtyMust = 0;
+                        double.TryParse(con[i].FQtyMust, out qtyMust);
                         decimal SecQty = GetSecQty(con[i].FItemID, con[i].FUnitID, FQty);
-                        ps.AddRange(new SqlParameter[] { StockOperatorDal.P("@FSourBillNo" + i, con[i].FSourBillNo), StockOperatorDal.P("@FSourInterID" + i, StockOperatorDal.Num(FEntryID)),
+                        ps.AddRange(new SqlParameter[] { StockOperatorDal.P("@FSourBillNo" + i, con[i].FSourBillNo), StockOperatorDal.P("@FSourInterID" + i, StockOperatorDal.Num(FSourBillInterID)),
                             StockOperatorDal.P("@FSourEntryID" + i, StockOperatorDal.Num(con[i].FSourEntryID)), StockOperatorDal.P("@FOrderInterID" + i, StockOperatorDal.Num(FOrderInterID)),
                             StockOperatorDal.P("@FOrderEntryID" + i, StockOperatorDal.Num(FOrderEntryID)), StockOperatorDal.P("@FOrderBillNo" + i, FOrderBillNo),
                             StockOperatorDal.P("@FICMOBillNo" + i, FICMOBillNo) });
@@ -344,9 +344,9 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                                                         , FICMOInterID
                                                         , "@FICMOBillNo" + i
                                                         , "@FBarcode" + i
-                                                        , FxaaAuxQtyOri
+                                                        , auxQtyMust
                                                         , SecQty
-                                                        , FxaaQtyMust
+                                                        , qtyMust
                                                         , FEntrySelfD0385
                                                         , "@FCostOBJID" + i
                                                         , "@FNote" + i
@@ -439,7 +439,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                 }
 
                 #region 添加其他表数据
-                Condition con001 = con[0];
+                Condition head = con[0];
                 sb.Append(string.Format(SqlRemark.Sale_UpdateBillRelateData_Sql + "\r\n", FInterID));
                 #region 更新 ICStockBill 表
 
@@ -455,12 +455,12 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                                                 , fTranTypeID
                                                 )
                            );
-                ps.AddRange(new SqlParameter[] { StockOperatorDal.P("@Fdate", con001.Fdate ?? ""), StockOperatorDal.P("@FSupplyID", con001.FSupplyID ?? ""),
-                    StockOperatorDal.P("@FSaleStyle", con001.FSaleStyle ?? ""), StockOperatorDal.P("@FFManagerID", con001.FFManagerID ?? ""),
-                    StockOperatorDal.P("@FSManagerID", con001.FSManagerID ?? ""), StockOperatorDal.P("@FUserID", con001.FUserID ?? ""),
-                    StockOperatorDal.P("@FMarketingStyle", con001.FMarketingStyle ?? ""), StockOperatorDal.P("@FSettleDate", con001.FSettleDate ?? ""),
-                    StockOperatorDal.P("@FPurposeID", con001.FPurposeID ?? ""), StockOperatorDal.P("@FStock", con001.FStock ?? ""), StockOperatorDal.P("@FDeptID", con001.FDeptID ?? ""),
-                    StockOperatorDal.P("@FUse", con001.FUse ?? ""), StockOperatorDal.P("@FExplanation", FExplanation), StockOperatorDal.P("@FROB", StockOperatorDal.Num(FROB)) });
+                ps.AddRange(new SqlParameter[] { StockOperatorDal.P("@Fdate", head.Fdate ?? ""), StockOperatorDal.P("@FSupplyID", head.FSupplyID ?? ""),
+                    StockOperatorDal.P("@FSaleStyle", head.FSaleStyle ?? ""), StockOperatorDal.P("@FFManagerID", head.FFManagerID ?? ""),
+                    StockOperatorDal.P("@FSManagerID", head.FSManagerID ?? ""), StockOperatorDal.P("@FUserID", head.FUserID ?? ""),
+                    StockOperatorDal.P("@FMarketingStyle", head.FMarketingStyle ?? ""), StockOperatorDal.P("@FSettleDate", head.FSettleDate ?? ""),
+                    StockOperatorDal.P("@FPurposeID", head.FPurposeID ?? ""), StockOperatorDal.P("@FStock", head.FStock ?? ""), StockOperatorDal.P("@FDeptID", head.FDeptID ?? ""),
+                    StockOperatorDal.P("@FUse", head.FUse ?? ""), StockOperatorDal.P("@FExplanation", FExplanation), StockOperatorDal.P("@FROB", StockOperatorDal.Num(FROB)) });
                 //更新单据上的审核日期在数据库中取
                 sb.Append(string.Format(SqlRemark.Sale_UpdateICStockBill_FSettleDate_Sql + "\r\n", FInterID));
                 sb.Append(string.Format(SqlRemark.Sale_Update_ICStockBillFUUID_Sql + "\r\n", FInterID));
