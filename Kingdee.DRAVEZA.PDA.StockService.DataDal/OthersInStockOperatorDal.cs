@@ -81,11 +81,10 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
             string FDeptID = con[0].FDeptID;
             string FSupplyID = con[0].FSupplyID == null ? con[0].FCustID : con[0].FSupplyID;
             string Explanation = con[0].FExplanation == null ? "" : con[0].FExplanation;
-            string FBillDate = con[0].FSettleDate;
+            string FSettleDate = con[0].FSettleDate;
             string Fdate = con[0].Fdate;
             string FSManagerID = con[0].FSManagerID;
             string FFManagerID = con[0].FFManagerID;
-            string FModerID = con[0].FUserID;
             string UserID = con[0].FUserID;
             if (string.IsNullOrEmpty(UserID))
             {
@@ -93,16 +92,16 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                 result.IsSucess = false;
                 return result;
             }
-            DataTable billid = QueryToDataTable(SqlRemark.FNewInterID);
-            FInterID = billid.Rows[0][0].ToString();
+            DataTable dtInterID = QueryToDataTable(SqlRemark.FNewInterID);
+            FInterID = dtInterID.Rows[0][0].ToString();
             string SourInterID = string.Empty;
-            string SourwareZoneID = string.Empty;
+            string SourTranType = string.Empty;
             double SumQty = 0.0;
             double SumQty2 = 0.0;
 
             StringBuilder sbSQL = new StringBuilder();
             List<SqlParameter> ps = new List<SqlParameter>();
-            string insert_ICStockBill_sql = string.Empty;
+            string checkMsg = string.Empty;
             sbSQL.Append(SqlRemark.Insert_SerialNO_Temp_Sql + "\r\n");
             try
             {
@@ -112,10 +111,10 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                     string FKFPeriod = con[i].FKFPeriod == null ? "0" : con[i].FKFPeriod;
                     string FAuxPropID = con[i].FAuxPropID == null ? "0" : con[i].FAuxPropID;
                     string FBarcode = con[i].FBarcode == null ? "" : con[i].FBarcode;
-                    if (!StockOperatorDal.CheckStockPlaceIsOK(con[i], out insert_ICStockBill_sql,true, false))
+                    if (!StockOperatorDal.CheckStockPlaceIsOK(con[i], out checkMsg,true, false))
                     {
                         result.IsSucess = false;
-                        result.Msg = insert_ICStockBill_sql;
+                        result.Msg = checkMsg;
                         return result;
                     }
 
@@ -192,7 +191,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                             SumQty = allSumQty();
                         }
                         //获取FSourInterID(原单InterID)
-                        string FSourTranType = SourwareZoneID = orderInfo.Rows[0]["FSourTranTypeID"].ToString();
+                        string FSourTranType = SourTranType = orderInfo.Rows[0]["FSourTranTypeID"].ToString();
                         string FSourBillInterID = con[i].FInterID == null ? "0" : con[i].FInterID;
                         string FOrderInterID = con[i].FOrderInterID == null ? "0" : con[i].FOrderInterID;
                         string FOrderEntryID = con[i].FOrderEntryID == null ? "0" : con[i].FOrderEntryID;
@@ -254,15 +253,15 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
 
                 }
 
-                if (string.IsNullOrEmpty(SourwareZoneID))
+                if (string.IsNullOrEmpty(SourTranType))
                 {
-                    SourwareZoneID = "0";
+                    SourTranType = "0";
                 }
 
                 sbSQL.Append(string.Format(SqlRemark.UpdateBillRelateData_Sql + "\r\n", FInterID));
-                sbSQL.Append(string.Format(SqlRemark.Insert_OthersIn_Sql + "\r\n", 0, "@FSupplyID", "@FSettleDate", "@Fdate", FInterID, FBillID, "@FSManagerID", "@FFManagerID", "@FBillerID", "@FDeptID", "@FBillType", 0, SourwareZoneID, "@FExplanation"));
-                ps.AddRange(new SqlParameter[] { StockOperatorDal.P("@FSupplyID", FSupplyID ?? ""), StockOperatorDal.P("@FSettleDate", FBillDate ?? ""), StockOperatorDal.P("@Fdate", Fdate ?? ""),
-                    StockOperatorDal.P("@FSManagerID", FSManagerID ?? ""), StockOperatorDal.P("@FFManagerID", FFManagerID ?? ""), StockOperatorDal.P("@FBillerID", StockOperatorDal.Num(FModerID)),
+                sbSQL.Append(string.Format(SqlRemark.Insert_OthersIn_Sql + "\r\n", 0, "@FSupplyID", "@FSettleDate", "@Fdate", FInterID, FBillID, "@FSManagerID", "@FFManagerID", "@FBillerID", "@FDeptID", "@FBillType", 0, SourTranType, "@FExplanation"));
+                ps.AddRange(new SqlParameter[] { StockOperatorDal.P("@FSupplyID", FSupplyID ?? ""), StockOperatorDal.P("@FSettleDate", FSettleDate ?? ""), StockOperatorDal.P("@Fdate", Fdate ?? ""),
+                    StockOperatorDal.P("@FSManagerID", FSManagerID ?? ""), StockOperatorDal.P("@FFManagerID", FFManagerID ?? ""), StockOperatorDal.P("@FBillerID", StockOperatorDal.Num(UserID)),
                     StockOperatorDal.P("@FDeptID", FDeptID ?? ""), StockOperatorDal.P("@FBillType", FBillType), StockOperatorDal.P("@FExplanation", Explanation) });
 
                 string checkUpICinventory = QueryToDataTable(SqlRemark.Search_UPSTOCKWHENSAVE_Sql).Rows[0][0].ToString();
@@ -270,16 +269,16 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                 {
                     sbSQL.Append(string.Format(SqlRemark.up_ICInventory_sql+"\r\n", FInterID));
                 }
-                if (SourInterID != string.Empty && !string.IsNullOrEmpty(SourwareZoneID))
+                if (SourInterID != string.Empty && !string.IsNullOrEmpty(SourTranType))
                 {
 
-                    if (SourwareZoneID == "72")
+                    if (SourTranType == "72")
                     {
 
                         sbSQL.Append(string.Format(SqlRemark.Sale_Update_POOrder_Sql1 + "\r\n", FInterID));
 
                     }
-                    else if (SourwareZoneID == "29")
+                    else if (SourTranType == "29")
                     {
 
                         sbSQL.Append(string.Format(SqlRemark.OthersIn_OthersOut_Sql1 + "\r\n", FInterID));
