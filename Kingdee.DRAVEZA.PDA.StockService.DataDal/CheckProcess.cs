@@ -56,7 +56,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
 
         public static NotifyMsg Add_ICInvBackup(List<Condition> cons)
         {
-            string listColumnName = string.Format(SqlRemark.add_ICInvBackup_Column);
+            string listColumnName = SqlRemark.add_ICInvBackup_Column;
             //自动添加表ICInvBackup缺少的字段
             CheckProcess.ExecuteSQL(listColumnName);
             NotifyMsg msg = new NotifyMsg();

@@ -20,7 +20,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
         
         public static DataTable Search_T_InStockType()
         {
-            return QueryToDataTable(string.Format(SqlRemark.Search_InStockType_Sql));
+            return QueryToDataTable(SqlRemark.Search_InStockType_Sql);
         }
 
         #endregion

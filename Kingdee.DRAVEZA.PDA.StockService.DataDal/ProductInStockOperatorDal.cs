@@ -19,7 +19,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
         /// <returns>数据库数据</returns>
         public static DataTable Search_T_DeptInfo()
         {
-            return QueryToDataTable(string.Format(SqlRemark.Search_DeptID_Sql));
+            return QueryToDataTable(SqlRemark.Search_DeptID_Sql);
         }
         /// <summary>
         /// 取 源单类型 DataTable(生产入库 PRD_INSTOCK  )
@@ -35,7 +35,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
         /// <returns>数据库数据</returns>
         public static DataTable Search_T_ProductionWorkshop()
         {
-            return QueryToDataTable(string.Format(SqlRemark.Search_ProductionWorkshop_Sql));
+            return QueryToDataTable(SqlRemark.Search_ProductionWorkshop_Sql);
         }
         /// <summary>
         /// 通过单据编号 搜索生产入库源单数据

@@ -20,7 +20,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
         #region　取源类型
         public static DataTable Search_T_WWType()
         {
-            return QueryToDataTable(string.Format(SqlRemark.Search_WWJGIn_WWType_Sql));
+            return QueryToDataTable(SqlRemark.Search_WWJGIn_WWType_Sql);
         }
         #endregion
 
