@@ -151,8 +151,8 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
 
                 for (int i = 0; i < con.Count; i++)
                 {
-                    string FDCSPID = con[i].FDCSPID == null ? "0" : con[i].FDCSPID;  //表头调出仓位ID
-                    string FSCSPID = con[i].FSCSPID == null ? "0" : con[i].FSCSPID;  //表头调入仓位ID
+                    string FDCSPID = con[i].FDCSPID == null ? "0" : con[i].FDCSPID;  //表头调入仓位ID
+                    string FSCSPID = con[i].FSCSPID == null ? "0" : con[i].FSCSPID;  //表头调出仓位ID
                     string FAuxPropID = con[i].FAuxPropID == null ? "0" : con[i].FAuxPropID;	//辅助属性
                     string FKFPeriod = con[i].FKFPeriod == null ? "0" : con[i].FKFPeriod;
                     string FBarcode = con[i].FBarcode == null ? "" : con[i].FBarcode;//条码编号
@@ -274,7 +274,7 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                         SqlBuilder.Append(string.Format(SqlRemark.DiaoBoDan_Insert_ICStockBillEntry_Sql + "\r\n",
                         FInterID, (i + 1), "@FQty" + i, "@FItemID" + i, "@FStock" + i, //原单据数量
                         "@FSourBillNo" + i, "@FSourTranType" + i, "@FSourInterId" + i, "@FSourEntryID" + i,
-                        "@FDCSPID" + i, //调出仓位
+                        "@FDCSPID" + i, //调入仓位
                         "@FAuxPropID" + i,//辅助属性
                         "@FKFDate" + i, "@FPeriodDate" + i, "@FKFPeriod" + i,
                         "@FUnitID" + i,
@@ -282,10 +282,10 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                         "@FOrderInterID" + i,
                         "@FOrderEntryID" + i,
                         "@FOrderBillNo" + i,
-                        "@FDCStockID" + i, //调出仓库
+                        "@FDCStockID" + i, //调入仓库
                         "@FICMOInterID" + i,
                         "@FICMOBillNo" + i,
-                        "@FSCSPID" + i, //调入仓位
+                        "@FSCSPID" + i, //调出仓位
                         "@FBarcode" + i,
                         FsecQty,//副单位数量
                         "@FNote" + i, "@FAuxPrice" + i, "@FPrice" + i));
@@ -296,14 +296,14 @@ namespace Kingdee.DRAVEZA.PDA.StockService.DataDal
                         SqlBuilder.Append(string.Format(SqlRemark.DiaoBoDan_Insert_ICStockBillEntry_Sql + "\r\n",
                         FInterID, (i + 1), "@FQty" + i, "@FItemID" + i, "@FStock" + i, //原单据数量
                         "''", 0, 0, 0,
-                        "@FDCSPID" + i, //调出仓位
+                        "@FDCSPID" + i, //调入仓位
                         "@FAuxPropID" + i,//辅助属性
                         "@FKFDate" + i, "@FPeriodDate" + i, "@FKFPeriod" + i,
                         "@FUnitID" + i,
                         "@FBatchNo" + i,//批号
-                        0, 0, "''", "@FDCStockID" + i, //调出仓库
+                        0, 0, "''", "@FDCStockID" + i, //调入仓库
                         0, "''",
-                        "@FSCSPID" + i, //调入仓位
+                        "@FSCSPID" + i, //调出仓位
                         "@FBarcode" + i,
                         FsecQty,//副单位数量
                         "@FNote" + i, "@FAuxPrice" + i, "@FPrice" + i));
