@@ -10,7 +10,6 @@ using System.Web.Services;
 using PDAWebService.model;
 using Kingdee.DRAVEZA.PDA.StockService.DataDal.ConditionJSonEntity;
 using System.Data.SqlClient;
-using Kingdee.DRAVEZA.PDA.StockService.DataDal.DbUtils;
 using Kingdee.DRAVEZA.Mobile.Helper;
 using Kingdee.DRAVEZA.PDA.StockService.DataDal;
 using LitJson;

@@ -1,2 +1,0 @@
-// Namespaces the files import but take no member from.
-namespace Kingdee.DRAVEZA.PDA.StockService.DataDal.DbUtils { internal static class NamespaceMarker { } }
