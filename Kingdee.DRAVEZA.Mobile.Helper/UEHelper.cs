@@ -62,10 +62,9 @@ namespace Kingdee.DRAVEZA.Mobile.Helper
         {
             get
             {
-                Type type;
                 if (m_ACCTMGR == null)
                 {
-                    type = Type.GetTypeFromProgID("KdSvrmgr.AcctMgr"); //帐套权限类
+                    Type type = Type.GetTypeFromProgID("KdSvrmgr.AcctMgr"); //帐套权限类
                     m_ACCTMGR = Activator.CreateInstance(type);
                 }
                 return m_ACCTMGR;
@@ -102,7 +101,6 @@ namespace Kingdee.DRAVEZA.Mobile.Helper
         /// <returns></returns>
         public static string GetAcctCnnStr(string acctDBName)
         {
-            string result = "";
             if (acctDBName.Equals(string.Empty) || acctDBName.Equals(string.Empty))
             {
                 return "";
@@ -155,9 +153,7 @@ namespace Kingdee.DRAVEZA.Mobile.Helper
                 }
             }
 
-
-            result = cnnStr;
-            return result;
+            return cnnStr;
         }
 
         #endregion
@@ -221,8 +217,7 @@ namespace Kingdee.DRAVEZA.Mobile.Helper
             err = "";
             try
             {
-                DataTable dataTable = GetAcctLstForV3();
-                return dataTable;
+                return GetAcctLstForV3();
             }
             catch (Exception ex)
             {
@@ -282,8 +277,7 @@ namespace Kingdee.DRAVEZA.Mobile.Helper
             // late through dynamic, so a missing member fails only at run time.
             if (m_InterOp == null)
             {
-                Type type;
-                type = Type.GetTypeFromProgID("KdSvrmgr.clsInterOP");//解密接口
+                Type type = Type.GetTypeFromProgID("KdSvrmgr.clsInterOP");//解密接口
                 m_InterOp = Activator.CreateInstance(type);
             }
             return m_InterOp.GetABCString(encodeCnnStr);//解密
@@ -600,7 +594,7 @@ namespace Kingdee.DRAVEZA.Mobile.Helper
         /// </summary>
         private static void WriteLog(string path, string msg)
         {
-            bool c = FileOperatorDAL.WriteFile(path + @"\KDWeiboMsg" + DateTime.Now.ToString("yyyy-MM-dd") + ".txt", msg, false);
+            FileOperatorDAL.WriteFile(path + @"\KDWeiboMsg" + DateTime.Now.ToString("yyyy-MM-dd") + ".txt", msg, false);
         }
     }
 }
