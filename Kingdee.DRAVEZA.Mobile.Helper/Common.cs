@@ -60,8 +60,7 @@ namespace Kingdee.DRAVEZA.Mobile.Helper
                                     }
                                     else
                                     {
-                                        string dateFormat = "";
-                                        dateFormat = dataRow["fprojectval"].ToString();
+                                        string dateFormat = dataRow["fprojectval"].ToString();
                                         if (dateFormat.Contains("|"))
                                         {
                                             string[] formatParts = dateFormat.Split(new char[]
@@ -270,8 +269,7 @@ namespace Kingdee.DRAVEZA.Mobile.Helper
                     }
                     else
                     {
-                        long billNumber = 0L;
-                        billNumber = Convert.ToInt32(vDict["BillNumber"]);
+                        long billNumber = Convert.ToInt32(vDict["BillNumber"]);
 
                         billCode = billCode.Replace("|", "");
                         if (Convert.ToBoolean(vDict.GetValue("AutoUpdateCurNo", false)))
@@ -364,7 +362,6 @@ namespace Kingdee.DRAVEZA.Mobile.Helper
             string itemValue = "";
             long padLength = 0L;
             string keyField = "";
-            string result;
             try
             {
                 if (vTableName.ToUpper() == "T_USER")
@@ -398,35 +395,28 @@ namespace Kingdee.DRAVEZA.Mobile.Helper
                         }
                         if (padLength > 0L)
                         {
-                            string padding = new string(' ', (int)padLength);
-                            itemValue += padding;
+                            itemValue += new string(' ', (int)padLength);
                             itemValue = itemValue.Trim();
                             if (vLength - itemValue.Length > 0L)
                             {
                                 if (vAddChar.Length > 0)
                                 {
-                                    result = itemValue + new string(' ', (int)vLength).Replace(" ", vAddChar).Substring(0, (int)(vLength - itemValue.Length));
-                                    return result;
+                                    return itemValue + new string(' ', (int)vLength).Replace(" ", vAddChar).Substring(0, (int)(vLength - itemValue.Length));
                                 }
-                                result = itemValue;
-                                return result;
+                                return itemValue;
                             }
-                            result = itemValue;
-                            return result;
+                            return itemValue;
                         }
                         if (padLength < 0L)
                         {
-                            result = itemValue.Substring(0, (int)vLength);
-                            return result;
+                            return itemValue.Substring(0, (int)vLength);
                         }
-                        result = itemValue;
-                        return result;
+                        return itemValue;
                     }
                 }
                 else
                 {
-                    result = vReChar;
-                    return result;
+                    return vReChar;
                 }
             }
             catch (Exception ex)
@@ -457,14 +447,11 @@ namespace Kingdee.DRAVEZA.Mobile.Helper
         {
             string sql = string.Format("SELECT FValue FROM  t_SystemProfile WHERE FCategory='{0}' and FKey='{1}'\r\n                ", Common.SqlText(fcategory), Common.SqlText(fkey));
             DataTable dataTable = Common.QueryToDataTable(sql);
-            string result;
             if (dataTable.Rows.Count > 0)
             {
-                result = dataTable.Rows[0][0].ToString();
-                return result;
+                return dataTable.Rows[0][0].ToString();
             }
-            result = string.Empty;
-            return result;
+            return string.Empty;
         }
     }
 }
