@@ -370,27 +370,27 @@ namespace Kingdee.DRAVEZA.Mobile.Helper
             instance = string.Empty;
             try
             {
-                object regV = null;
+                object oValue = null;
                 if (is64Bit)
                 {
-                    regV = SpecialRegistry.Get64BitRegistryKey(Registry.LocalMachine.ToString(), regPath, "InstalledInstances");
+                    oValue = SpecialRegistry.Get64BitRegistryKey(Registry.LocalMachine.ToString(), regPath, "InstalledInstances");
                 }
                 else
                 {
-                    RegistryKey lV = Registry.LocalMachine.OpenSubKey(regPath);
-                    if (lV == null)
+                    RegistryKey regV = Registry.LocalMachine.OpenSubKey(regPath);
+                    if (regV == null)
                     {
                         instance = "";
                         return false;
                     }
-                    regV = lV.GetValue("InstalledInstances");
+                    oValue = regV.GetValue("InstalledInstances");
                 }
-                if (regV == null)
+                if (oValue == null)
                 {
                     instance = "";
                     return false;
                 }
-                string[] strs = regV as string[] ?? new string[] { regV as string };
+                string[] strs = oValue as string[] ?? new string[] { oValue as string };
                 string strTempInstance = strs[0];
                 if (strTempInstance.ToUpper().IndexOf("MSSQLSERVER") >= 0)
                 {
@@ -419,14 +419,14 @@ namespace Kingdee.DRAVEZA.Mobile.Helper
             instance = string.Empty;
             try
             {
-                string regV = SpecialRegistry.Get64BitRegistryKey(Registry.LocalMachine.ToString(), regPath, "InstalledInstances");
-                if (regV.ToUpper().IndexOf("MSSQLSERVER") >= 0)
+                string oValue = SpecialRegistry.Get64BitRegistryKey(Registry.LocalMachine.ToString(), regPath, "InstalledInstances");
+                if (oValue.ToUpper().IndexOf("MSSQLSERVER") >= 0)
                 {
                     instance = "";
                 }
-                else if (regV.Length > 0)
+                else if (oValue.Length > 0)
                 {
-                    instance = "\\" + regV;
+                    instance = "\\" + oValue;
                 }
                 else
                 {
