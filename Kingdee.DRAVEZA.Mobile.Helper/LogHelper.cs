@@ -196,9 +196,9 @@ IF  NOT EXISTS (SELECT   O.NAME AS HR_ATS_OriginalityCard,C.NAME AS FHostName
                         }
                     }
                 }
-                catch (SqlException SqlSerException)
+                catch (SqlException sqlException)
                 {
-                    throw new Exception(SqlSerException.Message);
+                    throw new Exception(sqlException.Message);
                 }
                 return rowcount;
             }

@@ -29,7 +29,7 @@ namespace Kingdee.DRAVEZA.Mobile.Helper
 
         private const string C_UEVERKEY = @"SOFTWARE\{0}Kingdee\KDPRODUCT\KEE";
 
-        private static Security si = new Security();
+        private static Security security = new Security();
 
         #region 帐套控制台
 
@@ -114,7 +114,7 @@ namespace Kingdee.DRAVEZA.Mobile.Helper
             // account table gives only the account ID, and an unreadable table leaves it unchanged.
             if (DBConfig.Load())
             {
-                cnnStr = string.Format(C_ACCTCTRLDB_1, DBConfig.Server, acctDBName, DBConfig.UID, si.Decrypt(DBConfig.PWD));
+                cnnStr = string.Format(C_ACCTCTRLDB_1, DBConfig.Server, acctDBName, DBConfig.UID, security.Decrypt(DBConfig.PWD));
                 DataTable accts = AcctInforTable ?? GetAcctsDataTable(out errMsg);
                 DataRow acct = accts == null ? null : accts.Rows.Cast<DataRow>().FirstOrDefault(r => r["FDBName"].ToString().Equals(acctDBName, StringComparison.CurrentCultureIgnoreCase));
                 if (acct != null)
@@ -242,7 +242,7 @@ namespace Kingdee.DRAVEZA.Mobile.Helper
                 // 从DBConfig读取
                 if (DBConfig.Load())
                 {
-                    sOT_ConnectString = string.Format(C_ACCTCTRLDB_1, DBConfig.Server, "AcctCtl_KEE", DBConfig.UID, si.Decrypt(DBConfig.PWD));
+                    sOT_ConnectString = string.Format(C_ACCTCTRLDB_1, DBConfig.Server, "AcctCtl_KEE", DBConfig.UID, security.Decrypt(DBConfig.PWD));
                 }
                 else
                 {                    
