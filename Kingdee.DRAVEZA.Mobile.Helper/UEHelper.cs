@@ -29,7 +29,7 @@ namespace Kingdee.DRAVEZA.Mobile.Helper
 
         private const string C_UEVERKEY = @"SOFTWARE\{0}Kingdee\KDPRODUCT\KEE";
 
-        private static Security si = new Security();
+        private static Security security = new Security();
 
         #region 帐套控制台
 
@@ -62,10 +62,9 @@ namespace Kingdee.DRAVEZA.Mobile.Helper
         {
             get
             {
-                Type type;
                 if (m_ACCTMGR == null)
                 {
-                    type = Type.GetTypeFromProgID("KdSvrmgr.AcctMgr"); //帐套权限类
+                    Type type = Type.GetTypeFromProgID("KdSvrmgr.AcctMgr"); //帐套权限类
                     m_ACCTMGR = Activator.CreateInstance(type);
                 }
                 return m_ACCTMGR;
@@ -102,7 +101,6 @@ namespace Kingdee.DRAVEZA.Mobile.Helper
         /// <returns></returns>
         public static string GetAcctCnnStr(string acctDBName)
         {
-            string result = "";
             if (acctDBName.Equals(string.Empty) || acctDBName.Equals(string.Empty))
             {
                 return "";
@@ -116,7 +114,7 @@ namespace Kingdee.DRAVEZA.Mobile.Helper
             // account table gives only the account ID, and an unreadable table leaves it unchanged.
             if (DBConfig.Load())
             {
-                cnnStr = string.Format(C_ACCTCTRLDB_1, DBConfig.Server, acctDBName, DBConfig.UID, si.Decrypt(DBConfig.PWD));
+                cnnStr = string.Format(C_ACCTCTRLDB_1, DBConfig.Server, acctDBName, DBConfig.UID, security.Decrypt(DBConfig.PWD));
                 DataTable accts = AcctInforTable ?? GetAcctsDataTable(out errMsg);
                 DataRow acct = accts == null ? null : accts.Rows.Cast<DataRow>().FirstOrDefault(r => r["FDBName"].ToString().Equals(acctDBName, StringComparison.CurrentCultureIgnoreCase));
                 if (acct != null)
@@ -155,9 +153,7 @@ namespace Kingdee.DRAVEZA.Mobile.Helper
                 }
             }
 
-
-            result = cnnStr;
-            return result;
+            return cnnStr;
         }
 
         #endregion
@@ -221,8 +217,7 @@ namespace Kingdee.DRAVEZA.Mobile.Helper
             err = "";
             try
             {
-                DataTable dataTable = GetAcctLstForV3();
-                return dataTable;
+                return GetAcctLstForV3();
             }
             catch (Exception ex)
             {
@@ -247,7 +242,7 @@ namespace Kingdee.DRAVEZA.Mobile.Helper
                 // 从DBConfig读取
                 if (DBConfig.Load())
                 {
-                    sOT_ConnectString = string.Format(C_ACCTCTRLDB_1, DBConfig.Server, "AcctCtl_KEE", DBConfig.UID, si.Decrypt(DBConfig.PWD));
+                    sOT_ConnectString = string.Format(C_ACCTCTRLDB_1, DBConfig.Server, "AcctCtl_KEE", DBConfig.UID, security.Decrypt(DBConfig.PWD));
                 }
                 else
                 {                    
@@ -282,8 +277,7 @@ namespace Kingdee.DRAVEZA.Mobile.Helper
             // late through dynamic, so a missing member fails only at run time.
             if (m_InterOp == null)
             {
-                Type type;
-                type = Type.GetTypeFromProgID("KdSvrmgr.clsInterOP");//解密接口
+                Type type = Type.GetTypeFromProgID("KdSvrmgr.clsInterOP");//解密接口
                 m_InterOp = Activator.CreateInstance(type);
             }
             return m_InterOp.GetABCString(encodeCnnStr);//解密
@@ -600,7 +594,7 @@ namespace Kingdee.DRAVEZA.Mobile.Helper
         /// </summary>
         private static void WriteLog(string path, string msg)
         {
-            bool c = FileOperatorDAL.WriteFile(path + @"\KDWeiboMsg" + DateTime.Now.ToString("yyyy-MM-dd") + ".txt", msg, false);
+            FileOperatorDAL.WriteFile(path + @"\KDWeiboMsg" + DateTime.Now.ToString("yyyy-MM-dd") + ".txt", msg, false);
         }
     }
 }
