@@ -118,7 +118,7 @@ namespace Tests
             Assert.Equal(2, TestEnv.Num("SELECT FStatus FROM ICMO WHERE FInterID = 12401"));
             Assert.Equal(stockBefore + 50, TestEnv.Num(stock));
 
-            TestEnv.RefusesANonNumber("ProductInStock", 2, "{'UserID':'16394','Data':[{'FDeptID':'31','FItemID':'1003','FQty':'x2','FUnitID':'302','FDCStockID':'12','FDCSPID':'22',"
+            TestEnv.SaveRefused("ProductInStock", 2, "{'UserID':'16394','Data':[{'FDeptID':'31','FItemID':'1003','FQty':'x2','FUnitID':'302','FDCStockID':'12','FDCSPID':'22',"
                 + "'FSourTranTypeID':'85','FSourBillNo':'WORK120001','FInterID':'12401','FSourEntryID':'0','FICMOInterID':'12401','FICMOBillNo':'WORK120001'}]}");
         }
 

@@ -139,7 +139,7 @@ namespace Tests
             JsonData refused = TestEnv.Data("OthersInStock", "{\"UserID\":\"16394\",\"Data\":[{\"FItemID\":\"1003\",\"FQty\":\"1\",\"FDCStockID\":\"12\",\"FDCSPID\":\"22\",\"FBatchNo\":\"B14-01\",\"FKFDate\":\"2026-02-01\"}]}");
             Assert.False((bool)refused["IsSucess"]);
             Assert.Null(refused["BillID"]);
-            TestEnv.RefusesANonNumber("OthersInStock", 10, "{'UserID':'16394','Data':[{'FSourTranTypeID':'29','FSourBillNo':'QOUT140002','FInterID':'14102','FSourEntryID':'1','FItemID':'1003',"
+            TestEnv.SaveRefused("OthersInStock", 10, "{'UserID':'16394','Data':[{'FSourTranTypeID':'29','FSourBillNo':'QOUT140002','FInterID':'14102','FSourEntryID':'1','FItemID':'1003',"
                 + "'FQty':'x1','FUnitID':'302','FDCStockID':'12','FDCSPID':'22'}]}");
         }
 
@@ -175,7 +175,7 @@ namespace Tests
             id = Save("DiaoBoDan", "{'UserID':'16394','Data':[{'FItemID':'6401','FQty':'1','FUnitID':'201','FStock':'14','FSCSPID':'0','FDCStockID':'12','FDCSPID':'21',"
                 + "'FPDASN':'SN-6403','FRefType':'16602','Fdate':'2026-03-05','FExplanation':'no source'}]}", "PDA出库操作", "OK!");
             Assert.Equal("1 12 21 " + id + " 41", Serial("SN-6403"));
-            TestEnv.RefusesANonNumber("DiaoBoDan", 41, "{'UserID':'16394','Data':[{'FItemID':'1003','FQty':'x1','FUnitID':'302','FStock':'12','FSCSPID':'22','FDCStockID':'12','FDCSPID':'21'}]}");
+            TestEnv.SaveRefused("DiaoBoDan", 41, "{'UserID':'16394','Data':[{'FItemID':'1003','FQty':'x1','FUnitID':'302','FStock':'12','FSCSPID':'22','FDCStockID':'12','FDCSPID':'21'}]}");
 
             // an explanation and a note with an apostrophe
             id = Save("DiaoBoDan", "{'UserID':'16394','Data':[{'FItemID':'1003','FQty':'1','FUnitID':'302','FStock':'12','FSCSPID':'22','FDCStockID':'12','FDCSPID':'21',"

@@ -96,7 +96,7 @@ namespace Tests
             Assert.Equal(new[] { "-1|Ann's|-1000|O'Brien" }, TestEnv.Rows("SELECT b.FROB, b.FExplanation, e.FQty, e.FNote FROM ICStockBill b INNER JOIN ICStockBillEntry e"
                 + " ON e.FInterID = b.FInterID WHERE b.FBillNo = '" + msg["BillID"] + "'", "|"));
             Assert.Equal(screws + 1000, TestEnv.Inventory(1001, 11, 0));
-            TestEnv.RefusesANonNumber("SCLL_Delivery", 24, "{'UserID':'16394','Data':[{'FItemID':'1001','FQty':'x1','FUnitID':'101','FStock':'11'}]}");
+            TestEnv.SaveRefused("SCLL_Delivery", 24, "{'UserID':'16394','Data':[{'FItemID':'1001','FQty':'x1','FUnitID':'101','FStock':'11'}]}");
         }
 
         [Fact]
@@ -128,7 +128,7 @@ namespace Tests
             Assert.True((bool)msg["IsSucess"]);
             Assert.Equal(new[] { "Ann's|O'Brien|SN-O'1" }, TestEnv.Rows("SELECT b.FExplanation, e.FNote, s.FSerialNum FROM ICStockBill b INNER JOIN ICStockBillEntry e ON e.FInterID = b.FInterID"
                 + " INNER JOIN ICSerial s ON s.FInterID = b.FInterID WHERE b.FBillNo = '" + msg["BillID"] + "'", "|"));
-            TestEnv.RefusesANonNumber("WWJGInStock", 5, "{'UserID':'16394','Data':[{'FSupplyID':'52','FItemID':'1002','FQty':'x1','FUnitID':'201','FDCStockID':'12','FDCSPID':'21'}]}");
+            TestEnv.SaveRefused("WWJGInStock", 5, "{'UserID':'16394','Data':[{'FSupplyID':'52','FItemID':'1002','FQty':'x1','FUnitID':'201','FDCStockID':'12','FDCSPID':'21'}]}");
         }
 
         const string OutOrder = "'FSourTranTypeID':'1007105','FSourBillNo':'WW000015','FInterID':'1303','FSupplyID':'52','FDeptID':'31',";
@@ -158,10 +158,8 @@ namespace Tests
             Assert.True((bool)msg["IsSucess"]);
             Assert.Equal(new[] { "O'Brien" }, TestEnv.Rows("SELECT e.FNote FROM ICStockBill b INNER JOIN ICStockBillEntry e ON e.FInterID = b.FInterID WHERE b.FBillNo = '" + msg["BillID"] + "'", "|"));
 
-            string bills = TestEnv.Rows("SELECT COUNT(*) FROM ICStockBill WHERE FTranType = 28", "|")[0];
-            Assert.False((bool)Save("WWJG_Delivery", "'FItemID':'1001','FQty':'1','FStock':'11'")["DataJson"]["Data"]["IsSucess"]);
-            Assert.Equal(bills, TestEnv.Rows("SELECT COUNT(*) FROM ICStockBill WHERE FTranType = 28", "|")[0]);
-            TestEnv.RefusesANonNumber("WWJG_Delivery", 28, "{'UserID':'16394','Data':[{'FItemID':'1001','FQty':'x1','FUnitID':'101','FStock':'11'}]}");
+            TestEnv.SaveRefused("WWJG_Delivery", 28, "{'UserID':'16394','Data':[{'FItemID':'1001','FQty':'1','FStock':'11'}]}");
+            TestEnv.SaveRefused("WWJG_Delivery", 28, "{'UserID':'16394','Data':[{'FItemID':'1001','FQty':'x1','FUnitID':'101','FStock':'11'}]}");
         }
 
         [Fact]

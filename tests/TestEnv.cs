@@ -112,8 +112,8 @@ namespace Tests
             return Convert.ToDecimal(Scalar(sql));
         }
 
-        /// <summary>A save of data (' for ") with a value that is no number: the method's failure reply, and no bill of the type written.</summary>
-        public static void RefusesANonNumber(string method, int tranType, string json)
+        /// <summary>A save of data (' for ") that the method refuses, such as a line with a value that is no number: its failure reply, and no bill of the type written.</summary>
+        public static void SaveRefused(string method, int tranType, string json)
         {
             string bills = "SELECT COUNT(*) FROM ICStockBill WHERE FTranType = " + tranType;
             decimal before = Num(bills);
